@@ -1,0 +1,9 @@
+namespace Infrastructure.LoginAuthentication.Cryptolense.Tokens
+{
+    public class CryptolenseGetKeyToken : CryptolenseToken
+    {
+        public CryptolenseGetKeyToken(string token) : base(token)
+        {
+        }
+    }
+}

@@ -1,0 +1,38 @@
+using UniRx;
+using UniRx.Triggers;
+using UnityEngine;
+using UnityEngine.Events;
+using Random = UnityEngine.Random;
+using Zenject;
+using Main.Galmeno.Application;
+using Main.Galmeno.Application.Model.Behaviour;
+using UnityEngine.EventSystems;
+using Main.Galmeno.Application.Enumeration;
+using Systems;
+using System;
+using System.Xml.Serialization;
+using Systems.Persistence.MessagePacks.Scene;
+
+public class EnablerTrigger : MonoBehaviour
+{
+    public SwitchType type;
+    public EnablerZoneArea LinkedArea;
+
+    private void OnTriggerEnter(Collider coll)
+    {
+        if (coll.transform.tag.Equals("Player"))
+        {
+            if(LinkedArea != null)
+            {
+                if (type == SwitchType.enable)
+                {
+                    LinkedArea.EnableAllInArea();
+                }
+                else
+                {
+                    LinkedArea.DisableAllInArea();
+                }
+            }
+        }
+    }
+}

@@ -1,0 +1,14 @@
+using UnityEngine;
+
+public class SelectableChild : MonoBehaviour
+{
+	void Start()
+	{
+
+	}
+
+	void Update()
+	{
+
+	}
+}

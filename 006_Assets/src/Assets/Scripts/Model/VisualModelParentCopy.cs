@@ -1,0 +1,8 @@
+using UnityEngine;
+
+namespace Manager.Clipboard
+{
+    public class VisualModelParentCopy : MonoBehaviour
+    {
+    }
+}

@@ -1,0 +1,7 @@
+using UnityEngine;
+
+namespace Plugins.GalreVik.UI.NestedUI {
+    public class CanvasChildOrder : MonoBehaviour {
+        public int Order;
+    }
+}

@@ -1,0 +1,6 @@
+using Zenject;
+
+namespace Main.Galmeno.Application.Zen.Installer.Mono.NonConfigurable
+{
+    public class PathfindingInstaller : MonoInstaller<PathfindingInstaller> {}
+}

@@ -1,0 +1,8 @@
+namespace Model.Behaviour
+{
+	public enum Interaction
+	{
+		None, 
+        Triggeranim
+	}
+}

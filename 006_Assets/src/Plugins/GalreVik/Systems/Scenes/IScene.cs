@@ -1,0 +1,8 @@
+namespace Plugins.GalreVik.Scenes
+{
+    public interface IScene
+    {
+        string GetDisplayName();
+        string GetIdentifier();
+    }
+}

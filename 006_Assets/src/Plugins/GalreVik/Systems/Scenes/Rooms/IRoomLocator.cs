@@ -1,0 +1,8 @@
+namespace Plugins.GalreVik.Scenes.Rooms
+{
+    public interface IRoomLocator
+    {
+        Room GetRoom();
+        void DestroyRoom();
+    }
+}

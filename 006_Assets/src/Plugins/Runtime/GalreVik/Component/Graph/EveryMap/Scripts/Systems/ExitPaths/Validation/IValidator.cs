@@ -1,0 +1,7 @@
+namespace Systems.ExitPaths
+{
+    public interface IValidator
+    {
+        bool Validate();
+    }
+}

@@ -1,0 +1,9 @@
+using System;
+
+namespace Systems.SceneLoading.UI
+{
+    public interface IHideTrigger
+    {
+        IObservable<bool> OnInitDone();
+    }
+}

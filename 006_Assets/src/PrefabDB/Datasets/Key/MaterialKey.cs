@@ -1,0 +1,8 @@
+namespace Plugins.GalreVik.BoxImporter
+{
+    public enum CustomMaterial
+    {
+        None,
+        Glass
+    }
+}

@@ -1,0 +1,7 @@
+public enum SeatRuleType
+{
+    None,
+    RowsX,
+    RowsY,
+    Gala
+}

@@ -1,0 +1,9 @@
+namespace Legacy
+{
+    public enum Datetype
+    {
+        Day,
+        Month,
+        Year
+    }
+}

@@ -1,0 +1,6 @@
+public enum ClearDirection
+{
+    None,
+    BackToFront,
+    FrontToBack
+}

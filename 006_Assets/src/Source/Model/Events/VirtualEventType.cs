@@ -1,0 +1,6 @@
+public enum VirtualEventType
+{
+    None,
+    Local,
+    Networked
+}

@@ -1,0 +1,9 @@
+namespace UI.DetailView
+{
+    public enum TextureScaleContext
+    {
+        BOOTHIMPORTER,
+        BOXIMPORTER,
+        PLACEHOLDER
+    }
+}

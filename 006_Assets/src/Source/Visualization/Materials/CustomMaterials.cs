@@ -1,0 +1,10 @@
+using UnityEngine;
+
+namespace UI.Visualization
+{
+    [System.Serializable]
+    public struct CustomMaterials
+    {
+        public Material GlassMaterial;
+    }
+}

@@ -1,0 +1,8 @@
+namespace MelnoRex.StandDesigner.Model.Mono
+{
+    public enum CompressionType
+    {
+        LZF,
+        LZ4,
+    }
+}

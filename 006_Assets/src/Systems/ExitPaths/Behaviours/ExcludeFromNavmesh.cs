@@ -1,0 +1,8 @@
+using UnityEngine;
+
+namespace Systems.ExitPaths.Behaviours
+{
+  public class ExcludeFromNavmesh : MonoBehaviour
+  {
+  }
+}

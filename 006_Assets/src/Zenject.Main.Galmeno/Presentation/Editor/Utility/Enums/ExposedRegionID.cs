@@ -1,0 +1,30 @@
+#if UNITY_EDITOR
+public enum ExposedRegionID
+{
+    AUT_W,
+    AUT_NÖ,
+    AUT_OÖ,
+    AUT_ST,
+    AUT_S,
+    AUT_K,
+    AUT_V,
+    AUT_B,
+    AUT_TI,
+    D_SL,
+    D_NRW,
+    D_BW,
+    D_BA,
+    D_BE,
+    D_BRA,
+    D_BRE,
+    D_HA,
+    D_HE,
+    D_MV,
+    D_N,
+    D_RP,
+    D_SA,
+    D_SAAN,
+    D_SH,
+    D_TÜ
+}
+#endif

@@ -1,0 +1,27 @@
+namespace Welnotia
+{
+    public class JsonHelper
+    {
+        public static T[] FromJson<T>(string json) {
+            Wrapper<T> wrapper = UnityEngine.JsonUtility.FromJson<Wrapper<T>>(json);
+            return wrapper.Items;
+        }
+
+        public static string ToJson<T>(T[] array) {
+            Wrapper<T> wrapper = new Wrapper<T>();
+            wrapper.Items = array;
+            return UnityEngine.JsonUtility.ToJson(wrapper);
+        }
+
+        public static string ToJson<T>(T[] array, bool prettyPrint) {
+            Wrapper<T> wrapper = new Wrapper<T>();
+            wrapper.Items = array;
+            return UnityEngine.JsonUtility.ToJson(wrapper, prettyPrint);
+        }
+
+        [System.Serializable]
+        private class Wrapper<T> {
+            public T[] Items;
+        }
+    }
+}

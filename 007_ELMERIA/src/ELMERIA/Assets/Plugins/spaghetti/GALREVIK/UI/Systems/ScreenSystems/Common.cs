@@ -1,0 +1,9 @@
+namespace Plugins.Spaghetti.GalreVik.UI.Systems.ScreenSystems
+{
+    public enum FullscreenType
+    {
+        None,
+        ThreeD,
+        TwoD
+    }
+}

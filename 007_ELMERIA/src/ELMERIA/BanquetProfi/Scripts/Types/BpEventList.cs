@@ -1,0 +1,10 @@
+using MessagePack;
+
+namespace Plugins.Spaghetti.GalreVik.BpConnect.GET.Events
+{
+    [MessagePackObject]
+    public struct BpEventList
+    {
+        [Key("children")] public BpEvent[] Events;
+    }
+}

@@ -1,0 +1,11 @@
+using MessagePack;
+
+namespace Plugins.Spaghetti.GalreVik.BpConnect.GET.RegisteredArticles
+{
+    [MessagePackObject]
+    public struct BpRegisteredArticleList
+    {
+        [Key("children")]
+        public BpRegisteredArticle[] RegisteredArticles;
+    }
+}

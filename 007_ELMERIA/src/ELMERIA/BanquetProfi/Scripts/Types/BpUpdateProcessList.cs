@@ -1,0 +1,11 @@
+using MessagePack;
+
+namespace Plugins.Spaghetti.GalreVik.BpConnect.PUT.UpdateProcess
+{
+    [MessagePackObject]
+    public struct BpUpdateProcessList
+    {
+        [Key("Vorgang")]
+        public BpUpdateProcess[] Processes;
+    }
+}

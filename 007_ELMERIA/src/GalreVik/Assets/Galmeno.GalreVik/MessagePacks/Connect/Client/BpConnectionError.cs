@@ -1,0 +1,22 @@
+using System;
+using Infrastructure.LoginAuthentication.Licensing;
+using Plugins.Infrastructure.MessagePack;
+using Plugins.Infrastructure.MessagePack.Networking;
+using UnityEngine;
+using UnityEngine.Networking;
+
+namespace Plugins.Spaghetti.GalreVik.BpConnect
+{
+    public class BpConnectionError
+    {
+        public BpConnectionStatus Status;
+        public Exception Exception;
+
+        public BpConnectionError(Exception ex, BpConnectionStatus status)
+        {
+            Exception = ex;
+            Status = status;
+        }
+        
+    }
+}

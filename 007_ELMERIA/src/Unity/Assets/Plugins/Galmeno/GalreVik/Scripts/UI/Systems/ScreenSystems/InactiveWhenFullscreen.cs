@@ -1,0 +1,36 @@
+using UniRx;
+using UnityEngine;
+using Zenject;
+using System;
+using JetBrains.Annotations;
+
+namespace Plugins.Spaghetti.GalreVik.UI.Systems.ScreenSystems
+{
+    public class InactiveWhenFullscreen : MonoBehaviour
+    {
+        private ScreenSystem screenSystem;
+        private bool wasActive;
+        [UsedImplicitly]
+        [Inject]
+        private void Inject(ScreenSystem screenSys)
+        {
+            screenSystem = screenSys;
+            wasActive = gameObject.activeSelf;
+        }
+        private void Awake()
+        {
+            screenSystem.OnFullscreenChanged.Subscribe((fullscreen) =>
+            {
+                if (fullscreen)
+                {
+                    wasActive = gameObject.activeSelf;
+                    gameObject.SetActive(false);
+                }
+                else
+                {
+                    gameObject.SetActive(wasActive);
+                }
+            }).AddTo(this);
+        }
+    }
+}
