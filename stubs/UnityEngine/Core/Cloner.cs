@@ -42,6 +42,8 @@ namespace UnityEngine
 					CopyFields(c, pair.Value, map);
 			if (rootClone.activeInHierarchy)
 				Awaken(rootClone);
+			else
+				Register(rootClone);
 			return map[original];
 		}
 
@@ -110,7 +112,17 @@ namespace UnityEngine
 		// The engine's own components keep all their state; the project's keep what Unity serializes.
 		static bool Serialized(FieldInfo f, bool engineType) =>
 			!f.IsStatic && !f.IsInitOnly && !f.IsNotSerialized &&
-			(engineType || f.IsPublic || f.GetCustomAttribute<SerializeField>() != null || f.GetCustomAttribute<SerializeReference>() != null);
+			(engineType || (f.IsPublic || f.GetCustomAttribute<SerializeField>() != null || f.GetCustomAttribute<SerializeReference>() != null) && Storable(f.FieldType));
+
+		// What Unity can serialize: primitives, strings, enums, engine objects, [Serializable] types, and arrays and lists of them.
+		static bool Storable(Type t)
+		{
+			if (t.IsArray)
+				return Storable(t.GetElementType());
+			if (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>))
+				return Storable(t.GetGenericArguments()[0]);
+			return t.IsPrimitive || t.IsEnum || t == typeof(string) || typeof(Object).IsAssignableFrom(t) || t.IsSerializable && !t.IsGenericType;
+		}
 
 		internal static void CopyFields(object source, object target, Dictionary<Object, Object> map)
 		{

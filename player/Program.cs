@@ -1,0 +1,189 @@
+// The start: does Unity's part for the project. It builds the scene's root objects (the scenes themselves are not
+// written), runs the Zenject contexts, then the frame loop, and reads the user's mouse and keyboard as typed commands.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Text;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.UI;
+using Zenject;
+
+static class Program
+{
+	// The project's installers and scene behaviours by class name, as the scenes hold them; each is created once it is in the build.
+	static readonly string[] ProjectInstallers = { "ProjectInstaller" };
+	static readonly string[] AssetInstallers = { "PrefabInstaller", "VisualsInstaller", "NotificationSystemInstaller", "EmergencyExitInstaller" };
+	static readonly string[] SceneInstallers = { "MainInterfaceInstaller" };
+	static readonly string[] SceneBehaviours =
+	{
+		"LoadMainInterfaceUISystem", "LoadSceneUI", "Login", "FileAssociation", "MultiDisplaySystem", "InterfaceBPBrowser",
+		"ToolbarUISystem", "ToolsUISystem", "PresetUISystem", "SpacerUISystem", "UIExportSystem", "DialogUISystem",
+	};
+
+	static readonly Dictionary<string, Type> projectTypes = System.Reflection.Assembly.Load("Galmeno").GetTypes()
+		.Where(t => t.IsClass && !t.IsAbstract && !t.IsGenericTypeDefinition)
+		.GroupBy(t => t.Name).ToDictionary(g => g.Key, g => g.First());
+
+	static int Main(string[] args)
+	{
+		Application.DataFolder = Environment.GetEnvironmentVariable("GALMENO_DATA") ?? Application.DataFolder;
+		EngineLoop.Attach();
+		BuildScene();
+		EngineLoop.RunFrame();
+		string line;
+		while (!Application.QuitRequested && (line = Console.ReadLine()) != null)
+		{
+			line = line.Trim();
+			if (line.Length == 0 || line.StartsWith("#"))
+				continue;
+			Console.WriteLine("> " + line);
+			try
+			{
+				if (!Run(line))
+					break;
+			}
+			catch (Exception e)
+			{
+				Console.WriteLine("error: " + e.Message);
+			}
+		}
+		Application.Quit();
+		return 0;
+	}
+
+	static void BuildScene()
+	{
+		var projectContext = new GameObject("ProjectContext");
+		projectContext.SetActive(false);
+		var project = projectContext.AddComponent<ProjectContext>();
+		foreach (var type in Found(ProjectInstallers))
+			project.Installers.Add((MonoInstaller)projectContext.AddComponent(type));
+		foreach (var type in Found(AssetInstallers))
+			project.ScriptableObjectInstallers.Add((ScriptableObjectInstaller)ScriptableObject.CreateInstance(type));
+		Placeholders.Fill(projectContext);
+
+		var sceneContext = new GameObject("SceneContext");
+		sceneContext.SetActive(false);
+		var scene = sceneContext.AddComponent<SceneContext>();
+		foreach (var type in Found(SceneInstallers))
+			scene.Installers.Add((MonoInstaller)sceneContext.AddComponent(type));
+		Placeholders.Fill(sceneContext);
+
+		var behaviours = new List<GameObject>();
+		foreach (var type in Found(SceneBehaviours))
+		{
+			var go = new GameObject(type.Name);
+			go.SetActive(false);
+			go.AddComponent(type);
+			Placeholders.Fill(go);
+			behaviours.Add(go);
+		}
+		if (!EventSystem.current)
+			new GameObject("EventSystem").AddComponent<EventSystem>();
+
+		projectContext.SetActive(true);
+		sceneContext.SetActive(true);
+		foreach (var go in behaviours)
+			go.SetActive(true);
+		project.Run();
+		scene.Run();
+	}
+
+	static IEnumerable<Type> Found(IEnumerable<string> names) => names.Where(projectTypes.ContainsKey).Select(n => projectTypes[n]);
+
+	static GameObject Find(string path) =>
+		GameObject.Find(path) ?? throw new ArgumentException("no object at " + path);
+
+	// Runs one command; false ends the program.
+	static bool Run(string line)
+	{
+		var parts = line.Split(' ', 2);
+		var rest = parts.Length > 1 ? parts[1].Trim() : "";
+		string Arg(int i) => rest.Split(' ', 2).ElementAtOrDefault(i) ?? "";
+		switch (parts[0])
+		{
+			case "quit":
+				return false;
+			case "frames":
+				EngineLoop.RunFrames(int.Parse(rest));
+				return true;
+			case "tree":
+				Console.Write(Tree(rest.Length == 0 ? null : Find(rest).transform));
+				return true;
+			case "click":
+				Click(Find(rest));
+				break;
+			case "toggle":
+				Find(Arg(0)).GetComponent<Toggle>().isOn = Arg(1) == "on";
+				break;
+			case "type":
+				Widgets.Type(Find(Arg(0)), Arg(1));
+				break;
+			case "select":
+				Widgets.Select(Find(Arg(0)), Arg(1));
+				break;
+			case "key":
+				Input.Press(Key(rest));
+				break;
+			case "hold":
+				Input.Hold(Key(rest));
+				break;
+			case "release":
+				Input.Release(Key(rest));
+				break;
+			case "mouse":
+				Input.MoveMouse(new Vector3(float.Parse(Arg(0)), float.Parse(Arg(1)), 0f));
+				break;
+			case "scroll":
+				Input.Scroll(float.Parse(rest));
+				break;
+			case "file":
+				SFB.StandaloneFileBrowser.Answer(rest);
+				return true;
+			default:
+				Console.WriteLine("unknown command: " + parts[0]);
+				return true;
+		}
+		EngineLoop.RunFrame();
+		return true;
+	}
+
+	static KeyCode Key(string name) => (KeyCode)Enum.Parse(typeof(KeyCode), name, true);
+
+	static void Click(GameObject go)
+	{
+		EventSystem.SetPointerOver(go);
+		var data = new PointerEventData(EventSystem.current) { position = Input.mousePosition };
+		ExecuteEvents.ExecuteHierarchy(go, data, ExecuteEvents.pointerEnterHandler);
+		ExecuteEvents.ExecuteHierarchy(go, data, ExecuteEvents.pointerDownHandler);
+		ExecuteEvents.ExecuteHierarchy(go, data, ExecuteEvents.pointerUpHandler);
+		if (ExecuteEvents.ExecuteHierarchy(go, data, ExecuteEvents.pointerClickHandler) == null)
+			throw new ArgumentException(go.name + " takes no click");
+	}
+
+	static string Tree(Transform root)
+	{
+		var text = new StringBuilder();
+		void Write(Transform t, int depth)
+		{
+			text.Append(new string(' ', depth * 2)).Append(t.gameObject.name);
+			if (!t.gameObject.activeSelf)
+				text.Append(" (inactive)");
+			var widgets = t.GetComponents<Component>().Where(c => !(c is Transform)).Select(Widgets.Describe).ToArray();
+			if (widgets.Length > 0)
+				text.Append(" [").Append(string.Join(", ", widgets)).Append(']');
+			text.AppendLine();
+			foreach (Transform child in t)
+				Write(child, depth + 1);
+		}
+		if (root != null)
+			Write(root, 0);
+		else
+			foreach (var scene in UnityEngine.SceneManagement.SceneManager.GetAllScenes())
+				foreach (var go in scene.GetRootGameObjects())
+					Write(go.transform, 0);
+		return text.ToString();
+	}
+}

@@ -1,0 +1,82 @@
+// What the player's commands do to the UI widgets, as a user's hand would, and how `tree` shows their state.
+using System;
+using System.Linq;
+using TMPro;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.UI;
+
+static class Widgets
+{
+	public static void Type(GameObject go, string text)
+	{
+		if (go.GetComponent<TMP_InputField>() is TMP_InputField tmp && tmp)
+		{
+			tmp.Select();
+			tmp.text = text;
+			Submit(go);
+			return;
+		}
+		var field = go.GetComponent<InputField>();
+		if (!field)
+			throw new ArgumentException(go.name + " takes no text");
+		field.Select();
+		field.text = text;
+		Submit(go);
+	}
+
+	// Enter: ends the edit (onEndEdit, onSubmit).
+	static void Submit(GameObject go) =>
+		ExecuteEvents.Execute(go, new BaseEventData(EventSystem.current), ExecuteEvents.submitHandler);
+
+	public static void Select(GameObject go, string option)
+	{
+		if (go.GetComponent<TMP_Dropdown>() is TMP_Dropdown tmp && tmp)
+		{
+			tmp.value = Index(tmp.options.Select(o => o.text).ToList(), option);
+			return;
+		}
+		var dropdown = go.GetComponent<Dropdown>();
+		if (!dropdown)
+			throw new ArgumentException(go.name + " offers no options");
+		dropdown.value = Index(dropdown.options.Select(o => o.text).ToList(), option);
+	}
+
+	static int Index(System.Collections.Generic.List<string> options, string option)
+	{
+		int index = options.IndexOf(option);
+		if (index < 0 && !int.TryParse(option, out index))
+			throw new ArgumentException("no option " + option + " in: " + string.Join(", ", options));
+		return index;
+	}
+
+	public static string Describe(Component c)
+	{
+		switch (c)
+		{
+			case Toggle t:
+				return "Toggle " + (t.isOn ? "on" : "off");
+			case Button b:
+				return b.interactable ? "Button" : "Button (disabled)";
+			case Slider s:
+				return "Slider " + s.value;
+			case InputField f:
+				return "InputField \"" + f.text + "\"";
+			case TMP_InputField f:
+				return "InputField \"" + f.text + "\"";
+			case Dropdown d:
+				return "Dropdown " + Option(d.value, d.options.Select(o => o.text).ToArray());
+			case TMP_Dropdown d:
+				return "Dropdown " + Option(d.value, d.options.Select(o => o.text).ToArray());
+			case Text t:
+				return "Text \"" + t.text + "\"";
+			case TMP_Text t:
+				return "Text \"" + t.text + "\"";
+			default:
+				return c.GetType().Name;
+		}
+	}
+
+	static string Option(int value, string[] options) =>
+		"\"" + (value >= 0 && value < options.Length ? options[value] : "") + "\" of " + options.Length;
+}

@@ -1,0 +1,20 @@
+// Stand-in for UniTask's UniTaskCompletionSource<T>, written from the project's calls (new(), Task,
+// TrySetResult); TrySetException and TrySetCanceled complete the set. Hands on to TaskCompletionSource<T>.
+using System;
+using System.Threading.Tasks;
+
+namespace Cysharp.Threading.Tasks
+{
+	public class UniTaskCompletionSource<T>
+	{
+		readonly TaskCompletionSource<T> source = new TaskCompletionSource<T>();
+
+		public UniTask<T> Task => new UniTask<T>(source.Task);
+
+		public bool TrySetResult(T result) => source.TrySetResult(result);
+
+		public bool TrySetException(Exception exception) => source.TrySetException(exception);
+
+		public bool TrySetCanceled() => source.TrySetCanceled();
+	}
+}
