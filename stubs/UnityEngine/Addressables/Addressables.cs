@@ -237,7 +237,7 @@ namespace UnityEngine.AddressableAssets
 		public InvalidKeyException(string message, Exception innerException) : base(message, innerException) { }
 
 		public override string Message =>
-			Key == null ? base.Message : $"Exception of type 'UnityEngine.AddressableAssets.InvalidKeyException' was thrown. No Asset found with for Key={Key}. Key exists as Element of Type={Type?.FullName}";
+			Key == null ? base.Message : $"No asset is registered under the key '{Key}' for the type {Type?.FullName}.";
 	}
 
 	public static class Addressables

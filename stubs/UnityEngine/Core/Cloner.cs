@@ -20,8 +20,12 @@ namespace UnityEngine
 				ScriptableObject.Live.Add(copy);
 				return copy;
 			}
+			if (original is Material material)
+				return new Material(material) { name = material.name + "(Clone)" };
+			if (original is Mesh mesh)
+				return mesh.Copy();
 			if (!(original is GameObject) && !(original is Component))
-				return original;
+				return original.ShallowCopy();
 			var sourceRoot = original as GameObject ?? ((Component)original).gameObject;
 			var map = new Dictionary<Object, Object>();
 			var rootClone = CloneTree(sourceRoot, map);

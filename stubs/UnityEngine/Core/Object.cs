@@ -16,7 +16,7 @@ namespace UnityEngine
 	public class Object
 	{
 		static int nextId;
-		readonly int instanceId = ++nextId;
+		int instanceId = ++nextId;
 		string objectName = "";
 		internal bool isDestroyed;
 
@@ -24,6 +24,14 @@ namespace UnityEngine
 		public HideFlags hideFlags { get; set; }
 
 		public int GetInstanceID() => instanceId;
+
+		internal Object ShallowCopy()
+		{
+			var copy = (Object)MemberwiseClone();
+			copy.instanceId = ++nextId;
+			copy.name = name + "(Clone)";
+			return copy;
+		}
 
 		public override string ToString() => $"{name} ({GetType().FullName})";
 
@@ -106,8 +114,17 @@ namespace UnityEngine
 		public static T[] FindObjectsByType<T>(FindObjectsInactive inactive, FindObjectsSortMode sortMode) where T : Object => FindObjectsOfType<T>(inactive == FindObjectsInactive.Include);
 		public static Object FindObjectOfType(Type type) => FindObjectOfType(type, false);
 		public static Object FindObjectOfType(Type type, bool includeInactive) => FindAll(type, includeInactive).FirstOrDefault();
-		public static Object[] FindObjectsOfType(Type type) => FindAll(type, false).ToArray();
-		public static Object[] FindObjectsOfType(Type type, bool includeInactive) => FindAll(type, includeInactive).ToArray();
+		public static Object[] FindObjectsOfType(Type type) => FindObjectsOfType(type, false);
+
+		public static Object[] FindObjectsOfType(Type type, bool includeInactive)
+		{
+			var found = FindAll(type, includeInactive).ToArray();
+			if (!typeof(Object).IsAssignableFrom(type))
+				return found;
+			var typed = Array.CreateInstance(type, found.Length);
+			Array.Copy(found, typed, found.Length);
+			return (Object[])typed;
+		}
 
 		static IEnumerable<Object> FindAll(Type type, bool includeInactive)
 		{

@@ -91,6 +91,9 @@ namespace UnityEngine
 		// The renderer (or other owner) for which Renderer.material made this copy.
 		internal object InstanceOwner;
 
+		// For the engine's blank placeholders (Unity has no public parameterless constructor).
+		Material() : this(Shader.Find("Standard")) { }
+
 		public Material(Shader shader)
 		{
 			this.shader = shader;

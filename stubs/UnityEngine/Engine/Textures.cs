@@ -42,6 +42,13 @@ namespace UnityEngine
 		TextureFormat textureFormat;
 		bool hasMips;
 
+		// For the engine's blank placeholders (Unity has no public parameterless constructor): 2x2 white.
+		Texture2D() : this(2, 2)
+		{
+			for (int i = 0; i < pixels.Length; i++)
+				pixels[i] = new Color32(255, 255, 255, 255);
+		}
+
 		public Texture2D(int width, int height) : this(width, height, TextureFormat.RGBA32, true) { }
 		public Texture2D(int width, int height, TextureFormat textureFormat, bool mipChain) : this(width, height, textureFormat, mipChain, false) { }
 
@@ -241,6 +248,9 @@ namespace UnityEngine
 		Color32[] pixels;
 
 		public static RenderTexture active { get; set; }
+
+		// For the engine's blank placeholders (Unity has no public parameterless constructor).
+		RenderTexture() : this(256, 256, 24) { }
 
 		public RenderTexture(int width, int height, int depth) : this(width, height, depth, RenderTextureFormat.Default) { }
 		public RenderTexture(int width, int height, int depth, RenderTextureFormat format) : this(width, height, depth, format, RenderTextureReadWrite.Default) { }
