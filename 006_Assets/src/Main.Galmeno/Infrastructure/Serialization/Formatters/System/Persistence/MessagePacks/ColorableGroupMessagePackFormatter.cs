@@ -3,7 +3,7 @@ using MessagePack;
 
 namespace MessagePack.Formatters.Systems.Persistence.MessagePacks
 {
-    public sealed class ColorableGroupMessagePackFormatter : global::MessagePack.IMessagePackFormatter<global::Systems.Persistence.MessagePacks.ColorableGroupMessagePack>
+    public sealed class ColorableGroupMessagePackFormatter : global::MessagePack.Formatters.IMessagePackFormatter<global::Systems.Persistence.MessagePacks.ColorableGroupMessagePack>
     {
 
         public void Serialize(ref MessagePackWriter writer, global::Systems.Persistence.MessagePacks.ColorableGroupMessagePack value, global::MessagePack.MessagePackSerializerOptions options)

@@ -4,7 +4,7 @@ using UnityEngine;
 
 namespace MessagePack.Formatters.Systems.Persistence.MessagePacks
 {
-    public sealed class ColorableMessagePackFormatter : global::MessagePack.IMessagePackFormatter<global::Systems.Persistence.MessagePacks.ColorableMessagePack>
+    public sealed class ColorableMessagePackFormatter : global::MessagePack.Formatters.IMessagePackFormatter<global::Systems.Persistence.MessagePacks.ColorableMessagePack>
     {
 
         public void Serialize(ref MessagePackWriter writer, global::Systems.Persistence.MessagePacks.ColorableMessagePack value, global::MessagePack.MessagePackSerializerOptions options)

@@ -3,7 +3,7 @@ using MessagePack;
 
 namespace MessagePack.Formatters.Systems.Persistence.MessagePacks
 {
-    public sealed class EventFormatter : global::MessagePack.IMessagePackFormatter<global::Systems.Persistence.MessagePacks.Event>
+    public sealed class EventFormatter : global::MessagePack.Formatters.IMessagePackFormatter<global::Systems.Persistence.MessagePacks.Event>
     {
 
         public void Serialize(ref MessagePackWriter writer, global::Systems.Persistence.MessagePacks.Event value, global::MessagePack.MessagePackSerializerOptions options)

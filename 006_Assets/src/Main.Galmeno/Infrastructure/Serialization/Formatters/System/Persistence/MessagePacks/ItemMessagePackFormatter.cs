@@ -4,7 +4,7 @@ using UnityEngine;
 
 namespace MessagePack.Formatters.Systems.Persistence.MessagePacks
 {
-    public sealed class ItemMessagePackFormatter : global::MessagePack.IMessagePackFormatter<global::Systems.Persistence.MessagePacks.ItemMessagePack>
+    public sealed class ItemMessagePackFormatter : global::MessagePack.Formatters.IMessagePackFormatter<global::Systems.Persistence.MessagePacks.ItemMessagePack>
     {
 
         public void Serialize(ref MessagePackWriter writer, global::Systems.Persistence.MessagePacks.ItemMessagePack value, global::MessagePack.MessagePackSerializerOptions options)

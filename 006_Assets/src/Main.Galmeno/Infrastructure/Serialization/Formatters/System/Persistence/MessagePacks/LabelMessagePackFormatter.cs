@@ -4,7 +4,7 @@ using UnityEngine;
 
 namespace MessagePack.Formatters.Systems.Persistence.MessagePacks
 {
-    public sealed class LabelMessagePackFormatter : global::MessagePack.IMessagePackFormatter<global::Systems.Persistence.MessagePacks.LabelMessagePack>
+    public sealed class LabelMessagePackFormatter : global::MessagePack.Formatters.IMessagePackFormatter<global::Systems.Persistence.MessagePacks.LabelMessagePack>
     {
 
         public void Serialize(ref MessagePackWriter writer, global::Systems.Persistence.MessagePacks.LabelMessagePack value, global::MessagePack.MessagePackSerializerOptions options)

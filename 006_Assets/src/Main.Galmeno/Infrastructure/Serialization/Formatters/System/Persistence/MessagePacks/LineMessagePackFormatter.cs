@@ -4,7 +4,7 @@ using UnityEngine;
 
 namespace MessagePack.Formatters.Systems.Persistence.MessagePacks
 {
-    public sealed class LineMessagePackFormatter : global::MessagePack.IMessagePackFormatter<global::Systems.Persistence.MessagePacks.LineMessagePack>
+    public sealed class LineMessagePackFormatter : global::MessagePack.Formatters.IMessagePackFormatter<global::Systems.Persistence.MessagePacks.LineMessagePack>
     {
 
         public void Serialize(ref MessagePackWriter writer, global::Systems.Persistence.MessagePacks.LineMessagePack value, global::MessagePack.MessagePackSerializerOptions options)

@@ -4,7 +4,7 @@ using UnityEngine;
 
 namespace MessagePack.Formatters.Systems.Persistence.MessagePacks
 {
-    public sealed class MoveSliderWallMessagePackFormatter : global::MessagePack.IMessagePackFormatter<global::Systems.Persistence.MessagePacks.MoveSliderWallMessagePack>
+    public sealed class MoveSliderWallMessagePackFormatter : global::MessagePack.Formatters.IMessagePackFormatter<global::Systems.Persistence.MessagePacks.MoveSliderWallMessagePack>
     {
 
         public void Serialize(ref MessagePackWriter writer, global::Systems.Persistence.MessagePacks.MoveSliderWallMessagePack value, global::MessagePack.MessagePackSerializerOptions options)

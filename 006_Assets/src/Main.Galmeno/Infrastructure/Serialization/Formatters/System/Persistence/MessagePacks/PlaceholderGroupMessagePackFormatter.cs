@@ -3,7 +3,7 @@ using MessagePack;
 
 namespace MessagePack.Formatters.Systems.Persistence.MessagePacks
 {
-    public sealed class PlaceholderGroupMessagePackFormatter : global::MessagePack.IMessagePackFormatter<global::Systems.Persistence.MessagePacks.PlaceholderGroupMessagePack>
+    public sealed class PlaceholderGroupMessagePackFormatter : global::MessagePack.Formatters.IMessagePackFormatter<global::Systems.Persistence.MessagePacks.PlaceholderGroupMessagePack>
     {
 
         public void Serialize(ref MessagePackWriter writer, global::Systems.Persistence.MessagePacks.PlaceholderGroupMessagePack value, global::MessagePack.MessagePackSerializerOptions options)

@@ -3,7 +3,7 @@ using MessagePack;
 
 namespace MessagePack.Formatters.Systems.Persistence.MessagePacks
 {
-    public sealed class PortalGroupMessagePackFormatter : global::MessagePack.IMessagePackFormatter<global::Systems.Persistence.MessagePacks.PortalGroupMessagePack>
+    public sealed class PortalGroupMessagePackFormatter : global::MessagePack.Formatters.IMessagePackFormatter<global::Systems.Persistence.MessagePacks.PortalGroupMessagePack>
     {
 
         public void Serialize(ref MessagePackWriter writer, global::Systems.Persistence.MessagePacks.PortalGroupMessagePack value, global::MessagePack.MessagePackSerializerOptions options)
