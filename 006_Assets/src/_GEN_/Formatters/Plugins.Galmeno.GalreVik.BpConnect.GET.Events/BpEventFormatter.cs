@@ -23,7 +23,7 @@ namespace MessagePack.Formatters.Plugins.Spaghetti.GoinPlaces.BpConnect.GET.Even
         private static global::System.ReadOnlySpan<byte> GetSpan_ID() { return new byte[3 + 1] { 163, 64, 73, 68 }; }
 
         // @AlvaVo-VA
-        private static global::System.ReadOnlySpan<byte> GetSpan_IsAlvaVoEvent() { return new byte[9 + 1] { 169, 64, 86, 82, 97, 109, 101, 45, 86, 65 }; }
+        private static global::System.ReadOnlySpan<byte> GetSpan_IsAlvaVoEvent() { return new byte[10 + 1] { 170, 64, 65, 108, 118, 97, 86, 111, 45, 86, 65 }; }
 
         // @Veranstalter
         private static global::System.ReadOnlySpan<byte> GetSpan_Host() { return new byte[13 + 1] { 173, 64, 86, 101, 114, 97, 110, 115, 116, 97, 108, 116, 101, 114 }; }
@@ -90,7 +90,7 @@ namespace MessagePack.Formatters.Plugins.Spaghetti.GoinPlaces.BpConnect.GET.Even
                             continue;
                         }
                         break;
-                    case 9: // @AlvaVo-VA
+                    case 10: // @AlvaVo-VA
                         if (global::System.MemoryExtensions.SequenceEqual(stringKey, GetSpan_IsAlvaVoEvent().Slice(1)))
                         {
                             result.IsAlvaVoEvent = formatterResolver.GetFormatterWithVerify<string>().Deserialize(ref reader, options);
