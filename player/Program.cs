@@ -5,6 +5,9 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Text;
+using Infrastructure.LoginAuthentication.Cryptolense;
+using Infrastructure.LoginAuthentication.Identification;
+using Infrastructure.LoginAuthentication.Licensing;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
@@ -21,6 +24,8 @@ static class Program
 		"LoadMainInterfaceUISystem", "LoadSceneUI", "Login", "FileAssociation", "MultiDisplaySystem", "InterfaceBPBrowser",
 		"ToolbarUISystem", "ToolsUISystem", "PresetUISystem", "SpacerUISystem", "UIExportSystem", "DialogUISystem",
 	};
+	// The children a scene behaviour's object holds in the scene before the placeholders of its fields (Login's child 0 is its error panel).
+	static readonly Dictionary<string, string[]> SceneChildren = new Dictionary<string, string[]> { ["Login"] = new[] { "ErrorPanel" } };
 
 	static readonly Dictionary<string, Type> projectTypes = System.Reflection.Assembly.Load("Galmeno").GetTypes()
 		.Where(t => t.IsClass && !t.IsAbstract && !t.IsGenericTypeDefinition)
@@ -29,6 +34,8 @@ static class Program
 	static int Main(string[] args)
 	{
 		Application.DataFolder = Environment.GetEnvironmentVariable("GALMENO_DATA") ?? Application.DataFolder;
+		if (args.Contains("--license-server")) // the refusing licence-server replacement, with the login's setting pointed at it
+			Environment.SetEnvironmentVariable("GALMENO_CRYPTOLENS_API", new LicenseServer.RefusingLicenseServer().Address);
 		EngineLoop.Attach();
 		BuildScene();
 		EngineLoop.RunFrame();
@@ -62,6 +69,14 @@ static class Program
 			project.Installers.Add((MonoInstaller)projectContext.AddComponent(type));
 		foreach (var type in Found(AssetInstallers))
 			project.ScriptableObjectInstallers.Add((ScriptableObjectInstaller)ScriptableObject.CreateInstance(type));
+		if (!projectTypes.ContainsKey("ProjectInstaller")) // until ProjectInstaller is in the build: its bindings for the login window
+			project.InstallMethods.Add(c =>
+			{
+				c.Bind<DeviceId>().FromInstance(new DeviceId()).AsSingle();
+				c.Bind<CryptolenseApi>().AsSingle();
+				c.Bind<CryptolenseAuthenticationSystem>().AsSingle();
+				c.BindInterfacesAndSelfTo<License>().AsSingle().NonLazy();
+			});
 		Placeholders.Fill(projectContext);
 
 		var sceneContext = new GameObject("SceneContext");
@@ -76,6 +91,8 @@ static class Program
 		{
 			var go = new GameObject(type.Name);
 			go.SetActive(false);
+			foreach (var child in SceneChildren.GetValueOrDefault(type.Name, new string[0]))
+				new GameObject(child).transform.SetParent(go.transform, false);
 			go.AddComponent(type);
 			Placeholders.Fill(go);
 			behaviours.Add(go);
@@ -108,6 +125,10 @@ static class Program
 				return false;
 			case "frames":
 				EngineLoop.RunFrames(int.Parse(rest));
+				return true;
+			case "wait": // lets real time pass (answers of servers), running frames meanwhile
+				for (var until = DateTime.Now.AddSeconds(double.Parse(rest)); DateTime.Now < until; System.Threading.Thread.Sleep(10))
+					EngineLoop.RunFrame();
 				return true;
 			case "tree":
 				Console.Write(Tree(rest.Length == 0 ? null : Find(rest).transform));

@@ -5,6 +5,7 @@ using Infrastructure.LoginAuthentication.Cryptolense.Results;
 using Infrastructure.LoginAuthentication.Licensing;
 using JetBrains.Annotations;
 using UnityEngine;
+using UnityEngine.UI;
 using Zenject;
 
 public class Login : MonoBehaviour
@@ -15,6 +16,8 @@ public class Login : MonoBehaviour
     private bool hasLoggedIn;
     private bool tryLogin;
     private CryptolenseSerial key;
+    [SerializeField] private InputField keyField;
+    [SerializeField] private Button loginButton;
 
     [Inject]
     [UsedImplicitly]
@@ -27,6 +30,7 @@ public class Login : MonoBehaviour
     private void Start()
     {
         transform.GetChild(0).gameObject.SetActive(false);
+        loginButton.onClick.AddListener(() => { key = new CryptolenseSerial(keyField.text); tryLogin = true; });
     }
 
     private void Update()
@@ -43,17 +47,17 @@ public class Login : MonoBehaviour
         try
         {
             LoginResult res = await cryptolense.TryLogin(key);
-            if (res.Result == Result.Success && res.RegisteredState == KeyRegisteredState.SuccessRegistered)
+            if (res.Result == Result.Success && res.RegisteredState == KeyRegisteredState.Registered)
             {
                 Debug.Log("Login successful and registered.");
 
                 switch (res.LicenseType)
                 {
-                    case LicenseType.Full:
+                    case LicenseType.FullVersion:
                         Debug.Log("Login with full version");
                         license.SetFullVersion();
                         break;
-                    case LicenseType.Demo:
+                    case LicenseType.DemoVersion:
                         Debug.Log("Schlüssel blockiert!\r\nBitte kontaktieren Sie support@vendor.example");
                         break;
                     default:

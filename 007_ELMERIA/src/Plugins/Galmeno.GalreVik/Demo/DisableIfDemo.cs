@@ -17,7 +17,7 @@ namespace Plugins.Spaghetti.GalreVik.Demo
 
         private void Start()
         {
-            if (license.Type != LicenseType.Professional)
+            if (license.Type != LicenseType.FullVersion)
             {
                 var selectables = GetComponentsInChildren<Selectable>();
                 foreach (var selectable in selectables)

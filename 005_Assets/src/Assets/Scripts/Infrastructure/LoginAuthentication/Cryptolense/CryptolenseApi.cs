@@ -9,6 +9,7 @@ using Infrastructure.LoginAuthentication.Cryptolense.Tokens;
 using UnityEngine;
 using System.Reflection;
 using Infrastructure.LoginAuthentication.Identification;
+using Infrastructure.LoginAuthentication.Licensing;
 using System.Linq;
 
 namespace Infrastructure.LoginAuthentication.Cryptolense

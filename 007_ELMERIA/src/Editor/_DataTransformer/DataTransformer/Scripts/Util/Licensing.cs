@@ -20,7 +20,7 @@ namespace Plugins.Spaghetti.GalreVik.Util.Licensing
         private void Start()
         {
             var textComp = GetComponent<Text>();
-            textComp.text = license.Type != LicenseType.Full ? "DEMO" : "VOLLVERSION";
+            textComp.text = license.Type != LicenseType.FullVersion ? "DEMO" : "VOLLVERSION";
             
             Destroy(this);
         }

@@ -38,11 +38,4 @@ namespace Infrastructure.LoginAuthentication.Cryptolense.Results
             Message = message;
         }
     }
-
-    public enum ActivationFailureType
-    {
-        None,
-        BlockedKey,
-        KeyNotFound,
-    }
 }

@@ -35,15 +35,4 @@ namespace Infrastructure.LoginAuthentication.Cryptolense.Results
             Message = message;
         }
     }
-
-    public enum DeactivationFailureType
-    {
-        None,
-        InvalidSerialNumber,
-        KeyNotFound,
-        BlockedKey,
-        KeyNotRegistered,
-        RegistrationStateDoesNotAllowDeregistration,
-        TrialKeysCannotBeDeregistered
-    }
 }

@@ -2,12 +2,6 @@ using Infrastructure.LoginAuthentication.Cryptolense.Keys;
 
 namespace Infrastructure.LoginAuthentication.Cryptolense.Results
 {
-    public enum GetKeyFailureType
-    {
-        None,
-        KeyNotFound,
-    }
-    
     public class CryptolenseGetKeyResult
     {
         public readonly Result Result;

@@ -1,0 +1,158 @@
+using System;
+using System.Collections.Generic;
+using System.Threading;
+using Cysharp.Threading.Tasks;
+using Infrastructure.LoginAuthentication.Cryptolense;
+using Infrastructure.LoginAuthentication.Cryptolense.Json;
+using Infrastructure.LoginAuthentication.Cryptolense.Keys;
+using Infrastructure.LoginAuthentication.Cryptolense.Results;
+using Infrastructure.LoginAuthentication.Identification;
+using Infrastructure.LoginAuthentication.Licensing;
+using LicenseServer;
+using Plugins.Spaghetti.GalreVik.Demo;
+using Plugins.Spaghetti.GalreVik.Util.Licensing;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.UI;
+using Xunit;
+using Zenject;
+
+namespace Galmeno.Tests
+{
+	// J1: log in with a licence key through Cryptolens (a refusing replacement); J2: what the licence gates.
+	public class LicensingTests : IDisposable
+	{
+		readonly RefusingLicenseServer server = new RefusingLicenseServer();
+		readonly DiContainer container = new DiContainer();
+		static readonly DeviceId Here = new DeviceId("02FC00000001");
+
+		public LicensingTests()
+		{
+			EngineLoop.Attach();
+			Environment.SetEnvironmentVariable("GALMENO_CRYPTOLENS_API", server.Address);
+			// as ProjectInstaller binds them
+			container.Bind<DeviceId>().FromInstance(Here).AsSingle();
+			container.Bind<CryptolenseApi>().AsSingle();
+			container.Bind<CryptolenseAuthenticationSystem>().AsSingle();
+			container.BindInterfacesAndSelfTo<License>().AsSingle().NonLazy();
+		}
+
+		public void Dispose() => server.Dispose();
+
+		static T Await<T>(UniTask<T> task)
+		{
+			var t = task.AsTask();
+			for (var until = DateTime.Now.AddSeconds(10); !t.IsCompleted && DateTime.Now < until; Thread.Sleep(1))
+				EngineLoop.RunFrame();
+			return t.Result;
+		}
+
+		[Fact]
+		public void AKeyTypedInTheLoginWindowIsRefusedByTheServer()
+		{
+			var window = new GameObject("Login");
+			window.SetActive(false);
+			var panel = new GameObject("ErrorPanel");
+			panel.transform.SetParent(window.transform);
+			window.AddComponent<Login>();
+			Placeholders.Fill(window);
+			container.InjectGameObject(window);
+			window.SetActive(true);
+			var logs = new List<string>();
+			var log = Debug.LogHandler;
+			Debug.LogHandler = (type, text) => logs.Add(text);
+			try
+			{
+				EngineLoop.RunFrame();
+				Assert.False(panel.activeSelf);
+				window.transform.Find("keyField").GetComponent<InputField>().text = "ABCD-EFGH";
+				ExecuteEvents.Execute(window.transform.Find("loginButton").gameObject, new PointerEventData(EventSystem.current),
+					ExecuteEvents.pointerClickHandler);
+				for (var until = DateTime.Now.AddSeconds(10); !panel.activeSelf && DateTime.Now < until; Thread.Sleep(1))
+					EngineLoop.RunFrame();
+			}
+			finally
+			{
+				Debug.LogHandler = log;
+			}
+			Assert.True(panel.activeSelf);
+			Assert.Equal(1, server.Requests);
+			Assert.Contains("/api/key/GetKey?", server.LastRequest);
+			Assert.Contains("Key=ABCD-EFGH", server.LastRequest);
+			Assert.Contains("Failed to login:Key was not found.", logs);
+			Assert.Equal(LicenseType.Blocked, container.Resolve<License>().Type);
+			UnityEngine.Object.Destroy(window);
+		}
+
+		[Fact]
+		public void AnEmptyKeyIsAnsweredWithoutARequest()
+		{
+			var api = container.Resolve<CryptolenseApi>();
+			var get = Await(api.GetKey(new CryptolenseSerial(" ")));
+			Assert.Equal(GetKeyFailureType.InvalidKey, get.GetKeyFailureType);
+			var login = Await(container.Resolve<CryptolenseAuthenticationSystem>().TryLogin(new CryptolenseSerial("")));
+			Assert.Equal(Result.Failure, login.Result);
+			Assert.Equal(DeactivationFailureType.InvalidSerialNumber, Await(api.DeregisterMachine(null)).DeactivationFailureType);
+			Assert.Equal(0, server.Requests);
+		}
+
+		[Fact]
+		public void ARefusedGetKeyKeepsTheServersMessage()
+		{
+			var get = Await(container.Resolve<CryptolenseApi>().GetKey(new CryptolenseSerial("ABCD")));
+			Assert.Equal(GetKeyFailureType.KeyNotFound, get.GetKeyFailureType);
+			Assert.Equal("Unable to authenticate.", get.Message);
+			Environment.SetEnvironmentVariable("GALMENO_CRYPTOLENS_API", "http://127.0.0.1:1/api/");
+			Assert.Equal(Result.Error, Await(container.Resolve<CryptolenseApi>().GetKey(new CryptolenseSerial("ABCD"))).Result);
+		}
+
+		[Theory]
+		[InlineData(true, false, true, 30, Result.Failure, LicenseType.Blocked, KeyRegisteredState.Blocked)]
+		[InlineData(false, true, true, 30, Result.Success, LicenseType.DemoVersion, KeyRegisteredState.Registered)]
+		[InlineData(false, false, true, 30, Result.Success, LicenseType.FullVersion, KeyRegisteredState.Registered)]
+		[InlineData(false, false, false, 30, Result.Failure, LicenseType.DemoVersion, KeyRegisteredState.NotRegistered)]
+		[InlineData(false, false, true, -1, Result.Failure, LicenseType.DemoVersion, KeyRegisteredState.TimeUp)]
+		public void TheKeysStateDecidesTheLicence(bool block, bool trial, bool registeredHere, int expiresInDays,
+			Result result, LicenseType type, KeyRegisteredState state)
+		{
+			var info = new CryptolenseKeyInformation
+			{
+				Key = "ABCD", Block = block, IsTrialKey = trial, Period = 30, MaxNoOfMachines = 2,
+				Created = DateTime.Now.AddDays(-1), Expires = DateTime.Now.AddDays(expiresInDays),
+				ActivatedMachines = new List<ActivatedMachineData>
+				{
+					new ActivatedMachineData { Mid = registeredHere ? Here.MachineId : "0A0B0C0D0E0F", Time = DateTime.Now.AddDays(-1) }
+				},
+			};
+			var key = new CryptolenseKey(info, Here);
+			var login = new LoginResult(key, Here);
+			Assert.Equal((result, type, state), (login.Result, login.LicenseType, key.RegistrationState));
+			Assert.Equal(block ? LicenseType.Blocked : trial ? LicenseType.DemoVersion : LicenseType.FullVersion,
+				KeyVerificator.GetLicenseType(info));
+		}
+
+		[Fact]
+		public void ADemoDisablesTheProjectButtonsAndSaysDemo()
+		{
+			foreach (var full in new[] { false, true })
+			{
+				var license = container.Resolve<License>();
+				if (full)
+					license.SetFullVersion();
+				var root = new GameObject("Buttons");
+				root.SetActive(false);
+				var button = new GameObject("Save").AddComponent<Button>();
+				button.transform.SetParent(root.transform);
+				root.AddComponent<DisableIfDemo>();
+				var label = root.AddComponent<Text>();
+				root.AddComponent<SetDemoText>();
+				container.InjectGameObject(root);
+				root.SetActive(true);
+				EngineLoop.RunFrame();
+				Assert.Equal(full, button.interactable);
+				Assert.Equal(full ? "VOLLVERSION" : "DEMO", label.text);
+				UnityEngine.Object.Destroy(root);
+			}
+		}
+	}
+}
