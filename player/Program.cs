@@ -8,6 +8,7 @@ using System.Text;
 using Infrastructure.LoginAuthentication.Cryptolense;
 using Infrastructure.LoginAuthentication.Identification;
 using Infrastructure.LoginAuthentication.Licensing;
+using Plugins.Spaghetti.GalreVik.UI.Notifications.Tooltips;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
@@ -22,7 +23,7 @@ static class Program
 	static readonly string[] SceneBehaviours =
 	{
 		"LoadMainInterfaceUISystem", "LoadSceneUI", "Login", "FileAssociation", "MultiDisplaySystem", "InterfaceBPBrowser",
-		"ToolbarUISystem", "ToolsUISystem", "PresetUISystem", "SpacerUISystem", "UIExportSystem", "DialogUISystem",
+		"ToolbarUISystem", "ToolsUISystem", "PresetUISystem", "SpacerUISystem", "UIExportSystem",
 	};
 	// The children a scene behaviour's object holds in the scene before the placeholders of its fields (Login's child 0 is its error panel).
 	static readonly Dictionary<string, string[]> SceneChildren = new Dictionary<string, string[]> { ["Login"] = new[] { "ErrorPanel" } };
@@ -68,7 +69,11 @@ static class Program
 		foreach (var type in Found(ProjectInstallers))
 			project.Installers.Add((MonoInstaller)projectContext.AddComponent(type));
 		foreach (var type in Found(AssetInstallers))
-			project.ScriptableObjectInstallers.Add((ScriptableObjectInstaller)ScriptableObject.CreateInstance(type));
+		{
+			var installer = (ScriptableObjectInstaller)ScriptableObject.CreateInstance(type);
+			Placeholders.FillAsset(installer);
+			project.ScriptableObjectInstallers.Add(installer);
+		}
 		if (!projectTypes.ContainsKey("ProjectInstaller")) // until ProjectInstaller is in the build: its bindings for the login window
 			project.InstallMethods.Add(c =>
 			{
@@ -76,15 +81,18 @@ static class Program
 				c.Bind<CryptolenseApi>().AsSingle();
 				c.Bind<CryptolenseAuthenticationSystem>().AsSingle();
 				c.BindInterfacesAndSelfTo<License>().AsSingle().NonLazy();
+				c.BindFactory<Transform, Tooltip, Tooltip.Factory>().FromFactory<Tooltip.ConcreteFactory>();
 			});
-		Placeholders.Fill(projectContext);
+		foreach (var installer in project.Installers)
+			Placeholders.FillAsset(installer);
 
 		var sceneContext = new GameObject("SceneContext");
 		sceneContext.SetActive(false);
 		var scene = sceneContext.AddComponent<SceneContext>();
 		foreach (var type in Found(SceneInstallers))
 			scene.Installers.Add((MonoInstaller)sceneContext.AddComponent(type));
-		Placeholders.Fill(sceneContext);
+		foreach (var installer in scene.Installers)
+			Placeholders.FillAsset(installer);
 
 		var behaviours = new List<GameObject>();
 		foreach (var type in Found(SceneBehaviours))
@@ -147,6 +155,7 @@ static class Program
 				break;
 			case "key":
 				Input.Press(Key(rest));
+				EngineLoop.RunFrame(); // the key is down for this frame and up for the next
 				break;
 			case "hold":
 				Input.Hold(Key(rest));

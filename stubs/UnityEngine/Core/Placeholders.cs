@@ -1,33 +1,62 @@
-// Scene wiring of the engine stand-in (not a Unity type): the scenes are not written, so a serialized field of a
-// scene component that is still empty gets a blank placeholder named after the field, as missing art would be.
+// Scene wiring of the engine stand-in (not a Unity type): the scenes and assets are not written, so an empty
+// serialized field gets a blank placeholder named after the field, as missing art would be. A scene component's
+// fields get scene objects under it; an asset's (an installer's) get blank prefabs under the inactive "Assets" root.
 using System;
-using System.Collections.Generic;
 using System.Reflection;
 
 namespace UnityEngine
 {
 	public static class Placeholders
 	{
-		// Fills the empty serialized fields of every component of the object, depth levels deep through the placeholders.
+		static Transform assets;
+
+		// The inactive root that holds blank prefabs, as the project's assets are not in the scene.
+		public static Transform Assets
+		{
+			get
+			{
+				if (!assets)
+				{
+					var root = new GameObject("Assets");
+					root.SetActive(false);
+					assets = root.transform;
+				}
+				return assets;
+			}
+		}
+
+		// Fills the empty serialized fields of every component of a scene object, depth levels deep through the placeholders.
 		public static void Fill(GameObject go, int depth = 2)
 		{
 			foreach (var c in go.GetComponents<Component>())
 				if (!(c is Transform))
-					Fill(c, depth);
+					Fill(c, c.transform, depth);
 		}
 
-		public static void Fill(Component component, int depth = 2)
+		// Fills the empty serialized fields of an asset (a ScriptableObject or an installer) with blank prefabs.
+		public static void FillAsset(object asset, int depth = 2) => Fill(asset, Assets, depth);
+
+		static void Fill(object owner, Transform parent, int depth)
 		{
-			for (var type = component.GetType(); type != null && type.Assembly != typeof(Object).Assembly; type = type.BaseType)
+			for (var type = owner.GetType(); type != null && type.Assembly != typeof(Object).Assembly; type = type.BaseType)
 				foreach (var f in type.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
 				{
 					if (f.IsInitOnly || f.IsNotSerialized || !(f.IsPublic || f.GetCustomAttribute<SerializeField>() != null))
 						continue;
-					if (!typeof(Object).IsAssignableFrom(f.FieldType) || f.GetValue(component) as Object)
-						continue;
-					var blank = Blank(f.FieldType, f.Name, component.transform, depth);
-					if (blank != null)
-						f.SetValue(component, blank);
+					var value = f.GetValue(owner);
+					if (typeof(Object).IsAssignableFrom(f.FieldType))
+					{
+						if (!(value as Object) && Blank(f.FieldType, f.Name, parent, depth) is Object blank)
+							f.SetValue(owner, blank);
+					}
+					else if (depth > 0 && f.FieldType.IsSerializable && f.FieldType.Assembly == owner.GetType().Assembly && !f.FieldType.IsEnum)
+					{
+						value = value ?? (f.FieldType.GetConstructor(Type.EmptyTypes) != null ? Activator.CreateInstance(f.FieldType) : null);
+						if (value == null)
+							continue;
+						Fill(value, parent, depth - 1);
+						f.SetValue(owner, value);
+					}
 				}
 		}
 
@@ -48,12 +77,20 @@ namespace UnityEngine
 				go.transform.SetParent(parent, false);
 				var c = type == typeof(Transform) ? go.transform : go.AddComponent(type);
 				if (depth > 0)
-					Fill(c, depth - 1);
+					Fill(c, c.transform, depth - 1);
 				go.SetActive(true);
 				return c;
 			}
 			if (typeof(ScriptableObject).IsAssignableFrom(type))
-				return type.IsAbstract ? null : ScriptableObject.CreateInstance(type);
+			{
+				if (type.IsAbstract)
+					return null;
+				var so = ScriptableObject.CreateInstance(type);
+				so.name = name;
+				if (depth > 0)
+					FillAsset(so, depth - 1);
+				return so;
+			}
 			if (type.IsAbstract || type.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) == null)
 				return null;
 			var asset = (Object)Activator.CreateInstance(type, true);

@@ -1,0 +1,96 @@
+using System.Collections.Generic;
+using Plugins.Spaghetti.GalreVik.Cameras;
+using Plugins.Spaghetti.GalreVik.UI.Notifications;
+using Plugins.Spaghetti.GalreVik.UI.Notifications.Info;
+using Plugins.Spaghetti.GalreVik.UI.Notifications.Tooltips;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using Xunit;
+using Zenject;
+
+namespace Galmeno.Tests
+{
+	// J42: notifications, dialogs, tooltips and the help window, through the NotificationSystemInstaller.
+	public class NotificationTests
+	{
+		// The avatar camera that DialogUISystem asks for, until CameraSystem is in the build.
+		class AvatarCameraOnly : ICameraSystem
+		{
+			readonly GameObject camera = new GameObject("AvatarCamera", typeof(AvatarCamera));
+			public GameObject GetAvatarCamera() => camera;
+		}
+
+		readonly NotificationSystem notifications;
+		readonly DialogUISystem dialogs;
+
+		public NotificationTests()
+		{
+			EngineLoop.Attach();
+			if (!EventSystem.current)
+				new GameObject("EventSystem").AddComponent<EventSystem>();
+			var context = new GameObject("ProjectContext");
+			context.SetActive(false);
+			var project = context.AddComponent<ProjectContext>();
+			var installer = ScriptableObject.CreateInstance<NotificationSystemInstaller>();
+			Placeholders.FillAsset(installer);
+			project.ScriptableObjectInstallers.Add(installer);
+			project.InstallMethods.Add(c =>
+			{
+				// as ProjectInstaller binds them
+				c.BindFactory<Transform, Tooltip, Tooltip.Factory>().FromFactory<Tooltip.ConcreteFactory>();
+				c.Bind<ICameraSystem>().FromInstance(new AvatarCameraOnly()).AsSingle();
+			});
+			var ui = new GameObject("DialogUISystem");
+			ui.transform.SetParent(context.transform);
+			dialogs = ui.AddComponent<DialogUISystem>();
+			Placeholders.Fill(ui);
+			context.SetActive(true);
+			project.Run();
+			notifications = project.Container.Resolve<NotificationSystem>();
+			EngineLoop.RunFrame();
+		}
+
+		[Fact]
+		public void AYesNoDialogRunsTheYesActionOnlyWhenYesIsClicked()
+		{
+			var answers = new List<string>();
+			notifications.CreateDialog(new YesNoDialogInfo { Message = "Delete all?", YesAction = () => answers.Add("yes"), NoAction = () => answers.Add("no"), Modal = true });
+			EngineLoop.RunFrame();
+			Assert.True(dialogs.BlockingMask.activeSelf);
+			var dialog = dialogs.GetComponentInChildren<Plugins.Spaghetti.GalreVik.UI.Notifications.Types.YesNoDialog>();
+			Assert.Equal("Delete all?", dialog.Text.text);
+
+			ExecuteEvents.Execute(dialog.YesButton.gameObject, new PointerEventData(EventSystem.current), ExecuteEvents.pointerClickHandler);
+
+			Assert.Equal(new[] { "yes" }, answers);
+			Assert.False(dialogs.BlockingMask.activeSelf);
+			Assert.False(dialog.gameObject.activeSelf);
+		}
+
+		[Fact]
+		public void TheHelpKeyTogglesTheHelpWindow()
+		{
+			notifications.SetHelpWindowActive(false);
+			dialogs.LoadingPage.SetActive(true);
+			Assert.False(dialogs.HelperWindowActive());
+			Input.Press(KeyCode.F1);
+			EngineLoop.RunFrames(2);
+			Assert.True(dialogs.HelperWindowActive());
+			Input.Press(KeyCode.F1);
+			EngineLoop.RunFrames(2);
+			Assert.False(dialogs.HelperWindowActive());
+		}
+
+		[Fact]
+		public void TheMeasurementTooltipIsOneObjectThatMovesAndHides()
+		{
+			var first = notifications.CreateTooltip("0 m", new Vector2(10, 20));
+			var second = notifications.CreateTooltip("1,5 m", new Vector2(30, 40));
+			Assert.Same(first, second);
+			Assert.Equal("1,5 m", second.Text.text);
+			Assert.Equal(new Vector3(30, 40, 0), second.transform.position);
+			second.Hide();
+			Assert.False(second.gameObject.activeSelf);
+		}
+	}
+}
