@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using SFB;
 
 namespace Plugins.Spaghetti.GalreVik.Util.FileBrowserSystem
 {
