@@ -1,5 +1,3 @@
-using Plugins.Infrastructure.MessagePack;
-using Plugins.Infrastructure.MessagePack.Networking;
 using Plugins.Spaghetti.GalreVik.MessagePacks;
 using UnityEngine;
 using UnityEngine.Networking;
@@ -8,6 +6,9 @@ namespace Plugins.Spaghetti.GalreVik.BpConnect
 {
     public abstract class BpCommand
     {
+        /// <summary>The request's path and query on the BanquetProfi server.</summary>
+        public abstract string Route { get; }
+
         protected BpCommand()
         {
         }

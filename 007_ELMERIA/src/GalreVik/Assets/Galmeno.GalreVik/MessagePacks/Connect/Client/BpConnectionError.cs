@@ -1,7 +1,5 @@
 using System;
 using Infrastructure.LoginAuthentication.Licensing;
-using Plugins.Infrastructure.MessagePack;
-using Plugins.Infrastructure.MessagePack.Networking;
 using UnityEngine;
 using UnityEngine.Networking;
 
