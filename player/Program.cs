@@ -32,11 +32,21 @@ static class Program
 		.Where(t => t.IsClass && !t.IsAbstract && !t.IsGenericTypeDefinition)
 		.GroupBy(t => t.Name).ToDictionary(g => g.Key, g => g.First());
 
+	static void StartBanquetProfi()
+	{
+		var server = new BanquetProfiServer.BpServer("planer", "geheim");
+		server.AddEvent(1, DateTime.Today, "Hochzeit", "Muster");
+		server.AddProcess(1, "Bestuhlung", "Mobiliar");
+		Console.WriteLine($"BanquetProfi: IP 127.0.0.1, port {server.Port}, user planer, password geheim");
+	}
+
 	static int Main(string[] args)
 	{
 		Application.DataFolder = Environment.GetEnvironmentVariable("GALMENO_DATA") ?? Application.DataFolder;
 		if (args.Contains("--license-server")) // the refusing licence-server replacement, with the login's setting pointed at it
 			Environment.SetEnvironmentVariable("GALMENO_CRYPTOLENS_API", new LicenseServer.RefusingLicenseServer().Address);
+		if (args.Contains("--bp-server")) // the BanquetProfi replacement with one event today; its address goes into the export panel
+			StartBanquetProfi();
 		EngineLoop.Attach();
 		BuildScene();
 		EngineLoop.RunFrame();

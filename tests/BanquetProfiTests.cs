@@ -22,13 +22,13 @@ namespace Galmeno.Tests
 	public class BanquetProfiTests : IDisposable
 	{
 		readonly BpServer server = new BpServer("planer", "geheim");
+		static readonly MessagePackSerializerOptions Options = MessagePackSerializerOptions.Standard.WithResolver(CompositeResolver.Create(
+			PluginsGoinPlacesResolver.Instance, BuiltinResolver.Instance, AttributeFormatterResolver.Instance, PrimitiveObjectResolver.Instance));
 		static readonly DateTime Day = new DateTime(2025, 6, 14);
 
 		public BanquetProfiTests()
 		{
 			EngineLoop.Attach();
-			MessagePackSerializer.DefaultOptions = MessagePackSerializerOptions.Standard.WithResolver(CompositeResolver.Create(
-				PluginsGoinPlacesResolver.Instance, BuiltinResolver.Instance, AttributeFormatterResolver.Instance, PrimitiveObjectResolver.Instance));
 			server.AddEvent(7, Day, "Hochzeit", "Muster");
 			server.AddEvent(8, Day.AddDays(40), "Gala", "Beispiel");
 			server.SetStock("101", "Stuhl", 50);
@@ -58,7 +58,7 @@ namespace Galmeno.Tests
 		{
 			BpResponse response = null;
 			connection.SendGet(command, r => response = r, e => throw e.Exception);
-			return MessagePackSerializer.Deserialize<T>(MessagePackSerializer.ConvertFromJson(Wait(() => response).WWW.text));
+			return MessagePackSerializer.Deserialize<T>(MessagePackSerializer.ConvertFromJson(Wait(() => response).WWW.text, Options), Options);
 		}
 
 		[Fact]
@@ -82,13 +82,13 @@ namespace Galmeno.Tests
 			var list = new BpUpdateProcessList { Processes = new[] { new BpUpdateProcess { EventID = "8", ProcessDate = "24.07.2025", ProcessName = "AlvaVo-Saal", Articles = new[] {
 				new BpUpdateProcessArticle { ID = "101", UUID = "u-101", Name = "Stuhl", Count = "3" }, new BpUpdateProcessArticle { ID = "202", UUID = "u-202", Name = "Tisch", Count = "1" } } } } };
 			BpResponse response = null;
-			connection.SendPost(new BpUpdateProcessCommand(), MessagePackSerializer.SerializeToJson(list), r => response = r, e => throw e.Exception);
+			connection.SendPost(new BpUpdateProcessCommand(), MessagePackSerializer.SerializeToJson(list, Options), r => response = r, e => throw e.Exception);
 			Assert.NotNull(Wait(() => response));
 
 			var stored = server.Processes.Single(p => p.EventID == 8);
 			Assert.Equal(("AlvaVo-Saal", 3, 1), (stored.Name, stored.Articles.Single(a => a.ID == "101").Count, stored.Articles.Single(a => a.ID == "202").Count));
 			var stock = connection.SendGet(new BpGetStockCommand(Day.AddDays(40), Day.AddDays(40), 202), null, null, BpConnection.VeryLongTTL)
-				.Select(www => MessagePackSerializer.Deserialize<BpStockArticleList>(MessagePackSerializer.ConvertFromJson(www.text)).StockArticles.Single());
+				.Select(www => MessagePackSerializer.Deserialize<BpStockArticleList>(MessagePackSerializer.ConvertFromJson(www.text, Options), Options).StockArticles.Single());
 			BpStockArticle? tables = null;
 			stock.Subscribe(a => tables = a);
 			Wait(() => tables.HasValue ? "" : null);

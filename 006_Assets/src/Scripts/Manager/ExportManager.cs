@@ -1,16 +1,12 @@
 using ImgSpc;
 using ImgSpc.Exporters;
-using Plugins.SolnelixPlaces.Cursors;
-using Plugins.SolnelixPlaces.PlacementImportExport;
-using Plugins.SolnelixPlaces.Scenes;
-using Plugins.Spaghetti.SolnelixPlaces.Util.Attributes;
-using Plugins.Spaghetti.SolnelixPlaces.Util.FileSystem;
-using Plugins.Spaghetti.SolnelixPlaces.Util.SmartKeys;
+using Plugins.GalreVik.Cursors;
+using Plugins.GalreVik.Scenes;
+using Plugins.Spaghetti.GalreVik.Util.Attributes;
+using Plugins.Spaghetti.GalreVik.Util.FileSystem;
+using Plugins.Spaghetti.GalreVik.Util.SmartKeys;
 using UnityEngine;
-using Application.Presentation.Floorplan.Placement.Model;
-using Bridge;
-using Infrastructure.ReactiveBindings.LifecycleExtension;
-using Plugins.Spaghetti.SolnelixPlaces.UI.Systems.ScreenSystems;
+using Plugins.Spaghetti.GalreVik.UI.Systems.ScreenSystems;
 using System;
 using System.Diagnostics;
 using Systems;
@@ -37,6 +33,7 @@ namespace Manager
         {
             svgExporter = new GameObject("SVGExporter").AddComponent<ImgSpcExporter>();
             svgExporter.ExportMethod = "svg";
+            svgExporter.Exported += SetSVGString;
             this.screenSystem = screenSystem;
             this.activePresetSystem = activePresetSystem;
             this.sceneSystem = sceneSystem;

@@ -1,7 +1,6 @@
 using Welnotia;
 using JetBrains.Annotations;
-using Plugins.Galmeno.GoinPlaces.BpConnect;
-using Plugins.Galmeno.GoinPlaces.Util.Extensions;
+using Plugins.Spaghetti.GalreVik.BpConnect;
 using UniRx;
 using UnityEngine;
 using UnityEngine.UI;

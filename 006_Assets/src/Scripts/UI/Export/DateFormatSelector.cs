@@ -2,8 +2,7 @@ using System;
 using Welnotia;
 using Infrastructure.ReactiveBindings.UI;
 using JetBrains.Annotations;
-using Plugins.Galmeno.GoinPlaces.Util.Extensions;
-using Plugins.Galmeno.GoinPlaces.Util.Globalization;
+using Plugins.Spaghetti.GalreVik.Util.Globalization;
 using TMPro;
 using UniRx;
 using UnityEngine;
@@ -14,7 +13,7 @@ namespace UI.Export
 {
     public class DateFormatSelector : MonoBehaviour, IPointerClickHandler
     {
-        public ReactiveProperty<DateUtil.Pattern> Current = new ReactiveProperty<DateUtil.Pattern>(DateUtil.Pattern.DdMmYyyy);
+        public ReactiveProperty<DateUtil.Pattern> Current = new ReactiveProperty<DateUtil.Pattern>(DateUtil.Pattern.DMY);
         public TMP_Text TextField;
 
         [Inject, UsedImplicitly]
@@ -34,12 +33,12 @@ namespace UI.Export
         {
             switch (Current.Value)
             {
-                case DateUtil.Pattern.DdMmYyyy:
-                    Current.SetValueAndForceNotify(DateUtil.Pattern.MMdd_Number_2Digit);
+                case DateUtil.Pattern.DMY:
+                    Current.SetValueAndForceNotify(DateUtil.Pattern.MDY);
                     TextField.text = "MM.DD";
                     break;
-                case DateUtil.Pattern.MMdd_Number_2Digit:
-                    Current.SetValueAndForceNotify(DateUtil.Pattern.DdMmYyyy);
+                case DateUtil.Pattern.MDY:
+                    Current.SetValueAndForceNotify(DateUtil.Pattern.DMY);
                     TextField.text = "DD.MM";
                     break;
                 default:

@@ -237,8 +237,8 @@ namespace UI.Export
             var format = DateFormatSelectorToggle.Current.Value;
             switch (format)
             {
-                case DateUtil.Pattern.EUROPEAN:
-                case DateUtil.Pattern.EN_US:
+                case DateUtil.Pattern.DMY:
+                case DateUtil.Pattern.MDY:
                     dateToYear = value;
                     break;
                 default:
@@ -251,10 +251,10 @@ namespace UI.Export
             var format = DateFormatSelectorToggle.Current.Value;
             switch (format)
             {
-                case DateUtil.Pattern.EUROPEAN:
+                case DateUtil.Pattern.DMY:
                     dateToMonth = value;
                     break;
-                case DateUtil.Pattern.EN_US:
+                case DateUtil.Pattern.MDY:
                     dateToDay = value;
                     break;
                 default:
@@ -267,10 +267,10 @@ namespace UI.Export
             var format = DateFormatSelectorToggle.Current.Value;
             switch (format)
             {
-                case DateUtil.Pattern.EUROPEAN:
+                case DateUtil.Pattern.DMY:
                     dateToDay = value;
                     break;
-                case DateUtil.Pattern.EN_US:
+                case DateUtil.Pattern.MDY:
                     dateToMonth = value;
                     break;
                 default:
@@ -283,8 +283,8 @@ namespace UI.Export
             var format = DateFormatSelectorToggle.Current.Value;
             switch (format)
             {
-                case DateUtil.Pattern.EUROPEAN:
-                case DateUtil.Pattern.EN_US:
+                case DateUtil.Pattern.DMY:
+                case DateUtil.Pattern.MDY:
                     dateFromYear = value;
                     break;
                 default:
@@ -297,10 +297,10 @@ namespace UI.Export
             var format = DateFormatSelectorToggle.Current.Value;
             switch (format)
             {
-                case DateUtil.Pattern.EUROPEAN:
+                case DateUtil.Pattern.DMY:
                     dateFromMonth = value;
                     break;
-                case DateUtil.Pattern.EN_US:
+                case DateUtil.Pattern.MDY:
                     dateFromDay = value;
                     break;
                 default:
@@ -313,10 +313,10 @@ namespace UI.Export
             var format = DateFormatSelectorToggle.Current.Value;
             switch (format)
             {
-                case DateUtil.Pattern.EUROPEAN:
+                case DateUtil.Pattern.DMY:
                     dateFromDay = value;
                     break;
-                case DateUtil.Pattern.EN_US:
+                case DateUtil.Pattern.MDY:
                     dateFromMonth = value;
                     break;
                 default:
@@ -328,13 +328,13 @@ namespace UI.Export
         {
             switch (format)
             {
-                case DateUtil.Pattern.EUROPEAN:
+                case DateUtil.Pattern.DMY:
                     DateFromAInputField.Max = 31;
                     DateFromBInputField.Max = 12;
                     DateToAInputField.Max = 31;
                     DateToBInputField.Max = 12;
                     break;
-                case DateUtil.Pattern.EN_US:
+                case DateUtil.Pattern.MDY:
                     DateFromAInputField.Max = 12;
                     DateFromBInputField.Max = 31;
                     DateToAInputField.Max = 12; 

@@ -5,7 +5,6 @@ using System.Linq;
 using System.Text;
 using Welnotia.Data.Events;
 using Welnotia.Data.Stock;
-using Welnotia.Data.Util;
 using Infrastructure.Enums.Categories;
 using Infrastructure.IModel;
 using Items;
@@ -29,6 +28,7 @@ using Plugins.Spaghetti.GalreVik.UI.Notifications.Configuration.Notifications;
 using Plugins.Spaghetti.GalreVik.Util.FileBrowserSystem;
 using Plugins.Spaghetti.GalreVik.Util.FileSystem;
 using Plugins.Spaghetti.GalreVik.Util.Globalization;
+using SFB;
 using Systems.Persistence.Presets;
 using UniRx;
 using UnityEngine;
@@ -342,6 +342,15 @@ namespace Welnotia
 
         //network operations
         #region OnConnect
+        public void Connect(string ip, int port, string user, string password)
+        {
+            bpConnection = new BpConnection(ip, port, user, password);
+            RunningNetworkOperations.SetValueAndForceNotify(RunningNetworkOperations.Value + 1);
+            connectionStatusSubject.OnNext(new BpConnectionStatus(BpConnectionStatus.ConnectionStatus.Checking));
+            bpConnection.Connect(status => { connectionStatusSubject.OnNext(status); OnConnectSuccess(status); },
+                error => { connectionStatusSubject.OnNext(error.Status); OnConnectError(error); });
+        }
+
         private void OnConnectSuccess(BpConnectionStatus successStatus)
         {
             Debug.Log("Successfully connected: " + successStatus.Message);
