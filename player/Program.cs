@@ -23,7 +23,7 @@ static class Program
 	static readonly string[] SceneBehaviours =
 	{
 		"LoadMainInterfaceUISystem", "LoadSceneUI", "Login", "FileAssociation", "MultiDisplaySystem", "InterfaceBPBrowser",
-		"ToolbarUISystem", "ToolsUISystem", "PresetUISystem", "SpacerUISystem", "UIExportSystem",
+		"ToolbarUISystem", "ToolsUISystem", "PresetUISystem", "SpacerUISystem", "UIExportSystem", "AddressablesMetaLoader",
 	};
 	// The children a scene behaviour's object holds in the scene before the placeholders of its fields (Login's child 0 is its error panel).
 	static readonly Dictionary<string, string[]> SceneChildren = new Dictionary<string, string[]> { ["Login"] = new[] { "ErrorPanel" } };

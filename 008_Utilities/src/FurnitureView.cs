@@ -234,7 +234,7 @@ Log($"Dropdowns initialized with:Categories {categoryOptions.Count}, subcategori
         {
             if(!itemPrefabDropdownExpanded) return;
 
-            GameObject itemGameObject = await itemController.GetPrefab(prefab.GetUniqueId());
+            IItem itemGameObject = await itemController.GetPrefab(prefab.GetUniqueId());
             Sprite image = itemGameObject.GetPreviewImage();
             if (image && itemPrefabDropdownExpanded)
             {

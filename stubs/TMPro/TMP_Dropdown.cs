@@ -78,8 +78,8 @@ namespace TMPro
 
 		public void SetValueWithoutNotify(int input) => Set(input, false);
 
-		// Public in the stand-in because the project calls it (TextMeshPro keeps it to itself).
-		public void Set(int value, bool sendCallback = true)
+		// Internal as in TextMeshPro; the project calls it through UISetExtensions.
+		internal void Set(int value, bool sendCallback = true)
 		{
 			if (value == m_Value || m_Options.Count == 0)
 				return;

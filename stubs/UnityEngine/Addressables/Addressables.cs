@@ -257,6 +257,19 @@ namespace UnityEngine.AddressableAssets
 			list.Add(asset);
 		}
 
+		// Builds a blank prefab (missing art) with the given components under the inactive assets root and registers it
+		// alone under the key.
+		public static GameObject RegisterPrefab(string key, string name, IEnumerable<Type> components)
+		{
+			var prefab = new GameObject(name);
+			prefab.transform.SetParent(Placeholders.Assets, false);
+			foreach (var type in components)
+				prefab.AddComponent(type);
+			assets.Remove(key);
+			Register(key, prefab);
+			return prefab;
+		}
+
 		// Registers a scene's address and the name SceneManager loads it by.
 		public static void RegisterScene(string key, string sceneName) => scenes[key] = sceneName;
 

@@ -130,7 +130,7 @@ namespace UnityEngine
 		{
 			foreach (var go in GameObject.AllObjects.ToArray())
 			{
-				if (go.isDestroyed || (!includeInactive && !go.activeInHierarchy))
+				if (go.isDestroyed || (!includeInactive && !go.activeInHierarchy) || Placeholders.IsAsset(go)) // prefab assets are not in the scene
 					continue;
 				if (type.IsInstanceOfType(go))
 					yield return go;

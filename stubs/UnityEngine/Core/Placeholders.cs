@@ -25,6 +25,9 @@ namespace UnityEngine
 			}
 		}
 
+		// Whether the object is a blank prefab under the assets root (not a scene object).
+		internal static bool IsAsset(GameObject go) => assets != null && go.transform.root == assets;
+
 		// Fills the empty serialized fields of every component of a scene object, depth levels deep through the placeholders.
 		public static void Fill(GameObject go, int depth = 2)
 		{

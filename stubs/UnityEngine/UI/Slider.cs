@@ -53,8 +53,8 @@ namespace UnityEngine.UI
 			return m_WholeNumbers ? Mathf.Round(v) : v;
 		}
 
-		// Public in the stand-in because the project calls it (Unity keeps it protected).
-		public void Set(float input, bool sendCallback = true)
+		// Internal (Unity keeps it protected); the project calls it through UISetExtensions.
+		internal void Set(float input, bool sendCallback = true)
 		{
 			float v = ClampValue(input);
 			if (m_Value == v)

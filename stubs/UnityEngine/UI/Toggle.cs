@@ -55,9 +55,9 @@ namespace UnityEngine.UI
 
 		bool InActiveGroup => m_Group != null && m_Group.isActiveAndEnabled && IsActive();
 
-		// Public in the stand-in because the project calls it (Unity keeps it to itself): sets isOn and,
+		// Internal (Unity keeps it to itself; the project calls it through UISetExtensions): sets isOn and,
 		// when sendCallback, fires onValueChanged if the value changed.
-		public void Set(bool value, bool sendCallback = true)
+		internal void Set(bool value, bool sendCallback = true)
 		{
 			if (m_IsOn == value)
 				return;

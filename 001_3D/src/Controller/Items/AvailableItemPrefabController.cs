@@ -1,7 +1,6 @@
 using UniRx;
 using Infrastructure.Enums.Categories;
 using Infrastructure.IModel;
-using Infrastructure.Overwrite;
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;

@@ -1,6 +1,5 @@
 using Infrastructure.Enums.Categories;
 using Infrastructure.IModel;
-using Infrastructure.Overwrite;
 using System;
 using System.Diagnostics;
 using System.Linq;

@@ -69,11 +69,11 @@ namespace Infrastructure.Layers
         [Description("Objects that are on this are highlighted by the post processor.")]
         OtherPlayers = 23,
 
-        L24,
-        L25,
-        L26,
-        L27,
-        L28,
+        Placeable = 24,
+        Stackable = 25,
+        Decorative = 26,
+        Measureable = 27,
+        OtherAvatar = 28,
         L29,
         L30,
         L31

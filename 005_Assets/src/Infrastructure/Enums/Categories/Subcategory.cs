@@ -43,6 +43,7 @@ namespace Infrastructure.Enums.Categories
         Garden = 12,
         Other = 13,
         TableSeat = 14,
+        Tables = TableSeat,
         Decoration = 15,
         Hidden = 99
     }

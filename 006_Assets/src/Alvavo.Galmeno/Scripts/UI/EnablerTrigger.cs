@@ -24,7 +24,7 @@ public class EnablerTrigger : MonoBehaviour
         {
             if(LinkedArea != null)
             {
-                if (type == SwitchType.enable)
+                if (type == SwitchType.On)
                 {
                     LinkedArea.EnableAllInArea();
                 }

@@ -249,5 +249,13 @@ namespace Main.Galmeno.Application.Model.Behaviour {
 
         public void UpdateLayersForIconUse() {
         }
+
+        // a copy of the item's model on the mini model preview layer
+        public Cysharp.Threading.Tasks.UniTask<GameObject> InstantiateModelCopy() {
+            var copy = Instantiate(gameObject);
+            foreach (var t in copy.GetComponentsInChildren<Transform>(true))
+                t.gameObject.layer = (int)Infrastructure.Layers.Layer.MiniModelPreview;
+            return Cysharp.Threading.Tasks.UniTask.FromResult(copy);
+        }
     }
 }

@@ -4,7 +4,7 @@ namespace Infrastructure.Enums.Categories
 {
     public static class Enums
     {
-        public static string ToStringUI(Category category)
+        public static string ToStringUI(this Category category)
         {
             switch (category)
             {
@@ -23,7 +23,7 @@ namespace Infrastructure.Enums.Categories
             }
         }
 
-        public static string ToStringUI(Subcategory subcategory)
+        public static string ToStringUI(this Subcategory subcategory)
         {
             switch (subcategory)
             {

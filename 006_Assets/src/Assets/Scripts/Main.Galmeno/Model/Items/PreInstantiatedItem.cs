@@ -1,11 +1,9 @@
 using System.Linq;
 using Welnotia;
 using Cysharp.Threading.Tasks;
-using Infrastructure.Blueprint;
 using Main.Galmeno.Application.Model.Behaviour;
 using Manager;
 using Model.Placement;
-using Model.ScriptableObjects;
 using UnityEngine;
 using Zenject;
 

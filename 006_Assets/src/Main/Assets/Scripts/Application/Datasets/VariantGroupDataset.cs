@@ -27,6 +27,8 @@ namespace PrefabDB.Datasets
             items.Add(new ItemDataset(item, items.Count));
         }
 
+        public Item GetKeyFirst() => items.FirstOrDefault()?.Key;
+
         public void Sort(IComparer<ItemDataset> comparer)
         {
             items.Sort(comparer);

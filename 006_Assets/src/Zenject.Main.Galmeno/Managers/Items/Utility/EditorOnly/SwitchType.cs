@@ -1,4 +1,3 @@
-#if UNITY_EDITOR
 /// <summary>
 /// represents a switch between on and off
 /// </summary>
@@ -7,4 +6,3 @@ public enum SwitchType
     On,
     Off
 }
-#endif

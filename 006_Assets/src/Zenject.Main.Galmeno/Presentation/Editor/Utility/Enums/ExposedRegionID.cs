@@ -1,4 +1,3 @@
-#if UNITY_EDITOR
 public enum ExposedRegionID
 {
     AUT_W,
@@ -27,4 +26,3 @@ public enum ExposedRegionID
     D_SH,
     D_TÜ
 }
-#endif

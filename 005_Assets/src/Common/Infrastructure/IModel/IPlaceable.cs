@@ -1,0 +1,6 @@
+namespace Infrastructure.IModel
+{
+    public interface IPlaceable
+    {
+    }
+}
