@@ -54,6 +54,7 @@ namespace Galmeno.Tests
 				// as ProjectInstaller binds them
 				c.Bind<IPrefabCatalog>().FromInstance(catalog).AsSingle();
 				c.BindInterfacesAndSelfTo<CategorySelectionController>().AsSingle();
+				c.BindInterfacesAndSelfTo<TableSeatVariantController>().AsSingle();
 				c.BindInterfacesTo<AvailableItemPrefabController>().AsSingle();
 				c.Bind<IPrefabProvider>().To<AddressablePrefabProvider>().AsSingle();
 				c.Bind<PrefabRepository>().AsSingle();
@@ -139,6 +140,7 @@ namespace Galmeno.Tests
 			var chair = Await(items.GetPrefab(2001));
 			Assert.Equal(new Vector3(0.45f, 0.9f, 0.5f), chair.GetGameObject().GetComponent<BoxCollider>().size);
 			Assert.Equal(new[] { 2001, 2002 }, items.GetVariants(chair).Select(i => i.GetUniqueId()));
+			Assert.Equal(new[] { 2001, 2002 }, Resolve<TableSeatVariantController>().GetAllSeats().Select(i => i.GetUniqueId()));
 		}
 
 		[Fact]
