@@ -11,7 +11,7 @@ using Main.Galmeno.Application.Enumeration;
 using Systems;
 using System;
 using System.Xml.Serialization;
-using Systems.Persistence.MessagePacks.Scene;
+
 
 public class EnablerTrigger : MonoBehaviour
 {

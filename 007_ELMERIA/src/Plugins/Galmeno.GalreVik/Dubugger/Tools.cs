@@ -88,7 +88,7 @@ namespace Plugins.Spaghetti.GalreVik.Debugger
         [Conditional("UNITY_EDITOR"), Conditional("DEBUG")]
         public static void DrawLine(Vector3 from, Vector3 to, Color c, float time)
         {
-            Debug.DrawLine(from, to, c, time, false);
+            UnityEngine.Debug.DrawLine(from, to, c, time, false);
         }
         
         [Conditional("UNITY_EDITOR"), Conditional("DEBUG")]

@@ -2,7 +2,7 @@ using UniRx;
 using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.UI;
-using Main.Galmeno.Manager;
+
 using Systems.SceneLoading.Scenes;
 
 public class RepositionExportUI: MonoBehaviour

@@ -1,4 +1,4 @@
-using Plugins.Spaghetti.Json.Model.Behaviour.Upgrades.Triggers;
+
 using UnityEngine;
 using UniRx;
 using System.Linq;

@@ -1,0 +1,29 @@
+using UniRx;
+using UnityEngine;
+using Zenject;
+
+namespace Systems
+{
+    // Another avatar in the room: known to the AvatarManager while it exists; its highlight shows while the crosshair is on it.
+    public class AvatarController : MonoBehaviour
+    {
+        public GameObject Highlight;
+
+        public readonly ReactiveProperty<bool> IsHighlighted = new ReactiveProperty<bool>(false);
+
+        private AvatarManager avatarManager;
+
+        [Inject]
+        private void Inject(AvatarManager manager)
+        {
+            avatarManager = manager;
+            avatarManager.RegisterAvatar(this);
+            IsHighlighted.Subscribe(on => { if (Highlight != null) Highlight.SetActive(on); }).AddTo(this);
+        }
+
+        private void OnDestroy()
+        {
+            avatarManager?.DeregisterAvatar(this);
+        }
+    }
+}
