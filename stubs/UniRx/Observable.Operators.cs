@@ -26,6 +26,7 @@ namespace UniRx
 		// One subscription to the source shared by all subscribers while any is there.
 		public static IObservable<T> Share<T>(this IObservable<T> source) => RxObservable.RefCount(RxObservable.Publish(source));
 		public static IObservable<T> StartWith<T>(this IObservable<T> source, T value) => RxObservable.StartWith(source, value);
+		public static IObservable<T> StartWith<T>(this IObservable<T> source, IEnumerable<T> values) => RxObservable.StartWith(source, values);
 
 		public static IObservable<T> DoOnCompleted<T>(this IObservable<T> source, Action onCompleted) => RxObservable.Do(source, _ => { }, onCompleted);
 

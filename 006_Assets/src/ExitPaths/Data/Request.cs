@@ -3,7 +3,6 @@ using Cysharp.Threading.Tasks;
 using JetBrains.Annotations;
 using Systems.ExitPaths.Graphs;
 using Systems.ExitPaths.Paths;
-using Systems.ExitPaths.UnityExtensions;
 using UnityEngine;
 using Zenject;
 

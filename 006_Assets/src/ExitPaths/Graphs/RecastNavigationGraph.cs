@@ -4,7 +4,6 @@ using JetBrains.Annotations;
 using Pathfinding;
 using Systems.ExitPaths.Adapter;
 using Systems.ExitPaths.Tracer;
-using Systems.ExitPaths.UnityExtensions;
 using Infrastructure.Layers;
 using UniRx;
 using UnityEngine;

@@ -84,7 +84,7 @@ namespace Systems.ExitPaths
         private async void SolveAsync(IEnumerable<Source> allSources)
         {
 
-            if (AstarPath.active == null) { Debug.Log("A*PP not ready"); return; }
+            if (AstarPath.active == null) { UnityEngine.Debug.Log("A*PP not ready"); return; }
 
             List<Source> sources = allSources.ToList();
 
@@ -126,9 +126,9 @@ namespace Systems.ExitPaths
                         }
                     }
                 }
-                Debug.Log("So viele results: " + results.Count);
+                UnityEngine.Debug.Log("So viele results: " + results.Count);
 
-                ExitPath[] unprocessed = GetShortest(GetSuccessful(GetCompleted(results.ToArray())));
+                ExitPath[] unprocessed = GetShortest(GetSuccessful(GetCompleted(results.ToArray()))).ToArray();
                 IEnumerable<ExitPath> postProcessedResults = PostProcess(unprocessed);
                 IEnumerable<ExitPath> validPaths = GetLengthValidPaths(postProcessedResults); // get valid paths by relative testing. Necessary for emergency exits.
                 ExitPath[]  processed = validPaths.OrderBy(m => m.PathResult.Dist).ToArray();
@@ -158,7 +158,7 @@ namespace Systems.ExitPaths
                 iteration++;
                 if (iteration > 500)
                 {
-                    Debug.LogError("Failed to solve pathfinding problem over 500 iterations. Aborted.");
+                    UnityEngine.Debug.LogError("Failed to solve pathfinding problem over 500 iterations. Aborted.");
                     break;
                 }
                 if (nextSources.Count > 0)
