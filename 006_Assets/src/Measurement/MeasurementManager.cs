@@ -1,4 +1,4 @@
-using Cameras;
+using Plugins.Spaghetti.GalreVik.Cameras;
 using BrineLin.Exporters;
 using Infrastructure.Layers;
 using Plugins.Spaghetti.GalreVik.UI.Notifications;

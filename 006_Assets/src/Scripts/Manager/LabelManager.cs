@@ -1,21 +1,19 @@
 using System.Collections.Generic;
 using System.Linq;
-using Plugins.SolnelixPlaces.Cursors;
-using Plugins.Spaghetti.SolnelixPlaces.UI.Systems;
-using Plugins.Spaghetti.SolnelixPlaces.Util.SmartKeys;
+using Plugins.GalreVik.Cursors;
+using Plugins.Spaghetti.GalreVik.UI.Systems;
+using Plugins.Spaghetti.GalreVik.Util.SmartKeys;
 using UI;
 using UnityEngine;
 using UnityEngine.EventSystems;
-using Presentation.Floorplan.Placement.Controller.SolnelixPlaces.Structure;
 using Zenject;
 using TMPro;
 using Infrastructure.ReactiveBindings;
 using Main.Galmeno.Application.Model.Behaviour;
-using Main.Galmeno.Application.Modules.Model.SolnelixPlaces;
-using Plugins.Spaghetti.SolnelixPlaces.UI.Notifications;
+using Plugins.Spaghetti.GalreVik.UI.Notifications;
 using UniRx;
 using Model.Behaviour;
-using Plugins.Spaghetti.SolnelixPlaces.UI.Notifications.Info;
+using Plugins.Spaghetti.GalreVik.UI.Notifications.Info;
 using Zenject.San;
 using Object = UnityEngine.Object;
 
