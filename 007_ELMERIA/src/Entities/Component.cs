@@ -5,6 +5,7 @@ using Plugins.Spaghetti.GalreVik.TinyECS.Listeners;
 
 namespace Plugins.Spaghetti.GalreVik.TinyECS.Entities
 {
+    using ECS = Plugins.Spaghetti.GalreVik.TinyECS.Internal.ECS;
     public static class Component<T>
     {
         public static Entity[] Entities = new Entity[ECS.DefaultAllocationSize];

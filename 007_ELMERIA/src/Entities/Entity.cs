@@ -2,6 +2,7 @@ using Plugins.Spaghetti.GalreVik.TinyECS.Internal;
 
 namespace Plugins.Spaghetti.GalreVik.TinyECS.Entities
 {
+    using ECS = Plugins.Spaghetti.GalreVik.TinyECS.Internal.ECS;
     public struct Entity
     {
         public static Entity None = new Entity();

@@ -212,6 +212,12 @@ namespace Model.Behaviour
             return second;
         }
 
+        // shows the seat as it stands: every part of it visible
+        public void Fix()
+        {
+            foreach (var r in GetComponentsInChildren<Renderer>(true)) r.enabled = true;
+        }
+
         public void Initialize()
         {
             placeable = GetComponent<Placeable>();

@@ -85,6 +85,7 @@ namespace ECS.Entities
             }
             Lookup<TableSeat>.Add(seat, Entity);
             Entity.SetComponent(seat);
+            Entity.SetComponent(new ECS.Tags.Countable());
         }
 
         void GetTable()
