@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Diagnostics;
 using System.Linq;
 using GalreVik.Main.Spaghetti.Regioninfo;
-using Plugins.GalreVik.BoxImporter.BoxImportScripts;
+using Plugins.GalreVik.BoxImporter;
 using UnityEngine;
 using UnityEngine.Serialization;
 
