@@ -6,17 +6,12 @@ using System.Linq;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.SceneManagement;
-using Application.Presentation.Floorplan.Placement.Model;
-using Infrastructure.ReactiveBindings.LifecycleExtension;
 using Main.Galmeno.Application.Model.Behaviour;
-using Main.Galmeno.Application.Model.MeasurementTool;
 using JetBrains.Annotations;
-using Main.Galmeno.Application.Modules.Controllers.SolnelixPlaces.Menu;
 using Model.Placement;
-using Plugins.Spaghetti.SolnelixPlaces.UI.Systems;
+using Plugins.Spaghetti.GalreVik.UI.Systems;
 using UniRx;
 using Zenject;
-using Init = Controller.Init;
 
 namespace Manager
 {

@@ -21,7 +21,7 @@ using Model.Items;
 using Model.Placement;
 using Newtonsoft.Json;
 using Plugins.GalreVik.Scenes.Rooms;
-using Plugins.Spaghetti.GalreVik.UI.Entries;
+using Plugins.GalreVik.Cursors;
 using Plugins.Spaghetti.GalreVik.UI.Loading;
 using Plugins.Spaghetti.GalreVik.UI.Notifications;
 using Plugins.Spaghetti.GalreVik.UI.Notifications.Configuration.YesNoDialogs;
@@ -229,7 +229,7 @@ namespace Manager
 
         #region Placement Rules
 
-        private void ChangePlacementRules(GoinPlaces.Main.Spaghetti.Regioninfo.RegionInfo info)
+        private void ChangePlacementRules(GalreVik.Main.Spaghetti.Regioninfo.RegionInfo info)
         {
             if (info == null)
             {

@@ -5,12 +5,11 @@ using Manager;
 using Plugins.Spaghetti.GalreVik.UI.InputFields;
 using Systems.ExitPaths.RuleSet;
 using Main.Galmeno.Manager.Region;
-using UI.PropertyPanel;
 using UniRx;
 using UnityEngine;
 using UnityEngine.UI;
 using Zenject;
-using GoinPlaces.Main.Spaghetti.Regioninfo;
+using GalreVik.Main.Spaghetti.Regioninfo;
 
 namespace UI.Toolbar
 {
