@@ -5,7 +5,7 @@ using Plugins.Spaghetti.GalreVik.Util.Parser;
 using TMPro;
 
 using Main.Galmeno.Application.Model.Behaviour;
-using UI.Extensions;
+using UnityEngine.UI.Extensions;
 using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.UI.Extensions.ColorPicker;

@@ -8,7 +8,7 @@ using TMPro;
 
 using Main.Galmeno.Application.Model.Behaviour;
 using UI.DetailView;
-using UI.Extensions;
+using UnityEngine.UI.Extensions;
 using UniRx;
 using UnityEngine;
 using UnityEngine.UI;
