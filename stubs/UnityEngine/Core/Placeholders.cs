@@ -52,6 +52,8 @@ namespace UnityEngine
 						if (!(value as Object) && Blank(f.FieldType, f.Name, parent, depth) is Object blank)
 							f.SetValue(owner, blank);
 					}
+					else if (f.FieldType.IsArray && value == null) // Unity deserializes an unset array as an empty one
+						f.SetValue(owner, Array.CreateInstance(f.FieldType.GetElementType(), 0));
 					else if (depth > 0 && f.FieldType.IsSerializable && f.FieldType.Assembly == owner.GetType().Assembly && !f.FieldType.IsEnum)
 					{
 						value = value ?? (f.FieldType.GetConstructor(Type.EmptyTypes) != null ? Activator.CreateInstance(f.FieldType) : null);

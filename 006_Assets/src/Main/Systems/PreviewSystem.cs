@@ -1,9 +1,5 @@
-using Application.Persistence;
-using ConfigScripts;
-using Controller.PreviewCam;
 using JetBrains.Annotations;
 using Systems.Persistence;
-using Systems.Persistence.Collider;
 using UniRx;
 using UnityEngine;
 using Zenject;

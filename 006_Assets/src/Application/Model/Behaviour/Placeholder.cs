@@ -68,8 +68,9 @@ namespace Model.Behaviour
         private void SetTexture(Texture2D texture, int index)
         {
             Textures[index] = texture;
-            var materials = GetComponent<Renderer>().materials;
-            materials[IsCube && index < materials.Length ? index : 0].mainTexture = texture;
+            var renderer = GetComponent<Renderer>();
+            var material = IsCube && index < renderer.sharedMaterials.Length ? renderer.materials[index] : renderer.material;
+            material.mainTexture = texture;
         }
     }
 }
