@@ -42,7 +42,7 @@ namespace Systems.SceneLoading.Scenes
             UI[Views.SceneName] = Views;
 
             Watermark = factory.Create("Watermark");
-            if (license.Type != LicenseType.Full)
+            if (license.Type != LicenseType.FullVersion)
             {
                 UI[Watermark.SceneName] = Watermark;
             }
@@ -68,7 +68,7 @@ namespace Systems.SceneLoading.Scenes
 
         public IEnumerable<InterfaceScene> All()
         {
-            if (license.Type == LicenseType.Full)
+            if (license.Type == LicenseType.FullVersion)
             {
                 return UI.Values.Where(s => !s.SceneName.Equals(Watermark.SceneName));
             }

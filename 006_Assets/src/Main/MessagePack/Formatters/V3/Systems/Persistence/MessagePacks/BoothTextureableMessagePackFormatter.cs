@@ -43,7 +43,7 @@ using Systems.Persistence.MessagePacks;
                 {
                     case 0:
                         var spanTextureBytesInfo = reader.ReadBytes();
-                        textureBytesInfo = CodeGenHelpers.GetArrayFromNullableSequence(ref spanTextureBytesInfo);
+                        textureBytesInfo = CodeGenHelpers.GetArrayFromNullableSequence(in spanTextureBytesInfo);
                         continue;
                     default:
                         reader.Skip();
