@@ -3,7 +3,6 @@ using Plugins.Spaghetti.GalreVik.BpConnect.Config;
 using Plugins.GalreVik.BoxImporter;
 using UI.Visualization;
 using UI.Visualization.Lines;
-using Plugins.Spaghetti.GalreVik.Misc;
 using UI.Visualization.Selection;
 using UnityEngine;
 using UnityEngine.UI;

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using Plugins.GalreVik.Scenes.API;
 using Plugins.GalreVik.Scenes.Rooms;
 using System.Diagnostics;
 using Plugins.Spaghetti.GalreVik.Util.CodeContracts;

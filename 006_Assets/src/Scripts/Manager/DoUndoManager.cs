@@ -5,18 +5,13 @@ using System.Linq;
 using System.Collections.Generic;
 using ModestTree;
 using Systems.Persistence.MessagePacks;
-using Plugins.SolnelixPlaces.PlacementImportExport;
-using Plugins.SolnelixPlaces.Scenes.Signals;
-using Plugins.SolnelixPlaces.Structure.Model.MessagePack;
-using Plugins.SolnelixPlaces.Structure.Signals;
-using Plugins.SolnelixPlaces.Structure.Util.Planet;
-using Plugins.Spaghetti.SolnelixPlaces.Util.Attributes;
-using Plugins.Spaghetti.SolnelixPlaces.Util.SmartKeys;
+using Plugins.GalreVik.Scenes.Signals;
+using Plugins.Spaghetti.GalreVik.Util.Attributes;
+using Plugins.Spaghetti.GalreVik.Util.SmartKeys;
 using UnityEngine;
 using Infrastructure.ReactiveBindings;
 using JetBrains.Annotations;
 using Main.Galmeno.Application.Model.Behaviour;
-using Main.Galmeno.Application.Signaling;
 using Zenject;
 
 namespace Manager

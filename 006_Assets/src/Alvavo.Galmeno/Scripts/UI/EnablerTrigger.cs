@@ -7,7 +7,6 @@ using Zenject;
 using Main.Galmeno.Application;
 using Main.Galmeno.Application.Model.Behaviour;
 using UnityEngine.EventSystems;
-using Main.Galmeno.Application.Enumeration;
 using Systems;
 using System;
 using System.Xml.Serialization;

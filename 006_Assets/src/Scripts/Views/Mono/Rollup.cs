@@ -1,8 +1,7 @@
 using Model;
-using Model.Runtime;
+using Model.Behaviour.Colorables;
 using UnityEngine;
-using Base.Model.Frontend;
-using Shapes;
+using MelnoRex.StandDesigner.Model.Mono;
 
 namespace MelnoRex.StandDesigner.Model.Mono
 {

@@ -15,7 +15,6 @@ using Plugins.Spaghetti.GalreVik.BpConnect.PUT.UpdateProcess;
 using Plugins.Spaghetti.GalreVik.UI;
 using Plugins.Spaghetti.GalreVik.UI.Notifications;
 using Systems;
-using Systems.Persistence.MessagePacks.Project;
 using Systems.ScreenCapturing;
 using UniRx;
 using UnityEngine;

@@ -11,7 +11,7 @@ using Plugins.Spaghetti.GalreVik.UI.Notifications;
 using Plugins.Spaghetti.GalreVik.UI.Notifications.Configuration.Notifications;
 using Plugins.Spaghetti.GalreVik.UI.Systems.ScreenSystems;
 using Plugins.Spaghetti.GalreVik.Util.Globalization;
-using UI.Systems;
+using Systems;
 using UniRx;
 using UnityEngine;
 using UnityEngine.UI;

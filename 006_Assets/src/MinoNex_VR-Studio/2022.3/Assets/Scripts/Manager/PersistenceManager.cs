@@ -17,7 +17,6 @@ using Systems.Persistence.MessagePacks;
 using Systems.Persistence.Presets;
 using Plugins.GalreVik.Scenes.Rooms;
 using Plugins.GalreVik.Scenes;
-using Infrastructure.LoginAuthentication.Json;
 using Infrastructure.LoginAuthentication.Licensing;
 using Infrastructure.LoginAuthentication;
 

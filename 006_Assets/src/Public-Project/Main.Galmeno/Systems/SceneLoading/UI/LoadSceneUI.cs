@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
-using Infrastructure.Cloud.SavedObjects.Extensions;
 using Infrastructure.LoginAuthentication.Licensing;
 using JetBrains.Annotations;
 using Main.Galmeno.Manager.Region;

@@ -10,7 +10,6 @@ using Infrastructure.IModel;
 using Items;
 using JetBrains.Annotations;
 using Main.Galmeno.Application.Model.Behaviour;
-using Main.Galmeno.Presentation.Controller;
 using Manager;
 using MessagePack;
 using Newtonsoft.Json;
