@@ -129,3 +129,16 @@ namespace Cysharp.Threading.Tasks
 		}
 	}
 }
+
+namespace Cysharp.Threading.Tasks
+{
+	public static class UniTaskExtensions
+	{
+		// Runs on without being awaited; a failure is logged, as UniTask reports unobserved exceptions.
+		public static void Forget(this UniTask task) => task.AsTask().ContinueWith(Report, System.Threading.Tasks.TaskContinuationOptions.OnlyOnFaulted);
+
+		public static void Forget<T>(this UniTask<T> task) => task.AsTask().ContinueWith(Report, System.Threading.Tasks.TaskContinuationOptions.OnlyOnFaulted);
+
+		static void Report(System.Threading.Tasks.Task t) => UnityEngine.Debug.LogException(t.Exception.GetBaseException());
+	}
+}

@@ -200,6 +200,7 @@ namespace UnityEngine
 			position += relativeTo == Space.World ? translation : TransformDirection(translation);
 
 		public void Translate(float x, float y, float z) => Translate(new Vector3(x, y, z));
+		public void Translate(float x, float y, float z, Space relativeTo) => Translate(new Vector3(x, y, z), relativeTo);
 
 		public void Translate(Vector3 translation, Transform relativeTo) =>
 			position += relativeTo == null ? translation : relativeTo.TransformDirection(translation);

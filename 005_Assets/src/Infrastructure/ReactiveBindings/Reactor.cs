@@ -28,6 +28,11 @@ namespace Infrastructure.ReactiveBindings
             owner.Add(source.Subscribe(action));
         }
 
+        public void To(Action action)
+        {
+            Call(action);
+        }
+
         public void To(Action<T> action)
         {
             Call(action);

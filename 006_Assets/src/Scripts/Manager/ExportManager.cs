@@ -77,7 +77,7 @@ namespace Manager
 
         private void ResetCam()
         {
-            if(screenSystem.ScreenType != FullscreenType.LeftAndRight)
+            if(screenSystem.ScreenType != FullscreenType.None)
                 cameraSystem.TopdownCamera.ToRightScreen();
         }
 

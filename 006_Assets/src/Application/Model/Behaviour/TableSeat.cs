@@ -1,3 +1,4 @@
+using Layers = Infrastructure.Layers;
 using Infrastructure;
 using Main.Galmeno.Application.Model.Behaviour;
 using Model.Placement;

@@ -135,7 +135,7 @@ namespace UI.Toolbar {
             // disable entire toolbar ui
             gameObject.SetActive(false);
             
-            screenSystem.ToFullscreen(cameraSystem.AvatarCamera, cameraSystem.TopdownCamera, FullscreenType.A);
+            screenSystem.ToFullscreen(cameraSystem.AvatarCamera, cameraSystem.TopdownCamera, FullscreenType.ThreeD);
             
             toggleFullscreen2D.SetIsOnWithoutNotify(false);
         }
@@ -156,7 +156,7 @@ namespace UI.Toolbar {
             gameObject.SetActive(true);
             
             if (isFullscreen && cameraSystem.TopdownCamera != null) {
-                screenSystem.ToFullscreen(cameraSystem.TopdownCamera, cameraSystem.AvatarCamera, FullscreenType.B);
+                screenSystem.ToFullscreen(cameraSystem.TopdownCamera, cameraSystem.AvatarCamera, FullscreenType.TwoD);
                 toggleFullscreen3D.SetIsOnWithoutNotify(false);
             }
 

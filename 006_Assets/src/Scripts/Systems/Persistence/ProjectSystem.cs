@@ -168,12 +168,12 @@ namespace Systems.Persistence
 
 		public void Save()
 		{
-			if (license == null || license.Type != LicenseType.Full)
+			if (license == null || license.Type != LicenseType.FullVersion)
 			{
 				return;
 			}
 
-			if (Info.CurrentPlatform != Platform.WebGl)
+			if (Info.CurrentPlatform != Platform.WebGL)
 			{
 				if (ProjectLoadedPerCommandLine)
 				{
@@ -194,7 +194,7 @@ namespace Systems.Persistence
 					OpenCreateProjectFileBrowser(OnCreateProjectFileSelected, OnCreateProjectFileSelectionAborted);
 				}
 			}
-			else if (Info.CurrentPlatform == Platform.WebGl)
+			else if (Info.CurrentPlatform == Platform.WebGL)
 			{
 				PromptDownload();
 			}
@@ -202,9 +202,9 @@ namespace Systems.Persistence
 
 		private void PromptDownload()
 		{
-			if (Info.CurrentPlatform != Platform.WebGl)
+			if (Info.CurrentPlatform != Platform.WebGL)
 			{
-				Debug.LogError($"{nameof(PromptDownload)} is only supported iff {nameof(Info)}.{nameof(Info.CurrentPlatform)} == {nameof(Platform)}.{nameof(Platform.WebGl)}");
+				Debug.LogError($"{nameof(PromptDownload)} is only supported iff {nameof(Info)}.{nameof(Info.CurrentPlatform)} == {nameof(Platform)}.{nameof(Platform.WebGL)}");
 				return;
 			}
 
@@ -233,7 +233,7 @@ namespace Systems.Persistence
 
 		public void OpenCreateProjectFileBrowser(Action<string> onFileSelected = null, Action onAbortedCallback = null)
 		{
-			if (license.Type != LicenseType.Full)
+			if (license.Type != LicenseType.FullVersion)
 			{
 				return;
 			}
@@ -291,7 +291,7 @@ namespace Systems.Persistence
 
 		public System.Collections.IEnumerator OpenProjectFromFile(Action<string> onFileSelected = null, Action onFileSelectionAborted = null)
 		{
-			if (license.Type != LicenseType.Full)
+			if (license.Type != LicenseType.FullVersion)
 			{
 				yield break;
 			}
@@ -321,7 +321,7 @@ namespace Systems.Persistence
 
 		public void ImportPresetsFromFile()
 		{
-			if (license.Type != LicenseType.Full)
+			if (license.Type != LicenseType.FullVersion)
 			{
 				return;
 			}

@@ -1,3 +1,4 @@
+using Model.Behaviour;
 using System;
 using System.Linq;
 using Controller.Items;

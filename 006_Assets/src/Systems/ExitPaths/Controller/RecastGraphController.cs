@@ -59,13 +59,13 @@ namespace Systems.ExitPaths.Controller
       if (graphs.ContainsKey(settings))
         return graphs[settings];
 
-      Debug.Log("GetGraphAsync");
+      UnityEngine.Debug.Log("GetGraphAsync");
 
       var maxTimeToWaitForInitialization = 2.0f;
       var currentWaitingTime = 0.0f;
       while (AstarPath.active == null && currentWaitingTime < maxTimeToWaitForInitialization)
       {
-        Debug.Log("Wait one frame");
+        UnityEngine.Debug.Log("Wait one frame");
         await Observable.NextFrame();
         currentWaitingTime += Time.deltaTime;
       }

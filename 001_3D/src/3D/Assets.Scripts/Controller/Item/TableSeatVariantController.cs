@@ -76,5 +76,15 @@ namespace Controller.Items
         public List<IAddressableItemPrefab> GetAllSeats() => itemRepository.GetAllItemPrefabs().Where(i => i.GetVariantGroup().GetSubcategory() == Subcategory.Tables).ToList();
         public List<IAddressableItemPrefab> GetAllTableSeats() => itemRepository.GetAllItemPrefabs().Where(i => i.GetVariantGroup().GetSubcategory() == Subcategory.Tables).ToList();
         public IList<IAddressableItemPrefab> GetVariants(int id) => GetAllSeats();
+
+        /// <summary>
+        /// The seats of the model copy in the item preview (InstantiateModelCopy puts it on the preview layer), after a frame.
+        /// </summary>
+        public async Cysharp.Threading.Tasks.UniTask<Model.Behaviour.TableSeat[]> GetTableSeats()
+        {
+            await Cysharp.Threading.Tasks.UniTask.Yield();
+            return UnityEngine.Object.FindObjectsOfType<Model.Behaviour.TableSeat>(true)
+                .Where(s => s.gameObject.layer == (int)Infrastructure.Layers.Layer.MiniModelPreview).ToArray();
+        }
     }
 }

@@ -34,6 +34,16 @@ namespace Model.Behaviour.Colorables {
             UpdateColorables();
         }
 
+        public string ColorHEX() {
+            return ColorUtility.ToHtmlStringRGBA(Color);
+        }
+
+        public void SetColor(string hex) {
+            if (ColorUtility.TryParseHtmlString(hex.StartsWith("#") ? hex : "#" + hex, out var c)) {
+                SetColor(c);
+            }
+        }
+
         public void UpdateColorables() {
             if (affectedLightColors != null) {
                 foreach (var lightColor in affectedLightColors) {

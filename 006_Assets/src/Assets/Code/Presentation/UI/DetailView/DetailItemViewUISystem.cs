@@ -310,7 +310,7 @@ namespace UI.DetailView
                 .GetGameObject();
 
             Item item = prefab.GetComponent<Item>();
-            if (item.VariantGroup.GetSubcategory() == Categories.Subcategory.TABLE && (prefab.GetComponent<TableSeat>() == null))
+            if (item.VariantGroup.GetSubcategory() == Infrastructure.Enums.Categories.Subcategory.Table && (prefab.GetComponent<TableSeat>() == null))
             {
                 prefab.AddComponent<TableSeat>();
             }

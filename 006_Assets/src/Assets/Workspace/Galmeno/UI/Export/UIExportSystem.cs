@@ -222,7 +222,7 @@ namespace UI.Export
                 return;
             }
 
-            if (screenSystem.ScreenType == FullscreenType.ChairView)
+            if (screenSystem.ScreenType == FullscreenType.ThreeD)
             {
                 gameObject.SetActive(false);
             }

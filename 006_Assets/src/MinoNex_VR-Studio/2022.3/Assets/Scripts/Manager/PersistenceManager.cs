@@ -89,7 +89,7 @@ namespace Manager
 
         public void SaveProject()
         {
-            if (license.Type != LicenseType.Professional)
+            if (license.Type != LicenseType.FullVersion)
                 return;
 
             if (projectSystem == null)

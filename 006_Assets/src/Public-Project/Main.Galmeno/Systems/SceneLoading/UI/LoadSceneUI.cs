@@ -1,3 +1,4 @@
+using Preset = Systems.Persistence.MessagePacks.Preset;
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -132,7 +133,7 @@ namespace Systems.SceneLoading.UI
 
         private void CheckLicense()
         {
-            if (license.Type != LicenseType.Full)
+            if (license.Type != LicenseType.FullVersion)
             {
                 DisableFullversionFunctionality();
                 return;

@@ -1,4 +1,5 @@
 using MelnoRex.StandDesigner.Model.Mono;
+using Model.Behaviour.Colorables;
 using JetBrains.Annotations;
 using MessagePack;
 #pragma warning disable 0618

@@ -1,3 +1,4 @@
+using Model.Behaviour.Colorables;
 using JetBrains.Annotations;
 using MelnoRex.StandDesigner.Model.Mono;
 using MessagePack;

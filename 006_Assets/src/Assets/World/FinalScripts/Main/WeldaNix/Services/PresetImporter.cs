@@ -617,7 +617,7 @@ namespace Manager
                             var boothItem = boothItems[j];
 
                             var boothItemColorable =
-                                boothItem.GetComponentInChildren<MelnoRex.StandDesigner.Model.Mono.Colorable>();
+                                boothItem.GetComponentInChildren<Model.Behaviour.Colorables.Colorable>();
                             var boothItemTextureable =
                                 boothItem.GetComponentInChildren<Textureable>();
                             var boothItemVideoable = boothItem.GetComponentInChildren<Videoable>();

@@ -1,3 +1,5 @@
+using Model.Behaviour.Colorables;
+using SFB;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;

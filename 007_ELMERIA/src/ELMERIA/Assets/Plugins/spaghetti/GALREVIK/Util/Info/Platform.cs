@@ -1,4 +1,4 @@
 namespace Plugins.Spaghetti.GalreVik.Util.Info
 {
-    public enum Platform { Windows, Osx, WebGL, Editor }
+    public enum Platform { Windows, Osx, WebGL, Editor, Vr }
 }

@@ -1,3 +1,4 @@
+using BoxRooms = Plugins.GalreVik.BoxImporter.BoxRooms;
 using Frameworks.AddressableAssetSystem;
 using Main.Galmeno.AddressableAssetSystem;
 using Controller.Items;
