@@ -18,13 +18,26 @@ static class Program
 {
 	// The project's installers and scene behaviours by class name, as the scenes hold them; each is created once it is in the build.
 	static readonly string[] ProjectInstallers = { "ProjectInstaller" };
-	static readonly string[] AssetInstallers = { "PrefabInstaller", "VisualsInstaller", "NotificationSystemInstaller", "EmergencyExitInstaller" };
-	static readonly string[] SceneInstallers = { "MainInterfaceInstaller" };
+	static readonly string[] AssetInstallers = { "PrefabInstaller", "VisualsInstaller", "NotificationSystemInstaller", "EmergencyExitInstaller", "DebugSceneInstaller" };
+	static readonly string[] SceneInstallers = { "MainInterfaceInstaller", "PathfindingInstaller" };
+	// What the project's prefabs hold beside the component that their installer field names ("Child/Component" for a part
+	// in a child object): the prefab assets are not written, so the blank placeholders get these parts.
+	static readonly Dictionary<string, string[]> PrefabParts = new Dictionary<string, string[]>
+	{
+		["TopdownCameraPrefab"] = new[] { "Camera", "PostProcessLayer" },
+		["PreviewCameraPrefab"] = new[] { "Camera" },
+		["AvatarPrefab"] = new[] { "CharacterController", "AvatarCamera/Camera", "AvatarCamera/AvatarCamera", "AvatarCamera/PostProcessLayer", "VRCamera/Camera", "VRCamera/VRCamera", "VRCamera/PostProcessLayer" },
+	};
+	// The prefab arrays the scene fills: field name and count (the sun and the fill light).
+	static readonly Dictionary<string, int> PrefabArrays = new Dictionary<string, int> { ["RealtimeLights"] = 2 };
 	static readonly string[] SceneBehaviours =
 	{
 		"LoadMainInterfaceUISystem", "LoadSceneUI", "Login", "FileAssociation", "MultiDisplaySystem", "InterfaceBPBrowser",
-		"ToolbarUISystem", "ToolsUISystem", "PresetUISystem", "SpacerUISystem", "UIExportSystem", "AddressablesMetaLoader",
+		"ToolbarUISystem", "ToolsUISystem", "PresetUISystem", "SpacerUISystem", "UIExportSystem", "SelectItemPrefabView", "DialogUISystem", "AddressablesMetaLoader",
 	};
+	// The names the scenes give to the objects that code looks up by name (a scene behaviour's object, or a plain object).
+	static readonly Dictionary<string, string> SceneObjectNames = new Dictionary<string, string> { ["DialogUISystem"] = "DialogsCanvas" };
+	static readonly string[] SceneObjects = { "Labels" };
 	// The children a scene behaviour's object holds in the scene before the placeholders of its fields (Login's child 0 is its error panel).
 	static readonly Dictionary<string, string[]> SceneChildren = new Dictionary<string, string[]> { ["Login"] = new[] { "ErrorPanel" } };
 
@@ -84,15 +97,6 @@ static class Program
 			Placeholders.FillAsset(installer);
 			project.ScriptableObjectInstallers.Add(installer);
 		}
-		if (!projectTypes.ContainsKey("ProjectInstaller")) // until ProjectInstaller is in the build: its bindings for the login window
-			project.InstallMethods.Add(c =>
-			{
-				c.Bind<DeviceId>().FromInstance(new DeviceId()).AsSingle();
-				c.Bind<CryptolenseApi>().AsSingle();
-				c.Bind<CryptolenseAuthenticationSystem>().AsSingle();
-				c.BindInterfacesAndSelfTo<License>().AsSingle().NonLazy();
-				c.BindFactory<Transform, Tooltip, Tooltip.Factory>().FromFactory<Tooltip.ConcreteFactory>();
-			});
 		foreach (var installer in project.Installers)
 			Placeholders.FillAsset(installer);
 
@@ -103,11 +107,12 @@ static class Program
 			scene.Installers.Add((MonoInstaller)sceneContext.AddComponent(type));
 		foreach (var installer in scene.Installers)
 			Placeholders.FillAsset(installer);
+		AddPrefabParts(project.ScriptableObjectInstallers.Cast<object>().Concat(scene.ScriptableObjectInstallers));
 
 		var behaviours = new List<GameObject>();
 		foreach (var type in Found(SceneBehaviours))
 		{
-			var go = new GameObject(type.Name);
+			var go = new GameObject(SceneObjectNames.GetValueOrDefault(type.Name, type.Name));
 			go.SetActive(false);
 			foreach (var child in SceneChildren.GetValueOrDefault(type.Name, new string[0]))
 				new GameObject(child).transform.SetParent(go.transform, false);
@@ -115,6 +120,8 @@ static class Program
 			Placeholders.Fill(go);
 			behaviours.Add(go);
 		}
+		foreach (var name in SceneObjects)
+			new GameObject(name).AddComponent<Canvas>();
 		if (!EventSystem.current)
 			new GameObject("EventSystem").AddComponent<EventSystem>();
 
@@ -124,6 +131,38 @@ static class Program
 			go.SetActive(true);
 		project.Run();
 		scene.Run();
+	}
+
+	static void AddPrefabParts(IEnumerable<object> installers)
+	{
+		var types = projectTypes.Values.Concat(typeof(GameObject).Assembly.GetTypes()).GroupBy(t => t.Name).ToDictionary(g => g.Key, g => g.First());
+		foreach (var part in PrefabParts)
+			foreach (var entry in part.Value)
+			{
+				var prefab = Placeholders.Assets.Find(part.Key);
+				var path = entry.Split('/');
+				var holder = path.Length == 1 ? prefab : prefab.Find(path[0]) ?? NewChild(prefab, path[0]);
+				if (!holder.GetComponent(types[path[^1]]))
+					Placeholders.Fill(holder.gameObject.AddComponent(types[path[^1]]), 1);
+			}
+		foreach (var installer in installers)
+			foreach (var array in PrefabArrays)
+			{
+				var field = installer.GetType().GetField(array.Key);
+				if (field == null)
+					continue;
+				var items = Array.CreateInstance(field.FieldType.GetElementType(), array.Value);
+				for (int i = 0; i < array.Value; i++)
+					items.SetValue(NewChild(Placeholders.Assets, array.Key + i).gameObject.AddComponent(field.FieldType.GetElementType()), i);
+				field.SetValue(installer, items);
+			}
+	}
+
+	static Transform NewChild(Transform parent, string name)
+	{
+		var child = new GameObject(name).transform;
+		child.SetParent(parent, false);
+		return child;
 	}
 
 	static IEnumerable<Type> Found(IEnumerable<string> names) => names.Where(projectTypes.ContainsKey).Select(n => projectTypes[n]);

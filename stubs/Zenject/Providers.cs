@@ -21,6 +21,24 @@ namespace Zenject
 	internal sealed class Provider
 	{
 		[ThreadStatic] static int depth;
+		[ThreadStatic] static Queue<Action> pending;
+
+		// Member injection waits until the outermost resolve is done, so that a constructor may take an object whose
+		// fields or methods need the object being constructed (circular field and method injection, as in Zenject).
+		// Prefabs and components are injected at once, before their objects wake.
+		static void Finish(Action done, object instance)
+		{
+			if (done == null)
+				return;
+			if (depth > 1 && !(instance is GameObject) && !(instance is Component component && component.gameObject != null))
+			{
+				(pending ??= new Queue<Action>()).Enqueue(done);
+				return;
+			}
+			done();
+			while (pending != null && pending.Count > 0)
+				pending.Dequeue()();
+		}
 
 		readonly Creator creator;
 		readonly ScopeKind scope;
@@ -52,7 +70,7 @@ namespace Zenject
 				if (scope == ScopeKind.Transient)
 				{
 					object obj = creator.Create(context, args, out Action finish);
-					finish?.Invoke();
+					Finish(finish, obj);
 					return obj;
 				}
 				if (creating)
@@ -72,7 +90,7 @@ namespace Zenject
 					return null; // a component not found yet: try again next time
 				cached = instance;
 				hasCached = true;
-				done?.Invoke();
+				Finish(done, instance);
 				return instance;
 			}
 			finally

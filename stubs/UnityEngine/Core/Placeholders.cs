@@ -36,6 +36,8 @@ namespace UnityEngine
 					Fill(c, c.transform, depth);
 		}
 
+		public static void Fill(Component component, int depth) => Fill(component, component.transform, depth);
+
 		// Fills the empty serialized fields of an asset (a ScriptableObject or an installer) with blank prefabs.
 		public static void FillAsset(object asset, int depth = 2) => Fill(asset, Assets, depth);
 
@@ -49,7 +51,8 @@ namespace UnityEngine
 					var value = f.GetValue(owner);
 					if (typeof(Object).IsAssignableFrom(f.FieldType))
 					{
-						if (!(value as Object) && Blank(f.FieldType, f.Name, parent, depth) is Object blank)
+						// a prefab's own part (its Camera, its RectTransform) is what its field points at, else a blank
+						if (!(value as Object) && ((owner as Component)?.GetComponent(f.FieldType) ?? Blank(f.FieldType, f.Name, parent, depth)) is Object blank)
 							f.SetValue(owner, blank);
 					}
 					else if (f.FieldType.IsArray && value == null) // Unity deserializes an unset array as an empty one

@@ -144,6 +144,7 @@ namespace Main.Galmeno.Application.Zen.Installer.Mono.NonConfigurable
 			Container.BindInterfacesAndSelfTo<UnsavedChangesSystem>().AsSingle();
 			Container.BindInterfacesAndSelfTo<SceneSystem>().AsSingle();
 			Container.BindInterfacesAndSelfTo<CreatePresetSystem>().AsSingle();
+			Container.Bind<WebAPI>().AsSingle();
 			Container.BindInterfacesAndSelfTo<BoothImporter>().AsSingle();
 			Container.BindInterfacesAndSelfTo<BoothManager>().AsSingle();
 			Container.BindInterfacesAndSelfTo<MoveSliderWallSystem>().AsSingle();
