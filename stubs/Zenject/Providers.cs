@@ -25,18 +25,26 @@ namespace Zenject
 
 		// Member injection waits until the outermost resolve is done, so that a constructor may take an object whose
 		// fields or methods need the object being constructed (circular field and method injection, as in Zenject).
-		// Prefabs and components are injected at once, before their objects wake.
+		// Prefabs and components are injected at once, before their objects wake, and so are Zenject's own pools and factories.
+		static bool OwnType(Type type)
+		{
+			for (var t = type; t != null; t = t.BaseType)
+				if (t.Assembly == typeof(Provider).Assembly && t != typeof(object))
+					return true;
+			return false;
+		}
+
 		static void Finish(Action done, object instance)
 		{
 			if (done == null)
 				return;
-			if (depth > 1 && !(instance is GameObject) && !(instance is Component component && component.gameObject != null))
+			if (depth > 1 && instance != null && !OwnType(instance.GetType()) && !(instance is Component component && component.gameObject != null))
 			{
 				(pending ??= new Queue<Action>()).Enqueue(done);
 				return;
 			}
 			done();
-			while (pending != null && pending.Count > 0)
+			while (depth == 1 && pending != null && pending.Count > 0)
 				pending.Dequeue()();
 		}
 
