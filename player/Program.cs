@@ -14,7 +14,7 @@ using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using Zenject;
 
-static class Program
+public static class Program
 {
 	// The project's installers and scene behaviours by class name, as the scenes hold them; each is created once it is in the build.
 	static readonly string[] ProjectInstallers = { "ProjectInstaller" };
@@ -84,7 +84,8 @@ static class Program
 		return 0;
 	}
 
-	static void BuildScene()
+	// Builds the scene's root objects and runs the contexts; returns the scene's container (tests start the program here).
+	public static DiContainer BuildScene()
 	{
 		var projectContext = new GameObject("ProjectContext");
 		projectContext.SetActive(false);
@@ -131,6 +132,7 @@ static class Program
 			go.SetActive(true);
 		project.Run();
 		scene.Run();
+		return scene.Container;
 	}
 
 	static void AddPrefabParts(IEnumerable<object> installers)

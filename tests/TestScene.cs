@@ -1,0 +1,21 @@
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using Zenject;
+
+namespace Galmeno.Tests
+{
+	// Starts the program as the player does (its installers, scene objects and placeholders), after clearing the last start.
+	static class TestScene
+	{
+		public static DiContainer Start()
+		{
+			EngineLoop.Attach();
+			foreach (var scene in SceneManager.GetAllScenes())
+				foreach (var root in scene.GetRootGameObjects())
+					Object.DestroyImmediate(root);
+			var container = Program.BuildScene();
+			EngineLoop.RunFrames(2);
+			return container;
+		}
+	}
+}
