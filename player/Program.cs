@@ -26,20 +26,26 @@ public static class Program
 	{
 		["TopdownCameraPrefab"] = new[] { "Camera", "PostProcessLayer" },
 		["PreviewCameraPrefab"] = new[] { "Camera" },
+		["Label"] = new[] { "RectTransform", "Label", "InputField/RectTransform", "InputField/TMP_InputField" },
 		["AvatarPrefab"] = new[] { "CharacterController", "AvatarCamera/Camera", "AvatarCamera/AvatarCamera", "AvatarCamera/PostProcessLayer", "VRCamera/Camera", "VRCamera/VRCamera", "VRCamera/PostProcessLayer" },
 	};
+	// The prefabs the project loads from Resources (path), blank assets that get their parts from PrefabParts.
+	static readonly string[] ResourcePrefabs = { "Prefabs/Label" };
 	// The prefab arrays the scene fills: field name and count (the sun and the fill light).
 	static readonly Dictionary<string, int> PrefabArrays = new Dictionary<string, int> { ["RealtimeLights"] = 2 };
 	static readonly string[] SceneBehaviours =
 	{
 		"LoadMainInterfaceUISystem", "LoadSceneUI", "Login", "FileAssociation", "MultiDisplaySystem", "InterfaceBPBrowser",
 		"ToolbarUISystem", "ToolsUISystem", "PresetUISystem", "SpacerUISystem", "UIExportSystem", "SelectItemPrefabView", "DialogUISystem", "AddressablesMetaLoader",
+		"ColumnButtonSystem",
 	};
 	// The names the scenes give to the objects that code looks up by name (a scene behaviour's object, or a plain object).
 	static readonly Dictionary<string, string> SceneObjectNames = new Dictionary<string, string> { ["DialogUISystem"] = "DialogsCanvas" };
 	static readonly string[] SceneObjects = { "Labels" };
 	// The children a scene behaviour's object holds in the scene before the placeholders of its fields (Login's child 0 is its error panel).
 	static readonly Dictionary<string, string[]> SceneChildren = new Dictionary<string, string[]> { ["Login"] = new[] { "ErrorPanel" } };
+	// The field objects the scene holds outside their behaviour's object (the export panel's on/off switch shows and hides the panel).
+	static readonly Dictionary<string, string[]> SceneRootFields = new Dictionary<string, string[]> { ["UIExportSystem"] = new[] { "BPExportOnOffSwitch" } };
 
 	static readonly Dictionary<string, Type> projectTypes = System.Reflection.Assembly.Load("Galmeno").GetTypes()
 		.Where(t => t.IsClass && !t.IsAbstract && !t.IsGenericTypeDefinition)
@@ -108,6 +114,8 @@ public static class Program
 			scene.Installers.Add((MonoInstaller)sceneContext.AddComponent(type));
 		foreach (var installer in scene.Installers)
 			Placeholders.FillAsset(installer);
+		foreach (var path in ResourcePrefabs)
+			Resources.Register(path, NewChild(Placeholders.Assets, path.Split('/')[^1]).gameObject);
 		AddPrefabParts(project.ScriptableObjectInstallers.Cast<object>().Concat(scene.ScriptableObjectInstallers));
 
 		var behaviours = new List<GameObject>();
@@ -119,6 +127,8 @@ public static class Program
 				new GameObject(child).transform.SetParent(go.transform, false);
 			go.AddComponent(type);
 			Placeholders.Fill(go);
+			foreach (var field in SceneRootFields.GetValueOrDefault(type.Name, new string[0]))
+				go.transform.Find(field).SetParent(null, false);
 			behaviours.Add(go);
 		}
 		foreach (var name in SceneObjects)

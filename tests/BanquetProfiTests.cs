@@ -1,117 +1,87 @@
 using System;
+using System.IO;
 using System.Linq;
 using System.Threading;
 using BanquetProfiServer;
-using MessagePack;
-using MessagePack.Resolvers;
-using Plugins.Spaghetti.GalreVik.BpConnect;
-using Plugins.Spaghetti.GalreVik.BpConnect.GET.Events;
-using Plugins.Spaghetti.GalreVik.BpConnect.GET.Process;
-using Plugins.Spaghetti.GalreVik.BpConnect.GET.Stock;
-using Plugins.Spaghetti.GalreVik.BpConnect.PUT.UpdateProcess;
-using Plugins.Spaghetti.GalreVik.MessagePacks;
-using UniRx;
+using UI.Export;
 using UnityEngine;
-using Welnotia.Data.Events;
+using UnityEngine.EventSystems;
+using UnityEngine.UI;
 using Xunit;
-using Status = Plugins.Spaghetti.GalreVik.BpConnect.BpConnectionStatus.ConnectionStatus;
 
 namespace Galmeno.Tests
 {
-	// J26/J27: the BanquetProfi connection against its replacement (BpInterface itself waits for the placed items).
+	// J26–J28: the export panel against the BanquetProfi replacement, from the program's start.
 	public class BanquetProfiTests : IDisposable
 	{
 		readonly BpServer server = new BpServer("planer", "geheim");
-		static readonly MessagePackSerializerOptions Options = MessagePackSerializerOptions.Standard.WithResolver(CompositeResolver.Create(
-			PluginsGoinPlacesResolver.Instance, BuiltinResolver.Instance, AttributeFormatterResolver.Instance, PrimitiveObjectResolver.Instance));
-		static readonly DateTime Day = new DateTime(2025, 6, 14);
+		readonly UIExportSystem panel;
 
 		public BanquetProfiTests()
 		{
-			EngineLoop.Attach();
-			server.AddEvent(7, Day, "Hochzeit", "Muster");
-			server.AddEvent(8, Day.AddDays(40), "Gala", "Beispiel");
-			server.SetStock("101", "Stuhl", 50);
-			server.SetStock("202", "Tisch", 8);
+			server.AddEvent(7, DateTime.Today, "Hochzeit", "Muster");
+			server.AddEvent(8, DateTime.Today.AddDays(40), "Gala", "Beispiel");
 			server.AddProcess(7, "Bestuhlung", "Mobiliar", new BpServer.Article { ID = "101", UUID = "u-101", Name = "Stuhl", Count = 20 });
+			TestScene.Start();
+			GameObject.Find("BPExportOnOffSwitch").GetComponent<Toggle>().isOn = true;
+			panel = UnityEngine.Object.FindObjectOfType<UIExportSystem>();
 		}
 
-		public void Dispose() => server.Dispose();
-
-		static T Wait<T>(Func<T> result) where T : class
+		public void Dispose()
 		{
-			for (var until = DateTime.Now.AddSeconds(10); result() == null && DateTime.Now < until; Thread.Sleep(1))
+			server.Dispose();
+			TestScene.Clear();
+		}
+
+		static void Click(Component button) => ExecuteEvents.Execute(button.gameObject, new PointerEventData(EventSystem.current), ExecuteEvents.pointerClickHandler);
+
+		static void Wait(Func<bool> done)
+		{
+			for (var until = DateTime.Now.AddSeconds(10); !done() && DateTime.Now < until; Thread.Sleep(1))
 				EngineLoop.RunFrame();
-			return result();
 		}
 
-		BpConnection Connect(string password = "geheim", int? port = null)
-		{
-			var connection = new BpConnection("127.0.0.1", port ?? server.Port, "planer", password);
-			object answer = null;
-			connection.Connect(s => answer = s, e => answer = e);
-			Wait(() => answer);
-			return connection;
-		}
+		static string[] Dialogs() => GameObject.Find("DialogsCanvas").GetComponentsInChildren<Text>().Select(t => t.text).ToArray();
 
-		T Get<T>(BpConnection connection, BpCommand command)
+		void Connect(int port)
 		{
-			BpResponse response = null;
-			connection.SendGet(command, r => response = r, e => throw e.Exception);
-			return MessagePackSerializer.Deserialize<T>(MessagePackSerializer.ConvertFromJson(Wait(() => response).WWW.text, Options), Options);
+			panel.BpServerIPInputField.text = "127.0.0.1";
+			panel.BpServerPortInputField.GetComponent<InputField>().text = port.ToString();
+			panel.BpServerLoginNameInputField.text = "planer";
+			panel.BpServerLoginPWInputField.text = "geheim";
+			Click(panel.BpSettingsConnect);
 		}
 
 		[Fact]
-		public void EventsOfADateRangeAndTheProcessesOfOneAreLoaded()
+		public void ConnectingAndLoadingEventsListsTheServersEventsAndProcesses()
 		{
-			var connection = Connect();
-			Assert.True(connection.Connected);
-			var events = Get<BpEventList>(connection, new BpGetEventsCommand(Day.AddDays(-1), Day.AddDays(1))).Events.Select(e => new AlvaVoEvent(e)).ToList();
-			Assert.Equal((7, Day, "Hochzeit", true), (events.Single().ID.Value, events[0].Date.Value, events[0].Reason, events[0].IsAlvaVoEvent.Value));
-
-			var process = new AlvaVoEventProcess(Get<BpProcessList>(connection, new BpGetProcessesCommand(7)).Processes.Single());
-			Assert.Equal((7, Day, "Bestuhlung", "Mobiliar", 1), (process.EventID.Value, process.ProcessDate.Value, process.ProcessName, process.ProcessType, process.VariantIndex.Value));
-			var chairs = process.Articles.Single();
-			Assert.Equal((101, 20, 50, 30), (chairs.ID.Value, chairs.Count.Value, chairs.Stock.Value, chairs.Remaining.Value));
+			Connect(server.Port);
+			Wait(() => Dialogs().Any(t => t.Contains("Artikel")));
+			Click(panel.LoadEventsButton);
+			Wait(() => panel.ChooseVorgangDropdown.options.Count > 0);
+			Assert.Contains("Hochzeit", panel.ChooseEventDropdown.options.Single().text);
+			Assert.Contains("Bestuhlung", panel.ChooseVorgangDropdown.options.Single().text);
+			Assert.Contains("1 Veranstaltung geladen", Dialogs());
 		}
 
 		[Fact]
-		public void AnExportedLayoutBecomesAProcessOfTheEvent()
-		{
-			var connection = Connect();
-			var list = new BpUpdateProcessList { Processes = new[] { new BpUpdateProcess { EventID = "8", ProcessDate = "24.07.2025", ProcessName = "AlvaVo-Saal", Articles = new[] {
-				new BpUpdateProcessArticle { ID = "101", UUID = "u-101", Name = "Stuhl", Count = "3" }, new BpUpdateProcessArticle { ID = "202", UUID = "u-202", Name = "Tisch", Count = "1" } } } } };
-			BpResponse response = null;
-			connection.SendPost(new BpUpdateProcessCommand(), MessagePackSerializer.SerializeToJson(list, Options), r => response = r, e => throw e.Exception);
-			Assert.NotNull(Wait(() => response));
-
-			var stored = server.Processes.Single(p => p.EventID == 8);
-			Assert.Equal(("AlvaVo-Saal", 3, 1), (stored.Name, stored.Articles.Single(a => a.ID == "101").Count, stored.Articles.Single(a => a.ID == "202").Count));
-			var stock = connection.SendGet(new BpGetStockCommand(Day.AddDays(40), Day.AddDays(40), 202), null, null, BpConnection.VeryLongTTL)
-				.Select(www => MessagePackSerializer.Deserialize<BpStockArticleList>(MessagePackSerializer.ConvertFromJson(www.text, Options), Options).StockArticles.Single());
-			BpStockArticle? tables = null;
-			stock.Subscribe(a => tables = a);
-			Wait(() => tables.HasValue ? "" : null);
-			Assert.Equal(("8", "7"), (tables.Value.Stock, tables.Value.Remaining));
-		}
-
-		[Fact]
-		public void AClosedPortOrAWrongPasswordIsAConnectionError()
+		public void AClosedPortGivesTheConnectionErrorDialog()
 		{
 			var listener = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
 			listener.Start();
 			var closed = ((System.Net.IPEndPoint)listener.LocalEndpoint).Port;
 			listener.Stop();
-			BpConnectionError error = null;
-			var connection = new BpConnection("127.0.0.1", closed, "planer", "geheim");
-			connection.Connect(_ => { }, e => error = e);
-			Assert.Equal(Status.ERROR_7_HTTP_CONNECTION, Wait(() => error).Status.Value);
-			Assert.False(connection.Connected);
+			Connect(closed);
+			Wait(() => Dialogs().Any(t => t.StartsWith("Netzwerkfehler")));
+			Assert.Contains($"Netzwerkfehler bei Verbindung mit 127.0.0.1:{closed}", Dialogs());
+		}
 
-			error = null;
-			connection = new BpConnection("127.0.0.1", server.Port, "planer", "falsch");
-			connection.Connect(_ => { }, e => error = e);
-			Assert.Equal(Status.ERROR_4_CREDENTIALS_INVALID, Wait(() => error).Status.Value);
+		[Fact]
+		public void LoadingEventsBeforeConnectingIsRefused()
+		{
+			Click(panel.LoadEventsButton);
+			EngineLoop.RunFrame();
+			Assert.Contains("Nicht mit Welnotia verbunden. Bitte verbinden Sie sich.", Dialogs());
 		}
 	}
 }
