@@ -5,8 +5,10 @@ using Xunit;
 namespace Galmeno.Tests
 {
 	// The program's start: every installer runs and the scene's systems are bound and started.
-	public class StartTests
+	public class StartTests : System.IDisposable
 	{
+		public void Dispose() => TestScene.Clear();
+
 		[Fact]
 		public void TheProgramStartsThroughItsInstallersTwice()
 		{
