@@ -30,10 +30,17 @@ public static class Program
 	};
 	// The prefab arrays the scene fills: field name and count (the sun and the fill light).
 	static readonly Dictionary<string, int> PrefabArrays = new Dictionary<string, int> { ["RealtimeLights"] = 2 };
+	// The arrays of ScriptableObjects the project's data assets hold: field name and count (the rule sets: one country, one county).
+	static readonly Dictionary<string, int> AssetArrays = new Dictionary<string, int> { ["RuleSetsCountries"] = 1, ["RuleSetsCounties"] = 1 };
+	// The engine parts a scene behaviour's object holds beside it (the interface loader's canvas).
+	static readonly Dictionary<string, Type[]> SceneParts = new Dictionary<string, Type[]> { ["LoadMainInterfaceUISystem"] = new[] { typeof(CanvasScaler) } };
+	// The scenes of the build settings (the interface scenes that UIInfo loads; their objects are in the main scene here).
+	static readonly string[] BuildScenes = { "Main", "MainInterface", "Background", "Toolbar", "Views", "Watermark", "DetailView", "MaterialDetailView", "Dialogs", "AvatarCreation", "Export", "Settings" };
 	static readonly string[] SceneBehaviours =
 	{
 		"LoadMainInterfaceUISystem", "LoadSceneUI", "Login", "FileAssociation", "MultiDisplaySystem", "InterfaceBPBrowser",
 		"ToolbarUISystem", "ToolsUISystem", "PresetUISystem", "SpacerUISystem", "UIExportSystem", "SelectItemPrefabView", "DialogUISystem", "AddressablesMetaLoader",
+		"CrosshairUISystem",
 	};
 	// The names the scenes give to the objects that code looks up by name (a scene behaviour's object, or a plain object).
 	static readonly Dictionary<string, string> SceneObjectNames = new Dictionary<string, string> { ["DialogUISystem"] = "DialogsCanvas" };
@@ -87,6 +94,7 @@ public static class Program
 	// Builds the scene's root objects and runs the contexts; returns the scene's container (tests start the program here).
 	public static DiContainer BuildScene()
 	{
+		UnityEngine.SceneManagement.SceneManager.SetBuildScenes(BuildScenes);
 		var projectContext = new GameObject("ProjectContext");
 		projectContext.SetActive(false);
 		var project = projectContext.AddComponent<ProjectContext>();
@@ -109,6 +117,8 @@ public static class Program
 		foreach (var installer in scene.Installers)
 			Placeholders.FillAsset(installer);
 		AddPrefabParts(project.ScriptableObjectInstallers.Cast<object>().Concat(scene.ScriptableObjectInstallers));
+		foreach (var installer in project.ScriptableObjectInstallers.Cast<object>().Concat(project.Installers).Concat(scene.Installers))
+			AddAssetArrays(installer, 2);
 
 		var behaviours = new List<GameObject>();
 		foreach (var type in Found(SceneBehaviours))
@@ -118,6 +128,8 @@ public static class Program
 			foreach (var child in SceneChildren.GetValueOrDefault(type.Name, new string[0]))
 				new GameObject(child).transform.SetParent(go.transform, false);
 			go.AddComponent(type);
+			foreach (var part in SceneParts.GetValueOrDefault(type.Name, Type.EmptyTypes))
+				go.AddComponent(part);
 			Placeholders.Fill(go);
 			behaviours.Add(go);
 		}
@@ -158,6 +170,28 @@ public static class Program
 					items.SetValue(NewChild(Placeholders.Assets, array.Key + i).gameObject.AddComponent(field.FieldType.GetElementType()), i);
 				field.SetValue(installer, items);
 			}
+	}
+
+	static void AddAssetArrays(object asset, int depth)
+	{
+		foreach (var field in asset.GetType().GetFields(System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic))
+		{
+			var value = field.GetValue(asset);
+			if (value is ScriptableObject inner && depth > 0)
+				AddAssetArrays(inner, depth - 1);
+			else if (AssetArrays.TryGetValue(field.Name, out var count) && value is Array { Length: 0 })
+			{
+				var items = Array.CreateInstance(field.FieldType.GetElementType(), count);
+				for (int i = 0; i < count; i++)
+				{
+					var item = ScriptableObject.CreateInstance(field.FieldType.GetElementType());
+					Placeholders.FillAsset(item);
+					AddAssetArrays(item, depth);
+					items.SetValue(item, i);
+				}
+				field.SetValue(asset, items);
+			}
+		}
 	}
 
 	static Transform NewChild(Transform parent, string name)

@@ -9,6 +9,11 @@ using Plugins.GalreVik.BoxImporter.CSG;
 using Plugins.GalreVik.Scenes;
 using Plugins.Spaghetti.GalreVik.UI.Loading;
 using Systems.SceneLoading.Scenes;
+using Infrastructure.Layers;
+using Manager;
+using Plugins.GalreVik.Scenes.Rooms;
+using TMPro;
+using UniRx;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
@@ -16,36 +21,38 @@ using Zenject;
 
 namespace Galmeno.Tests
 {
-	// J32-J35 (rooms, scenes, booths): the parts in the build until Room (RegionInfo, EasyButtons) and Item come in.
-	public class RoomTests
+	// J32-J35: rooms, scenes, booths and portals.
+	public class RoomTests : System.IDisposable
 	{
 		public RoomTests() => EngineLoop.Attach();
+		public void Dispose() => TestScene.Clear();
 
-		// J34 machinery: an interface scene loads through SceneManager while LoadingProgressSystem reports loading.
-		[Fact]
-		public void InterfaceSceneLoadsAndTheProgressSystemFollowsIt()
+		static Room Choose(string room)
 		{
-			SceneManager.SetBuildScenes(new[] { "Main", "Views", "Watermark", "Export" });
-			var c = new DiContainer();
-			c.BindInterfacesAndSelfTo<License>().AsSingle();
-			c.BindInterfacesAndSelfTo<LoadingProgressSystem>().AsSingle();
-			c.BindFactory<string, InterfaceScene, InterfaceScene.Factory>();
-			c.BindInterfacesAndSelfTo<UIInfo>().AsSingle();
-			var ui = c.Resolve<UIInfo>();
-			var loading = c.Resolve<LoadingProgressSystem>();
-			Assert.Contains(ui.Watermark, ui.All());
-			Assert.DoesNotContain(ui.Export, ui.All());
-			Scene loaded = default;
-			ui.Views.LoadScene().Subscribe(s => loaded = s);
-			Assert.True(loading.isLoading);
-			EngineLoop.RunFrames(2);
-			Assert.False(loading.isLoading);
-			Assert.Equal("Views", loaded.name);
-			Assert.Equal("Views", ui.Views.GetScene().name);
-			Assert.Throws<System.InvalidOperationException>(() => ui.Settings.LoadScene());
-			ui.Views.UnloadScene();
-			EngineLoop.RunFrames(2);
-			Assert.False(SceneManager.GetSceneByName("Views").isLoaded);
+			var dropdown = GameObject.Find("LoadSceneUI/ChooseSceneDropdown").GetComponent<TMP_Dropdown>();
+			dropdown.value = dropdown.options.FindIndex(o => o.text == room);
+			EngineLoop.RunFrames(3);
+			return Object.FindObjectOfType<Room>();
+		}
+
+		// J34: switching the room in the room dropdown loads the room's scene, sets the room and clears the undo stack.
+		[Fact]
+		public void SwitchingTheRoomLoadsItsSceneAndClearsTheUndoStack()
+		{
+			var c = TestScene.Start();
+			var rooms = c.Resolve<RoomSystem>();
+			var changes = new List<Room>();
+			rooms.OnRoomChanged().Subscribe(changes.Add);
+			Assert.Equal("Festsaal", Choose("Festsaal").Identifier);
+			c.Resolve<DoUndoManager>().Push();
+			var room = Choose("Seminarraum");
+			Assert.Equal(new[] { "Festsaal", null, "Seminarraum" }, changes.Select(r => r?.Identifier));
+			Assert.Same(room, rooms.Room);
+			Assert.False(SceneManager.GetSceneByName("Festsaal").isLoaded);
+			Assert.Equal(Layer.Placeable, (Layer)room.transform.Find("Floor").gameObject.layer);
+			Assert.True(c.Resolve<DoUndoManager>().IsEmpty());
+			Assert.Equal(100, c.Resolve<CameraSystem>().TopdownCamera.transform.position.y);
+			Assert.Equal(0, c.Resolve<CountChecker>().CurrSeatCount);
 		}
 
 		// J32: a box room's floor from its JSON; an L-shaped (concave) floor given clockwise.

@@ -10,12 +10,21 @@ namespace Galmeno.Tests
 		public static DiContainer Start()
 		{
 			EngineLoop.Attach();
-			foreach (var scene in SceneManager.GetAllScenes())
-				foreach (var root in scene.GetRootGameObjects())
-					Object.DestroyImmediate(root);
+			Clear();
 			var container = Program.BuildScene();
 			EngineLoop.RunFrames(2);
 			return container;
+		}
+
+		// Destroys the main scene's objects and unloads the other scenes (rooms, interface scenes).
+		public static void Clear()
+		{
+			foreach (var scene in SceneManager.GetAllScenes())
+				if (scene.name != "Main")
+					SceneManager.UnloadScene(scene);
+				else
+					foreach (var root in scene.GetRootGameObjects())
+						Object.DestroyImmediate(root);
 		}
 	}
 }

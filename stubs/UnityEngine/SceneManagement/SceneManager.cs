@@ -50,7 +50,11 @@ namespace UnityEngine.SceneManagement
 			buildScenes.AddRange(names);
 		}
 
-		internal static bool HasScene(string name) => buildScenes.Contains(name);
+		// What a scene file holds (the scene files are not written): built into the scene each time it loads.
+		static readonly Dictionary<string, Action> contents = new Dictionary<string, Action>();
+		public static void SetSceneContent(string name, Action build) => contents[name] = build;
+
+		internal static bool HasScene(string name) => buildScenes.Contains(name) || contents.ContainsKey(name);
 		internal static int IndexOf(string name) => buildScenes.IndexOf(name);
 		internal static bool IsLoaded(string name) => loaded.Contains(name);
 
@@ -91,8 +95,12 @@ namespace UnityEngine.SceneManagement
 						Unload(other);
 			if (!loaded.Contains(name))
 				loaded.Add(name);
-			if (mode == LoadSceneMode.Single)
-				active = name;
+			var before = active;
+			active = name;
+			if (contents.TryGetValue(name, out var build))
+				build();
+			if (mode != LoadSceneMode.Single)
+				active = before;
 			sceneLoaded?.Invoke(new Scene(name), mode);
 		}
 

@@ -11,12 +11,14 @@ using Main.Galmeno.Application.Model.Behaviour;
 using Model.VariantGroups;
 using Newtonsoft.Json;
 using UnityEngine;
+using Plugins.GalreVik.Scenes.Rooms;
 using UnityEngine.AddressableAssets;
+using UnityEngine.SceneManagement;
 
 namespace Frameworks.AddressableAssetSystem
 {
     /// <summary>
-    /// Holds the room list and the item catalog that ProjectInstaller binds. The catalog ships as the data file
+    /// Holds the room list (the data file's rooms: each a scene of a blank floor, four walls and a Room) and and the item catalog that ProjectInstaller binds. The catalog ships as the data file
     /// AddressableAssetCatalog.json: its variant groups, and its item prefabs, each built as a blank prefab with the
     /// components it names (those in the build) and a box collider of its size, registered under its addressable key.
     /// </summary>
@@ -31,6 +33,10 @@ namespace Frameworks.AddressableAssetSystem
 
         private void Awake()
         {
+            if (RoomList == null || RoomList.ScenesReference == null || RoomList.ScenesReference.Length == 0)
+            {
+                RoomList = LoadRoomList();
+            }
             if (AddressableAssetCatalog == null || AddressableAssetCatalog.Catalog.Length == 0)
             {
                 AddressableAssetCatalog = LoadCatalog();
@@ -39,11 +45,7 @@ namespace Frameworks.AddressableAssetSystem
 
         public static SerializedAdressableAssetCatalog LoadCatalog()
         {
-            CatalogData data;
-            using (var reader = new StreamReader(typeof(AddressablesMetaLoader).Assembly.GetManifestResourceStream(CatalogFile)))
-            {
-                data = JsonConvert.DeserializeObject<CatalogData>(reader.ReadToEnd());
-            }
+            var data = ReadData();
 
             var groups = data.VariantGroups.ToDictionary(g => g.Name, g =>
             {
@@ -67,6 +69,52 @@ namespace Frameworks.AddressableAssetSystem
                 Prefab = BuildPrefab(i, groups[i.VariantGroup])
             }).ToArray();
             return catalog;
+        }
+
+        private static CatalogData ReadData()
+        {
+            using (var reader = new StreamReader(typeof(AddressablesMetaLoader).Assembly.GetManifestResourceStream(CatalogFile)))
+            {
+                return JsonConvert.DeserializeObject<CatalogData>(reader.ReadToEnd());
+            }
+        }
+
+        public static AddressableSceneList LoadRoomList()
+        {
+            var list = ScriptableObject.CreateInstance<AddressableSceneList>();
+            list.ScenesReference = ReadData().Rooms.Select(r =>
+            {
+                var reference = ScriptableObject.CreateInstance<SceneReference>();
+                reference.Key = r.Key;
+                reference.DisplayName = r.DisplayName;
+                reference.SceneName = r.SceneName;
+                reference.Uuid = r.Uuid;
+                Addressables.RegisterScene(r.Key, r.SceneName);
+                SceneManager.SetSceneContent(r.SceneName, () => BuildRoom(r));
+                return reference;
+            }).ToArray();
+            return list;
+        }
+
+        // A room scene: a blank floor to place on, walls of the room's size round it, a spawn point in the middle.
+        private static void BuildRoom(RoomData data)
+        {
+            var size = new Vector3(data.Size[0], data.Size[1], data.Size[2]);
+            var room = new GameObject(data.SceneName).AddComponent<Room>();
+            var floor = new GameObject("Floor", typeof(BoxCollider)) { layer = (int) Layer.Placeable };
+            floor.transform.SetParent(room.transform, false);
+            floor.GetComponent<BoxCollider>().size = new Vector3(size.x, 0f, size.z);
+            for (var i = 0; i < 4; i++)
+            {
+                var alongX = i < 2;
+                var wall = new GameObject("Wall" + i, typeof(BoxCollider)) { layer = (int) Layer.Obstacles };
+                wall.transform.SetParent(room.transform, false);
+                wall.transform.localPosition = alongX ? new Vector3(0f, size.y / 2f, (i * 2 - 1) * size.z / 2f) : new Vector3((i * 2 - 5) * size.x / 2f, size.y / 2f, 0f);
+                wall.GetComponent<BoxCollider>().size = alongX ? new Vector3(size.x, size.y, 0.2f) : new Vector3(0.2f, size.y, size.z);
+            }
+            room.SpawnPointPlayer = new GameObject("SpawnPoint").transform;
+            room.SpawnPointPlayer.SetParent(room.transform, false);
+            room.CenterOfRoom = room.SpawnPointPlayer;
         }
 
         private static GameObject BuildPrefab(ItemData data, VariantGroup group)
@@ -99,6 +147,16 @@ namespace Frameworks.AddressableAssetSystem
         {
             public VariantGroupData[] VariantGroups;
             public ItemData[] Items;
+            public RoomData[] Rooms;
+        }
+
+        private class RoomData
+        {
+            public string Key;
+            public string DisplayName;
+            public string SceneName;
+            public string Uuid;
+            public float[] Size;
         }
 
         private class VariantGroupData
