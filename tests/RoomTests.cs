@@ -55,6 +55,32 @@ namespace Galmeno.Tests
 			Assert.Equal(0, c.Resolve<CountChecker>().CurrSeatCount);
 		}
 
+		static void Button(string path)
+		{
+			GameObject.Find(path).GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
+			EngineLoop.RunFrames(3);
+		}
+
+		// J32: a .box file chosen in the room panel becomes a box scene whose room has the file's walls; deleting it removes it.
+		[Fact]
+		public void AnImportedBoxRoomHasTheFilesWallsAndDeletingItRemovesIt()
+		{
+			var c = TestScene.Start();
+			var boxes = c.Resolve<BoxScenes>();
+			SFB.StandaloneFileBrowser.Answer(System.IO.Path.Combine(System.AppContext.BaseDirectory, "data", "Probesaal.box"));
+			Button("LoadSceneUI/LoadBoxButton");
+			var room = c.Resolve<RoomSystem>().Room.GetComponent<BoxRoom>();
+			Assert.True(boxes.Contains("Probesaal"));
+			Assert.Equal(new[] { new Vector3(10, 3, 0.2f), new Vector3(0.2f, 3, 6) }, room.WallParent.GetComponentsInChildren<BoxCollider>().Select(w => w.transform.localScale));
+			Assert.Equal(Layer.Placeable, (Layer)room.FloorParent.transform.GetChild(0).gameObject.layer);
+			Button("LoadSceneUI/DeleteBoxSceneButton");
+			Assert.False(boxes.Contains("Probesaal"));
+			Assert.False(c.Resolve<RoomSystem>().HasRoom);
+			SFB.StandaloneFileBrowser.Answer(System.IO.Path.Combine(System.AppContext.BaseDirectory, "data", "placeholder2x2.png"));
+			Button("LoadSceneUI/LoadBoxButton");
+			Assert.Empty(boxes.Scenes);
+		}
+
 		// J32: a box room's floor from its JSON; an L-shaped (concave) floor given clockwise.
 		[Fact]
 		public void BoxFloorCoversItsPolygonAndFacesUp()

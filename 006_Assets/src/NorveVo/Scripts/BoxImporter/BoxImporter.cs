@@ -70,7 +70,7 @@ namespace Plugins.GalreVik.BoxImporter
                 go.transform.SetParent((floor.IsCeiling ? room.CeilingParent : room.FloorParent).transform, false);
                 go.transform.localPosition = new Vector3(0, floor.Height, 0);
                 go.layer = (int)(floor.IsCeiling ? Layer.Default : Layer.Placeable);
-                go.AddComponent<MeshCollider>().sharedMesh = go.GetComponent<MeshFilter>().mesh;
+                go.GetComponent<MeshCollider>().sharedMesh = go.GetComponent<MeshFilter>().mesh;
                 Paint(go, box, floor.HexForCol, floor.PathToTex);
             }
 
@@ -93,6 +93,7 @@ namespace Plugins.GalreVik.BoxImporter
             room.BoxIcons = new BoxIcons(walls);
             room.SpawnPoint = Child(room.transform, "SpawnPoint").transform;
             room.SpawnPoint.localPosition = data.StartPosPlayer;
+            room.CenterOfRoom = room.SpawnPoint;
             return room;
         }
 
