@@ -16,12 +16,15 @@ namespace Galmeno.Tests
 			return container;
 		}
 
-		// Removes the scene's objects (a test's Dispose leaves no scene behind for tests that build their own).
+		// Destroys the main scene's objects and unloads the other scenes (rooms, interface scenes).
 		public static void Clear()
 		{
 			foreach (var scene in SceneManager.GetAllScenes())
-				foreach (var root in scene.GetRootGameObjects())
-					Object.DestroyImmediate(root);
+				if (scene.name != "Main")
+					SceneManager.UnloadScene(scene);
+				else
+					foreach (var root in scene.GetRootGameObjects())
+						Object.DestroyImmediate(root);
 		}
 	}
 }
