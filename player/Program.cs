@@ -34,12 +34,15 @@ public static class Program
 	{
 		"LoadMainInterfaceUISystem", "LoadSceneUI", "Login", "FileAssociation", "MultiDisplaySystem", "InterfaceBPBrowser",
 		"ToolbarUISystem", "ToolsUISystem", "PresetUISystem", "SpacerUISystem", "UIExportSystem", "SelectItemPrefabView", "DialogUISystem", "AddressablesMetaLoader",
+		"DragSelectionHandler",
 	};
 	// The names the scenes give to the objects that code looks up by name (a scene behaviour's object, or a plain object).
 	static readonly Dictionary<string, string> SceneObjectNames = new Dictionary<string, string> { ["DialogUISystem"] = "DialogsCanvas" };
 	static readonly string[] SceneObjects = { "Labels" };
 	// The children a scene behaviour's object holds in the scene before the placeholders of its fields (Login's child 0 is its error panel).
 	static readonly Dictionary<string, string[]> SceneChildren = new Dictionary<string, string[]> { ["Login"] = new[] { "ErrorPanel" } };
+	// The other components a scene behaviour's object holds (the top view's drag panel turns the pointer calls into events).
+	static readonly Dictionary<string, string[]> SceneParts = new Dictionary<string, string[]> { ["DragSelectionHandler"] = new[] { "PointerTrigger" } };
 
 	static readonly Dictionary<string, Type> projectTypes = System.Reflection.Assembly.Load("Galmeno").GetTypes()
 		.Where(t => t.IsClass && !t.IsAbstract && !t.IsGenericTypeDefinition)
@@ -118,6 +121,8 @@ public static class Program
 			foreach (var child in SceneChildren.GetValueOrDefault(type.Name, new string[0]))
 				new GameObject(child).transform.SetParent(go.transform, false);
 			go.AddComponent(type);
+			foreach (var part in SceneParts.GetValueOrDefault(type.Name, new string[0]))
+				go.AddComponent(projectTypes[part]);
 			Placeholders.Fill(go);
 			behaviours.Add(go);
 		}

@@ -1,50 +1,236 @@
-using GalreVik.Main.Spaghetti.Regioninfo;
+using System;
+using System.Linq;
+using DragSelection.Rx;
+using Infrastructure.Layers;
 using Main.Galmeno.Manager.Region;
+using Manager;
 using Plugins.GalreVik.Scenes.Rooms;
-using UniRx;
+using Systems.ExitPaths.RuleSet;
+using TMPro;
 using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.UI;
 using Xunit;
 using Zenject;
+using Item = Main.Galmeno.Application.Model.Behaviour.Item;
 
 namespace Galmeno.Tests
 {
-	// J5 (rule choice): the room's region picks the seating rule set's ExposedRegionID through RegionManager.
-	// PlacementManager and the other placement managers wait on Table, Booth, Rotateable, IRoomScene and more.
-	public class PlacementTests
+	// J4-J9: placing, filling by the seating rules, deleting, selecting and grouping, moving and rotating items in the
+	// top view of the started program: clicks and drags on its drag panel, keys and toolbar buttons.
+	public class PlacementTests : IDisposable
 	{
-		readonly RoomSystem rooms;
-		readonly RegionManager regions;
+		// the seating rules of a region (the rule set assets are not in the repo): rows along X, an aisle after 10 seats
+		static readonly RulesX Rows = new RulesX { OffsetBetweenItemsX = 0.05f, OffsetBetweenItemsZ = 0.7f, FirstIntervalX = 10, SpaceXAfterFirstInterval = 1.2f };
+		const float ChairX = 0.45f, ChairZ = 0.5f; // the catalogue's banquet chair
+
+		readonly DiContainer c = TestScene.Start();
+		readonly PlacementManager placement;
+		readonly InstanceManager instances;
+		readonly SelectionManager selection;
+		readonly GameObject panel = GameObject.Find("DragSelectionHandler");
 
 		public PlacementTests()
 		{
-			var c = new DiContainer();
-			// as ProjectInstaller binds them
-			c.BindInterfacesAndSelfTo<RoomSystem>().AsSingle();
-			c.BindInterfacesAndSelfTo<RegionManager>().AsSingle();
-			rooms = c.Resolve<RoomSystem>();
-			regions = c.Resolve<RegionManager>();
-		}
-
-		[Fact]
-		public void ALoadedRoomKeepsItsRegionAndARoomWithoutOneGetsTheDefault()
-		{
-			RegionInfo seen = null;
-			regions.OnRegionInfoChange.Subscribe(i => seen = i);
+			placement = c.Resolve<PlacementManager>();
+			instances = c.Resolve<InstanceManager>();
+			selection = c.Resolve<SelectionManager>();
+			var rules = c.Resolve<RuleSetsContainer>();
+			rules.RuleSetsCountries = new[] { RuleSets(ExposedRegionID.AUT_W, new RulesX()), RuleSets(ExposedRegionID.D_NRW, Rows) };
+			// the top view camera as its prefab holds it: looking down, 20 m high on the screen (54 px per metre)
+			var camera = c.Resolve<CameraSystem>().TopdownCamera;
+			camera.transform.rotation = Quaternion.Euler(90, 0, 0);
+			camera.Camera.orthographic = true;
+			camera.Camera.orthographicSize = 10;
+			// a room in NRW whose floor lies on the placeable layer
 			var room = new GameObject("Room").AddComponent<Room>();
-			room.RegionInfo = regions.CreateRegionInfo("D / NRW");
-			rooms.SetRoom(room);
-			Assert.Equal((ExposedRegionID.D_NRW, "Nordrhein-Westfalen", "Deutschland", null), (seen.Region, seen.County.Name, seen.Country.Name, seen.WarningNotice));
-			var bare = new GameObject("Bare").AddComponent<Room>();
-			rooms.SetRoom(bare);
-			Assert.Equal(ExposedRegionID.AUT_W, bare.RegionInfo.Region);
+			Placeholders.Fill(room.gameObject);
+			var floor = new GameObject("Floor") { layer = (int)Layer.Placeable }.AddComponent<BoxCollider>();
+			floor.transform.SetParent(room.transform);
+			floor.size = new Vector3(30, 0.1f, 20);
+			floor.center = new Vector3(0, -0.05f, 0);
+			room.RegionInfo = c.Resolve<RegionManager>().CreateRegionInfo("D / NRW");
+			c.Resolve<RoomSystem>().SetRoom(room);
+			EngineLoop.RunFrame();
+		}
+
+		public void Dispose() => TestScene.Clear();
+
+		static RuleSetCountryContainer RuleSets(ExposedRegionID region, RulesX rows)
+		{
+			var set = ScriptableObject.CreateInstance<RuleSet>();
+			(set.RegionIDForRuleset, set.RulesX) = (region, rows);
+			var country = ScriptableObject.CreateInstance<RuleSetCountryContainer>();
+			country.RuleSetsCounties = new[] { set };
+			return country;
+		}
+
+		static Vector2 Screen(float x, float z) => new Vector2(960 + 54 * x, 540 + 54 * z);
+
+		void ChooseChair()
+		{
+			GameObject.Find("SubcategoryDropdown").GetComponent<TMP_Dropdown>().value = 0; // Stühle für Tische
+			GameObject.Find("ItemPrefabDropdown").GetComponent<TMP_Dropdown>().value = 1; // Classic
+			for (int i = 0; i < 100 && !placement.IsPlacing; i++)
+				EngineLoop.RunFrame();
+		}
+
+		void Click(float x, float z, bool shift = false)
+		{
+			if (shift)
+				Input.Hold(KeyCode.LeftShift);
+			var e = new PointerEventData(EventSystem.current) { position = Screen(x, z) };
+			ExecuteEvents.Execute(panel, e, ExecuteEvents.pointerDownHandler);
+			ExecuteEvents.Execute(panel, e, ExecuteEvents.pointerUpHandler);
+			Input.Release(KeyCode.LeftShift);
+			EngineLoop.RunFrames(10); // each await of the loading chain takes a frame
+		}
+
+		void Drag(float x0, float z0, float x1, float z1)
+		{
+			var e = new PointerEventData(EventSystem.current) { position = Screen(x0, z0), pressPosition = Screen(x0, z0) };
+			ExecuteEvents.Execute(panel, e, ExecuteEvents.pointerDownHandler);
+			ExecuteEvents.Execute(panel, e, ExecuteEvents.beginDragHandler);
+			e.position = Screen(x1, z1);
+			e.dragging = true;
+			Input.MoveMouse(e.position);
+			ExecuteEvents.Execute(panel, e, ExecuteEvents.dragHandler);
+			ExecuteEvents.Execute(panel, e, ExecuteEvents.pointerUpHandler);
+			ExecuteEvents.Execute(panel, e, ExecuteEvents.endDragHandler);
+			EngineLoop.RunFrames(30);
+		}
+
+		void Key(KeyCode key, params KeyCode[] modifiers)
+		{
+			Array.ForEach(modifiers, Input.Hold);
+			Input.Press(key);
+			EngineLoop.RunFrames(2);
+			Array.ForEach(modifiers, Input.Release);
+		}
+
+		// places chairs at the points, then stops placing
+		Item[] Chairs(params float[] xz)
+		{
+			ChooseChair();
+			for (int i = 0; i < xz.Length; i += 2)
+				Click(xz[i], xz[i + 1]);
+			Key(KeyCode.Escape);
+			return instances.AllItems.ToArray();
+		}
+
+		static void Near(Vector3 expected, Item item) => Assert.True(Vector3.Distance(expected, item.transform.position) < 1e-3f, $"{item.transform.position}");
+
+		[Fact]
+		public void AClickPlacesTheChosenItemOnTheFloorButNotOntoAnotherItem()
+		{
+			ChooseChair();
+			Assert.True(placement.IsPlacing);
+			Input.MoveMouse(Screen(2, 3));
+			EngineLoop.RunFrame();
+			Near(new Vector3(2, 0, 3), placement.ObjectGizmo.GetComponent<Item>()); // the gizmo follows the cursor
+			Click(2, 3);
+			Near(new Vector3(2, 0, 3), instances.AllItems.Single());
+			Click(2.2f, 3.1f); // overlaps the first chair
+			Click(20, 3); // off the floor
+			Assert.Single(instances.AllItems);
+			Key(KeyCode.Escape);
+			Assert.False(placement.IsPlacing);
 		}
 
 		[Fact]
-		public void OldRegionNamesAreReadAndUnknownOnesFallBackToTheDefault()
+		public void DraggingAnAreaFillsItWithRowsByTheRegionsRules()
 		{
-			Assert.Equal(ExposedRegionID.D_TÜ, regions.CreateRegionInfo("D_TÜ").Region);
-			Assert.Equal(ExposedRegionID.AUT_ST, regions.CreateRegionInfo("AUT / ST").Region);
+			ChooseChair();
+			GameObject.Find("RowsXRulesToggle").GetComponent<Toggle>().isOn = true;
+			Drag(-8, -5, 2, 1); // 10 m x 6 m
+			var items = instances.AllItems.ToArray();
+			var xs = items.Select(i => i.transform.position.x).Distinct().OrderBy(x => x).ToArray();
+			var zs = items.Select(i => i.transform.position.z).Distinct().OrderBy(z => z).ToArray();
+			Assert.Equal(xs.Length * zs.Length, items.Length);
+			for (int i = 1; i < xs.Length; i++) // the free space between seats, and an aisle after every 10th seat
+				Assert.Equal(i % Rows.FirstIntervalX == 0 ? Rows.SpaceXAfterFirstInterval : Rows.OffsetBetweenItemsX, xs[i] - xs[i - 1] - ChairX, 3);
+			for (int i = 1; i < zs.Length; i++)
+				Assert.Equal(Rows.OffsetBetweenItemsZ, zs[i] - zs[i - 1] - ChairZ, 3);
+			// the rows and seats fill the area: one more would not fit
+			Assert.InRange(xs[^1] - xs[0] + ChairX, 10 - ChairX - Rows.OffsetBetweenItemsX, 10);
+			Assert.InRange(zs[^1] - zs[0] + ChairZ, 6 - ChairZ - Rows.OffsetBetweenItemsZ, 6);
+		}
+
+		[Fact]
+		public void FillingMoreThanAHundredItemsAsksFirst()
+		{
+			ChooseChair(); // no rules: the chairs stand side by side
+			Drag(-8, -5, 2, 1);
+			Assert.Empty(instances.AllItems);
+			var dialog = GameObject.Find("DialogsCanvas").GetComponentInChildren<Plugins.Spaghetti.GalreVik.UI.Notifications.Types.YesNoDialog>();
+			ExecuteEvents.Execute(dialog.YesButton.gameObject, new PointerEventData(EventSystem.current), ExecuteEvents.pointerClickHandler);
+			EngineLoop.RunFrames(10);
+			Assert.Equal(22 * 11, instances.Count()); // 10 m / 0.45 m and 6 m / 0.5 m, chair to chair
+		}
+
+		[Fact]
+		public void DeleteRemovesTheSelectionAndCanBeUndoneAndTheToolbarClearsTheRoom()
+		{
+			var chairs = Chairs(0, 0, 2, 0);
+			var undo = c.Resolve<DoUndoManager>();
+			Click(0, 0);
+			Key(KeyCode.Delete);
+			Assert.Equal(new[] { chairs[1] }, instances.AllItems);
+			Assert.Equal(2, undo.Undo().ItemInformation.Count); // the state before the deletion
+			Assert.Single(undo.Redo().ItemInformation);
+			Assert.Null(undo.Redo());
+
+			GameObject.Find("ToolsUISystem/DeleteButton").GetComponent<Button>().onClick.Invoke();
+			EngineLoop.RunFrame();
+			var dialog = GameObject.Find("DialogsCanvas").GetComponentInChildren<Plugins.Spaghetti.GalreVik.UI.Notifications.Types.YesNoDialog>();
+			ExecuteEvents.Execute(dialog.YesButton.gameObject, new PointerEventData(EventSystem.current), ExecuteEvents.pointerClickHandler);
+			Assert.Empty(instances.AllItems);
+		}
+
+		[Fact]
+		public void SelectingOneMemberOfAGroupSelectsTheGroup()
+		{
+			var chairs = Chairs(0, 0, 2, 0, 4, 0);
+			Click(0, 0);
+			Click(2, 0, shift: true);
+			Assert.Equal(2, selection.Count);
+			Key(KeyCode.G, KeyCode.LeftControl);
+			Click(10, 5); // the empty floor
+			Assert.Equal(0, selection.Count);
+			Click(2, 0);
+			Assert.Equal(new[] { chairs[0], chairs[1] }.OrderBy(i => i.InstanceID), selection.SelectedItems().OrderBy(i => i.InstanceID));
+			Key(KeyCode.G, KeyCode.LeftShift, KeyCode.LeftControl);
+		}
+
+		[Fact]
+		public void DraggingMovesTheSelectionAndACollisionPutsItBack()
+		{
+			var chairs = Chairs(0, 0, 3, 0);
+			Drag(0, 0, 1, -2);
+			Near(new Vector3(1, 0, -2), chairs[0]);
+			Drag(1, -2, 3.1f, 0.1f); // onto the other chair
+			Near(new Vector3(1, 0, -2), chairs[0]);
+		}
+
+		[Fact]
+		public void TheRotateButtonTurnsTheSelectionByItsStep()
+		{
+			var chair = Chairs(0, 0).Single();
+			Click(0, 0);
+			var rotate = GameObject.Find("ToolsUISystem/RotateRight");
+			ExecuteEvents.Execute(rotate, new PointerEventData(EventSystem.current), ExecuteEvents.pointerDownHandler);
+			ExecuteEvents.Execute(rotate, new PointerEventData(EventSystem.current), ExecuteEvents.pointerUpHandler);
+			Assert.Equal(15f, chair.transform.eulerAngles.y, 3);
+		}
+
+		[Fact]
+		public void ARoomsRegionPicksItsRuleSetAndAnUnknownOneTheFirst()
+		{
+			Assert.Equal(Rows.FirstIntervalX, placement.activeRuleSet.RulesX.FirstIntervalX);
+			var regions = c.Resolve<RegionManager>();
+			Assert.Equal(ExposedRegionID.D_TÜ, regions.CreateRegionInfo("D_TÜ").Region); // the old name form
 			Assert.Equal(ExposedRegionID.AUT_W, regions.CreateRegionInfo("Mars / Olymp").Region);
+			Assert.Equal(ExposedRegionID.AUT_W, placement.activeRuleSet.RegionIDForRuleset);
 		}
 	}
 }

@@ -10,12 +10,18 @@ namespace Galmeno.Tests
 		public static DiContainer Start()
 		{
 			EngineLoop.Attach();
-			foreach (var scene in SceneManager.GetAllScenes())
-				foreach (var root in scene.GetRootGameObjects())
-					Object.DestroyImmediate(root);
+			Clear();
 			var container = Program.BuildScene();
 			EngineLoop.RunFrames(2);
 			return container;
+		}
+
+		// Ends the program's scene (a test that leaves a chosen item or selection behind clears it).
+		public static void Clear()
+		{
+			foreach (var scene in SceneManager.GetAllScenes())
+				foreach (var root in scene.GetRootGameObjects())
+					Object.DestroyImmediate(root);
 		}
 	}
 }

@@ -265,6 +265,7 @@ namespace UnityEngine.AddressableAssets
 			prefab.transform.SetParent(Placeholders.Assets, false);
 			foreach (var type in components)
 				prefab.AddComponent(type);
+			Placeholders.EmptyArrays(prefab);
 			assets.Remove(key);
 			Register(key, prefab);
 			return prefab;

@@ -68,6 +68,16 @@ namespace UnityEngine
 				}
 		}
 
+		// A prefab asset as Unity deserializes it: its components' unset serialized arrays are empty ones.
+		public static void EmptyArrays(GameObject prefab)
+		{
+			foreach (var c in prefab.GetComponents<Component>())
+				for (var type = c.GetType(); type != null && type.Assembly != typeof(Object).Assembly; type = type.BaseType)
+					foreach (var f in type.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+						if (f.FieldType.IsArray && !f.IsInitOnly && !f.IsNotSerialized && (f.IsPublic || f.GetCustomAttribute<SerializeField>() != null) && f.GetValue(c) == null)
+							f.SetValue(c, Array.CreateInstance(f.FieldType.GetElementType(), 0));
+		}
+
 		static Object Blank(Type type, string name, Transform parent, int depth)
 		{
 			if (type == typeof(GameObject))
