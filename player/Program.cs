@@ -36,7 +36,6 @@ public static class Program
 	// The arrays of ScriptableObjects the project's data assets hold: field name and count (the rule sets: one country, one county).
 	static readonly Dictionary<string, int> AssetArrays = new Dictionary<string, int> { ["RuleSetsCountries"] = 1, ["RuleSetsCounties"] = 1 };
 	// The engine parts a scene behaviour's object holds beside it (the interface loader's canvas).
-	static readonly Dictionary<string, Type[]> SceneParts = new Dictionary<string, Type[]> { ["LoadMainInterfaceUISystem"] = new[] { typeof(CanvasScaler) } };
 	// The scenes of the build settings (the interface scenes that UIInfo loads; their objects are in the main scene here).
 	static readonly string[] BuildScenes = { "Main", "MainInterface", "Background", "Toolbar", "Views", "Watermark", "DetailView", "MaterialDetailView", "Dialogs", "AvatarCreation", "Export", "Settings" };
 	static readonly string[] SceneBehaviours =
@@ -45,6 +44,7 @@ public static class Program
 		"ToolbarUISystem", "ToolsUISystem", "PresetUISystem", "SpacerUISystem", "UIExportSystem", "SelectItemPrefabView", "DialogUISystem", "AddressablesMetaLoader",
 		"ColumnButtonSystem",
 		"CrosshairUISystem",
+		"DragSelectionHandler",
 	};
 	// The names the scenes give to the objects that code looks up by name (a scene behaviour's object, or a plain object).
 	static readonly Dictionary<string, string> SceneObjectNames = new Dictionary<string, string> { ["DialogUISystem"] = "DialogsCanvas" };
@@ -53,6 +53,12 @@ public static class Program
 	static readonly Dictionary<string, string[]> SceneChildren = new Dictionary<string, string[]> { ["Login"] = new[] { "ErrorPanel" } };
 	// The field objects the scene holds outside their behaviour's object (the export panel's on/off switch shows and hides the panel).
 	static readonly Dictionary<string, string[]> SceneRootFields = new Dictionary<string, string[]> { ["UIExportSystem"] = new[] { "BPExportOnOffSwitch" } };
+	// The other components a scene behaviour's object holds (the top view's drag panel turns the pointer calls into events).
+	static readonly Dictionary<string, string[]> SceneParts = new Dictionary<string, string[]>
+	{
+		["LoadMainInterfaceUISystem"] = new[] { "CanvasScaler" },
+		["DragSelectionHandler"] = new[] { "PointerTrigger" },
+	};
 
 	static readonly Dictionary<string, Type> projectTypes = System.Reflection.Assembly.Load("Galmeno").GetTypes()
 		.Where(t => t.IsClass && !t.IsAbstract && !t.IsGenericTypeDefinition)
@@ -136,8 +142,8 @@ public static class Program
 			foreach (var child in SceneChildren.GetValueOrDefault(type.Name, new string[0]))
 				new GameObject(child).transform.SetParent(go.transform, false);
 			go.AddComponent(type);
-			foreach (var part in SceneParts.GetValueOrDefault(type.Name, Type.EmptyTypes))
-				go.AddComponent(part);
+			foreach (var part in SceneParts.GetValueOrDefault(type.Name, new string[0]))
+				go.AddComponent(AnyType(part));
 			Placeholders.Fill(go);
 			foreach (var field in SceneRootFields.GetValueOrDefault(type.Name, new string[0]))
 				go.transform.Find(field).SetParent(null, false);
@@ -156,6 +162,9 @@ public static class Program
 		scene.Run();
 		return scene.Container;
 	}
+
+	// A project or engine type by its name.
+	static Type AnyType(string name) => projectTypes.GetValueOrDefault(name) ?? typeof(GameObject).Assembly.GetTypes().First(t => t.Name == name);
 
 	static void AddPrefabParts(IEnumerable<object> installers)
 	{
