@@ -33,13 +33,18 @@ public static class Program
 	static readonly string[] SceneBehaviours =
 	{
 		"LoadMainInterfaceUISystem", "LoadSceneUI", "Login", "FileAssociation", "MultiDisplaySystem", "InterfaceBPBrowser",
-		"ToolbarUISystem", "ToolsUISystem", "PresetUISystem", "SpacerUISystem", "UIExportSystem", "SelectItemPrefabView", "DialogUISystem", "AddressablesMetaLoader",
+		"ToolbarUISystem", "ToolsUISystem", "PresetUISystem", "SpacerUISystem", "UIExportSystem", "SelectItemPrefabView", "DialogUISystem", "AddressablesMetaLoader", "DetailItemViewUISystem",
 	};
 	// The names the scenes give to the objects that code looks up by name (a scene behaviour's object, or a plain object).
 	static readonly Dictionary<string, string> SceneObjectNames = new Dictionary<string, string> { ["DialogUISystem"] = "DialogsCanvas" };
 	static readonly string[] SceneObjects = { "Labels" };
-	// The children a scene behaviour's object holds in the scene before the placeholders of its fields (Login's child 0 is its error panel).
-	static readonly Dictionary<string, string[]> SceneChildren = new Dictionary<string, string[]> { ["Login"] = new[] { "ErrorPanel" } };
+	// The children a scene behaviour's object holds in the scene before the placeholders of its fields (Login's child 0 is its
+	// error panel); a child named after a project class holds that component (the detail view's sub-views).
+	static readonly Dictionary<string, string[]> SceneChildren = new Dictionary<string, string[]>
+	{
+		["Login"] = new[] { "ErrorPanel" },
+		["DetailItemViewUISystem"] = new[] { "TableDetailSubView", "SeatDetailSubView", "StreamDetailSubView", "PortalDetailSubView", "ChromaDetailSubView", "LightDetailSubView", "PlaceholderDetailSubView" },
+	};
 
 	static readonly Dictionary<string, Type> projectTypes = System.Reflection.Assembly.Load("Galmeno").GetTypes()
 		.Where(t => t.IsClass && !t.IsAbstract && !t.IsGenericTypeDefinition)
@@ -116,7 +121,10 @@ public static class Program
 			var go = new GameObject(SceneObjectNames.GetValueOrDefault(type.Name, type.Name));
 			go.SetActive(false);
 			foreach (var child in SceneChildren.GetValueOrDefault(type.Name, new string[0]))
-				new GameObject(child).transform.SetParent(go.transform, false);
+				if (projectTypes.TryGetValue(child, out var part))
+					Placeholders.Fill(NewChild(go.transform, child).gameObject.AddComponent(part), 2);
+				else
+					NewChild(go.transform, child);
 			go.AddComponent(type);
 			Placeholders.Fill(go);
 			behaviours.Add(go);

@@ -1,80 +1,172 @@
 using System;
 using System.IO;
 using System.Linq;
-using Frameworks.AddressableAssetSystem;
+using Cysharp.Threading.Tasks;
 using Main.Galmeno.Application.Model.Behaviour;
+using Manager;
+using Plugins.Spaghetti.GalreVik.UI.Notifications;
 using Model.Behaviour;
+using Model.Behaviour.Colorables;
+using Systems;
+using Systems.DetailItemSubViews;
 using Systems.Persistence.MessagePacks;
+using UI.DetailView;
 using UnityEngine;
+using UnityEngine.UI;
 using Xunit;
+using Zenject;
 using Object = UnityEngine.Object;
 
 namespace Galmeno.Tests
 {
-	// J13 placeholder texture and scale, J38 stream screens, light angles (the detail view, its sub-views, the colour
-	// and light switches wait for LightManager, which waits for Room, RoomSystem, SelectionManager and AvatarSystem).
-	public class ItemBehaviourTests
+	// J12 detail view, J13 item properties, J38 stream screens, J41 lighting: catalogue items placed in the started program.
+	public class ItemBehaviourTests : IDisposable
 	{
-		static readonly byte[] Png2x2 = File.ReadAllBytes(Path.Combine(AppContext.BaseDirectory, "data", "placeholder2x2.png"));
+		static readonly string Png2x2 = Path.Combine(AppContext.BaseDirectory, "data", "placeholder2x2.png");
+		readonly DiContainer c = TestScene.Start();
+		readonly DetailItemViewUISystem view = Object.FindObjectOfType<DetailItemViewUISystem>();
 
-		public ItemBehaviourTests() => EngineLoop.Attach();
+		// places a catalogue item as the item view does and opens the detail view for it (which selects it)
+		Item Place(int id, Vector3 at = default, bool show = true)
+		{
+			var task = c.Resolve<LifecycleManager>().Create(id, at, Quaternion.identity).AsTask();
+			while (!task.IsCompleted)
+				EngineLoop.RunFrame();
+			if (show)
+				c.Resolve<DetailViewSystem>().Show(task.Result);
+			return task.Result;
+		}
 
-		// an item of the shipped catalogue, as placing it would create it
-		static Item CatalogueItem(string key) => Object.Instantiate(AddressablesMetaLoader.LoadCatalog().AddressableItemPrefabCatalog
-			.Single(p => p.AddressableKey == key).Prefab).GetComponent<Item>();
-
+		T Sub<T>() where T : Component => view.GetComponentInChildren<T>(true);
+		bool Visible<T>() where T : Component => Sub<T>().gameObject.activeSelf;
 		static Texture2D MainTexture(Component c) => (Texture2D)c.GetComponent<Renderer>().material.mainTexture;
 
-		[Fact]
-		public void APlaceholderCarriesA2x2PngAndItsScaleIntoThePresetAndBack()
+		static void Type(TMPro.TMP_InputField field, string text)
 		{
-			var item = CatalogueItem("Items/Placeholder");
-			var placeholder = item.GetComponent<Placeholder>();
-			placeholder.SetTextureDataToMaterial(Png2x2, 0, false); // a small file: no scale popup
-			placeholder.SetScale(new Vector3(2f, 1.5f, 0.5f));
-			Assert.Equal((2, 2), (MainTexture(placeholder).width, MainTexture(placeholder).height));
-			Assert.Equal(Color.blue, MainTexture(placeholder).GetPixel(0, 0)); // bottom left of the file
-			Assert.Equal(Color.green, MainTexture(placeholder).GetPixel(1, 1));
+			field.text = text;
+			field.onEndEdit.Invoke(text);
+		}
 
-			var saved = new PlaceholderGroupMessagePack(item).PlaceholderMessagePacks.Single();
-			Assert.Equal(new Vector3(2f, 1.5f, 0.5f), saved.scale);
-
-			// loading the preset, as PresetImporter does
-			var copy = CatalogueItem("Items/Placeholder").GetComponent<Placeholder>();
-			copy.SetScale(saved.scale);
-			copy.SetRawTextureDataToMaterial(saved.textures[0].Width, saved.textures[0].Height, saved.textures[0].Data, 0);
-			Assert.Equal(MainTexture(placeholder).GetPixels(), MainTexture(copy).GetPixels());
-			Assert.Equal(saved.scale, copy.GetScale());
+		public void Dispose() // lets the loads under way finish and leaves no scene behind
+		{
+			EngineLoop.RunFrames(5);
+			foreach (var root in UnityEngine.SceneManagement.SceneManager.GetActiveScene().GetRootGameObjects())
+				Object.DestroyImmediate(root);
 		}
 
 		[Fact]
-		public void ALargePlaceholderImageIsScaledDownKeepingItsAspect()
+		public void TheDetailViewShowsTheSubViewsOfTheSelectionStepsThroughItAndSwapsTheVariantInPlace()
 		{
-			var placeholder = CatalogueItem("Items/Placeholder").GetComponent<Placeholder>();
-			var big = new Texture2D(1024, 2048);
-			big.SetPixels(Enumerable.Range(0, 1024 * 2048).Select(i => i < 1024 * 1024 ? Color.red : Color.blue).ToArray());
-			placeholder.SetTextureDataToMaterial(big.EncodeToPNG(), 0, true); // confirmed in the scale popup
+			var chair = Place(2001, new Vector3(2f, 0f, 3f));
+			Assert.True(view.ItemDetailView.activeSelf);
+			Assert.Equal((true, false, false), (Visible<ChromaDetailSubView>(), Visible<LightDetailSubView>(), Visible<PlaceholderDetailSubView>()));
+			Assert.Equal(new[] { "Classic", "mit Husse" }, view.VariantDropdown.options.Select(o => o.text));
 
-			var scaled = MainTexture(placeholder);
-			Assert.Equal((512, 1024), (scaled.width, scaled.height));
-			Assert.Equal(Color.red, scaled.GetPixel(10, 10));
-			Assert.Equal(Color.blue, scaled.GetPixel(500, 1000));
+			view.VariantDropdown.value = 1;
+			for (var until = DateTime.Now.AddSeconds(5); chair && DateTime.Now < until;)
+				EngineLoop.RunFrame();
+			var covered = c.Resolve<SelectionManager>().SelectedItems().Single();
+			Assert.Equal(("mit Husse", new Vector3(2f, 0f, 3f)), (covered.VariantName, covered.transform.position));
+			Assert.False(chair);
 
-			placeholder.SetTextureDataToMaterial(Png2x2, 0, true); // smaller than the limit: unchanged
-			Assert.Equal(2, MainTexture(placeholder).width);
+			Place(4001);
+			Assert.Equal((false, true), (Visible<ChromaDetailSubView>(), Visible<LightDetailSubView>()));
+			view.NextPreviewItemButton.onClick.Invoke(); // back to the chair
+			Assert.Equal((true, false), (Visible<ChromaDetailSubView>(), Visible<LightDetailSubView>()));
+			c.Resolve<SelectionManager>().DeselectAll();
+			Assert.False(view.ItemDetailView.activeSelf);
 		}
 
 		[Fact]
-		public void AStreamUrlOpensTheScreensPlayerAndTheTvLogoGoesWhenItPlays()
+		public void AColourPickedRecoloursTheSelectedItemsColorablesOnly()
 		{
-			var screen = new GameObject("Screen").AddComponent<StreamViewer>();
-			var tv = screen.gameObject.AddComponent<TvLogo>();
-			tv.StreamViewer = screen;
-			tv.Logo = new GameObject("Logo");
+			var other = Place(4001, Vector3.one, show: false);
+			var spot = Place(4001);
+			var shade = new GameObject("Shade");
+			shade.transform.SetParent(spot.transform);
+			var paint = shade.AddComponent<ColorableAffectMaterialColor>();
+			paint.Renderer = shade.AddComponent<MeshRenderer>();
+			paint.Renderer.sharedMaterial = new Material(Shader.Find("Standard"));
+			shade.AddComponent<ColorableAffectEmissionColor>().AffectedMaterialIndices = new[] { 0 };
+			spot.GetComponent<Colorable>().Initialize(); // finds the parts added
+
+			view.ColorPickerControl.CurrentColor = Color.red;
+			Assert.Equal(Color.red, spot.GetComponent<Light>().color);
+			Assert.Equal(Color.red, paint.Renderer.material.color);
+			Assert.Equal(Color.red.ToString(), paint.Renderer.material.GetColor("_EmissionColor").ToString());
+			Assert.NotEqual(Color.red, other.GetComponent<Light>().color);
+		}
+
+		[Fact]
+		public void APlaceholderGetsATextureFileAndItsScaleThroughItsSubView()
+		{
+			var item = Place(5001);
+			var sub = Sub<PlaceholderDetailSubView>();
+			SFB.StandaloneFileBrowser.Answer(Png2x2);
+			sub.LoadTextureButton.onClick.Invoke();
+			Type(sub.ScaleXInput, "2.5");
 			EngineLoop.RunFrame();
-			Assert.True(tv.Logo.activeSelf); // nothing opened yet
 
-			screen.SetStreamURL("https://example.org/live.m3u8"); // as a loaded preset sets it
+			var texture = MainTexture(item);
+			Assert.Equal((2, 2, Color.blue, Color.green), (texture.width, texture.height, texture.GetPixel(0, 0), texture.GetPixel(1, 1)));
+			Assert.Equal(2.5f, item.transform.localScale.x);
+			Assert.Equal(2.5f, new PlaceholderGroupMessagePack(item).PlaceholderMessagePacks.Single().scale.x);
+		}
+
+		[Fact]
+		public void AnImageFileOver2MbAsksFirstAndIsScaledDownWhenConfirmed()
+		{
+			var item = Place(5001);
+			var big = new Texture2D(1024, 2048);
+			var noise = new System.Random(1);
+			big.SetPixels(Enumerable.Range(0, 1024 * 2048).Select(_ => new Color((float)noise.NextDouble(), 0f, 1f)).ToArray());
+			var path = Path.Combine(Path.GetTempPath(), "galmeno-big.png");
+			File.WriteAllBytes(path, big.EncodeToPNG());
+			SFB.StandaloneFileBrowser.Answer(path);
+			Sub<PlaceholderDetailSubView>().LoadTextureButton.onClick.Invoke();
+			EngineLoop.RunFrame();
+
+			var dialogs = Object.FindObjectOfType<DialogUISystem>();
+			Assert.True(dialogs.TextureScalePopup.gameObject.activeSelf);
+			Assert.Null(item.GetComponent<Renderer>().sharedMaterial?.mainTexture);
+			dialogs.TextureScaleConfirmButton.onClick.Invoke();
+			Assert.Equal((512, 1024), (MainTexture(item).width, MainTexture(item).height));
+			Assert.False(dialogs.TextureScalePopup.gameObject.activeSelf);
+		}
+
+		[Fact]
+		public void ItemAndRoomLightSwitchesReachTheLightsAndTheLightSettingReadsThemBack()
+		{
+			var spot = Place(4001).GetComponent<Light>();
+			Sub<LightDetailSubView>().LightButtonToggle.isOn = false;
+			Assert.False(spot.enabled);
+			GameObject.Find("ToolsUISystem/LightToggle").GetComponent<Toggle>().isOn = true; // every item light
+			Assert.True(spot.enabled);
+
+			GameObject.Find("LoadSceneUI/leadLightToggle").GetComponent<Toggle>().isOn = true;
+			GameObject.Find("LoadSceneUI/ambientLightSlider").GetComponent<Slider>().value = 0.5f;
+			var lights = c.Resolve<LightManager>();
+			var saved = lights.GetCurrentLightSetting();
+			Assert.Equal((0.5f, true), (saved.AmbientLightIntensity, saved.KeyLightIsOn));
+
+			lights.LoadLightSetting(new LightSetting(0.8f, 1f, 1f, true, false)); // as a preset loads: the same setting reads back
+			var loaded = lights.GetCurrentLightSetting();
+			Assert.Equal((0.8f, false, true), (loaded.AmbientLightIntensity, loaded.KeyLightIsOn, loaded.FillLightIsOn));
+			Assert.False(GameObject.Find("LoadSceneUI/leadLightToggle").GetComponent<Toggle>().isOn);
+		}
+
+		[Fact]
+		public void AStreamUrlTypedInTheSubViewOpensTheScreensPlayerAndTheTvLogoGoes()
+		{
+			var screen = Place(7001).GetComponent<StreamViewer>();
+			var tv = screen.gameObject.AddComponent<TvLogo>();
+			(tv.StreamViewer, tv.Logo) = (screen, new GameObject("Logo"));
+			var field = Sub<StreamDetailSubView>().StreamURLInputField;
+			Type(field, ""); // nothing to open
+			EngineLoop.RunFrame();
+			Assert.True(tv.Logo.activeSelf);
+
+			Type(field, "https://example.org/live.m3u8");
 			EngineLoop.RunFrame();
 			Assert.Equal("https://example.org/live.m3u8", screen.MediaPlayer.MediaPath.Path);
 			Assert.True(screen.MediaPlayer.Control.IsPlaying());
@@ -86,7 +178,7 @@ namespace Galmeno.Tests
 		public void ALightTurnsOnlyAboutItsAllowedAxesAndItsSavedAnglesFollow()
 		{
 			var head = new GameObject("Head").AddComponent<Rotateable>();
-			head.transform.SetParent(CatalogueItem("Items/Spotlight").transform, false);
+			head.transform.SetParent(Place(4001, show: false).transform, false);
 			head.RotateableInX = true;
 			head.RotateableInY = head.RotateAroundParentY = true;
 

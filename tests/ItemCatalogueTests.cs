@@ -44,6 +44,8 @@ namespace Galmeno.Tests
 		public ItemCatalogueTests()
 		{
 			EngineLoop.Attach();
+			foreach (var root in UnityEngine.SceneManagement.SceneManager.GetActiveScene().GetRootGameObjects())
+				Object.DestroyImmediate(root); // a started program left by another test
 			context = new GameObject("ProjectContext");
 			context.SetActive(false);
 			project = context.AddComponent<ProjectContext>();
@@ -122,7 +124,7 @@ namespace Galmeno.Tests
 		{
 			var available = Resolve<IAvailableItemPrefabController>();
 			Assert.Equal(new[] { Category.Furniture, Category.Other, Category.Technology }, available.GetAllCategories());
-			Assert.Equal(new[] { Subcategory.Light, Subcategory.Stage }, available.GetSubCategories(Category.Technology));
+			Assert.Equal(new[] { Subcategory.Light, Subcategory.Stage, Subcategory.Video }, available.GetSubCategories(Category.Technology));
 			var tables = available.GetVariantGroups(Category.Furniture, Subcategory.Table).ToList();
 			Assert.Equal(new[] { "Runde Tische", "Eckige Tische" }, tables.Select(g => g.GetGroupName()));
 			Assert.Equal(new[] { 1002 }, available.GetItemPrefabs(tables[1]).Select(i => i.GetUniqueId()));

@@ -78,7 +78,7 @@ namespace Manager
         public void ChangeAmbientLightIntensity(float value)
         {
             float mapped = Map(value, 0, 1, 0, 0.7f);
-            fakeAmbientLightIntensity = mapped;
+            fakeAmbientLightIntensity = value; // the slider's value, which a loaded setting maps again
             GameObject directionalAmbientLightBox = GameObject.Find("Directional Ambient Lights Box(Clone)");
       
             if (directionalAmbientLightBox)

@@ -264,7 +264,12 @@ namespace UnityEngine.AddressableAssets
 			var prefab = new GameObject(name);
 			prefab.transform.SetParent(Placeholders.Assets, false);
 			foreach (var type in components)
-				prefab.AddComponent(type);
+			{
+				var component = prefab.AddComponent(type); // a prefab's unset serialized arrays are empty ones
+				foreach (var f in type.GetFields(System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public))
+					if (f.FieldType.IsArray && !f.IsInitOnly && f.GetValue(component) == null)
+						f.SetValue(component, Array.CreateInstance(f.FieldType.GetElementType(), 0));
+			}
 			assets.Remove(key);
 			Register(key, prefab);
 			return prefab;

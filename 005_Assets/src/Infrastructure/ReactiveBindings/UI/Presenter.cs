@@ -26,7 +26,7 @@ namespace Infrastructure.ReactiveBindings.UI
 
         protected Binding<float> Bind(Slider slider)
         {
-            return Bind(slider.OnValueChangedAsObservable());
+            return Bind(slider.onValueChanged.AsObservable()); // the user's moves only: its view binds before it has an item
         }
 
         protected Binding<int> Bind(TMP_Dropdown dropdown)
