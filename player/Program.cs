@@ -45,12 +45,18 @@ public static class Program
 		"ColumnButtonSystem",
 		"CrosshairUISystem",
 		"DragSelectionHandler",
+		"DetailItemViewUISystem",
 	};
 	// The names the scenes give to the objects that code looks up by name (a scene behaviour's object, or a plain object).
 	static readonly Dictionary<string, string> SceneObjectNames = new Dictionary<string, string> { ["DialogUISystem"] = "DialogsCanvas" };
 	static readonly string[] SceneObjects = { "Labels" };
-	// The children a scene behaviour's object holds in the scene before the placeholders of its fields (Login's child 0 is its error panel).
-	static readonly Dictionary<string, string[]> SceneChildren = new Dictionary<string, string[]> { ["Login"] = new[] { "ErrorPanel" } };
+	// The children a scene behaviour's object holds in the scene before the placeholders of its fields (Login's child 0 is its
+	// error panel); a child named after a project class holds that component (the detail view's sub-views).
+	static readonly Dictionary<string, string[]> SceneChildren = new Dictionary<string, string[]>
+	{
+		["Login"] = new[] { "ErrorPanel" },
+		["DetailItemViewUISystem"] = new[] { "TableDetailSubView", "SeatDetailSubView", "StreamDetailSubView", "PortalDetailSubView", "ChromaDetailSubView", "LightDetailSubView", "PlaceholderDetailSubView" },
+	};
 	// The field objects the scene holds outside their behaviour's object (the export panel's on/off switch shows and hides the panel).
 	static readonly Dictionary<string, string[]> SceneRootFields = new Dictionary<string, string[]> { ["UIExportSystem"] = new[] { "BPExportOnOffSwitch" } };
 	// The other components a scene behaviour's object holds (the top view's drag panel turns the pointer calls into events).
@@ -140,7 +146,10 @@ public static class Program
 			var go = new GameObject(SceneObjectNames.GetValueOrDefault(type.Name, type.Name));
 			go.SetActive(false);
 			foreach (var child in SceneChildren.GetValueOrDefault(type.Name, new string[0]))
-				new GameObject(child).transform.SetParent(go.transform, false);
+				if (projectTypes.TryGetValue(child, out var part))
+					Placeholders.Fill(NewChild(go.transform, child).gameObject.AddComponent(part), 2);
+				else
+					NewChild(go.transform, child);
 			go.AddComponent(type);
 			foreach (var part in SceneParts.GetValueOrDefault(type.Name, new string[0]))
 				go.AddComponent(AnyType(part));

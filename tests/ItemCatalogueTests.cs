@@ -123,7 +123,7 @@ namespace Galmeno.Tests
 		{
 			var available = Resolve<IAvailableItemPrefabController>();
 			Assert.Equal(new[] { Category.Furniture, Category.Other, Category.Technology }, available.GetAllCategories());
-			Assert.Equal(new[] { Subcategory.Light, Subcategory.Stage }, available.GetSubCategories(Category.Technology));
+			Assert.Equal(new[] { Subcategory.Light, Subcategory.Stage, Subcategory.Video }, available.GetSubCategories(Category.Technology));
 			var tables = available.GetVariantGroups(Category.Furniture, Subcategory.Table).ToList();
 			Assert.Equal(new[] { "Runde Tische", "Eckige Tische" }, tables.Select(g => g.GetGroupName()));
 			Assert.Equal(new[] { 1002 }, available.GetItemPrefabs(tables[1]).Select(i => i.GetUniqueId()));
