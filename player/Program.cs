@@ -34,12 +34,18 @@ public static class Program
 	{
 		"LoadMainInterfaceUISystem", "LoadSceneUI", "Login", "FileAssociation", "MultiDisplaySystem", "InterfaceBPBrowser",
 		"ToolbarUISystem", "ToolsUISystem", "PresetUISystem", "SpacerUISystem", "UIExportSystem", "SelectItemPrefabView", "DialogUISystem", "AddressablesMetaLoader",
+		"DetailItemViewUISystem",
 	};
 	// The names the scenes give to the objects that code looks up by name (a scene behaviour's object, or a plain object).
 	static readonly Dictionary<string, string> SceneObjectNames = new Dictionary<string, string> { ["DialogUISystem"] = "DialogsCanvas" };
 	static readonly string[] SceneObjects = { "Labels" };
-	// The children a scene behaviour's object holds in the scene before the placeholders of its fields (Login's child 0 is its error panel).
-	static readonly Dictionary<string, string[]> SceneChildren = new Dictionary<string, string[]> { ["Login"] = new[] { "ErrorPanel" } };
+	// The children a scene behaviour's object holds in the scene before the placeholders of its fields (Login's child 0 is its error panel);
+	// after them, "Panel/Child=Component,Component" puts the (found or new) child into that panel and gives it those scene components.
+	static readonly Dictionary<string, string[]> SceneChildren = new Dictionary<string, string[]>
+	{
+		["Login"] = new[] { "ErrorPanel" },
+		["DetailItemViewUISystem"] = new[] { "ModularSize/ModularSizeX", "BoothImport/ImportBoothFileButton", "TableDetailSubView=TableDetailSubView", "TableDetailSubView/SeatCountInput=RangedIntegerInputFieldTMP,SeatCountInputField" },
+	};
 
 	static readonly Dictionary<string, Type> projectTypes = System.Reflection.Assembly.Load("Galmeno").GetTypes()
 		.Where(t => t.IsClass && !t.IsAbstract && !t.IsGenericTypeDefinition)
@@ -115,10 +121,22 @@ public static class Program
 		{
 			var go = new GameObject(SceneObjectNames.GetValueOrDefault(type.Name, type.Name));
 			go.SetActive(false);
-			foreach (var child in SceneChildren.GetValueOrDefault(type.Name, new string[0]))
+			var children = SceneChildren.GetValueOrDefault(type.Name, new string[0]);
+			foreach (var child in children.Where(c => !c.Contains('/') && !c.Contains('=')))
 				new GameObject(child).transform.SetParent(go.transform, false);
 			go.AddComponent(type);
 			Placeholders.Fill(go);
+			foreach (var child in children.Where(c => c.Contains('/') || c.Contains('=')))
+			{
+				var path = child.Split('=');
+				var slash = path[0].LastIndexOf('/');
+				var parent = slash < 0 ? go.transform : go.transform.Find(path[0][..slash]) ?? NewChild(go.transform, path[0][..slash]);
+				var name = path[0][(slash + 1)..];
+				var holder = parent.Find(name) ?? go.transform.Find(name) ?? NewChild(parent, name);
+				holder.SetParent(parent, false);
+				foreach (var part in Found(path.Length > 1 ? path[1].Split(',') : new string[0]))
+					Placeholders.Fill(holder.gameObject.AddComponent(part), 2);
+			}
 			behaviours.Add(go);
 		}
 		foreach (var name in SceneObjects)

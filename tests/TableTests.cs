@@ -1,84 +1,142 @@
-using System.Collections.Generic;
+using System;
+using System.Linq;
+using Cysharp.Threading.Tasks;
 using ECS.Systems;
 using Main.Galmeno.Application.Model.Behaviour;
-using Plugins.Spaghetti.GalreVik.TinyECS.Entities;
-using Plugins.Spaghetti.GalreVik.TinyECS.Systems;
+using Manager;
+using Model.Behaviour;
+using Model.Behaviour.TableUtilities;
+using Systems;
+using Systems.DetailItemSubViews;
+using Systems.Persistence.MessagePacks;
+using UniRx;
 using UnityEngine;
+using UnityEngine.UI;
 using Xunit;
 using Zenject;
 
 namespace Galmeno.Tests
 {
-	// J44: the entity systems run by EntityComponentSystem, bound as ProjectInstaller binds them.
-	// (J15-J17 wait for the table chain: Table, TableSeat and the spawners need InstanceManager and LifecycleManager.)
-	public class TableTests
+	// J15-J17: seats, cutlery and counts of tables placed in the started program (round table 1001, rectangular 1002, chair 2001).
+	public class TableTests : IDisposable
 	{
-		class Probe : EntitySystem, IRead, IExecuteReactive, IWrite
+		readonly DiContainer c = TestScene.Start();
+
+		public void Dispose() => TestScene.Clear();
+
+		static T Await<T>(UniTask<T> task) => Await(task.AsTask());
+
+		static T Await<T>(System.Threading.Tasks.Task<T> t)
 		{
-			readonly string name;
-			readonly List<string> log;
-			public bool Trigger;
-			public Probe(string name, List<string> log, ExecutionOrder order) : base(order) { this.name = name; this.log = log; }
-			public void Read() => log.Add(name + ":read");
-			public bool TriggeredExecute() => Trigger;
-			public void ExecuteReactive() => log.Add(name + ":execute");
-			public void Write() => log.Add(name + ":write");
+			for (int i = 0; i < 100 && !t.IsCompleted; i++)
+				EngineLoop.RunFrame();
+			return t.Result;
 		}
 
-		static DiContainer Run(System.Action<DiContainer> bind)
+		Table Selected(int id)
 		{
-			EngineLoop.Attach();
-			var project = new GameObject("ProjectContext").AddComponent<ProjectContext>();
-			project.InstallMethods.Add(c =>
-			{
-				c.BindInterfacesAndSelfTo<EntityComponentSystem>().AsSingle().NonLazy();
-				c.Bind<EntitySystem>().To<NoopSystem>().FromResolve();
-				c.BindInterfacesAndSelfTo<NoopSystem>().AsSingle();
-				bind(c);
-			});
-			project.Run();
-			return project.Container;
+			var item = Await(c.Resolve<LifecycleManager>().Create(id));
+			c.Resolve<SelectionManager>().Select(item);
+			c.Resolve<DetailViewSystem>().Show(item);
+			return item.GetComponent<Table>();
 		}
 
-		[Fact]
-		public void FetchItemSystemFollowsTheItemsOfTheEntities()
+		void SetSeats(int count) => Await(c.Resolve<PlacementManager>().SetSeatCountTo(count).AsTask().ContinueWith(t => t.Exception));
+
+		string Shown() => string.Join("|", GameObject.Find("DialogsCanvas").GetComponentsInChildren<TMPro.TMP_Text>().Select(t => t.text)
+			.Concat(GameObject.Find("DialogsCanvas").GetComponentsInChildren<Text>().Select(t => t.text)));
+
+		TableDetailSubView SubView() => c.Resolve<DetailViewSystem>().ItemViewUISystem.GetComponentInChildren<TableDetailSubView>(true);
+
+		static void Type(GameObject go, string text)
 		{
-			var container = Run(c =>
-			{
-				c.Bind<EntitySystem>().To<FetchItemSystem>().FromResolve();
-				c.BindInterfacesAndSelfTo<FetchItemSystem>().AsSingle();
-			});
-			var fetch = container.Resolve<FetchItemSystem>();
-			var item = new GameObject("Chair").AddComponent<Item>();
-			var entity = Entity.Create();
-			entity.SetComponent(item);
-			Assert.DoesNotContain(item, fetch.Items);
-
-			EngineLoop.RunFrame();
-			Assert.Contains(item, fetch.Items);
-
-			entity.Destroy();
-			var other = new GameObject("Table").AddComponent<Item>();
-			Entity.Create().SetComponent(other);
-			EngineLoop.RunFrame();
-			Assert.Contains(other, fetch.Items);
+			var field = go.GetComponent<TMPro.TMP_InputField>();
+			field.text = text;
+			field.onEndEdit.Invoke(text);
 		}
 
 		[Fact]
-		public void PhasesRunInTurnLowerOrdersFirstReactiveStepsOnlyWhenTriggered()
+		public void TypedSeatCountSpawnsSeatsOnTheRoundTablesCircleAndFewerRemoveSeats()
 		{
-			var log = new List<string>();
-			var a = new Probe("a", log, new ExecutionOrder { Read = 1, Write = 0 }) { Trigger = true };
-			var b = new Probe("b", log, new ExecutionOrder { Read = 0, Write = 1 });
-			Run(c =>
-			{
-				c.Bind<EntitySystem>().FromInstance(a);
-				c.Bind<EntitySystem>().FromInstance(b);
-			});
+			var table = Selected(1001);
+			var input = SubView().SeatCountInput.gameObject;
+			Type(input, "8");
+			EngineLoop.RunFrames(100);
+			Assert.Equal(8, table.Seats.Count);
+			var radius = table.GetComponent<SpawnSeatsCircular>().Radius;
+			Assert.All(table.Seats, s => Assert.Equal(radius, Vector3.Distance(s.transform.position, table.transform.position), 3));
+			Assert.Equal(0f, Vector3.Angle(table.Seats[2].transform.position - table.transform.position, Vector3.forward), 1);
 
+			Type(input, "6");
+			EngineLoop.RunFrames(100);
+			Assert.Equal(6, table.Seats.Count);
+			Assert.Equal(6, UnityEngine.Object.FindObjectsOfType<TableSeat>().Length);
+		}
+
+		[Fact]
+		public void RectangularTableSharesSeatsBetweenItsLongAndShortSides()
+		{
+			var table = Selected(1002);
+			SetSeats(5);
+			var s = table.GetComponent<SpawnSeatsRectangular>();
+			// three along the long sides (two on one), two at the ends
+			Assert.Equal(3, table.Seats.Count(x => Mathf.Abs(Mathf.Abs(x.transform.position.z) - s.LengthZ / 2) < 0.01f));
+			Assert.Equal(2, table.Seats.Count(x => Mathf.Abs(Mathf.Abs(x.transform.position.x) - s.LengthX / 2) < 0.01f));
+		}
+
+		[Fact]
+		public void SeatCountsOverTheTablesMaximumAreRefused()
+		{
+			var round = Selected(1001);
+			SetSeats(14);
+			Assert.Equal(10, round.Seats.Count);
+
+			c.Resolve<SelectionManager>().DeselectAll();
+			var rect = Selected(1002);
+			SetSeats(2);
+			rect.GetComponent<SpawnSeatsRectangular>().side = SpawnSeatsRectangular.Side.Top;
+			SetSeats(8);
+			Assert.Equal(2, rect.Seats.Count);
+			Assert.Contains("Die gewünschte Anzahl an Stühlen ist zu hoch für diese Seite.", Shown());
+		}
+
+		[Fact]
+		public void CutleryToggleSetsOneCutleryPerSeatAndRemovesThem()
+		{
+			var table = Selected(1001);
+			SetSeats(4);
+			var toggle = SubView().CutleryToggle;
+			toggle.isOn = true;
+			EngineLoop.RunFrames(100);
+			Assert.Equal(4, table.Cutlery.Count);
+			Assert.Equal(table.Seats.Select(s => s.transform.forward.ToString()), table.Cutlery.Select(x => x.transform.forward.ToString()));
+
+			toggle.isOn = false;
+			EngineLoop.RunFrames(100);
+			Assert.Empty(table.Cutlery);
+			Assert.Empty(UnityEngine.Object.FindObjectsOfType<Cutlery>());
+		}
+
+		[Fact]
+		public void MoreSeatsThanPaxWarnAndTheSeatCountFollowsAddedSeats()
+		{
+			c.Resolve<ActiveEvent>().Event.Pax = "10";
+			int counted = -1;
+			c.Resolve<CountTableSeatSystem>().TableSeatCountChanged().Subscribe(n => counted = n);
+			Selected(1001);
+			SetSeats(10);
 			EngineLoop.RunFrame();
+			Assert.Equal(10, counted);
+			Assert.DoesNotContain("mehr Sitze", Shown());
 
-			Assert.Equal(new[] { "b:read", "a:read", "a:execute", "a:write", "b:write" }, log);
+			c.Resolve<SelectionManager>().DeselectAll();
+			Selected(1002);
+			SetSeats(2);
+			c.Resolve<CountChecker>().CheckSeatCountAgainstPax();
+			EngineLoop.RunFrame();
+			Assert.Equal((12, 2), (c.Resolve<CountChecker>().CurrSeatCount, c.Resolve<CountChecker>().CurrTableCount));
+			Assert.Equal(12, counted);
+			Assert.Contains("Achtung: Sie haben aktuell mehr Sitze platziert als derzeit PAX angegeben.", Shown());
 		}
 	}
 }

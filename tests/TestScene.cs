@@ -10,12 +10,18 @@ namespace Galmeno.Tests
 		public static DiContainer Start()
 		{
 			EngineLoop.Attach();
-			foreach (var scene in SceneManager.GetAllScenes())
-				foreach (var root in scene.GetRootGameObjects())
-					Object.DestroyImmediate(root);
+			Clear();
 			var container = Program.BuildScene();
 			EngineLoop.RunFrames(2);
 			return container;
+		}
+
+		// Removes the scene's objects (a test that started the program leaves none to tests that build their own).
+		public static void Clear()
+		{
+			foreach (var scene in SceneManager.GetAllScenes())
+				foreach (var root in scene.GetRootGameObjects())
+					Object.DestroyImmediate(root);
 		}
 	}
 }

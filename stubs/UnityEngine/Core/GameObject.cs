@@ -119,12 +119,15 @@ namespace UnityEngine
 
 		static void Collect(GameObject go, Type type, bool includeInactive, List<Component> found)
 		{
-			if (!includeInactive && !go.activeInHierarchy)
+			if (!includeInactive && !go.activeInHierarchy && !ActivePrefab(go))
 				return;
 			found.AddRange(go.GetComponents(type));
 			foreach (var child in go.transform.Children.ToArray())
 				Collect(child.gameObject, type, includeInactive, found);
 		}
+
+		// a prefab asset (under the inactive assets root) counts as active when it and its parents up to that root are
+		static bool ActivePrefab(GameObject go) => go.selfActive && Placeholders.IsAsset(go) && (go.transform.parent == Placeholders.Assets || ActivePrefab(go.transform.parent.gameObject));
 
 		public T GetComponentInParent<T>() => GetComponentInParent<T>(false);
 		public T GetComponentInParent<T>(bool includeInactive) => GetComponentsInParent<T>(includeInactive).FirstOrDefault();

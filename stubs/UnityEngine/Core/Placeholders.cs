@@ -78,6 +78,8 @@ namespace UnityEngine
 			}
 			if (typeof(Component).IsAssignableFrom(type))
 			{
+				if (type == typeof(TMPro.TMP_Text)) // a scene's TMP text is a UI one
+					type = typeof(TMPro.TextMeshProUGUI);
 				if (type.IsAbstract || type.ContainsGenericParameters)
 					return null;
 				var go = new GameObject(name);

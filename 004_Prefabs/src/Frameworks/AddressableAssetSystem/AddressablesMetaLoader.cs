@@ -10,15 +10,18 @@ using Main.Galmeno.AddressableAssetSystem;
 using Main.Galmeno.Application.Model.Behaviour;
 using Model.VariantGroups;
 using Newtonsoft.Json;
+using Newtonsoft.Json.Linq;
 using UnityEngine;
 using UnityEngine.AddressableAssets;
+using Object = UnityEngine.Object;
 
 namespace Frameworks.AddressableAssetSystem
 {
     /// <summary>
     /// Holds the room list and the item catalog that ProjectInstaller binds. The catalog ships as the data file
     /// AddressableAssetCatalog.json: its variant groups, and its item prefabs, each built as a blank prefab with the
-    /// components it names (those in the build) and a box collider of its size, registered under its addressable key.
+    /// components it names (those in the build) and a box collider of its size, registered under its addressable key, with
+    /// the component field values it gives.
     /// </summary>
     public class AddressablesMetaLoader : MonoBehaviour
     {
@@ -66,6 +69,9 @@ namespace Frameworks.AddressableAssetSystem
                 VariantGroup = groups[i.VariantGroup],
                 Prefab = BuildPrefab(i, groups[i.VariantGroup])
             }).ToArray();
+            var prefabs = catalog.AddressableItemPrefabCatalog.ToDictionary(p => p.AddressableKey, p => p.Prefab);
+            foreach (var i in data.Items.Where(i => i.Values != null))
+                SetValues(prefabs[i.Key], i.Values, prefabs);
             return catalog;
         }
 
@@ -79,6 +85,11 @@ namespace Frameworks.AddressableAssetSystem
             box.size = new Vector3(data.Size[0], data.Size[1], data.Size[2]);
             box.center = new Vector3(0f, data.Size[1] / 2f, 0f);
 
+            // an unset serialized array is an empty one, as Unity deserializes it
+            foreach (var component in prefab.GetComponents<MonoBehaviour>())
+                foreach (var field in component.GetType().GetFields().Where(f => f.FieldType.IsArray && f.GetValue(component) == null))
+                    field.SetValue(component, Array.CreateInstance(field.FieldType.GetElementType(), 0));
+
             var item = prefab.GetComponent<Item>();
             if (item != null)
             {
@@ -86,6 +97,22 @@ namespace Frameworks.AddressableAssetSystem
                 item.VariantGroup = group;
             }
             return prefab;
+        }
+
+        // the item's component field values; a reference to another item's prefab is given by its addressable key
+        private static void SetValues(GameObject prefab, Dictionary<string, Dictionary<string, JToken>> values, Dictionary<string, GameObject> prefabs)
+        {
+            foreach (var component in values)
+            {
+                var target = prefab.GetComponent(ComponentTypes[component.Key]);
+                foreach (var value in component.Value)
+                {
+                    var field = target.GetType().GetField(value.Key);
+                    field.SetValue(target, typeof(Object).IsAssignableFrom(field.FieldType)
+                        ? prefabs[(string) value.Value].GetComponent(field.FieldType)
+                        : value.Value.ToObject(field.FieldType));
+                }
+            }
         }
 
         // the components by class name, of the project and of the engine
@@ -119,6 +146,7 @@ namespace Frameworks.AddressableAssetSystem
             public string[] Components;
             public float[] Size;
             public string Layer;
+            public Dictionary<string, Dictionary<string, JToken>> Values;
         }
     }
 }
