@@ -265,6 +265,10 @@ namespace UnityEngine.AddressableAssets
 			prefab.transform.SetParent(Placeholders.Assets, false);
 			foreach (var type in components)
 				prefab.AddComponent(type);
+			foreach (var c in prefab.GetComponents<Component>()) // Unity deserializes a prefab's unset arrays as empty ones
+				foreach (var f in c.GetType().GetFields(BindingFlags.Instance | BindingFlags.Public))
+					if (f.FieldType.IsArray && f.GetValue(c) == null)
+						f.SetValue(c, Array.CreateInstance(f.FieldType.GetElementType(), 0));
 			assets.Remove(key);
 			Register(key, prefab);
 			return prefab;

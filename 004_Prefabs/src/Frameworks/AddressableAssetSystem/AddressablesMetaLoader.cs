@@ -85,6 +85,8 @@ namespace Frameworks.AddressableAssetSystem
                 JsonUtility.FromJsonOverwrite(JsonConvert.SerializeObject(new { id = data.ID, data.VariantName }), item);
                 item.VariantGroup = group;
             }
+            foreach (var values in data.Values ?? new Dictionary<string, object>())
+                JsonUtility.FromJsonOverwrite(JsonConvert.SerializeObject(values.Value), prefab.GetComponent(ComponentTypes[values.Key]));
             return prefab;
         }
 
@@ -119,6 +121,7 @@ namespace Frameworks.AddressableAssetSystem
             public string[] Components;
             public float[] Size;
             public string Layer;
+            public Dictionary<string, object> Values;
         }
     }
 }

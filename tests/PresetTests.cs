@@ -1,0 +1,69 @@
+using System;
+using System.Linq;
+using System.Threading;
+using Cysharp.Threading.Tasks;
+using Main.Galmeno.Application.Model.Behaviour;
+using Manager;
+using Model.Behaviour;
+using Model.Behaviour.TableUtilities;
+using Plugins.GalreVik.Scenes.Rooms;
+using Systems.ExitPaths.RuleSet;
+using Systems.Persistence.Presets;
+using UnityEngine;
+using Xunit;
+using Zenject;
+
+namespace Galmeno.Tests
+{
+	// J21 presets, J22 loading a preset, J11 undo/redo, J10 copy/paste, from the program's start.
+	public class PresetTests
+	{
+		readonly DiContainer c = TestScene.Start();
+		T R<T>() => c.Resolve<T>();
+
+		static void Await(System.Threading.Tasks.Task t)
+		{
+			for (var until = DateTime.Now.AddSeconds(10); !t.IsCompleted && DateTime.Now < until; Thread.Sleep(1))
+				EngineLoop.RunFrame();
+			t.Wait();
+		}
+		static T Await<T>(UniTask<T> task) { var t = task.AsTask(); Await(t); return t.Result; }
+		static void Await(UniTask task) => Await(task.AsTask());
+
+		Room NewRoom()
+		{
+			var room = new GameObject("Room").AddComponent<Room>();
+			room.Identifier = "Saal";
+			Placeholders.Fill(room.gameObject);
+			var country = ScriptableObject.CreateInstance<RuleSetCountryContainer>(); // the rules asset's default county
+			country.RuleSetsCounties = new[] { ScriptableObject.CreateInstance<RuleSet>() };
+			R<RuleSetsContainer>().RuleSetsCountries = new[] { country };
+			R<RoomSystem>().SetRoom(room);
+			EngineLoop.RunFrame();
+			return room;
+		}
+
+		[Fact]
+		public void ASavedPresetLoadedIntoAnEmptiedRoomGivesBackTheItems()
+		{
+			NewRoom();
+			var life = R<LifecycleManager>();
+			var chair = Await(life.Create(2001, new Vector3(1, 0, 2), Quaternion.identity));
+			chair.GetComponent<Chroma>().SetColor(Color.red);
+			var stage = Await(life.Create(6001, new Vector3(-3, 0, 0), Quaternion.Euler(0, 90, 0)));
+			var table = Await(life.Create(1001, new Vector3(4, 0, 4), Quaternion.identity));
+			Await(table.GetComponent<SpawnTableSeats>().SpawnSeats(chair.GetComponent<TableSeat>(), 2));
+			var preset = R<PresetSystem>().Create("Gala");
+			life.DestroyAll();
+			Assert.Empty(R<InstanceManager>().AllItems);
+			Await(R<PresetImporter>().Import(preset));
+			var items = R<InstanceManager>().AllItems.ToList();
+			Assert.Equal(5, items.Count);
+			Assert.Equal(Color.red, items.Single(i => i.ID == 2001 && i.transform.parent.GetComponent<Table>() == null).GetComponent<Chroma>().GetColor());
+			var t = items.Single(i => i.ID == 1001);
+			Assert.Equal(new Vector3(4, 0, 4), t.transform.position);
+			Assert.Equal(90f, items.Single(i => i.ID == 6001).transform.eulerAngles.y, 3);
+			Assert.Equal(2, t.GetComponent<Table>().Seats.Count);
+		}
+	}
+}
