@@ -43,7 +43,7 @@ namespace Galmeno.Tests
 
 		public ItemCatalogueTests()
 		{
-			EngineLoop.Attach();
+			TestScene.Clear(); // no view of an earlier start is found in the hierarchy
 			context = new GameObject("ProjectContext");
 			context.SetActive(false);
 			project = context.AddComponent<ProjectContext>();

@@ -9,6 +9,7 @@ using Model.Behaviour.TableUtilities;
 using Plugins.GalreVik.Scenes.Rooms;
 using Systems.ExitPaths.RuleSet;
 using Systems.Persistence.Presets;
+using UniRx;
 using UnityEngine;
 using Xunit;
 using Zenject;
@@ -64,6 +65,48 @@ namespace Galmeno.Tests
 			Assert.Equal(new Vector3(4, 0, 4), t.transform.position);
 			Assert.Equal(90f, items.Single(i => i.ID == 6001).transform.eulerAngles.y, 3);
 			Assert.Equal(2, t.GetComponent<Table>().Seats.Count);
+		}
+
+		int Key(KeyCode key)
+		{
+			var done = false;
+			using (R<PresetImporter>().OnLoadingChange.Subscribe(loading => done = !loading))
+			{
+				Input.Hold(KeyCode.LeftControl);
+				Input.Press(key);
+				for (var until = DateTime.Now.AddSeconds(key == KeyCode.Z ? 2 : 1); !done && DateTime.Now < until; Thread.Sleep(1))
+					EngineLoop.RunFrame(); // until the import is done
+				Input.Release(KeyCode.LeftControl);
+			}
+			return R<InstanceManager>().AllItems.Count();
+		}
+
+		[Fact]
+		public void UndoAndRedoRebuildTheRoomFromItsSnapshots()
+		{
+			NewRoom();
+			var undo = R<DoUndoManager>();
+			for (int i = 0; i < 2; i++)
+			{
+				Await(R<LifecycleManager>().Create(6001, new Vector3(i * 3, 0, 0), Quaternion.identity));
+				undo.Push(); // as placing pushes
+			}
+			Assert.Equal(1, Key(KeyCode.Z));
+			Assert.Equal(1, Key(KeyCode.Z)); // the first snapshot is the oldest state
+			Assert.Equal(2, Key(KeyCode.Y));
+			Assert.Equal(2, Key(KeyCode.Y)); // nothing left to redo
+		}
+
+		[Fact]
+		public void PresetNamesAreMadeUniqueAndDefaultPresetsAreOnlyKeptInVr()
+		{
+			NewRoom();
+			var presets = R<PresetSystem>();
+			foreach (var name in new[] { "Vorlage", "Leerer Raum" })
+				presets.AddPreset(presets.Create(name));
+			Assert.Equal("Vorlage 2", presets.GetUniqueName());
+			presets.Remove("Leerer Raum", "Saal"); // refused only on the VR platform
+			Assert.False(presets.Contains("Leerer Raum"));
 		}
 	}
 }

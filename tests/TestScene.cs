@@ -9,13 +9,18 @@ namespace Galmeno.Tests
 	{
 		public static DiContainer Start()
 		{
+			Clear();
+			var container = Program.BuildScene();
+			EngineLoop.RunFrames(2);
+			return container;
+		}
+
+		public static void Clear()
+		{
 			EngineLoop.Attach();
 			foreach (var scene in SceneManager.GetAllScenes())
 				foreach (var root in scene.GetRootGameObjects())
 					Object.DestroyImmediate(root);
-			var container = Program.BuildScene();
-			EngineLoop.RunFrames(2);
-			return container;
 		}
 	}
 }
