@@ -1,12 +1,7 @@
 using System;
 using System.Collections.Generic;
 using MessagePack;
-using MessagePack.Formatters;
-using MessagePack.Formatters.Plugins.GoinPlaces.BoxImporter;
-using MessagePack.Formatters.Plugins.Spaghetti.GoinPlaces.MessagePacks;
 using MessagePack.Formatters.Systems.Persistence.MessagePacks;
-using MessagePack.Resolvers;
-using MessagePack.Unity;
 using Plugins.GalreVik.BoxImporter;
 using Plugins.Spaghetti.GalreVik.BpConnect.GET.Events;
 using Plugins.Spaghetti.GalreVik.MessagePacks;
@@ -21,35 +16,48 @@ namespace Galmeno.Tests
 	// J45: the saving format: generated formatters and resolvers behind Serializer.
 	public class PersistenceTests
 	{
-		// The resolvers in the order Generated.MessagePackResolvers registers them, with the generated formatters that
-		// are in the build so far (MainGeneratedResolver still needs Preset and the item behaviours); no reflection resolver.
-		static PersistenceTests()
-		{
-			MessagePackSerializer.DefaultOptions = MessagePackSerializerOptions.Standard.WithResolver(CompositeResolver.Create(
-				new IMessagePackFormatter[] { new EventFormatter(), new LightSettingFormatter(), new LineMessagePackFormatter(), new BoxFormatter(), new BinaryFileDescriptorFormatter(), new DictionaryFormatter<string, BinaryFileDescriptor>() },
-				new IFormatterResolver[] { PluginsGoinPlacesResolver.Instance, UnityResolver.Instance, BuiltinResolver.Instance, AttributeFormatterResolver.Instance, PrimitiveObjectResolver.Instance }));
-		}
+		static PersistenceTests() => Generated.MessagePackResolvers.RegisterGeneratedResolver(); // as ProjectInstaller registers them
 
-		static T RoundTrip<T>(T value) => Serializer.Deserialize<T>(Serializer.Serialize(value));
+		static Preset NewPreset(string name, float x) => new Preset
+		{
+			Name = name, SceneFileName = "Saal",
+			ItemInformation = { new ItemMessagePack { PrefabID = 1001, FileID = 1, Position = new Vector3(x, 0, 2), Rotation = Quaternion.Euler(0, 90, 0), LocalScale = Vector3.one, Enabled = true },
+				new ItemMessagePack { PrefabID = 2001, FileID = 2, ParentFileID = 1, Position = new Vector3(x + 1, 0, 2) } },
+			LabelList = { new LabelMessagePack { text = "Bühne", position = new Vector3(x, 0, 5) } },
+			LineList = { new LineMessagePack { start = Vector3.zero, end = new Vector3(x, 0, 0) } },
+			LightSettingsInformation = new LightSetting(0.5f, 0.2f, 0.8f, true, false),
+			TableList = { new TableGroupMessagePack { FileID = 1, TableMessagePacks = new[] { new TableMessagePack { distribution = 0.5f, offset = 1f } } } },
+			TableSeatList = { new TableSeatGroupMessagePack { FileID = 1, TableSeatMessagePacks = new[] { new TableSeatMessagePack { personIndex = 2 } } } },
+		};
 
 		[Fact]
-		public void EventBoxRoomLightAndLineComeBackUnchanged()
+		public void AProjectWithEventPresetsAndBoxRoomComesBackUnchanged()
 		{
-			var ev = RoundTrip(new Systems.Persistence.MessagePacks.Event { CustomerName = "Muster AG", DateFrom = "07.03.2024", Pax = "120" });
-			Assert.Equal(("Muster AG", "07.03.2024", "120"), (ev.CustomerName, ev.DateFrom, ev.Pax));
-
 			var box = new Box { FileName = "hall.box", Json = "{}", Name = "Hall" };
 			box.AddTexture(new BinaryFileDescriptor { FileName = "floor.png", Bytes = new byte[] { 1, 2, 3 } });
-			box = RoundTrip(box);
-			Assert.Equal(("hall.box", "Hall"), (box.FileName, box.Name));
-			Assert.Equal(new byte[] { 1, 2, 3 }, box.Textures["floor.png"].Bytes);
+			var project = new Project(new Systems.Persistence.MessagePacks.Event { CustomerName = "Muster AG", DateFrom = "07.03.2024", Pax = "120" },
+				new Dictionary<string, Preset> { ["Gala_Saal"] = NewPreset("Gala", 3), ["Reihe_Saal"] = NewPreset("Reihe", 7) }, new Dictionary<string, Box> { ["Hall"] = box });
+			var read = Serializer.Deserialize<Project>(Serializer.Serialize(project));
 
-			var light = RoundTrip(new LightSetting(0.5f, 0.2f, 0.8f, true, false));
+			Assert.Equal(("Muster AG", "07.03.2024", "120"), (read.Event.CustomerName, read.Event.DateFrom, read.Event.Pax));
+			Assert.Equal(new byte[] { 1, 2, 3 }, read.BoxScenes["Hall"].Textures["floor.png"].Bytes);
+			var gala = read.Presets["Gala_Saal"];
+			Assert.Equal(("Gala", "Saal", 7f), (gala.Name, gala.RoomName, read.Presets["Reihe_Saal"].LineList[0].end.x));
+			Assert.Equal((new Vector3(3, 0, 2), 90f, 1), (gala.ItemInformation[0].Position, MathF.Round(gala.ItemInformation[0].Rotation.eulerAngles.y), gala.ItemInformation[1].ParentFileID));
+			Assert.Equal(("Bühne", new Vector3(3, 0, 5)), (gala.LabelList[0].text, gala.LabelList[0].position));
+			var light = gala.LightSettingsInformation;
 			Assert.Equal((0.5f, 0.2f, 0.8f, true, false), (light.AmbientLightIntensity, light.FillLightIntensity, light.KeyLightIntensity, light.FillLightIsOn, light.KeyLightIsOn));
+			Assert.Equal((0.5f, 1f, 2), (gala.TableList[0].TableMessagePacks[0].distribution, gala.TableList[0].TableMessagePacks[0].offset, gala.TableSeatList[0].TableSeatMessagePacks[0].personIndex));
+		}
 
-			byte[] line = Serializer.Serialize(new LineMessagePack { start = new Vector3(1, 0, 2), end = new Vector3(4, 0, 6) });
-			Assert.Equal(0x92, line[0]);	// the generated formatter's array of 2, each point an array of 3 floats
-			Assert.Equal(new Vector3(4, 0, 6), Serializer.Deserialize<LineMessagePack>(line).end);
+		[Fact]
+		public void APresetIsWrittenAndReadByItsGeneratedFormatter()
+		{
+			Assert.IsType<PresetFormatter>(MessagePackSerializer.DefaultOptions.Resolver.GetFormatter<Preset>());
+			byte[] bytes = Serializer.Serialize(NewPreset("Gala", 3));
+			Assert.Equal(0xdc, bytes[0]); // the generated formatter's array of 21 members (array 16)
+			Assert.Equal((byte)21, bytes[2]);
+			Assert.Equal("Gala", Serializer.Deserialize<Preset>(bytes).Name);
 		}
 
 		[Fact]
