@@ -8,7 +8,7 @@ namespace Infrastructure.ReactiveBindings.UI
 {
     /// <summary>
     /// Base of the views: binds streams and widgets to the view's methods until the view is destroyed.
-    /// Bind(widget) starts with the widget's current value; OnChange(widget) and OnClick(button) report the user's changes.
+    /// Bind(widget), OnChange(widget) and OnClick(button) report the user's changes (a view binds before it has an item).
     /// </summary>
     public abstract class Presenter : MonoBehaviour
     {
@@ -21,7 +21,7 @@ namespace Infrastructure.ReactiveBindings.UI
 
         protected Binding<bool> Bind(Toggle toggle)
         {
-            return Bind(toggle.OnValueChangedAsObservable());
+            return Bind(toggle.onValueChanged.AsObservable());
         }
 
         protected Binding<float> Bind(Slider slider)
@@ -31,7 +31,7 @@ namespace Infrastructure.ReactiveBindings.UI
 
         protected Binding<int> Bind(TMP_Dropdown dropdown)
         {
-            return Bind(dropdown.onValueChanged.AsObservable().StartWith(dropdown.value));
+            return Bind(dropdown.onValueChanged.AsObservable());
         }
 
         protected Binding<string> Bind(TMP_InputField inputField)
