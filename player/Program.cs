@@ -34,12 +34,27 @@ public static class Program
 	{
 		"LoadMainInterfaceUISystem", "LoadSceneUI", "Login", "FileAssociation", "MultiDisplaySystem", "InterfaceBPBrowser",
 		"ToolbarUISystem", "ToolsUISystem", "PresetUISystem", "SpacerUISystem", "UIExportSystem", "SelectItemPrefabView", "DialogUISystem", "AddressablesMetaLoader",
+		"ProjectSettingsDialog",
 	};
 	// The names the scenes give to the objects that code looks up by name (a scene behaviour's object, or a plain object).
 	static readonly Dictionary<string, string> SceneObjectNames = new Dictionary<string, string> { ["DialogUISystem"] = "DialogsCanvas" };
 	static readonly string[] SceneObjects = { "Labels" };
 	// The children a scene behaviour's object holds in the scene before the placeholders of its fields (Login's child 0 is its error panel).
 	static readonly Dictionary<string, string[]> SceneChildren = new Dictionary<string, string[]> { ["Login"] = new[] { "ErrorPanel" } };
+	// The other components a scene behaviour's object holds ("Child/Component" for one on a child or a field's placeholder).
+	static readonly Dictionary<string, string[]> SceneParts = new Dictionary<string, string[]>
+	{
+		["LoadMainInterfaceUISystem"] = new[] { "WebGLViewerUISystem" },
+		["InterfaceBPBrowser"] = new[] { "Browser" },
+		["DialogUISystem"] = new[] { "LayoutsImportLayoutPrefab/Toggle", "LayoutsImportLayoutPrefab/TextMeshProUGUI" },
+	};
+	// Fields that the scene points at objects of their own (not the behaviour's own transform): a child named after the field,
+	// or a root object for "/name" (the 2D fullscreen toggle stays outside the toolbar, which it shows again).
+	static readonly Dictionary<string, string[]> FieldObjects = new Dictionary<string, string[]>
+	{
+		["ToolbarUISystem"] = new[] { "/toggleFullscreen2D" },
+		["DialogUISystem"] = new[] { "LayoutsImport", "LayoutsImportLayoutParent", "LayoutsImportLayoutPrefab" },
+	};
 
 	static readonly Dictionary<string, Type> projectTypes = System.Reflection.Assembly.Load("Galmeno").GetTypes()
 		.Where(t => t.IsClass && !t.IsAbstract && !t.IsGenericTypeDefinition)
@@ -62,6 +77,8 @@ public static class Program
 			StartBanquetProfi();
 		EngineLoop.Attach();
 		BuildScene();
+		foreach (var file in args.Where(a => !a.StartsWith("--"))) // a project file to open, as the system's "open with" hands it over
+			ImaginationOverflow.UniversalFileAssociation.FileAssociationManager.Instance.Activate(Path.GetFullPath(file));
 		EngineLoop.RunFrame();
 		string line;
 		while (!Application.QuitRequested && (line = Console.ReadLine()) != null)
@@ -117,8 +134,25 @@ public static class Program
 			go.SetActive(false);
 			foreach (var child in SceneChildren.GetValueOrDefault(type.Name, new string[0]))
 				new GameObject(child).transform.SetParent(go.transform, false);
-			go.AddComponent(type);
+			var behaviour = go.AddComponent(type);
+			foreach (var name in FieldObjects.GetValueOrDefault(type.Name, new string[0]))
+			{
+				var field = type.GetField(name.TrimStart('/'), System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic);
+				var obj = new GameObject(name.TrimStart('/'), typeof(RectTransform));
+				if (!name.StartsWith("/"))
+					obj.transform.SetParent(go.transform, false);
+				field.SetValue(behaviour, field.FieldType == typeof(Transform) ? obj.transform : obj.AddComponent(field.FieldType));
+			}
 			Placeholders.Fill(go);
+			foreach (var entry in SceneParts.GetValueOrDefault(type.Name, new string[0]))
+			{
+				var path = entry.Split('/');
+				var holder = path.Length == 1 ? go.transform : go.transform.Find(path[0]);
+				var part = holder.gameObject.AddComponent(EngineOrProjectType(path[^1]));
+				Placeholders.Fill(part, 1);
+				if (part is Toggle toggle) // on, as the editor makes a toggle
+					toggle.SetIsOnWithoutNotify(true);
+			}
 			behaviours.Add(go);
 		}
 		foreach (var name in SceneObjects)
@@ -159,6 +193,8 @@ public static class Program
 				field.SetValue(installer, items);
 			}
 	}
+
+	static Type EngineOrProjectType(string name) => projectTypes.GetValueOrDefault(name) ?? typeof(GameObject).Assembly.GetTypes().First(t => t.Name == name);
 
 	static Transform NewChild(Transform parent, string name)
 	{

@@ -1,12 +1,6 @@
 using System;
 using System.Collections.Generic;
 using MessagePack;
-using MessagePack.Formatters;
-using MessagePack.Formatters.Plugins.GoinPlaces.BoxImporter;
-using MessagePack.Formatters.Plugins.Spaghetti.GoinPlaces.MessagePacks;
-using MessagePack.Formatters.Systems.Persistence.MessagePacks;
-using MessagePack.Resolvers;
-using MessagePack.Unity;
 using Plugins.GalreVik.BoxImporter;
 using Plugins.Spaghetti.GalreVik.BpConnect.GET.Events;
 using Plugins.Spaghetti.GalreVik.MessagePacks;
@@ -21,14 +15,8 @@ namespace Galmeno.Tests
 	// J45: the saving format: generated formatters and resolvers behind Serializer.
 	public class PersistenceTests
 	{
-		// The resolvers in the order Generated.MessagePackResolvers registers them, with the generated formatters that
-		// are in the build so far (MainGeneratedResolver still needs Preset and the item behaviours); no reflection resolver.
-		static PersistenceTests()
-		{
-			MessagePackSerializer.DefaultOptions = MessagePackSerializerOptions.Standard.WithResolver(CompositeResolver.Create(
-				new IMessagePackFormatter[] { new EventFormatter(), new LightSettingFormatter(), new LineMessagePackFormatter(), new BoxFormatter(), new BinaryFileDescriptorFormatter(), new DictionaryFormatter<string, BinaryFileDescriptor>() },
-				new IFormatterResolver[] { PluginsGoinPlacesResolver.Instance, UnityResolver.Instance, BuiltinResolver.Instance, AttributeFormatterResolver.Instance, PrimitiveObjectResolver.Instance }));
-		}
+		// The resolvers as ProjectInstaller registers them (Generated.MessagePackResolvers), no reflection resolver.
+		static PersistenceTests() => Generated.MessagePackResolvers.RegisterGeneratedResolver();
 
 		static T RoundTrip<T>(T value) => Serializer.Deserialize<T>(Serializer.Serialize(value));
 

@@ -523,7 +523,7 @@ namespace Systems.Persistence
 
 			presetSystem.SetPresets(Project.Presets.Values);
 
-			WriteProjectToFileAndOverwriteIfExists(p);
+			WriteProjectToFileAndOverwriteIfExists(Project);
 		}
 
 		public Project ReadProjectFile(string path)

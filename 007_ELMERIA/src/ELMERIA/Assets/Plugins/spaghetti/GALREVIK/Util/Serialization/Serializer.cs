@@ -1,3 +1,4 @@
+using System;
 using MessagePack;
 
 namespace Plugins.Spaghetti.GalreVik.Util.Serialization
@@ -5,17 +6,32 @@ namespace Plugins.Spaghetti.GalreVik.Util.Serialization
     /// <summary>
     /// Writes and reads saved data (projects, presets, boxes) as MessagePack with the resolvers the program registers
     /// (Generated.MessagePackResolvers.RegisterGeneratedResolver sets them as the default options).
+    /// Data that is not of the type fails with an InvalidOperationException, which the callers catch.
     /// </summary>
     public static class Serializer
     {
         public static byte[] Serialize<T>(T value)
         {
-            return MessagePackSerializer.Serialize(value, MessagePackSerializer.DefaultOptions);
+            try
+            {
+                return MessagePackSerializer.Serialize(value, MessagePackSerializer.DefaultOptions);
+            }
+            catch (MessagePackSerializationException e)
+            {
+                throw new InvalidOperationException(e.Message, e);
+            }
         }
 
         public static T Deserialize<T>(byte[] data)
         {
-            return MessagePackSerializer.Deserialize<T>(data, MessagePackSerializer.DefaultOptions);
+            try
+            {
+                return MessagePackSerializer.Deserialize<T>(data, MessagePackSerializer.DefaultOptions);
+            }
+            catch (MessagePackSerializationException e)
+            {
+                throw new InvalidOperationException(e.Message, e);
+            }
         }
     }
 }
