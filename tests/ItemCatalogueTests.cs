@@ -43,7 +43,7 @@ namespace Galmeno.Tests
 
 		public ItemCatalogueTests()
 		{
-			EngineLoop.Attach();
+			TestScene.Clear();
 			context = new GameObject("ProjectContext");
 			context.SetActive(false);
 			project = context.AddComponent<ProjectContext>();

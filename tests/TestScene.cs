@@ -9,13 +9,19 @@ namespace Galmeno.Tests
 	{
 		public static DiContainer Start()
 		{
+			Clear();
+			var container = Program.BuildScene();
+			EngineLoop.RunFrames(2);
+			return container;
+		}
+
+		// Removes the objects a start left, for tests that build their own objects.
+		public static void Clear()
+		{
 			EngineLoop.Attach();
 			foreach (var scene in SceneManager.GetAllScenes())
 				foreach (var root in scene.GetRootGameObjects())
 					Object.DestroyImmediate(root);
-			var container = Program.BuildScene();
-			EngineLoop.RunFrames(2);
-			return container;
 		}
 	}
 }
