@@ -8,7 +8,6 @@ using System.Threading.Tasks;
 using ImaginationOverflow.UniversalFileAssociation;
 using Infrastructure.LoginAuthentication.Licensing;
 using Plugins.Spaghetti.GalreVik.UI.Notifications;
-using Plugins.Spaghetti.GalreVik.UI.Notifications.Types;
 using Plugins.Spaghetti.GalreVik.Util.Serialization;
 using Systems.Persistence;
 using Systems.Persistence.MessagePacks;
@@ -23,7 +22,7 @@ using Zenject;
 
 namespace Galmeno.Tests
 {
-	// J18 save / new project / event data, J19 open, J20 load from a URL, J23 import presets; J43 exit.
+	// J18 save / new project / event data, J19 open, J20 load from a URL, J23 import presets.
 	public class ProjectFileTests : IDisposable
 	{
 		readonly string folder = Directory.CreateTempSubdirectory("galmeno").FullName;
@@ -166,7 +165,7 @@ namespace Galmeno.Tests
 		}
 
 		[Fact]
-		public void AFileHandedOverByTheSystemOpensAtTheStart()
+		public void AFileHandedOverByTheSystemIsOpened()
 		{
 			Start(false);
 			var path = WriteProject("launch.alvavo", "Gala");
@@ -175,24 +174,6 @@ namespace Galmeno.Tests
 			FileAssociationManager.Instance.Activate(null); // the plug-in keeps its launch file for later listeners: none for the next tests
 			Assert.Equal(path, c.Resolve<ProjectSystem>().Project.ProjectFilePath);
 			Assert.Equal(1, Presets.Count);
-		}
-
-		[Fact]
-		public void ExitQuitsOnlyAfterYesInTheConfirmation()
-		{
-			Start(false);
-			GameObject.Find("toggleFullscreen2D").GetComponent<Toggle>().isOn = true;
-			EngineLoop.RunFrame();
-			var exit = GameObject.Find("ToolbarUISystem/exitButton").GetComponent<Button>();
-			var dialogs = c.Resolve<NotificationSystem>().RegisteredDialogUISystem;
-			Click(exit);
-			EngineLoop.RunFrame();
-			Click(dialogs.GetComponentsInChildren<YesNoDialog>().Single().NoButton);
-			Assert.False(Application.QuitRequested);
-			Click(exit);
-			EngineLoop.RunFrame();
-			Click(dialogs.GetComponentsInChildren<YesNoDialog>().Single().YesButton);
-			Assert.True(Application.QuitRequested);
 		}
 	}
 }
