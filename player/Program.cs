@@ -46,6 +46,7 @@ public static class Program
 		"CrosshairUISystem",
 		"DragSelectionHandler",
 		"DetailItemViewUISystem",
+		"ProjectSettingsDialog",
 	};
 	// The names the scenes give to the objects that code looks up by name (a scene behaviour's object, or a plain object).
 	static readonly Dictionary<string, string> SceneObjectNames = new Dictionary<string, string> { ["DialogUISystem"] = "DialogsCanvas" };
@@ -61,11 +62,21 @@ public static class Program
 	};
 	// The field objects the scene holds outside their behaviour's object (the export panel's on/off switch shows and hides the panel).
 	static readonly Dictionary<string, string[]> SceneRootFields = new Dictionary<string, string[]> { ["UIExportSystem"] = new[] { "BPExportOnOffSwitch" } };
-	// The other components a scene behaviour's object holds (the top view's drag panel turns the pointer calls into events).
+	// The other components a scene behaviour's object holds ("Child/Component" for one on a child or a field's placeholder): the
+	// top view's drag panel turns the pointer calls into events, the loader's object is also the viewer's start screen.
 	static readonly Dictionary<string, string[]> SceneParts = new Dictionary<string, string[]>
 	{
-		["LoadMainInterfaceUISystem"] = new[] { "CanvasScaler" },
+		["LoadMainInterfaceUISystem"] = new[] { "CanvasScaler", "WebGLViewerUISystem" },
 		["DragSelectionHandler"] = new[] { "PointerTrigger" },
+		["InterfaceBPBrowser"] = new[] { "Browser" },
+		["DialogUISystem"] = new[] { "LayoutsImportLayoutPrefab/Toggle", "LayoutsImportLayoutPrefab/TextMeshProUGUI" },
+	};
+	// Fields that the scene points at objects of their own (not the behaviour's own transform): a child named after the field,
+	// or a root object for "/name" (the 2D fullscreen toggle stays outside the toolbar, which it shows again).
+	static readonly Dictionary<string, string[]> FieldObjects = new Dictionary<string, string[]>
+	{
+		["ToolbarUISystem"] = new[] { "/toggleFullscreen2D" },
+		["DialogUISystem"] = new[] { "LayoutsImport", "LayoutsImportLayoutParent", "LayoutsImportLayoutPrefab" },
 	};
 
 	static readonly Dictionary<string, Type> projectTypes = System.Reflection.Assembly.Load("Galmeno").GetTypes()
@@ -89,6 +100,8 @@ public static class Program
 			StartBanquetProfi();
 		EngineLoop.Attach();
 		BuildScene();
+		foreach (var file in args.Where(a => !a.StartsWith("--"))) // a project file to open, as the system's "open with" hands it over
+			ImaginationOverflow.UniversalFileAssociation.FileAssociationManager.Instance.Activate(Path.GetFullPath(file));
 		EngineLoop.RunFrame();
 		string line;
 		while (!Application.QuitRequested && (line = Console.ReadLine()) != null)
@@ -150,9 +163,15 @@ public static class Program
 			var children = SceneChildren.GetValueOrDefault(type.Name, new string[0]);
 			foreach (var child in children.Where(c => !c.Contains('/') && !c.Contains('=')))
 				new GameObject(child).transform.SetParent(go.transform, false);
-			go.AddComponent(type);
-			foreach (var part in SceneParts.GetValueOrDefault(type.Name, new string[0]))
-				go.AddComponent(AnyType(part));
+			var behaviour = go.AddComponent(type);
+			foreach (var name in FieldObjects.GetValueOrDefault(type.Name, new string[0]))
+			{
+				var field = type.GetField(name.TrimStart('/'), System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic);
+				var obj = new GameObject(name.TrimStart('/'), typeof(RectTransform));
+				if (!name.StartsWith("/"))
+					obj.transform.SetParent(go.transform, false);
+				field.SetValue(behaviour, field.FieldType == typeof(Transform) ? obj.transform : obj.AddComponent(field.FieldType));
+			}
 			Placeholders.Fill(go);
 			foreach (var field in SceneRootFields.GetValueOrDefault(type.Name, new string[0]))
 				go.transform.Find(field).SetParent(null, false);
@@ -166,6 +185,15 @@ public static class Program
 				holder.SetParent(parent, false);
 				foreach (var part in Found(path.Length > 1 ? path[1].Split(',') : new string[0]))
 					Placeholders.Fill(holder.gameObject.AddComponent(part), 2);
+			}
+			foreach (var entry in SceneParts.GetValueOrDefault(type.Name, new string[0]))
+			{
+				var path = entry.Split('/');
+				var holder = path.Length == 1 ? go.transform : go.transform.Find(path[0]);
+				var part = holder.gameObject.AddComponent(AnyType(path[^1]));
+				Placeholders.Fill(part, 1);
+				if (part is Toggle toggle) // on, as the editor makes a toggle
+					toggle.SetIsOnWithoutNotify(true);
 			}
 			behaviours.Add(go);
 		}
