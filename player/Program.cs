@@ -28,18 +28,21 @@ public static class Program
 		["PreviewCameraPrefab"] = new[] { "Camera" },
 		["AvatarPrefab"] = new[] { "CharacterController", "AvatarCamera/Camera", "AvatarCamera/AvatarCamera", "AvatarCamera/PostProcessLayer", "VRCamera/Camera", "VRCamera/VRCamera", "VRCamera/PostProcessLayer" },
 	};
+	// The tags the project's prefabs carry (the avatar is the "Player" that doors and interactables wait for).
+	static readonly Dictionary<string, string> PrefabTags = new Dictionary<string, string> { ["AvatarPrefab"] = "Player" };
 	// The prefab arrays the scene fills: field name and count (the sun and the fill light).
 	static readonly Dictionary<string, int> PrefabArrays = new Dictionary<string, int> { ["RealtimeLights"] = 2 };
 	static readonly string[] SceneBehaviours =
 	{
 		"LoadMainInterfaceUISystem", "LoadSceneUI", "Login", "FileAssociation", "MultiDisplaySystem", "InterfaceBPBrowser",
 		"ToolbarUISystem", "ToolsUISystem", "PresetUISystem", "SpacerUISystem", "UIExportSystem", "SelectItemPrefabView", "DialogUISystem", "AddressablesMetaLoader",
+		"MaterialUISystem", "SettingsView", "VRSettingsUISystem",
 	};
 	// The names the scenes give to the objects that code looks up by name (a scene behaviour's object, or a plain object).
 	static readonly Dictionary<string, string> SceneObjectNames = new Dictionary<string, string> { ["DialogUISystem"] = "DialogsCanvas" };
 	static readonly string[] SceneObjects = { "Labels" };
 	// The children a scene behaviour's object holds in the scene before the placeholders of its fields (Login's child 0 is its error panel).
-	static readonly Dictionary<string, string[]> SceneChildren = new Dictionary<string, string[]> { ["Login"] = new[] { "ErrorPanel" } };
+	static readonly Dictionary<string, string[]> SceneChildren = new Dictionary<string, string[]> { ["Login"] = new[] { "ErrorPanel" }, ["MaterialUISystem"] = new[] { "MaterialsPanel" } };
 
 	static readonly Dictionary<string, Type> projectTypes = System.Reflection.Assembly.Load("Galmeno").GetTypes()
 		.Where(t => t.IsClass && !t.IsAbstract && !t.IsGenericTypeDefinition)
@@ -147,6 +150,8 @@ public static class Program
 				if (!holder.GetComponent(types[path[^1]]))
 					Placeholders.Fill(holder.gameObject.AddComponent(types[path[^1]]), 1);
 			}
+		foreach (var tag in PrefabTags)
+			Placeholders.Assets.Find(tag.Key).gameObject.tag = tag.Value;
 		foreach (var installer in installers)
 			foreach (var array in PrefabArrays)
 			{

@@ -16,6 +16,7 @@ namespace Galmeno.Tests
 				Assert.NotNull(container.Resolve<NotificationSystem>().RegisteredDialogUISystem);
 				Assert.NotNull(GameObject.Find("ProjectContext/Avatar"));
 			}
+			TestScene.Clear();
 		}
 	}
 }

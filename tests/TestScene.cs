@@ -17,5 +17,13 @@ namespace Galmeno.Tests
 			EngineLoop.RunFrames(2);
 			return container;
 		}
+
+		// Removes the program's objects (not the blank assets), so that tests building their own scene find none of them.
+		public static void Clear()
+		{
+			foreach (var t in Object.FindObjectsOfType<Transform>(true))
+				if (t && !t.parent && t != Placeholders.Assets)
+					Object.DestroyImmediate(t.gameObject);
+		}
 	}
 }

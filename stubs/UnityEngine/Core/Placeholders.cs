@@ -52,7 +52,9 @@ namespace UnityEngine
 					if (typeof(Object).IsAssignableFrom(f.FieldType))
 					{
 						// a prefab's own part (its Camera, its RectTransform) is what its field points at, else a blank
-						if (!(value as Object) && ((owner as Component)?.GetComponent(f.FieldType) ?? Blank(f.FieldType, f.Name, parent, depth)) is Object blank)
+						// (a Transform field is another object; one hidden in the inspector stays empty unless it is an own part)
+						if (!(value as Object) && ((f.FieldType == typeof(Transform) ? null : (owner as Component)?.GetComponent(f.FieldType))
+							?? (f.GetCustomAttribute<HideInInspector>() != null ? null : Blank(f.FieldType, f.Name, parent, depth))) is Object blank)
 							f.SetValue(owner, blank);
 					}
 					else if (f.FieldType.IsArray && value == null) // Unity deserializes an unset array as an empty one
