@@ -72,6 +72,10 @@ static class Widgets
 				return "Text \"" + t.text + "\"";
 			case TMP_Text t:
 				return "Text \"" + t.text + "\"";
+			case Camera cam:
+				return $"Camera {(cam.enabled ? "on" : "off")} rect {cam.rect} size {cam.orthographicSize}";
+			case CharacterController cc:
+				return "CharacterController at " + cc.transform.position;
 			default:
 				return c.GetType().Name;
 		}
