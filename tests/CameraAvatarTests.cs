@@ -103,6 +103,20 @@ namespace Galmeno.Tests
 		}
 
 		[Fact]
+		public void AnAutomaticDoorOpensForThePlayerOnlyAndClosesWhenHeLeaves()
+		{
+			var door = new GameObject("Door").AddComponent<AutomaticDoorAnimator>();
+			var player = c.Resolve<AvatarSystem>().Avatar.m_CharacterController;
+			door.SendMessage("OnTriggerEnter", new GameObject("Guest", typeof(BoxCollider)).GetComponent<Collider>());
+			Assert.False(door.IsOpen);
+			door.SendMessage("OnTriggerEnter", player);
+			door.SendMessage("OnTriggerEnter", player);
+			Assert.Equal((true, 90f), (door.IsOpen, Mathf.Round(door.transform.eulerAngles.y)));
+			door.SendMessage("OnTriggerExit", player);
+			Assert.Equal((false, 0f), (door.IsOpen, Mathf.Round(door.transform.eulerAngles.y)));
+		}
+
+		[Fact]
 		public void AWallButtonTogglesItsPartitionWall()
 		{
 			var wall = new GameObject("Trennwand");
