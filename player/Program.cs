@@ -31,6 +31,8 @@ public static class Program
 	};
 	// The prefabs the project loads from Resources (path), blank assets that get their parts from PrefabParts.
 	static readonly string[] ResourcePrefabs = { "Prefabs/Label" };
+	// The tags the project's prefabs carry (the avatar is the "Player" that doors and interactables wait for).
+	static readonly Dictionary<string, string> PrefabTags = new Dictionary<string, string> { ["AvatarPrefab"] = "Player" };
 	// The prefab arrays the scene fills: field name and count (the sun and the fill light).
 	static readonly Dictionary<string, int> PrefabArrays = new Dictionary<string, int> { ["RealtimeLights"] = 2 };
 	// The arrays of ScriptableObjects the project's data assets hold: field name and count (the rule sets: one country, one county).
@@ -47,6 +49,7 @@ public static class Program
 		"DragSelectionHandler",
 		"DetailItemViewUISystem",
 		"ProjectSettingsDialog",
+		"MaterialUISystem", "SettingsView", "VRSettingsUISystem",
 	};
 	// The names the scenes give to the objects that code looks up by name (a scene behaviour's object, or a plain object).
 	static readonly Dictionary<string, string> SceneObjectNames = new Dictionary<string, string> { ["DialogUISystem"] = "DialogsCanvas" };
@@ -56,6 +59,7 @@ public static class Program
 	static readonly Dictionary<string, string[]> SceneChildren = new Dictionary<string, string[]>
 	{
 		["Login"] = new[] { "ErrorPanel" },
+		["MaterialUISystem"] = new[] { "MaterialsPanel" },
 		["DetailItemViewUISystem"] = new[] { "ModularSize/ModularSizeX", "BoothImport/ImportBoothFileButton", "TableDetailSubView=TableDetailSubView",
 			"TableDetailSubView/SeatCountInput=RangedIntegerInputFieldTMP,SeatCountInputField", "SeatDetailSubView=SeatDetailSubView", "StreamDetailSubView=StreamDetailSubView",
 			"PortalDetailSubView=PortalDetailSubView", "ChromaDetailSubView=ChromaDetailSubView", "LightDetailSubView=LightDetailSubView", "PlaceholderDetailSubView=PlaceholderDetailSubView" },
@@ -220,12 +224,14 @@ public static class Program
 		foreach (var part in PrefabParts)
 			foreach (var entry in part.Value)
 			{
-				var prefab = Placeholders.Assets.Find(part.Key);
+				var prefab = Placeholders.Assets.Cast<Transform>().LastOrDefault(t => t.name == part.Key); // this start's prefab
 				var path = entry.Split('/');
 				var holder = path.Length == 1 ? prefab : prefab.Find(path[0]) ?? NewChild(prefab, path[0]);
 				if (!holder.GetComponent(types[path[^1]]))
 					Placeholders.Fill(holder.gameObject.AddComponent(types[path[^1]]), 1);
 			}
+		foreach (var tag in PrefabTags)
+			Placeholders.Assets.Cast<Transform>().Last(t => t.name == tag.Key).gameObject.tag = tag.Value;
 		foreach (var installer in installers)
 			foreach (var array in PrefabArrays)
 			{

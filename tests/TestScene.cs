@@ -16,15 +16,16 @@ namespace Galmeno.Tests
 			return container;
 		}
 
-		// Destroys the main scene's objects and unloads the other scenes (rooms, interface scenes).
+		// Unloads the rooms and interface scenes and removes the program's objects (not the blank assets), so that tests
+		// building their own scene find none of them.
 		public static void Clear()
 		{
 			foreach (var scene in SceneManager.GetAllScenes())
 				if (scene.name != "Main")
 					SceneManager.UnloadScene(scene);
-				else
-					foreach (var root in scene.GetRootGameObjects())
-						Object.DestroyImmediate(root);
+			foreach (var t in Object.FindObjectsOfType<Transform>(true))
+				if (t && !t.parent && t != Placeholders.Assets)
+					Object.DestroyImmediate(t.gameObject);
 		}
 	}
 }
