@@ -27,8 +27,12 @@ public static class Program
 		["TopdownCameraPrefab"] = new[] { "Camera", "PostProcessLayer" },
 		["PreviewCameraPrefab"] = new[] { "Camera" },
 		["Label"] = new[] { "RectTransform", "Label", "InputField/RectTransform", "InputField/TMP_InputField" },
+		["AstarPathPrefab"] = new[] { "FunnelModifier", "SimpleSmoothModifier" },
+		["SourceIconPrefab"] = new[] { "SourceIcon" },
 		["AvatarPrefab"] = new[] { "CharacterController", "AvatarCamera/Camera", "AvatarCamera/AvatarCamera", "AvatarCamera/PostProcessLayer", "VRCamera/Camera", "VRCamera/VRCamera", "VRCamera/PostProcessLayer" },
 	};
+	// The fields a prefab leaves empty for the code to set ("Prefab/Component.field": an exit button's exit): no placeholder.
+	static readonly string[] PrefabEmptyFields = { "EmergencyExitButtonPrefab/EmergencyExitButton.Sink" };
 	// The prefabs the project loads from Resources (path), blank assets that get their parts from PrefabParts.
 	static readonly string[] ResourcePrefabs = { "Prefabs/Label" };
 	// The prefab arrays the scene fills: field name and count (the sun and the fill light).
@@ -45,6 +49,7 @@ public static class Program
 		"ColumnButtonSystem",
 		"CrosshairUISystem",
 		"DragSelectionHandler",
+		"EmergencyExitUISystem",
 	};
 	// The names the scenes give to the objects that code looks up by name (a scene behaviour's object, or a plain object).
 	static readonly Dictionary<string, string> SceneObjectNames = new Dictionary<string, string> { ["DialogUISystem"] = "DialogsCanvas" };
@@ -189,6 +194,14 @@ public static class Program
 					items.SetValue(NewChild(Placeholders.Assets, array.Key + i).gameObject.AddComponent(field.FieldType.GetElementType()), i);
 				field.SetValue(installer, items);
 			}
+		foreach (var path in PrefabEmptyFields.Select(e => e.Split('/', '.')))
+		{
+			var owner = Placeholders.Assets.Find(path[0])?.GetComponent(types[path[1]]);
+			var field = owner?.GetType().GetField(path[2]);
+			if (field?.GetValue(owner) is Component blank)
+				UnityEngine.Object.DestroyImmediate(blank.gameObject);
+			field?.SetValue(owner, null);
+		}
 	}
 
 	static void AddAssetArrays(object asset, int depth)

@@ -51,7 +51,7 @@ namespace Main.Galmeno.Application.Zen.Installer.Mono.Configurable
 			Container.Bind<SolverSimple>().AsSingle().CopyIntoAllSubContainers().NonLazy();
 			Container.Bind<MergerSimple>().AsSingle();
 			Container.Bind<EmergencyExitUISystem>().AsSingle();
-			Container.Bind<Visualizer>().AsSingle();
+			Container.Bind<Visualizer>().AsSingle().CopyIntoAllSubContainers();
 			Container.Bind<PostProcessor>().AsSingle();
 			Container.Bind<Sinks>().AsSingle();
 			Container.Bind<Sources>().AsSingle();
