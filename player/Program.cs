@@ -33,6 +33,8 @@ public static class Program
 	};
 	// The fields a prefab leaves empty for the code to set ("Prefab/Component.field": an exit button's exit): no placeholder.
 	static readonly string[] PrefabEmptyFields = { "EmergencyExitButtonPrefab/EmergencyExitButton.Sink" };
+	// The tags the prefabs carry (the avatar is the player that portals and trigger zones look for).
+	static readonly Dictionary<string, string> PrefabTags = new Dictionary<string, string> { ["AvatarPrefab"] = "Player" };
 	// The prefabs the project loads from Resources (path), blank assets that get their parts from PrefabParts.
 	static readonly string[] ResourcePrefabs = { "Prefabs/Label" };
 	// The prefab arrays the scene fills: field name and count (the sun and the fill light).
@@ -45,7 +47,7 @@ public static class Program
 	static readonly string[] SceneBehaviours =
 	{
 		"LoadMainInterfaceUISystem", "LoadSceneUI", "Login", "FileAssociation", "MultiDisplaySystem", "InterfaceBPBrowser",
-		"ToolbarUISystem", "ToolsUISystem", "PresetUISystem", "SpacerUISystem", "UIExportSystem", "SelectItemPrefabView", "DialogUISystem", "AddressablesMetaLoader",
+		"ToolbarUISystem", "ToolsUISystem", "PresetUISystem", "SpacerUISystem", "UIExportSystem", "SelectItemPrefabView", "PortalController", "DialogUISystem", "AddressablesMetaLoader",
 		"ColumnButtonSystem",
 		"CrosshairUISystem",
 		"DragSelectionHandler",
@@ -56,6 +58,8 @@ public static class Program
 	static readonly string[] SceneObjects = { "Labels" };
 	// The children a scene behaviour's object holds in the scene before the placeholders of its fields (Login's child 0 is its error panel).
 	static readonly Dictionary<string, string[]> SceneChildren = new Dictionary<string, string[]> { ["Login"] = new[] { "ErrorPanel" } };
+	// The panels a scene behaviour's Transform fields name, with their parts ("Field/Child/Component": the portal layout panel's preset dropdown).
+	static readonly Dictionary<string, string[]> SceneFieldParts = new Dictionary<string, string[]> { ["DialogUISystem"] = new[] { "PortalLayout/LayoutDropdown/TMP_Dropdown" } };
 	// The field objects the scene holds outside their behaviour's object (the export panel's on/off switch shows and hides the panel).
 	static readonly Dictionary<string, string[]> SceneRootFields = new Dictionary<string, string[]> { ["UIExportSystem"] = new[] { "BPExportOnOffSwitch" } };
 	// The other components a scene behaviour's object holds (the top view's drag panel turns the pointer calls into events).
@@ -150,6 +154,12 @@ public static class Program
 			foreach (var part in SceneParts.GetValueOrDefault(type.Name, new string[0]))
 				go.AddComponent(AnyType(part));
 			Placeholders.Fill(go);
+			foreach (var path in SceneFieldParts.GetValueOrDefault(type.Name, new string[0]).Select(p => p.Split('/')))
+			{
+				var panel = NewChild(go.transform, path[0]); // a Transform field's own panel (the placeholder is the behaviour's transform)
+				type.GetField(path[0]).SetValue(go.GetComponent(type), panel);
+				Placeholders.Fill(NewChild(panel, path[1]).gameObject.AddComponent(AnyType(path[2])), 1);
+			}
 			foreach (var field in SceneRootFields.GetValueOrDefault(type.Name, new string[0]))
 				go.transform.Find(field).SetParent(null, false);
 			behaviours.Add(go);
@@ -194,6 +204,9 @@ public static class Program
 					items.SetValue(NewChild(Placeholders.Assets, array.Key + i).gameObject.AddComponent(field.FieldType.GetElementType()), i);
 				field.SetValue(installer, items);
 			}
+		foreach (var tag in PrefabTags)
+			if (Placeholders.Assets.Find(tag.Key) is Transform tagged)
+				tagged.gameObject.tag = tag.Value;
 		foreach (var path in PrefabEmptyFields.Select(e => e.Split('/', '.')))
 		{
 			var owner = Placeholders.Assets.Find(path[0])?.GetComponent(types[path[1]]);

@@ -8,6 +8,7 @@ using Plugins.GalreVik.BoxImporter.BoxRooms;
 using Plugins.GalreVik.BoxImporter.CSG;
 using Plugins.GalreVik.Scenes;
 using Plugins.Spaghetti.GalreVik.UI.Loading;
+using Plugins.Spaghetti.GalreVik.UI.Notifications;
 using Systems.SceneLoading.Scenes;
 using Infrastructure.Layers;
 using Manager;
@@ -142,6 +143,59 @@ namespace Galmeno.Tests
 			Assert.Equal((3, 2), (shown.width, shown.height));
 			textureable.SetTextureFromLZ4(new byte[0]);
 			Assert.Same(shown, textureable.GetTexture());
+		}
+
+		// J33: a booth placed from the catalogue asks for its .booth file, which sets its exhibitor and its part's number and colour.
+		[Fact]
+		public void APlacedBoothTakesItsBoothFile()
+		{
+			var c = TestScene.Start();
+			var camera = c.Resolve<CameraSystem>().TopdownCamera; // looking down, 54 px per metre, as PlacementTests sets it
+			camera.transform.rotation = Quaternion.Euler(90, 0, 0);
+			(camera.Camera.orthographic, camera.Camera.orthographicSize) = (true, 10);
+			foreach (var (dropdown, option) in new[] { ("CategoryDropdown", "Sonstiges"), ("SubcategoryDropdown", "Sonstiges"), ("ItemPrefabDropdown", "3 × 3 m") })
+			{
+				var d = GameObject.Find("SelectItemPrefabView/" + dropdown).GetComponent<TMP_Dropdown>();
+				d.value = d.options.FindIndex(o => o.text == option);
+			}
+			EngineLoop.RunFrames(5);
+			Choose("Festsaal");
+			SFB.StandaloneFileBrowser.Answer(System.IO.Path.Combine(System.AppContext.BaseDirectory, "data", "Messestand.booth"));
+			var e = new UnityEngine.EventSystems.PointerEventData(UnityEngine.EventSystems.EventSystem.current) { position = new Vector2(960 + 54 * 5, 540) }; // 5 m beside the avatar at the room centre
+			UnityEngine.EventSystems.ExecuteEvents.Execute(GameObject.Find("DragSelectionHandler"), e, UnityEngine.EventSystems.ExecuteEvents.pointerDownHandler);
+			UnityEngine.EventSystems.ExecuteEvents.Execute(GameObject.Find("DragSelectionHandler"), e, UnityEngine.EventSystems.ExecuteEvents.pointerUpHandler);
+			EngineLoop.RunFrames(10);
+			var booth = Assert.Single(c.Resolve<InstanceManager>().AllItems.Select(i => i.GetComponent<Booth>()));
+			Assert.Equal("AUS-042", booth.ExhibitorID);
+			Assert.Equal(7, booth.GetComponent<Rollup>().Id);
+			Assert.Equal(new Color(1, 128 / 255f, 0, 1), booth.GetComponent<Model.Behaviour.Colorables.Colorable>().Color);
+		}
+
+		// J35: the avatar walking into a portal that names another room loads that room; the exit button brings it back.
+		[Fact]
+		public void WalkingIntoAPortalLoadsItsRoomAndTheExitButtonLeadsBack()
+		{
+			var c = TestScene.Start();
+			Choose("Festsaal");
+			var portal = new GameObject("Portal", typeof(BoxCollider)).AddComponent<Model.Behaviour.Portal>();
+			(portal.GetComponent<BoxCollider>().isTrigger, portal.GetComponent<BoxCollider>().size) = (true, new Vector3(2, 2, 0.2f));
+			portal.transform.position = new Vector3(0, 1, 3);
+			portal.selectedScene = "Seminarraum";
+			portal.respawn = new GameObject("Respawn").transform;
+			portal.respawn.position = new Vector3(0, 1, 1);
+			c.InjectGameObject(portal.gameObject);
+			var avatar = c.Resolve<Systems.AvatarSystem>().Avatar.GetComponent<CharacterController>();
+			avatar.transform.position = new Vector3(0, 1, 0);
+			avatar.Move(new Vector3(0, 0, 1));
+			Assert.Equal("Festsaal", c.Resolve<RoomSystem>().Room.Identifier);
+			avatar.Move(new Vector3(0, 0, 2));
+			EngineLoop.RunFrames(5);
+			Assert.Equal("Seminarraum", c.Resolve<RoomSystem>().Room.Identifier);
+			var origin = Object.FindObjectOfType<Systems.PortalController>().Origin;
+			Assert.Equal(("Festsaal", portal.respawn.position), (origin.sceneName, origin.respawnPoint));
+			GameObject.Find("DialogsCanvas").GetComponent<DialogUISystem>().ExitPortalButton.onClick.Invoke();
+			EngineLoop.RunFrames(5);
+			Assert.Equal("Festsaal", c.Resolve<RoomSystem>().Room.Identifier);
 		}
 	}
 }

@@ -252,11 +252,20 @@ namespace UnityEngine
 		public Vector3 velocity { get; private set; }
 		public CollisionFlags collisionFlags { get; private set; }
 
-		// Moves the transform by the motion; nothing blocks it.
+		// Moves the transform by the motion; nothing blocks it. A trigger collider whose bounds it enters or leaves gets
+		// OnTriggerEnter/OnTriggerExit with this controller, and this controller's object gets them with the trigger.
 		public CollisionFlags Move(Vector3 motion)
 		{
 			velocity = Time.deltaTime > 0f ? motion / Time.deltaTime : Vector3.zero;
+			var before = WorldBounds;
 			transform.position += motion;
+			foreach (var trigger in FindObjectsOfType<Collider>())
+				if (trigger.isTrigger && trigger != this && trigger.IsLive && trigger.WorldBounds.Intersects(before) != trigger.WorldBounds.Intersects(WorldBounds))
+				{
+					var message = trigger.WorldBounds.Intersects(WorldBounds) ? "OnTriggerEnter" : "OnTriggerExit";
+					trigger.gameObject.SendMessage(message, this);
+					gameObject.SendMessage(message, trigger);
+				}
 			return CollisionFlags.None;
 		}
 

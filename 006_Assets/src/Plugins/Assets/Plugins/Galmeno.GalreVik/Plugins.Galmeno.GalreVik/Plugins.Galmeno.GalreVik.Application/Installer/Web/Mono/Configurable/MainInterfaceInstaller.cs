@@ -3,6 +3,7 @@ using UnityEngine;
 using Zenject;
 using Plugins.GalreVik.UI.NestedUI;
 using Web;
+using Systems;
 using Debug = UnityEngine.Debug;
 
 namespace Main.Galmeno.Application.Zen.Installer.Mono.Configurable
@@ -21,6 +22,7 @@ namespace Main.Galmeno.Application.Zen.Installer.Mono.Configurable
 		private void InstallFromScene()
 		{
 			Container.BindInterfacesAndSelfTo<RootCanvas>().FromInstance(RootCanvas).AsSingle();
+			Container.Bind<PortalController>().FromComponentInHierarchy().AsSingle();
 		}
 
 		[Conditional("DEBUG_MAININTERACEINSTALLER")]
