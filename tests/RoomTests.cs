@@ -171,6 +171,21 @@ namespace Galmeno.Tests
 			Assert.Equal(new Color(1, 128 / 255f, 0, 1), booth.GetComponent<Model.Behaviour.Colorables.Colorable>().Color);
 		}
 
+		// J33: a .booth file with another number of parts than the booth has leaves the parts as they are (the exhibitor is still set).
+		[Fact]
+		public void ABoothFileWithAnotherPartCountLeavesThePartsAsTheyAre()
+		{
+			var c = TestScene.Start();
+			var booth = new GameObject("Booth", typeof(Booth), typeof(Rollup)).GetComponent<Booth>();
+			booth.ExhibitorID = "AUS-001";
+			var path = System.IO.Path.GetTempFileName();
+			System.IO.File.WriteAllText(path, "{\"BoothExhibitorID\":\"AUS-042\",\"ItemExportDatas\":[{\"Id\":1},{\"Id\":2}]}");
+			SFB.StandaloneFileBrowser.Answer(path);
+			c.Resolve<Main.Galmeno.Manager.BoothImporter.BoothImporter>().PrepareLoadBoothData(booth);
+			EngineLoop.RunFrames(2);
+			Assert.Equal(("AUS-042", 0), (booth.ExhibitorID, booth.GetComponent<Rollup>().Id));
+		}
+
 		// J35: the avatar walking into a portal that names another room loads that room; the exit button brings it back.
 		[Fact]
 		public void WalkingIntoAPortalLoadsItsRoomAndTheExitButtonLeadsBack()
