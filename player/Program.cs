@@ -27,12 +27,16 @@ public static class Program
 		["TopdownCameraPrefab"] = new[] { "Camera", "PostProcessLayer" },
 		["PreviewCameraPrefab"] = new[] { "Camera" },
 		["Label"] = new[] { "RectTransform", "Label", "InputField/RectTransform", "InputField/TMP_InputField" },
+		["AstarPathPrefab"] = new[] { "FunnelModifier", "SimpleSmoothModifier" },
+		["SourceIconPrefab"] = new[] { "SourceIcon" },
 		["AvatarPrefab"] = new[] { "CharacterController", "AvatarCamera/Camera", "AvatarCamera/AvatarCamera", "AvatarCamera/PostProcessLayer", "VRCamera/Camera", "VRCamera/VRCamera", "VRCamera/PostProcessLayer" },
 	};
+	// The fields a prefab leaves empty for the code to set ("Prefab/Component.field": an exit button's exit): no placeholder.
+	static readonly string[] PrefabEmptyFields = { "EmergencyExitButtonPrefab/EmergencyExitButton.Sink" };
+	// The tags the prefabs carry (the avatar is the "Player" that doors, interactables and portals wait for).
+	static readonly Dictionary<string, string> PrefabTags = new Dictionary<string, string> { ["AvatarPrefab"] = "Player" };
 	// The prefabs the project loads from Resources (path), blank assets that get their parts from PrefabParts.
 	static readonly string[] ResourcePrefabs = { "Prefabs/Label" };
-	// The tags the project's prefabs carry (the avatar is the "Player" that doors and interactables wait for).
-	static readonly Dictionary<string, string> PrefabTags = new Dictionary<string, string> { ["AvatarPrefab"] = "Player" };
 	// The prefab arrays the scene fills: field name and count (the sun and the fill light).
 	static readonly Dictionary<string, int> PrefabArrays = new Dictionary<string, int> { ["RealtimeLights"] = 2 };
 	// The arrays of ScriptableObjects the project's data assets hold: field name and count (the rule sets: one country, one county).
@@ -43,13 +47,14 @@ public static class Program
 	static readonly string[] SceneBehaviours =
 	{
 		"LoadMainInterfaceUISystem", "LoadSceneUI", "Login", "FileAssociation", "MultiDisplaySystem", "InterfaceBPBrowser",
-		"ToolbarUISystem", "ToolsUISystem", "PresetUISystem", "SpacerUISystem", "UIExportSystem", "SelectItemPrefabView", "DialogUISystem", "AddressablesMetaLoader",
+		"ToolbarUISystem", "ToolsUISystem", "PresetUISystem", "SpacerUISystem", "UIExportSystem", "SelectItemPrefabView", "PortalController", "DialogUISystem", "AddressablesMetaLoader",
 		"ColumnButtonSystem",
 		"CrosshairUISystem",
 		"DragSelectionHandler",
 		"DetailItemViewUISystem",
 		"ProjectSettingsDialog",
 		"MaterialUISystem", "SettingsView", "VRSettingsUISystem",
+		"EmergencyExitUISystem",
 	};
 	// The names the scenes give to the objects that code looks up by name (a scene behaviour's object, or a plain object).
 	static readonly Dictionary<string, string> SceneObjectNames = new Dictionary<string, string> { ["DialogUISystem"] = "DialogsCanvas" };
@@ -64,6 +69,8 @@ public static class Program
 			"TableDetailSubView/SeatCountInput=RangedIntegerInputFieldTMP,SeatCountInputField", "SeatDetailSubView=SeatDetailSubView", "StreamDetailSubView=StreamDetailSubView",
 			"PortalDetailSubView=PortalDetailSubView", "ChromaDetailSubView=ChromaDetailSubView", "LightDetailSubView=LightDetailSubView", "PlaceholderDetailSubView=PlaceholderDetailSubView" },
 	};
+	// The panels a scene behaviour's Transform fields name, with their parts ("Field/Child/Component": the portal layout panel's preset dropdown).
+	static readonly Dictionary<string, string[]> SceneFieldParts = new Dictionary<string, string[]> { ["DialogUISystem"] = new[] { "PortalLayout/LayoutDropdown/TMP_Dropdown" } };
 	// The field objects the scene holds outside their behaviour's object (the export panel's on/off switch shows and hides the panel).
 	static readonly Dictionary<string, string[]> SceneRootFields = new Dictionary<string, string[]> { ["UIExportSystem"] = new[] { "BPExportOnOffSwitch" } };
 	// The other components a scene behaviour's object holds ("Child/Component" for one on a child or a field's placeholder): the
@@ -74,6 +81,7 @@ public static class Program
 		["DragSelectionHandler"] = new[] { "PointerTrigger" },
 		["InterfaceBPBrowser"] = new[] { "Browser" },
 		["DialogUISystem"] = new[] { "LayoutsImportLayoutPrefab/Toggle", "LayoutsImportLayoutPrefab/TextMeshProUGUI" },
+		["DetailItemViewUISystem"] = new[] { "Canvas", "ExitMenu/RectTransform", "ExitMenu/Animation" },
 	};
 	// Fields that the scene points at objects of their own (not the behaviour's own transform): a child named after the field,
 	// or a root object for "/name" (the 2D fullscreen toggle stays outside the toolbar, which it shows again).
@@ -177,6 +185,12 @@ public static class Program
 				field.SetValue(behaviour, field.FieldType == typeof(Transform) ? obj.transform : obj.AddComponent(field.FieldType));
 			}
 			Placeholders.Fill(go);
+			foreach (var path in SceneFieldParts.GetValueOrDefault(type.Name, new string[0]).Select(p => p.Split('/')))
+			{
+				var panel = NewChild(go.transform, path[0]); // a Transform field's own panel (the placeholder is the behaviour's transform)
+				type.GetField(path[0]).SetValue(go.GetComponent(type), panel);
+				Placeholders.Fill(NewChild(panel, path[1]).gameObject.AddComponent(AnyType(path[2])), 1);
+			}
 			foreach (var field in SceneRootFields.GetValueOrDefault(type.Name, new string[0]))
 				go.transform.Find(field).SetParent(null, false);
 			foreach (var child in children.Where(c => c.Contains('/') || c.Contains('=')))
@@ -243,6 +257,14 @@ public static class Program
 					items.SetValue(NewChild(Placeholders.Assets, array.Key + i).gameObject.AddComponent(field.FieldType.GetElementType()), i);
 				field.SetValue(installer, items);
 			}
+		foreach (var path in PrefabEmptyFields.Select(e => e.Split('/', '.')))
+		{
+			var owner = Placeholders.Assets.Cast<Transform>().LastOrDefault(t => t.name == path[0])?.GetComponent(types[path[1]]);
+			var field = owner?.GetType().GetField(path[2]);
+			if (field?.GetValue(owner) is Component blank)
+				UnityEngine.Object.DestroyImmediate(blank.gameObject);
+			field?.SetValue(owner, null);
+		}
 	}
 
 	static void AddAssetArrays(object asset, int depth)
