@@ -223,6 +223,24 @@ namespace Galmeno.Tests
 			Assert.Equal(15f, chair.transform.eulerAngles.y, 3);
 		}
 
+		[Fact] // J10
+		public void CopyThenPasteOfTwoItemsAddsTwoCopiesAtThePastePoint()
+		{
+			Chairs(0, 0, 2, 0);
+			Click(0, 0);
+			Click(2, 0, shift: true);
+			Key(KeyCode.C, KeyCode.LeftControl);
+			Input.MoveMouse(Screen(5, 4));
+			Key(KeyCode.V, KeyCode.LeftControl);
+			EngineLoop.RunFrames(10);
+			Input.Press(KeyCode.Mouse0); // the click that places the copies
+			EngineLoop.RunFrames(10);
+			var copies = instances.AllItems.Skip(2).OrderBy(i => i.transform.position.x).ToArray();
+			Assert.Equal(2, copies.Length);
+			Near(new Vector3(4, 0, 4), copies[0]); // centred on the paste point
+			Near(new Vector3(6, 0, 4), copies[1]);
+		}
+
 		[Fact]
 		public void ARoomsRegionPicksItsRuleSetAndAnUnknownOneTheFirst()
 		{

@@ -574,7 +574,7 @@ namespace Manager.Clipboard
 
         private IEnumerator FollowCursor(bool updateWallmeasurePosition)
         {
-            Vector3 oldPos = Vector3.zero;
+            Vector3 oldPos = tempClipboardLine != null ? Vector3.zero : Vector3.Scale(cameraSystem.TopdownCamera.Camera.ScreenToWorldPoint(Input.mousePosition), new Vector3(1, 0, 1)); // the items start at the cursor
             Vector3 oldMouse = Input.mousePosition;
 
             if (tempClipboardLabel != null)
