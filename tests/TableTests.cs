@@ -118,7 +118,7 @@ namespace Galmeno.Tests
 		}
 
 		[Fact]
-		public void MoreSeatsThanPaxWarnAndTheSeatCountFollowsAddedSeats()
+		public void MoreSeatsThanPaxWarnAndTheSeatCountFollowsAddedAndCutSeats()
 		{
 			c.Resolve<ActiveEvent>().Event.Pax = "10";
 			int counted = -1;
@@ -137,6 +137,9 @@ namespace Galmeno.Tests
 			Assert.Equal((12, 2), (c.Resolve<CountChecker>().CurrSeatCount, c.Resolve<CountChecker>().CurrTableCount));
 			Assert.Equal(12, counted);
 			Assert.Contains("Achtung: Sie haben aktuell mehr Sitze platziert als derzeit PAX angegeben.", Shown());
+			SetSeats(0); // cutting the rectangular table's seats
+			EngineLoop.RunFrames(2);
+			Assert.Equal((10, 10), (c.Resolve<CountChecker>().CurrSeatCount, counted));
 		}
 	}
 }

@@ -54,14 +54,9 @@ namespace Manager {
         }
         
         void DecreaseCountByID(int id) {
-            var item = itemQuery.FetchItem(id);
-            if (item == null) return;
-            if (item.GetComponent<TableSeat>() != null) {
-                CurrSeatCount--;
-            }
-            else if (item.GetComponent<Table>() != null) {
-                CurrTableCount--;
-            }
+            // the prefabs are addressables now, not in the PrefabDatabase (itemQuery finds none): count the items left
+            CurrSeatCount = CurrTableCount = 0;
+            foreach (Item item in instanceManager.AllItems) AddCountByItem(item);
         }
 
         public void ResetAllCounts() {
