@@ -1,54 +1,26 @@
 using System.Collections.Generic;
-using Plugins.Spaghetti.GalreVik.Cameras;
 using Plugins.Spaghetti.GalreVik.UI.Notifications;
 using Plugins.Spaghetti.GalreVik.UI.Notifications.Info;
 using Plugins.Spaghetti.GalreVik.UI.Notifications.Tooltips;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using Xunit;
-using Zenject;
 
 namespace Galmeno.Tests
 {
-	// J42: notifications, dialogs, tooltips and the help window, through the NotificationSystemInstaller.
-	public class NotificationTests
+	// J42: notifications, dialogs, tooltips and the help window, from the program's start.
+	public class NotificationTests : System.IDisposable
 	{
-		// The avatar camera that DialogUISystem asks for, until CameraSystem is in the build.
-		class AvatarCameraOnly : ICameraSystem
-		{
-			readonly GameObject camera = new GameObject("AvatarCamera", typeof(AvatarCamera));
-			public GameObject GetAvatarCamera() => camera;
-		}
-
 		readonly NotificationSystem notifications;
 		readonly DialogUISystem dialogs;
 
 		public NotificationTests()
 		{
-			EngineLoop.Attach();
-			if (!EventSystem.current)
-				new GameObject("EventSystem").AddComponent<EventSystem>();
-			var context = new GameObject("ProjectContext");
-			context.SetActive(false);
-			var project = context.AddComponent<ProjectContext>();
-			var installer = ScriptableObject.CreateInstance<NotificationSystemInstaller>();
-			Placeholders.FillAsset(installer);
-			project.ScriptableObjectInstallers.Add(installer);
-			project.InstallMethods.Add(c =>
-			{
-				// as ProjectInstaller binds them
-				c.BindFactory<Transform, Tooltip, Tooltip.Factory>().FromFactory<Tooltip.ConcreteFactory>();
-				c.Bind<ICameraSystem>().FromInstance(new AvatarCameraOnly()).AsSingle();
-			});
-			var ui = new GameObject("DialogUISystem");
-			ui.transform.SetParent(context.transform);
-			dialogs = ui.AddComponent<DialogUISystem>();
-			Placeholders.Fill(ui);
-			context.SetActive(true);
-			project.Run();
-			notifications = project.Container.Resolve<NotificationSystem>();
-			EngineLoop.RunFrame();
+			notifications = TestScene.Start().Resolve<NotificationSystem>();
+			dialogs = notifications.RegisteredDialogUISystem;
 		}
+
+		public void Dispose() => TestScene.Clear();
 
 		[Fact]
 		public void AYesNoDialogRunsTheYesActionOnlyWhenYesIsClicked()
