@@ -23,21 +23,20 @@ namespace Galmeno.Tests
 	public class LicensingTests : IDisposable
 	{
 		readonly RefusingLicenseServer server = new RefusingLicenseServer();
-		readonly DiContainer container = new DiContainer();
+		readonly DiContainer container;
 		static readonly DeviceId Here = new DeviceId("02FC00000001");
 
 		public LicensingTests()
 		{
-			EngineLoop.Attach();
 			Environment.SetEnvironmentVariable("GALMENO_CRYPTOLENS_API", server.Address);
-			// as ProjectInstaller binds them
-			container.Bind<DeviceId>().FromInstance(Here).AsSingle();
-			container.Bind<CryptolenseApi>().AsSingle();
-			container.Bind<CryptolenseAuthenticationSystem>().AsSingle();
-			container.BindInterfacesAndSelfTo<License>().AsSingle().NonLazy();
+			container = TestScene.Start();
 		}
 
-		public void Dispose() => server.Dispose();
+		public void Dispose()
+		{
+			server.Dispose();
+			TestScene.Clear();
+		}
 
 		static T Await<T>(UniTask<T> task)
 		{
@@ -50,14 +49,8 @@ namespace Galmeno.Tests
 		[Fact]
 		public void AKeyTypedInTheLoginWindowIsRefusedByTheServer()
 		{
-			var window = new GameObject("Login");
-			window.SetActive(false);
-			var panel = new GameObject("ErrorPanel");
-			panel.transform.SetParent(window.transform);
-			window.AddComponent<Login>();
-			Placeholders.Fill(window);
-			container.InjectGameObject(window);
-			window.SetActive(true);
+			var window = GameObject.Find("Login");
+			var panel = window.transform.Find("ErrorPanel").gameObject;
 			var logs = new List<string>();
 			var log = Debug.LogHandler;
 			Debug.LogHandler = (type, text) => logs.Add(text);
@@ -81,7 +74,6 @@ namespace Galmeno.Tests
 			Assert.Contains("Key=ABCD-EFGH", server.LastRequest);
 			Assert.Contains("Failed to login:Key was not found.", logs);
 			Assert.Equal(LicenseType.Blocked, container.Resolve<License>().Type);
-			UnityEngine.Object.Destroy(window);
 		}
 
 		[Fact]
