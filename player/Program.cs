@@ -27,6 +27,7 @@ public static class Program
 		["TopdownCameraPrefab"] = new[] { "Camera", "PostProcessLayer" },
 		["PreviewCameraPrefab"] = new[] { "Camera" },
 		["Label"] = new[] { "RectTransform", "Label", "InputField/RectTransform", "InputField/TMP_InputField" },
+		["WallMeasurementTextPrefab"] = new[] { "Text/TextMeshProUGUI" },
 		["AvatarPrefab"] = new[] { "CharacterController", "AvatarCamera/Camera", "AvatarCamera/AvatarCamera", "AvatarCamera/PostProcessLayer", "VRCamera/Camera", "VRCamera/VRCamera", "VRCamera/PostProcessLayer" },
 	};
 	// The prefabs the project loads from Resources (path), blank assets that get their parts from PrefabParts.

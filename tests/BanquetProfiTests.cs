@@ -7,6 +7,7 @@ using UI.Export;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
+using TMPro;
 using Xunit;
 
 namespace Galmeno.Tests
@@ -16,13 +17,14 @@ namespace Galmeno.Tests
 	{
 		readonly BpServer server = new BpServer("planer", "geheim");
 		readonly UIExportSystem panel;
+		readonly Manager.PlacementManager placement;
 
 		public BanquetProfiTests()
 		{
 			server.AddEvent(7, DateTime.Today, "Hochzeit", "Muster");
 			server.AddEvent(8, DateTime.Today.AddDays(40), "Gala", "Beispiel");
 			server.AddProcess(7, "Bestuhlung", "Mobiliar", new BpServer.Article { ID = "101", UUID = "u-101", Name = "Stuhl", Count = 20 });
-			TestScene.Start();
+			placement = TestScene.Start().Resolve<Manager.PlacementManager>();
 			GameObject.Find("BPExportOnOffSwitch").GetComponent<Toggle>().isOn = true;
 			panel = UnityEngine.Object.FindObjectOfType<UIExportSystem>();
 		}
@@ -62,6 +64,57 @@ namespace Galmeno.Tests
 			Assert.Contains("Hochzeit", panel.ChooseEventDropdown.options.Single().text);
 			Assert.Contains("Bestuhlung", panel.ChooseVorgangDropdown.options.Single().text);
 			Assert.Contains("1 Veranstaltung geladen", Dialogs());
+		}
+
+		// places items of the catalogue at the points, as PlacementTests does: the top view camera as its prefab holds it
+		void Place(int subcategory, int prefab, params float[] xz)
+		{
+			var camera = UnityEngine.Object.FindObjectOfType<UI.Cameras.TopdownCamera>();
+			camera.transform.rotation = Quaternion.Euler(90, 0, 0);
+			(camera.Camera.orthographic, camera.Camera.orthographicSize) = (true, 10);
+			GameObject.Find("SubcategoryDropdown").GetComponent<TMP_Dropdown>().value = subcategory;
+			GameObject.Find("ItemPrefabDropdown").GetComponent<TMP_Dropdown>().value = prefab;
+			for (int i = 0; i < 100 && !placement.IsPlacing; i++)
+				EngineLoop.RunFrame();
+			var panel = GameObject.Find("DragSelectionHandler");
+			for (int i = 0; i < xz.Length; i += 2)
+			{
+				var e = new PointerEventData(EventSystem.current) { position = new Vector2(960 + 54 * xz[i], 540 + 54 * xz[i + 1]) };
+				ExecuteEvents.Execute(panel, e, ExecuteEvents.pointerDownHandler);
+				ExecuteEvents.Execute(panel, e, ExecuteEvents.pointerUpHandler);
+				EngineLoop.RunFrames(10);
+			}
+			Input.Press(KeyCode.Escape);
+			EngineLoop.RunFrames(2);
+		}
+
+		// J27: a layout of 3 chairs and 1 table exported into the chosen process
+		[Fact]
+		public void ExportingTheLayoutWritesItsArticleCountsIntoTheProcess()
+		{
+			RoomTests.Choose("Festsaal");
+			Place(0, 1, 0, 0, 2, 0, 4, 0);
+			Place(1, 1, 0, 5);
+			Connect(server.Port);
+			Wait(() => Dialogs().Any(t => t.Contains("Artikel")));
+			Click(panel.LoadEventsButton);
+			Wait(() => panel.ChooseVorgangDropdown.options.Count > 0);
+			Click(panel.ExportEventDataButton);
+			Wait(() => server.Processes.Single().Articles.Count != 1);
+			Assert.Equal(new[] { ("1002", 1), ("2001", 3) }, server.Processes.Single().Articles.Select(a => (a.ID, a.Count)).OrderBy(a => a.ID));
+		}
+
+		// J28: the article list as CSV into the file chosen in the file dialog
+		[Fact]
+		public void TheCsvExportWritesTheHeaderAndOneRowPerArticle()
+		{
+			RoomTests.Choose("Festsaal");
+			Place(0, 1, 0, 0, 2, 0);
+			var file = Path.Combine(Path.GetTempPath(), "Artikel.csv");
+			SFB.StandaloneFileBrowser.Answer(file);
+			Click(panel.ExportArticleListCSV);
+			EngineLoop.RunFrames(2);
+			Assert.Equal(new[] { "Name:,ID:,Anzahl:", "Bankettstühle Classic,2001,2" }, File.ReadAllLines(file).Skip(1));
 		}
 
 		[Fact]

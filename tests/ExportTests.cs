@@ -6,7 +6,7 @@ using Xunit;
 
 namespace Galmeno.Tests
 {
-	// J29: the screenshot key, from the program's start.
+	// J29: the screenshot key, J30: the SVG plan, from the program's start.
 	public class ExportTests : IDisposable
 	{
 		public void Dispose() => TestScene.Clear();
@@ -24,6 +24,21 @@ namespace Galmeno.Tests
 			var texture = new Texture2D(2, 2);
 			Assert.True(texture.LoadImage(File.ReadAllBytes(shot.FullName)));
 			Assert.Equal((Screen.width, Screen.height), (texture.width, texture.height));
+		}
+
+		[Fact]
+		public void CtrlPWritesTheRoomsPlanAsSvgIntoTheLayouts()
+		{
+			var files = TestScene.Start().Resolve<Plugins.Spaghetti.GalreVik.Util.FileSystem.IFileSystem>();
+			RoomTests.Choose("Festsaal");
+			var layouts = Directory.CreateDirectory(Path.Combine(files.GetDefaultWriteableDirectory(), "layouts"));
+			Array.ForEach(layouts.GetFiles("Layout_Plan_Festsaal_*.svg"), f => f.Delete());
+			Input.Hold(KeyCode.LeftControl);
+			Input.Press(KeyCode.P);
+			EngineLoop.RunFrames(3);
+			Input.Release(KeyCode.LeftControl);
+			var plan = Assert.Single(layouts.GetFiles("Layout_Plan_Festsaal_*.svg"));
+			Assert.Contains("<title>Floor</title>", File.ReadAllText(plan.FullName));
 		}
 	}
 }

@@ -1,42 +1,50 @@
-using MessagePack;
-using MessagePack.Formatters;
-using MessagePack.Formatters.Systems.Persistence.MessagePacks;
-using MessagePack.Resolvers;
-using MessagePack.Unity;
-using Systems.Persistence.MessagePacks;
+using System;
+using System.Linq;
+using Manager;
+using Systems.Persistence.Presets;
 using TMPro;
 using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.UI;
 using Xunit;
+using Zenject;
 
 namespace Galmeno.Tests
 {
-	// J31: measurement lines and labels. MeasurementManager, LabelManager and WallMeasurementManager wait for
-	// CameraSystem, DoUndoManager, SelectionManager, CursorSystem and Colors (issues 7, 9, 10, 12, 16).
-	public class MeasurementTests
+	// J31: measurement lines, labels and the wall-distance helper in the top view of the started program, in a loaded room.
+	public class MeasurementTests : IDisposable
 	{
-		// The Label prefab (Resources/Prefabs/Label) as LabelManager uses it: a Label with an input field inside.
-		internal static GameObject LabelPrefab()
+		readonly DiContainer c = TestScene.Start();
+		readonly Camera camera;
+
+		public MeasurementTests()
 		{
-			var go = new GameObject("Label", typeof(RectTransform));
-			go.AddComponent<UI.Label>();
-			new GameObject("InputField", typeof(RectTransform), typeof(TMP_InputField)).transform.SetParent(go.transform, false);
-			Placeholders.Fill(go);
-			return go;
+			RoomTests.Choose("Festsaal"); // 30 m x 20 m, its walls' inner faces at x = ±14.9
+			var top = c.Resolve<CameraSystem>().TopdownCamera; // as its prefab holds it: looking down, 54 px per metre
+			top.transform.rotation = Quaternion.Euler(90, 0, 0);
+			(top.Camera.orthographic, top.Camera.orthographicSize) = (true, 10);
+			camera = top.Camera;
+			GameObject.Find("ToolsUISystem/LinesAndLabelsToggle").GetComponent<Toggle>().isOn = true; // shows lines and labels
+		}
+
+		public void Dispose() => TestScene.Clear();
+
+		static void Button(string name)
+		{
+			ExecuteEvents.Execute(GameObject.Find("ToolsUISystem/" + name), new PointerEventData(EventSystem.current), ExecuteEvents.pointerClickHandler);
+			EngineLoop.RunFrames(2);
 		}
 
 		[Fact]
-		public void ALabelIsSavedWithItsTextAndPosition()
+		public void TheWallHelperShowsTheDistanceToTheWallWhilePlacing()
 		{
-			var label = Object.Instantiate(LabelPrefab()).GetComponent<UI.Label>();
-			label.transform.position = new Vector3(2, 10, 3);
-			label.GetComponentInChildren<TMP_InputField>().text = "Bühne";
-			var options = MessagePackSerializerOptions.Standard.WithResolver(CompositeResolver.Create(
-				new IMessagePackFormatter[] { new LabelMessagePackFormatter() }, new IFormatterResolver[] { UnityResolver.Instance, BuiltinResolver.Instance }));
-
-			var saved = MessagePackSerializer.Deserialize<LabelMessagePack>(MessagePackSerializer.Serialize(new LabelMessagePack(label), options), options);
-
-			Assert.Equal(("Bühne", new Vector3(2, 10, 3)), (saved.text, saved.position));
-			Assert.Equal("Bühne", label.Text);
+			GameObject.Find("ToolsUISystem/wallMeasurementsToggle").GetComponent<Toggle>().isOn = true;
+			GameObject.Find("SubcategoryDropdown").GetComponent<TMP_Dropdown>().value = 0;
+			GameObject.Find("ItemPrefabDropdown").GetComponent<TMP_Dropdown>().value = 1; // the banquet chair, 0.45 m wide
+			Input.MoveMouse(camera.WorldToScreenPoint(new Vector3(-14.9f + 1.5f + 0.225f, 0, 0)));
+			EngineLoop.RunFrames(20);
+			var texts = GameObject.Find("DialogsCanvas").GetComponentsInChildren<TMP_Text>().Select(t => t.text).ToArray();
+			Assert.Contains("1.50", texts);
 		}
 	}
 }

@@ -27,7 +27,7 @@ namespace Galmeno.Tests
 		public RoomTests() => EngineLoop.Attach();
 		public void Dispose() => TestScene.Clear();
 
-		static Room Choose(string room)
+		internal static Room Choose(string room)
 		{
 			var dropdown = GameObject.Find("LoadSceneUI/ChooseSceneDropdown").GetComponent<TMP_Dropdown>();
 			dropdown.value = dropdown.options.FindIndex(o => o.text == room);

@@ -97,8 +97,11 @@ namespace BanquetProfiServer
 					var colon = line.IndexOf(':');
 					if (colon > 0) headers[line.Substring(0, colon).Trim()] = line.Substring(colon + 1).Trim();
 				}
-				var body = new char[headers.TryGetValue("Content-Length", out var length) ? int.Parse(length) : 0];
-				for (int read = 0, n; read < body.Length && (n = reader.Read(body, read, body.Length - read)) > 0;) read += n;
+				// Content-Length counts bytes: read characters until their UTF-8 bytes reach it (an "×" is two bytes)
+				var body = new StringBuilder();
+				var chunk = new char[4096];
+				for (int size = headers.TryGetValue("Content-Length", out var length) ? int.Parse(length) : 0, n;
+					Encoding.UTF8.GetByteCount(body.ToString()) < size && (n = reader.Read(chunk, 0, chunk.Length)) > 0;) body.Append(chunk, 0, n);
 				int code;
 				string answer;
 				try
@@ -106,7 +109,7 @@ namespace BanquetProfiServer
 					lock (gate)
 						(code, answer) = !headers.TryGetValue("Authorization", out var auth) || auth != authorization
 							? (401, "{\"error\":\"Unauthorized\"}")
-							: Route(request[0], request.Length > 1 ? request[1] : "/", new string(body));
+							: Route(request[0], request.Length > 1 ? request[1] : "/", body.ToString());
 				}
 				catch (Exception e) when (e is FormatException || e is System.Text.Json.JsonException || e is NullReferenceException || e is InvalidOperationException)
 				{

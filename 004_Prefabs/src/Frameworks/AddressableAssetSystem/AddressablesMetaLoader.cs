@@ -104,6 +104,13 @@ namespace Frameworks.AddressableAssetSystem
             var floor = new GameObject("Floor", typeof(BoxCollider)) { layer = (int) Layer.Placeable };
             floor.transform.SetParent(room.transform, false);
             floor.GetComponent<BoxCollider>().size = new Vector3(size.x, 0f, size.z);
+            // the room model's ground under it: the floor the wall helper looks for, the surface lines measure on
+            foreach (var layer in new[] { Layer.Floor, Layer.Measureable })
+            {
+                var ground = new GameObject("Ground" + layer, typeof(BoxCollider)) { layer = (int) layer };
+                ground.transform.SetParent(room.transform, false);
+                ground.GetComponent<BoxCollider>().size = new Vector3(size.x, 0f, size.z);
+            }
             for (var i = 0; i < 4; i++)
             {
                 var alongX = i < 2;
