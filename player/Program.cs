@@ -49,7 +49,7 @@ public static class Program
 	};
 	// The names the scenes give to the objects that code looks up by name (a scene behaviour's object, or a plain object).
 	static readonly Dictionary<string, string> SceneObjectNames = new Dictionary<string, string> { ["DialogUISystem"] = "DialogsCanvas" };
-	static readonly string[] SceneObjects = { "Labels" };
+	static readonly string[] SceneObjects = { "LabelsCanvas/Labels" }; // "Canvas/Child": a child of the canvas
 	// The children a scene behaviour's object holds in the scene before the placeholders of its fields (Login's child 0 is its error panel).
 	static readonly Dictionary<string, string[]> SceneChildren = new Dictionary<string, string[]> { ["Login"] = new[] { "ErrorPanel" } };
 	// The field objects the scene holds outside their behaviour's object (the export panel's on/off switch shows and hides the panel).
@@ -150,8 +150,11 @@ public static class Program
 				go.transform.Find(field).SetParent(null, false);
 			behaviours.Add(go);
 		}
-		foreach (var name in SceneObjects)
-			new GameObject(name).AddComponent<Canvas>();
+		foreach (var path in SceneObjects.Select(n => n.Split('/')))
+			if (path.Length > 1)
+				new GameObject(path[1]).transform.SetParent(new GameObject(path[0], typeof(Canvas)).transform, false);
+			else
+				new GameObject(path[0]).AddComponent<Canvas>();
 		if (!EventSystem.current)
 			new GameObject("EventSystem").AddComponent<EventSystem>();
 

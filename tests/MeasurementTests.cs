@@ -1,7 +1,6 @@
 using System;
 using System.Linq;
 using Manager;
-using Systems.Persistence.Presets;
 using TMPro;
 using UnityEngine;
 using UnityEngine.EventSystems;
@@ -24,6 +23,7 @@ namespace Galmeno.Tests
 			top.transform.rotation = Quaternion.Euler(90, 0, 0);
 			(top.Camera.orthographic, top.Camera.orthographicSize) = (true, 10);
 			camera = top.Camera;
+			top.ToFullscreen(); // the top view alone on the screen, so clicks go to it
 			GameObject.Find("ToolsUISystem/LinesAndLabelsToggle").GetComponent<Toggle>().isOn = true; // shows lines and labels
 		}
 
@@ -33,6 +33,29 @@ namespace Galmeno.Tests
 		{
 			ExecuteEvents.Execute(GameObject.Find("ToolsUISystem/" + name), new PointerEventData(EventSystem.current), ExecuteEvents.pointerClickHandler);
 			EngineLoop.RunFrames(2);
+		}
+
+		void Click(float x, float z)
+		{
+			Input.MoveMouse(camera.WorldToScreenPoint(new Vector3(x, 0, z)));
+			EngineLoop.RunFrame();
+			Input.Press(KeyCode.Mouse0);
+			EngineLoop.RunFrames(2);
+		}
+
+		[Fact]
+		public void ALabelPlacedAndDeletedIsGone()
+		{
+			var labels = c.Resolve<LabelManager>();
+			Button("LabelButton");
+			Click(2, 2);
+			var label = Assert.Single(labels.Labels);
+			labels.selectedLabel = label;
+			label.GetComponentInChildren<TMP_InputField>().DeactivateInputField();
+			Input.Press(KeyCode.Delete);
+			EngineLoop.RunFrames(2);
+			Assert.Empty(labels.Labels);
+			Assert.False(label);
 		}
 
 		[Fact]
