@@ -1,6 +1,8 @@
 using System;
 using System.Linq;
 using Manager;
+using Plugins.Spaghetti.GalreVik.UI.Systems.ScreenSystems;
+using Systems.Persistence.Presets;
 using TMPro;
 using UnityEngine;
 using UnityEngine.EventSystems;
@@ -23,7 +25,7 @@ namespace Galmeno.Tests
 			top.transform.rotation = Quaternion.Euler(90, 0, 0);
 			(top.Camera.orthographic, top.Camera.orthographicSize) = (true, 10);
 			camera = top.Camera;
-			top.ToFullscreen(); // the top view alone on the screen, so clicks go to it
+			c.Resolve<ScreenSystem>().ToFullscreen(top, c.Resolve<CameraSystem>().AvatarCamera, FullscreenType.TwoD); // clicks go to the top view
 			GameObject.Find("ToolsUISystem/LinesAndLabelsToggle").GetComponent<Toggle>().isOn = true; // shows lines and labels
 		}
 
@@ -41,6 +43,22 @@ namespace Galmeno.Tests
 			EngineLoop.RunFrame();
 			Input.Press(KeyCode.Mouse0);
 			EngineLoop.RunFrames(2);
+		}
+
+		[Fact]
+		public void TwoClicksMakeALineLabelledWithItsLengthAndThePresetKeepsBoth()
+		{
+			var lines = c.Resolve<MeasurementManager>();
+			Button("LineButton");
+			Click(1, 2);
+			Click(4, 2);
+			EngineLoop.RunFrames(2);
+			var line = Assert.Single(lines.SerializedLines);
+			var label = Assert.Single(c.Resolve<LabelManager>().Labels);
+			Assert.Equal(Vector3.Distance(line.GetPosition(0), line.GetPosition(1)).ToString("0.##"), label.Text);
+			Assert.Equal("3", label.Text);
+			var preset = c.Resolve<CreatePresetSystem>().Create();
+			Assert.Equal(("3", 1), (Assert.Single(preset.LabelList).text, preset.LineList.Count));
 		}
 
 		[Fact]
