@@ -29,6 +29,7 @@ public static class Program
 		["Label"] = new[] { "RectTransform", "Label", "InputField/RectTransform", "InputField/TMP_InputField" },
 		["AstarPathPrefab"] = new[] { "FunnelModifier", "SimpleSmoothModifier" },
 		["SourceIconPrefab"] = new[] { "SourceIcon" },
+		["WallMeasurementTextPrefab"] = new[] { "Text/TextMeshProUGUI" },
 		["AvatarPrefab"] = new[] { "CharacterController", "AvatarCamera/Camera", "AvatarCamera/AvatarCamera", "AvatarCamera/PostProcessLayer", "VRCamera/Camera", "VRCamera/VRCamera", "VRCamera/PostProcessLayer" },
 	};
 	// The fields a prefab leaves empty for the code to set ("Prefab/Component.field": an exit button's exit): no placeholder.
@@ -58,7 +59,7 @@ public static class Program
 	};
 	// The names the scenes give to the objects that code looks up by name (a scene behaviour's object, or a plain object).
 	static readonly Dictionary<string, string> SceneObjectNames = new Dictionary<string, string> { ["DialogUISystem"] = "DialogsCanvas" };
-	static readonly string[] SceneObjects = { "Labels" };
+	static readonly string[] SceneObjects = { "LabelsCanvas/Labels" }; // "Canvas/Child": a child of the canvas
 	// The children a scene behaviour's object holds in the scene before the placeholders of its fields (Login's child 0 is its error panel);
 	// after them, "Panel/Child=Component,Component" puts the (found or new) child into that panel and gives it those scene components.
 	static readonly Dictionary<string, string[]> SceneChildren = new Dictionary<string, string[]>
@@ -215,8 +216,11 @@ public static class Program
 			}
 			behaviours.Add(go);
 		}
-		foreach (var name in SceneObjects)
-			new GameObject(name).AddComponent<Canvas>();
+		foreach (var path in SceneObjects.Select(n => n.Split('/')))
+			if (path.Length > 1)
+				new GameObject(path[1]).transform.SetParent(new GameObject(path[0], typeof(Canvas)).transform, false);
+			else
+				new GameObject(path[0]).AddComponent<Canvas>();
 		if (!EventSystem.current)
 			new GameObject("EventSystem").AddComponent<EventSystem>();
 
