@@ -250,5 +250,21 @@ namespace Galmeno.Tests
 			Assert.Equal(ExposedRegionID.AUT_W, regions.CreateRegionInfo("Mars / Olymp").Region);
 			Assert.Equal(ExposedRegionID.AUT_W, placement.activeRuleSet.RegionIDForRuleset);
 		}
+
+		[Fact] // J39: the avatar is teleported by Ctrl and a click on the plan, but not onto an area that prohibits it
+		public void CtrlClickTeleportsTheAvatarButNotOntoAProhibitedArea()
+		{
+			var avatar = c.Resolve<UnityStandardAssets.Characters.FirstPerson.FirstPersonController>().transform;
+			var stage = new GameObject("Stage") { layer = (int)Layer.Placeable }.AddComponent<BoxCollider>();
+			(stage.transform.position, stage.size) = (new Vector3(-8, 0, 0), new Vector3(4, 0.2f, 4));
+			stage.gameObject.AddComponent<DragSelection.Rx.Events.ProhibitTeleport>();
+			Input.Hold(KeyCode.LeftControl);
+			Click(3, 4);
+			var there = avatar.position;
+			Click(-8, 0);
+			Input.Release(KeyCode.LeftControl);
+			Assert.Equal((3f, 4f), ((float)Math.Round(there.x, 1), (float)Math.Round(there.z, 1)));
+			Assert.Equal(there, avatar.position);
+		}
 	}
 }
