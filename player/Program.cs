@@ -83,6 +83,7 @@ public static class Program
 		["InterfaceBPBrowser"] = new[] { "Browser" },
 		["DialogUISystem"] = new[] { "LayoutsImportLayoutPrefab/Toggle", "LayoutsImportLayoutPrefab/TextMeshProUGUI" },
 		["DetailItemViewUISystem"] = new[] { "Canvas", "ExitMenu/RectTransform", "ExitMenu/Animation" },
+		["VRSettingsUISystem"] = new[] { "VREnableToggle/Text" },
 	};
 	// Fields that the scene points at objects of their own (not the behaviour's own transform): a child named after the field,
 	// or a root object for "/name" (the 2D fullscreen toggle stays outside the toolbar, which it shows again).
