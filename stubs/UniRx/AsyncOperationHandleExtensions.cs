@@ -29,7 +29,7 @@ namespace UniRx
 					return true;
 				}
 				if (!Done())
-					FrameTicker.Add(() => !Done());
+					UnityEngine.EngineLoop.EveryFrame(() => !Done());
 				return System.Reactive.Disposables.Disposable.Create(() => stopped = true);
 			});
 	}

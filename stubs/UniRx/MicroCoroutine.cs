@@ -25,7 +25,7 @@ namespace UniRx
 		{
 			var c = new MicroCoroutine(routine, onFinished, onError);
 			if (c.Step())
-				FrameTicker.Add(c.Step);
+				UnityEngine.EngineLoop.EveryFrame(c.Step);
 			return System.Reactive.Disposables.Disposable.Create(() => c.stopped = true);
 		}
 

@@ -17,7 +17,7 @@ namespace UniRx
 			{
 				bool stopped = false;
 				long count = 0;
-				FrameTicker.Add(() =>
+				EngineLoop.EveryFrame(() =>
 				{
 					if (stopped)
 						return false;
@@ -33,7 +33,7 @@ namespace UniRx
 			{
 				bool stopped = false;
 				int frame = Time.frameCount;
-				FrameTicker.Add(() =>
+				EngineLoop.EveryFrame(() =>
 				{
 					if (stopped)
 						return false;
@@ -52,7 +52,7 @@ namespace UniRx
 			{
 				bool stopped = false;
 				float due = Time.time + (float)dueTime.TotalSeconds;
-				FrameTicker.Add(() =>
+				EngineLoop.EveryFrame(() =>
 				{
 					if (stopped)
 						return false;
@@ -95,7 +95,7 @@ namespace UniRx
 				}
 				var last = propertySelector(source);
 				observer.OnNext(last);
-				FrameTicker.Add(() =>
+				EngineLoop.EveryFrame(() =>
 				{
 					if (stopped)
 						return false;

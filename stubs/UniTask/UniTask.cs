@@ -39,7 +39,7 @@ namespace Cysharp.Threading.Tasks
 		{
 			var source = new TaskCompletionSource<bool>();
 			int frame = Time.frameCount;
-			MainLoop.EveryFrame(() =>
+			EngineLoop.EveryFrame(() =>
 			{
 				if (Time.frameCount <= frame)
 					return true;
@@ -56,7 +56,7 @@ namespace Cysharp.Threading.Tasks
 		{
 			var source = new TaskCompletionSource<bool>();
 			float due = Time.time + (float)delay.TotalSeconds;
-			MainLoop.EveryFrame(() =>
+			EngineLoop.EveryFrame(() =>
 			{
 				if (Time.time < due)
 					return true;

@@ -22,7 +22,7 @@ namespace UniRx.Triggers
 			if (!watching && !gameObject.activeInHierarchy)
 			{
 				watching = true;
-				FrameTicker.Add(() =>
+				EngineLoop.EveryFrame(() =>
 				{
 					if (disposables.IsDisposed)
 						return false;

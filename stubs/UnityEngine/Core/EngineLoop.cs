@@ -81,6 +81,7 @@ namespace UnityEngine
 				if (b.started && b.isActiveAndEnabled)
 					b.Message("Update");
 			Guard(() => Updating?.Invoke());
+			StepEveryFrame();
 			foreach (var b in Snapshot())
 				if (b.isActiveAndEnabled)
 					StepCoroutines(b, false);
@@ -97,6 +98,42 @@ namespace UnityEngine
 				destroyQueue.Remove(d);
 				Object.DestroyImmediate(d.target);
 			}
+		}
+
+		static readonly List<Func<bool>> everyFrame = new List<Func<bool>>();
+		static readonly List<Func<bool>> everyFrameAdded = new List<Func<bool>>();
+
+		// Registers work that runs once a frame, after the Update calls, until it returns false (the per-frame waits of
+		// the UniRx and UniTask stand-ins).
+		internal static void EveryFrame(Func<bool> step)
+		{
+			lock (gate)
+				everyFrameAdded.Add(step);
+		}
+
+		static void StepEveryFrame()
+		{
+			lock (gate)
+			{
+				everyFrame.AddRange(everyFrameAdded);
+				everyFrameAdded.Clear();
+			}
+			for (int i = 0; i < everyFrame.Count; i++)
+			{
+				bool keep;
+				try
+				{
+					keep = everyFrame[i]();
+				}
+				catch (Exception e)
+				{
+					Debug.LogException(e);
+					keep = false;
+				}
+				if (!keep)
+					everyFrame[i] = null;
+			}
+			everyFrame.RemoveAll(s => s == null);
 		}
 
 		public static void RunFrames(int count)
