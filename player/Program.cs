@@ -239,18 +239,17 @@ public static class Program
 
 	static void AddPrefabParts(IEnumerable<object> installers)
 	{
-		var types = projectTypes.Values.Concat(typeof(GameObject).Assembly.GetTypes()).GroupBy(t => t.Name).ToDictionary(g => g.Key, g => g.First());
 		foreach (var part in PrefabParts)
 			foreach (var entry in part.Value)
 			{
-				var prefab = Placeholders.Assets.Cast<Transform>().LastOrDefault(t => t.name == part.Key); // this start's prefab
+				var prefab = Prefab(part.Key);
 				var path = entry.Split('/');
 				var holder = path.Length == 1 ? prefab : prefab.Find(path[0]) ?? NewChild(prefab, path[0]);
-				if (!holder.GetComponent(types[path[^1]]))
-					Placeholders.Fill(holder.gameObject.AddComponent(types[path[^1]]), 1);
+				if (!holder.GetComponent(AnyType(path[^1])))
+					Placeholders.Fill(holder.gameObject.AddComponent(AnyType(path[^1])), 1);
 			}
 		foreach (var tag in PrefabTags)
-			Placeholders.Assets.Cast<Transform>().Last(t => t.name == tag.Key).gameObject.tag = tag.Value;
+			Prefab(tag.Key).gameObject.tag = tag.Value;
 		foreach (var installer in installers)
 			foreach (var array in PrefabArrays)
 			{
@@ -264,7 +263,7 @@ public static class Program
 			}
 		foreach (var path in PrefabEmptyFields.Select(e => e.Split('/', '.')))
 		{
-			var owner = Placeholders.Assets.Cast<Transform>().LastOrDefault(t => t.name == path[0])?.GetComponent(types[path[1]]);
+			var owner = Prefab(path[0])?.GetComponent(AnyType(path[1]));
 			var field = owner?.GetType().GetField(path[2]);
 			if (field?.GetValue(owner) is Component blank)
 				UnityEngine.Object.DestroyImmediate(blank.gameObject);
@@ -293,6 +292,9 @@ public static class Program
 			}
 		}
 	}
+
+	// The blank prefab of this start named after an installer field (an earlier start's may still be under the assets root).
+	static Transform Prefab(string field) => Placeholders.Assets.Cast<Transform>().LastOrDefault(t => t.name == field);
 
 	static Transform NewChild(Transform parent, string name)
 	{
