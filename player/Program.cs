@@ -82,7 +82,7 @@ public static class Program
 		["DragSelectionHandler"] = new[] { "PointerTrigger" },
 		["InterfaceBPBrowser"] = new[] { "Browser" },
 		["DialogUISystem"] = new[] { "LayoutsImportLayoutPrefab/Toggle", "LayoutsImportLayoutPrefab/TextMeshProUGUI" },
-		["DetailItemViewUISystem"] = new[] { "Canvas", "ExitMenu/RectTransform", "ExitMenu/Animation" },
+		["DetailItemViewUISystem"] = new[] { "Canvas", "ExitMenu/RectTransform", "ExitMenu/Animation", "ColorPicker/RectTransform" },
 		["VRSettingsUISystem"] = new[] { "VREnableToggle/Text" },
 	};
 	// Fields that the scene points at objects of their own (not the behaviour's own transform): a child named after the field,
@@ -250,6 +250,9 @@ public static class Program
 			}
 		foreach (var tag in PrefabTags)
 			Prefab(tag.Key).gameObject.tag = tag.Value;
+		// the top view's camera prefab looks straight down, orthographic, 20 m high on the screen
+		var plan = Prefab("TopdownCameraPrefab").GetComponent<Camera>();
+		(plan.transform.rotation, plan.orthographic, plan.orthographicSize) = (Quaternion.Euler(90, 0, 0), true, 10);
 		foreach (var installer in installers)
 			foreach (var array in PrefabArrays)
 			{
@@ -374,9 +377,9 @@ public static class Program
 		EventSystem.SetPointerOver(go);
 		var data = new PointerEventData(EventSystem.current) { position = Input.mousePosition };
 		ExecuteEvents.ExecuteHierarchy(go, data, ExecuteEvents.pointerEnterHandler);
-		ExecuteEvents.ExecuteHierarchy(go, data, ExecuteEvents.pointerDownHandler);
-		ExecuteEvents.ExecuteHierarchy(go, data, ExecuteEvents.pointerUpHandler);
-		if (ExecuteEvents.ExecuteHierarchy(go, data, ExecuteEvents.pointerClickHandler) == null)
+		var down = ExecuteEvents.ExecuteHierarchy(go, data, ExecuteEvents.pointerDownHandler);
+		var up = ExecuteEvents.ExecuteHierarchy(go, data, ExecuteEvents.pointerUpHandler);
+		if (ExecuteEvents.ExecuteHierarchy(go, data, ExecuteEvents.pointerClickHandler) == null && down == null && up == null)
 			throw new ArgumentException(go.name + " takes no click");
 	}
 

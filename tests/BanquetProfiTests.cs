@@ -66,12 +66,9 @@ namespace Galmeno.Tests
 			Assert.Contains("1 Veranstaltung geladen", Dialogs());
 		}
 
-		// places items of the catalogue at the points, as PlacementTests does: the top view camera as its prefab holds it
+		// places items of the catalogue at the points, as PlacementTests does (the top view: 54 px per metre)
 		void Place(int subcategory, int prefab, params float[] xz)
 		{
-			var camera = UnityEngine.Object.FindObjectOfType<UI.Cameras.TopdownCamera>();
-			camera.transform.rotation = Quaternion.Euler(90, 0, 0);
-			(camera.Camera.orthographic, camera.Camera.orthographicSize) = (true, 10);
 			GameObject.Find("SubcategoryDropdown").GetComponent<TMP_Dropdown>().value = subcategory;
 			GameObject.Find("ItemPrefabDropdown").GetComponent<TMP_Dropdown>().value = prefab;
 			for (int i = 0; i < 100 && !placement.IsPlacing; i++)

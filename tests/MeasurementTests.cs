@@ -21,9 +21,7 @@ namespace Galmeno.Tests
 		public MeasurementTests()
 		{
 			RoomTests.Choose("Festsaal"); // 30 m x 20 m, its walls' inner faces at x = ±14.9
-			var top = c.Resolve<CameraSystem>().TopdownCamera; // as its prefab holds it: looking down, 54 px per metre
-			top.transform.rotation = Quaternion.Euler(90, 0, 0);
-			(top.Camera.orthographic, top.Camera.orthographicSize) = (true, 10);
+			var top = c.Resolve<CameraSystem>().TopdownCamera; // looking down, 54 px per metre
 			camera = top.Camera;
 			c.Resolve<ScreenSystem>().ToFullscreen(top, c.Resolve<CameraSystem>().AvatarCamera, FullscreenType.TwoD); // clicks go to the top view
 			GameObject.Find("ToolsUISystem/LinesAndLabelsToggle").GetComponent<Toggle>().isOn = true; // shows lines and labels

@@ -37,11 +37,6 @@ namespace Galmeno.Tests
 			selection = c.Resolve<SelectionManager>();
 			var rules = c.Resolve<RuleSetsContainer>();
 			rules.RuleSetsCountries = new[] { RuleSets(ExposedRegionID.AUT_W, new RulesX()), RuleSets(ExposedRegionID.D_NRW, Rows) };
-			// the top view camera as its prefab holds it: looking down, 20 m high on the screen (54 px per metre)
-			var camera = c.Resolve<CameraSystem>().TopdownCamera;
-			camera.transform.rotation = Quaternion.Euler(90, 0, 0);
-			camera.Camera.orthographic = true;
-			camera.Camera.orthographicSize = 10;
 			// a room in NRW whose floor lies on the placeable layer
 			var room = new GameObject("Room").AddComponent<Room>();
 			Placeholders.Fill(room.gameObject);
@@ -65,6 +60,7 @@ namespace Galmeno.Tests
 			return country;
 		}
 
+		// the top view camera looks down, 20 m high on the screen: 54 px per metre
 		static Vector2 Screen(float x, float z) => new Vector2(960 + 54 * x, 540 + 54 * z);
 
 		void ChooseChair()

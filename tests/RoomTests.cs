@@ -150,9 +150,7 @@ namespace Galmeno.Tests
 		public void APlacedBoothTakesItsBoothFile()
 		{
 			var c = TestScene.Start();
-			var camera = c.Resolve<CameraSystem>().TopdownCamera; // looking down, 54 px per metre, as PlacementTests sets it
-			camera.transform.rotation = Quaternion.Euler(90, 0, 0);
-			(camera.Camera.orthographic, camera.Camera.orthographicSize) = (true, 10);
+			// the top view looks down, 54 px per metre
 			foreach (var (dropdown, option) in new[] { ("CategoryDropdown", "Sonstiges"), ("SubcategoryDropdown", "Sonstiges"), ("ItemPrefabDropdown", "3 × 3 m") })
 			{
 				var d = GameObject.Find("SelectItemPrefabView/" + dropdown).GetComponent<TMP_Dropdown>();
