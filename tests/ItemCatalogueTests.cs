@@ -5,17 +5,12 @@ using System.Threading;
 using Controller.Items;
 using Controller.Repositories.Prefabs;
 using Cysharp.Threading.Tasks;
-using Frameworks.AddressableAssetSystem;
-using Frameworks.Prefabs;
 using Infrastructure.Enums.Categories;
 using Infrastructure.IModel;
-using Infrastructure.LoadingBar;
-using Items;
 using Presentation.View;
 using TMPro;
 using UniRx;
 using UnityEngine;
-using UnityEngine.ResourceManagement.AsyncOperations;
 using Xunit;
 using Zenject;
 using Object = UnityEngine.Object;
@@ -25,65 +20,12 @@ namespace Galmeno.Tests
 	// J3: the item catalogue (the shipped data file) browsed in the item selection view, through the item controllers.
 	public class ItemCatalogueTests : IDisposable
 	{
-		// the loading bar and the item set-up of other jobs, until LoadingProgressSystem and ItemInitializationHelper build
-		class NoLoadingBar : ILoadingProgressSystem
-		{
-			public void Enqueue(AsyncOperationHandle op) { }
-			public void Enqueue(AsyncOperation op) { }
-		}
+		readonly DiContainer c = TestScene.Start();
+		readonly SelectItemPrefabView view = Object.FindObjectOfType<SelectItemPrefabView>();
 
-		class NoInitialization : IItemInitializationHelper
-		{
-			public void InitializeItem(IItem item) { }
-		}
+		public void Dispose() => TestScene.Clear();
 
-		readonly ProjectContext project;
-		readonly SelectItemPrefabView view;
-		readonly GameObject context, loader;
-
-		public ItemCatalogueTests()
-		{
-			EngineLoop.Attach();
-			TestScene.Clear();
-			context = new GameObject("ProjectContext");
-			context.SetActive(false);
-			project = context.AddComponent<ProjectContext>();
-			loader = new GameObject("AddressablesMetaLoader");
-			var catalog = loader.AddComponent<AddressablesMetaLoader>().AddressableAssetCatalog;
-			project.InstallMethods.Add(c =>
-			{
-				// as ProjectInstaller binds them
-				c.Bind<IPrefabCatalog>().FromInstance(catalog).AsSingle();
-				c.BindInterfacesAndSelfTo<CategorySelectionController>().AsSingle();
-				c.BindInterfacesAndSelfTo<TableSeatVariantController>().AsSingle();
-				c.BindInterfacesTo<AvailableItemPrefabController>().AsSingle();
-				c.Bind<IPrefabProvider>().To<AddressablePrefabProvider>().AsSingle();
-				c.Bind<PrefabRepository>().AsSingle();
-				c.Bind<IItemRepository>().To<ItemRepository>().AsSingle();
-				c.Bind<IItemFactory>().To<ItemFactory>().AsSingle();
-				c.Bind<ItemManager>().AsSingle();
-				c.Bind<ItemController>().AsSingle();
-				c.Bind<IItemVariantsController>().To<ItemVariantsController>().AsSingle();
-				c.BindInterfacesTo<SelectItemPrefabView>().FromComponentInHierarchy(true).AsSingle();
-				c.Bind<ILoadingProgressSystem>().To<NoLoadingBar>().AsSingle();
-				c.Bind<IItemInitializationHelper>().To<NoInitialization>().AsSingle();
-			});
-			var ui = new GameObject("SelectItemPrefabView");
-			ui.transform.SetParent(context.transform);
-			view = ui.AddComponent<SelectItemPrefabView>();
-			Placeholders.Fill(ui);
-			context.SetActive(true);
-			project.Run();
-			EngineLoop.RunFrame();
-		}
-
-		public void Dispose()
-		{
-			Object.DestroyImmediate(context);
-			Object.DestroyImmediate(loader);
-		}
-
-		T Resolve<T>() => project.Container.Resolve<T>();
+		T Resolve<T>() => c.Resolve<T>();
 
 		TMP_Dropdown Dropdown(string name) => view.transform.Find(name).GetComponent<TMP_Dropdown>();
 
@@ -113,6 +55,7 @@ namespace Galmeno.Tests
 			var items = Dropdown("ItemPrefabDropdown");
 			Assert.Equal(new[] { "", "Classic", "mit Husse" }, Options(items));
 			items.value = 2;
+			EngineLoop.RunFrames(5); // the chosen item loads (xunit waits for the program's async void calls)
 
 			Assert.Equal(2002, chosen.Last().GetUniqueId());
 			Assert.Equal("Bankettstühle", chosen.Last().GetVariantGroup().GetGroupName());
