@@ -334,6 +334,14 @@ public static class Program
 			case "click":
 				Click(Find(rest));
 				break;
+			case "rightclick":
+				Click(Find(rest), PointerEventData.InputButton.Right);
+				break;
+			case "drag": // drag <path> <x> <y>: the left button pressed at the mouse, moved to x y and let go there
+				var at = rest.LastIndexOf(' ', rest.LastIndexOf(' ') - 1);
+				var to = rest[(at + 1)..].Split(' ');
+				Drag(Find(rest[..at]), new Vector2(float.Parse(to[0]), float.Parse(to[1])));
+				break;
 			case "toggle":
 				Find(Arg(0)).GetComponent<Toggle>().isOn = Arg(1) == "on";
 				break;
@@ -372,15 +380,28 @@ public static class Program
 
 	static KeyCode Key(string name) => (KeyCode)Enum.Parse(typeof(KeyCode), name, true);
 
-	static void Click(GameObject go)
+	static void Click(GameObject go, PointerEventData.InputButton button = PointerEventData.InputButton.Left)
 	{
 		EventSystem.SetPointerOver(go);
-		var data = new PointerEventData(EventSystem.current) { position = Input.mousePosition };
+		var data = new PointerEventData(EventSystem.current) { position = Input.mousePosition, button = button };
 		ExecuteEvents.ExecuteHierarchy(go, data, ExecuteEvents.pointerEnterHandler);
 		var down = ExecuteEvents.ExecuteHierarchy(go, data, ExecuteEvents.pointerDownHandler);
 		var up = ExecuteEvents.ExecuteHierarchy(go, data, ExecuteEvents.pointerUpHandler);
 		if (ExecuteEvents.ExecuteHierarchy(go, data, ExecuteEvents.pointerClickHandler) == null && down == null && up == null)
 			throw new ArgumentException(go.name + " takes no click");
+	}
+
+	static void Drag(GameObject go, Vector2 to)
+	{
+		EventSystem.SetPointerOver(go);
+		var data = new PointerEventData(EventSystem.current) { position = Input.mousePosition, pressPosition = Input.mousePosition };
+		ExecuteEvents.ExecuteHierarchy(go, data, ExecuteEvents.pointerDownHandler);
+		ExecuteEvents.ExecuteHierarchy(go, data, ExecuteEvents.beginDragHandler);
+		Input.MoveMouse(to);
+		(data.position, data.dragging) = (to, true);
+		ExecuteEvents.ExecuteHierarchy(go, data, ExecuteEvents.dragHandler);
+		ExecuteEvents.ExecuteHierarchy(go, data, ExecuteEvents.pointerUpHandler);
+		ExecuteEvents.ExecuteHierarchy(go, data, ExecuteEvents.endDragHandler);
 	}
 
 	static string Tree(Transform root)

@@ -74,6 +74,10 @@ static class Widgets
 				return "Text \"" + t.text + "\"";
 			case Camera cam:
 				return $"Camera {(cam.enabled ? "on" : "off")} rect {cam.rect} size {cam.orthographicSize}";
+			case Main.Galmeno.Application.Model.Behaviour.Item i when c.GetType() == typeof(Main.Galmeno.Application.Model.Behaviour.Item):
+				return $"Item at {i.transform.position} turned {i.transform.eulerAngles.y:0}°";
+			case Light l:
+				return "Light " + (l.enabled ? "on" : "off");
 			case CharacterController cc:
 				return "CharacterController at " + cc.transform.position;
 			default:
