@@ -28,6 +28,7 @@ public static class Program
 		["PreviewCameraPrefab"] = new[] { "Camera" },
 		["Label"] = new[] { "RectTransform", "Label", "InputField/RectTransform", "InputField/TMP_InputField" },
 		["AstarPathPrefab"] = new[] { "FunnelModifier", "SimpleSmoothModifier" },
+		["SittingPeoplePrefab"] = new[] { "Nobody/MeshRenderer", "Person/MeshRenderer" }, // child 0 is "no person"
 		["SourceIconPrefab"] = new[] { "SourceIcon" },
 		["WallMeasurementTextPrefab"] = new[] { "Text/TextMeshProUGUI" },
 		["AvatarPrefab"] = new[] { "CharacterController", "AvatarCamera/Camera", "AvatarCamera/AvatarCamera", "AvatarCamera/PostProcessLayer", "VRCamera/Camera", "VRCamera/VRCamera", "VRCamera/PostProcessLayer" },

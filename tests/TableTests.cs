@@ -101,6 +101,18 @@ namespace Galmeno.Tests
 		}
 
 		[Fact]
+		public void ThePersonToggleSeatsAPersonOnTheSelectedChairAndTakesItAway()
+		{
+			Selected(2001);
+			var chair = UnityEngine.Object.FindObjectOfType<TableSeat>();
+			var toggle = c.Resolve<DetailViewSystem>().ItemViewUISystem.GetComponentInChildren<SeatDetailSubView>(true).PersonToggle;
+			toggle.isOn = true;
+			Assert.Equal(1, chair.PersonOnIndex()); // child 0 of the people prefab is "nobody"
+			toggle.isOn = false;
+			Assert.Equal(0, chair.PersonOnIndex());
+		}
+
+		[Fact]
 		public void CutleryToggleSetsOneCutleryPerSeatAndRemovesThem()
 		{
 			var table = Selected(1001);
