@@ -66,19 +66,16 @@ namespace Galmeno.Tests
 			Assert.Contains("1 Veranstaltung geladen", Dialogs());
 		}
 
-		// places items of the catalogue at the points, as PlacementTests does (the top view: 54 px per metre)
+		// places items of the catalogue at the points, as PlacementTests does
 		void Place(int subcategory, int prefab, params float[] xz)
 		{
 			GameObject.Find("SubcategoryDropdown").GetComponent<TMP_Dropdown>().value = subcategory;
 			GameObject.Find("ItemPrefabDropdown").GetComponent<TMP_Dropdown>().value = prefab;
 			for (int i = 0; i < 100 && !placement.IsPlacing; i++)
 				EngineLoop.RunFrame();
-			var panel = GameObject.Find("DragSelectionHandler");
 			for (int i = 0; i < xz.Length; i += 2)
 			{
-				var e = new PointerEventData(EventSystem.current) { position = new Vector2(960 + 54 * xz[i], 540 + 54 * xz[i + 1]) };
-				ExecuteEvents.Execute(panel, e, ExecuteEvents.pointerDownHandler);
-				ExecuteEvents.Execute(panel, e, ExecuteEvents.pointerUpHandler);
+				TestScene.ClickPlan(xz[i], xz[i + 1]);
 				EngineLoop.RunFrames(10);
 			}
 			Input.Press(KeyCode.Escape);

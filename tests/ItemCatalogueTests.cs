@@ -25,8 +25,6 @@ namespace Galmeno.Tests
 
 		public void Dispose() => TestScene.Clear();
 
-		T Resolve<T>() => c.Resolve<T>();
-
 		TMP_Dropdown Dropdown(string name) => view.transform.Find(name).GetComponent<TMP_Dropdown>();
 
 		static string[] Options(TMP_Dropdown d) => d.options.Select(o => o.text).ToArray();
@@ -43,7 +41,7 @@ namespace Galmeno.Tests
 		public void TheSelectionViewOffersTheCatalogueAndHandsOnTheChosenItem()
 		{
 			var chosen = new List<IAddressableItemPrefab>();
-			Resolve<CategorySelectionController>().SelectedItemPrefabChanged().Subscribe(chosen.Add);
+			c.Resolve<CategorySelectionController>().SelectedItemPrefabChanged().Subscribe(chosen.Add);
 			var categories = Dropdown("CategoryDropdown");
 			var subcategories = Dropdown("SubcategoryDropdown");
 			Assert.Equal(new[] { "Mobiliar", "Sonstiges", "Technik" }, Options(categories));
@@ -64,14 +62,14 @@ namespace Galmeno.Tests
 		[Fact]
 		public void TheControllersFilterTheCatalogueByCategorySubcategoryAndGroup()
 		{
-			var available = Resolve<IAvailableItemPrefabController>();
+			var available = c.Resolve<IAvailableItemPrefabController>();
 			Assert.Equal(new[] { Category.Furniture, Category.Other, Category.Technology }, available.GetAllCategories());
 			Assert.Equal(new[] { Subcategory.Light, Subcategory.Stage, Subcategory.Video }, available.GetSubCategories(Category.Technology));
 			var tables = available.GetVariantGroups(Category.Furniture, Subcategory.Table).ToList();
 			Assert.Equal(new[] { "Runde Tische", "Eckige Tische" }, tables.Select(g => g.GetGroupName()));
 			Assert.Equal(new[] { 1002 }, available.GetItemPrefabs(tables[1]).Select(i => i.GetUniqueId()));
 
-			var selection = Resolve<CategorySelectionController>();
+			var selection = c.Resolve<CategorySelectionController>();
 			var light = available.GetVariantGroups(Category.Technology, Subcategory.Light).Single();
 			Assert.Throws<InvalidOperationException>(() => selection.SetVariantGroup(light));
 			Assert.Throws<InvalidOperationException>(() => selection.SetItemPrefab(available.GetItemPrefabs(light).Single()));
@@ -80,18 +78,18 @@ namespace Galmeno.Tests
 		[Fact]
 		public void AnItemsVariantsAreTheItemsOfItsGroup()
 		{
-			var items = Resolve<ItemController>();
+			var items = c.Resolve<ItemController>();
 			var chair = Await(items.GetPrefab(2001));
 			Assert.Equal(new Vector3(0.45f, 0.9f, 0.5f), chair.GetGameObject().GetComponent<BoxCollider>().size);
 			Assert.Equal(new[] { 2001, 2002 }, items.GetVariants(chair).Select(i => i.GetUniqueId()));
-			Assert.Equal(new[] { 2001, 2002 }, Resolve<TableSeatVariantController>().GetAllSeats().Select(i => i.GetUniqueId()));
+			Assert.Equal(new[] { 2001, 2002 }, c.Resolve<TableSeatVariantController>().GetAllSeats().Select(i => i.GetUniqueId()));
 		}
 
 		[Fact]
 		public void AnUnknownItemOrKeyLoadsNothing()
 		{
-			Assert.Null(Await(Resolve<ItemController>().GetPrefab(9999)));
-			Assert.Null(Await(Resolve<PrefabRepository>().LoadAddressableItemPrefab(new AddressableItemPrefab { AddressableKey = "Items/Unknown" })));
+			Assert.Null(Await(c.Resolve<ItemController>().GetPrefab(9999)));
+			Assert.Null(Await(c.Resolve<PrefabRepository>().LoadAddressableItemPrefab(new AddressableItemPrefab { AddressableKey = "Items/Unknown" })));
 		}
 	}
 }

@@ -60,9 +60,6 @@ namespace Galmeno.Tests
 			return country;
 		}
 
-		// the top view camera looks down, 20 m high on the screen: 54 px per metre
-		static Vector2 Screen(float x, float z) => new Vector2(960 + 54 * x, 540 + 54 * z);
-
 		void ChooseChair()
 		{
 			GameObject.Find("SubcategoryDropdown").GetComponent<TMP_Dropdown>().value = 0; // Stühle für Tische
@@ -75,19 +72,17 @@ namespace Galmeno.Tests
 		{
 			if (shift)
 				Input.Hold(KeyCode.LeftShift);
-			var e = new PointerEventData(EventSystem.current) { position = Screen(x, z) };
-			ExecuteEvents.Execute(panel, e, ExecuteEvents.pointerDownHandler);
-			ExecuteEvents.Execute(panel, e, ExecuteEvents.pointerUpHandler);
+			TestScene.ClickPlan(x, z);
 			Input.Release(KeyCode.LeftShift);
 			EngineLoop.RunFrames(10); // each await of the loading chain takes a frame
 		}
 
 		void Drag(float x0, float z0, float x1, float z1)
 		{
-			var e = new PointerEventData(EventSystem.current) { position = Screen(x0, z0), pressPosition = Screen(x0, z0) };
+			var e = new PointerEventData(EventSystem.current) { position = TestScene.Plan(x0, z0), pressPosition = TestScene.Plan(x0, z0) };
 			ExecuteEvents.Execute(panel, e, ExecuteEvents.pointerDownHandler);
 			ExecuteEvents.Execute(panel, e, ExecuteEvents.beginDragHandler);
-			e.position = Screen(x1, z1);
+			e.position = TestScene.Plan(x1, z1);
 			e.dragging = true;
 			Input.MoveMouse(e.position);
 			ExecuteEvents.Execute(panel, e, ExecuteEvents.dragHandler);
@@ -121,7 +116,7 @@ namespace Galmeno.Tests
 		{
 			ChooseChair();
 			Assert.True(placement.IsPlacing);
-			Input.MoveMouse(Screen(2, 3));
+			Input.MoveMouse(TestScene.Plan(2, 3));
 			EngineLoop.RunFrame();
 			Near(new Vector3(2, 0, 3), placement.ObjectGizmo.GetComponent<Item>()); // the gizmo follows the cursor
 			Click(2, 3);
@@ -226,7 +221,7 @@ namespace Galmeno.Tests
 			Click(0, 0);
 			Click(2, 0, shift: true);
 			Key(KeyCode.C, KeyCode.LeftControl);
-			Input.MoveMouse(Screen(5, 4));
+			Input.MoveMouse(TestScene.Plan(5, 4));
 			Key(KeyCode.V, KeyCode.LeftControl);
 			EngineLoop.RunFrames(10);
 			Input.Press(KeyCode.Mouse0); // the click that places the copies

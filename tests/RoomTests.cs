@@ -150,7 +150,6 @@ namespace Galmeno.Tests
 		public void APlacedBoothTakesItsBoothFile()
 		{
 			var c = TestScene.Start();
-			// the top view looks down, 54 px per metre
 			foreach (var (dropdown, option) in new[] { ("CategoryDropdown", "Sonstiges"), ("SubcategoryDropdown", "Sonstiges"), ("ItemPrefabDropdown", "3 × 3 m") })
 			{
 				var d = GameObject.Find("SelectItemPrefabView/" + dropdown).GetComponent<TMP_Dropdown>();
@@ -159,9 +158,7 @@ namespace Galmeno.Tests
 			EngineLoop.RunFrames(5);
 			Choose("Festsaal");
 			SFB.StandaloneFileBrowser.Answer(System.IO.Path.Combine(System.AppContext.BaseDirectory, "data", "Messestand.booth"));
-			var e = new UnityEngine.EventSystems.PointerEventData(UnityEngine.EventSystems.EventSystem.current) { position = new Vector2(960 + 54 * 5, 540) }; // 5 m beside the avatar at the room centre
-			UnityEngine.EventSystems.ExecuteEvents.Execute(GameObject.Find("DragSelectionHandler"), e, UnityEngine.EventSystems.ExecuteEvents.pointerDownHandler);
-			UnityEngine.EventSystems.ExecuteEvents.Execute(GameObject.Find("DragSelectionHandler"), e, UnityEngine.EventSystems.ExecuteEvents.pointerUpHandler);
+			TestScene.ClickPlan(5, 0); // 5 m beside the avatar at the room centre
 			EngineLoop.RunFrames(10);
 			var booth = Assert.Single(c.Resolve<InstanceManager>().AllItems.Select(i => i.GetComponent<Booth>()));
 			Assert.Equal("AUS-042", booth.ExhibitorID);

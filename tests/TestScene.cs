@@ -1,4 +1,5 @@
 using UnityEngine;
+using UnityEngine.EventSystems;
 using UnityEngine.SceneManagement;
 using Zenject;
 
@@ -14,6 +15,18 @@ namespace Galmeno.Tests
 			var container = Program.BuildScene();
 			EngineLoop.RunFrames(2);
 			return container;
+		}
+
+		// The screen point of the floor's (x, z) on the plan: the top view looks down, 20 m high on the screen, 54 px per metre.
+		public static Vector2 Plan(float x, float z) => new Vector2(960 + 54 * x, 540 + 54 * z);
+
+		// A left press and release on the plan's drag panel at the floor's (x, z): places, selects or deselects.
+		public static void ClickPlan(float x, float z)
+		{
+			var panel = GameObject.Find("DragSelectionHandler");
+			var e = new PointerEventData(EventSystem.current) { position = Plan(x, z) };
+			ExecuteEvents.Execute(panel, e, ExecuteEvents.pointerDownHandler);
+			ExecuteEvents.Execute(panel, e, ExecuteEvents.pointerUpHandler);
 		}
 
 		// Unloads the rooms and interface scenes and removes the program's objects (not the blank assets), so that tests
