@@ -179,6 +179,8 @@ public static class Program
 			foreach (var child in children.Where(c => !c.Contains('/') && !c.Contains('=')))
 				new GameObject(child).transform.SetParent(go.transform, false);
 			var behaviour = go.AddComponent(type);
+			if (behaviour is Frameworks.AddressableAssetSystem.AddressablesMetaLoader loader)
+				Catalog.Fill(loader);
 			foreach (var name in FieldObjects.GetValueOrDefault(type.Name, new string[0]))
 			{
 				var field = type.GetField(name.TrimStart('/'), System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic);
