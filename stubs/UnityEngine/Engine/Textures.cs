@@ -232,14 +232,6 @@ namespace UnityEngine
 				}
 		}
 
-		// The project's DeCompress helper (a readable copy of a texture, declared by no project file): a copy here.
-		public Texture2D DeCompress()
-		{
-			var copy = new Texture2D(width, height, TextureFormat.RGBA32, false) { name = name, wrapMode = wrapMode, filterMode = filterMode };
-			Array.Copy(pixels, copy.pixels, pixels.Length);
-			return copy;
-		}
-
 		internal Color32 Read(int x, int y) => pixels.Length == 0 ? default : pixels[Wrap(y, height) * width + Wrap(x, width)];
 	}
 
