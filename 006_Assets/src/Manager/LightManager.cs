@@ -150,12 +150,6 @@ namespace Manager
             }
         }
 
-        public new void Dispose()
-        {
-            base.Dispose();
-            compositeDisposable.Dispose();
-        }
-
         [System.Diagnostics.Conditional("DEBUG_LIGHTMANAGER")]
         private static void Log(string msg)
         {

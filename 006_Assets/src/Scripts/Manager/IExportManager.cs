@@ -1,12 +1,9 @@
 namespace Manager
 {
     /// <summary>
-    /// Exports the layout plan as an SVG file and keeps the SVG text of the last export.
+    /// The export manager (ExportManager): exports the layout plan as an SVG file.
     /// </summary>
     public interface IExportManager
     {
-        void ExportLayoutPlanSVG();
-
-        void SetSVGString(string data);
     }
 }

@@ -4,11 +4,9 @@ using Zenject;
 
 namespace Systems
 {
-    // Another avatar in the room: known to the AvatarManager while it exists; its highlight shows while the crosshair is on it.
+    // Another avatar in the room: known to the AvatarManager while it exists; highlighted while the crosshair is on it.
     public class AvatarController : MonoBehaviour
     {
-        public GameObject Highlight;
-
         public readonly ReactiveProperty<bool> IsHighlighted = new ReactiveProperty<bool>(false);
 
         private AvatarManager avatarManager;
@@ -18,7 +16,6 @@ namespace Systems
         {
             avatarManager = manager;
             avatarManager.RegisterAvatar(this);
-            IsHighlighted.Subscribe(on => { if (Highlight != null) Highlight.SetActive(on); }).AddTo(this);
         }
 
         private void OnDestroy()

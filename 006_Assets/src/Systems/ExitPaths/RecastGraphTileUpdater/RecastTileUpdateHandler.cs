@@ -3,16 +3,10 @@ using UnityEngine;
 
 namespace Systems.ExitPaths.RecastGraphTileUpdater
 {
-  // Beside AstarPath, one for each graph: gathers the areas that items changed and updates the graph there,
-  // at most every maxThrottlingDelay seconds.
+  // Beside AstarPath, one for each graph: updates the graph in the areas that items changed.
   public class RecastTileUpdateHandler : MonoBehaviour
   {
-    public float maxThrottlingDelay = 0.5f;
-
     private RecastGraph graph;
-    private Bounds dirty;
-    private bool anyDirty;
-    private float firstDirtyTime;
 
     public void SetGraph(RecastGraph recastGraph)
     {
@@ -31,24 +25,8 @@ namespace Systems.ExitPaths.RecastGraphTileUpdater
 
     public void ScheduleUpdate(Bounds bounds)
     {
-      if (anyDirty)
-      {
-        dirty.Encapsulate(bounds);
-        return;
-      }
-
-      dirty = bounds;
-      anyDirty = true;
-      firstDirtyTime = Time.time;
-    }
-
-    private void Update()
-    {
-      if (!anyDirty || graph == null || AstarPath.active == null || Time.time - firstDirtyTime < maxThrottlingDelay)
-        return;
-
-      anyDirty = false;
-      AstarPath.active.UpdateGraphs(dirty);
+      if (graph != null && AstarPath.active != null)
+        AstarPath.active.UpdateGraphs(bounds);
     }
   }
 }

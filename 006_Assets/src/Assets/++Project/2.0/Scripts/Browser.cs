@@ -12,13 +12,10 @@ namespace Web
     /// </summary>
     public class Browser : MonoBehaviour
     {
-        public string SceneID { get; private set; }
-
         public string DefaultProjectPath => Path.Combine(Application.persistentDataPath, "projects", "default.alvavo");
 
         public void SetSceneID(string sceneID)
         {
-            SceneID = sceneID;
         }
 
         public IEnumerator LoadProjectBP(BPSceneData sceneData, string projectURI, string webToken)

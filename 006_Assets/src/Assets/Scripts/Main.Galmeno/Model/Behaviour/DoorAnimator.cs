@@ -1,9 +1,8 @@
 using UnityEngine;
 
 namespace Model.Behaviour {
-	// A door that opens and closes: it sets its Animator's "Open" parameter, or swings by OpenAngle around its y axis when it has no Animator.
+	// A door that opens and closes: it sets its Animator's "Open" parameter, or swings by 90° around its y axis when it has no Animator.
 	public class DoorAnimator : MonoBehaviour {
-		public float OpenAngle = 90f;
 		protected bool isOpen;
 
 		public bool IsOpen => isOpen;
@@ -14,7 +13,7 @@ namespace Model.Behaviour {
 			if (animator != null) {
 				animator.SetBool("Open", isOpen);
 			} else {
-				transform.Rotate(0f, isOpen ? OpenAngle : -OpenAngle, 0f);
+				transform.Rotate(0f, isOpen ? 90f : -90f, 0f);
 			}
 		}
 	}

@@ -6,12 +6,9 @@ using Zenject;
 namespace Plugins.Spaghetti.GalreVik.Util.NewInput
 {
     // An object the avatar uses with the E key: it is the InteractionSystem's current one while the player stands in
-    // its trigger; its interaction sets its Animator's trigger, or opens or closes its door.
+    // its trigger; its interaction opens or closes its door.
     public class Interactable : MonoBehaviour
     {
-        public Interaction Interaction = Interaction.Triggeranim;
-        public string AnimationTrigger = "Interact";
-
         private InteractionSystem interactionSystem;
 
         [Inject]
@@ -38,13 +35,6 @@ namespace Plugins.Spaghetti.GalreVik.Util.NewInput
 
         public void StartInteraction()
         {
-            if (Interaction != Interaction.Triggeranim) return;
-            var animator = GetComponentInChildren<Animator>();
-            if (animator != null)
-            {
-                animator.SetTrigger(AnimationTrigger);
-                return;
-            }
             var door = GetComponentInChildren<DoorAnimator>();
             if (door != null) door.OpenClose();
         }

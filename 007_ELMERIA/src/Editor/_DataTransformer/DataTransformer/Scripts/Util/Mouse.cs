@@ -13,7 +13,6 @@ namespace Plugins.Spaghetti.GalreVik.Util.Hardware
         {
             public readonly State Get = new State(UnityInput.GetMouseButton);
             public readonly State GetUp = new State(UnityInput.GetMouseButtonUp);
-            public readonly State GetDown = new State(UnityInput.GetMouseButtonDown);
         }
 
         public class State
@@ -27,7 +26,6 @@ namespace Plugins.Spaghetti.GalreVik.Util.Hardware
 
             public bool Left => read(0);
             public bool Right => read(1);
-            public bool Middle => read(2);
         }
     }
 }
