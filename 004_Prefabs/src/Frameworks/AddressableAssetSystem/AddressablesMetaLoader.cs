@@ -20,7 +20,7 @@ using Object = UnityEngine.Object;
 namespace Frameworks.AddressableAssetSystem
 {
     /// <summary>
-    /// Holds the room list (the data file's rooms: each a scene of a blank floor, four walls and a Room) and and the item catalog that ProjectInstaller binds. The catalog ships as the data file
+    /// Holds the room list (the data file's rooms: each a scene of a blank floor, four walls and a Room) and the item catalog that ProjectInstaller binds. The catalog ships as the data file
     /// AddressableAssetCatalog.json: its variant groups, and its item prefabs, each built as a blank prefab with the
     /// components it names (those in the build) and a box collider of its size, registered under its addressable key, with
     /// the component field values it gives.

@@ -11,7 +11,6 @@ using Systems;
 using System;
 using System.Xml.Serialization;
 
-
 public class EnablerTrigger : MonoBehaviour
 {
     public SwitchType type;

@@ -1,7 +1,6 @@
 using Model;
 using Model.Behaviour.Colorables;
 using UnityEngine;
-using MelnoRex.StandDesigner.Model.Mono;
 
 namespace MelnoRex.StandDesigner.Model.Mono
 {

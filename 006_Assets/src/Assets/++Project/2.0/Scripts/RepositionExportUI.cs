@@ -2,7 +2,6 @@ using UniRx;
 using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.UI;
-
 using Systems.SceneLoading.Scenes;
 
 public class RepositionExportUI: MonoBehaviour

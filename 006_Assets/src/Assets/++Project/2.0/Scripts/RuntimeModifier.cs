@@ -1,4 +1,3 @@
-
 using UnityEngine;
 using UniRx;
 using System.Linq;

@@ -2,7 +2,6 @@ using Main.Galmeno.Application.Model.Behaviour;
 using UI.MaterialDetailView;
 using Model.Behaviour;
 using Plugins.Spaghetti.GalreVik.Util.Hardware;
-
 using UnityEngine;
 using UnityStandardAssets.Characters.FirstPerson;
 using Zenject;

@@ -22,7 +22,7 @@ namespace GalreVik.Main.Spaghetti.Regioninfo
             }
             else
             {
-                WarningNotice = "No seating rules for " + county.Name + " in " + country.Name + ": the rules of " + Region + " are used.";
+                WarningNotice = "Keine Bestuhlungsregeln für " + county.Name + " in " + country.Name + ": es gelten die Regeln von " + Region + ".";
             }
         }
     }

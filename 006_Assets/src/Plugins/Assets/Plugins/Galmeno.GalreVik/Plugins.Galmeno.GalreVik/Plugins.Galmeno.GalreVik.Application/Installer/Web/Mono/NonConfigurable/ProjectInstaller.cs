@@ -37,7 +37,6 @@ using Debug = UnityEngine.Debug;
 using Plugins.GalreVik.Scenes.Rooms;
 using Plugins.Spaghetti.GalreVik.Util.Hardware;
 using Plugins.GalreVik.Cursors;
-using Plugins.Spaghetti.GalreVik.Util.Hardware;
 using Plugins.Spaghetti.GalreVik.UI.Loading;
 using Plugins.Spaghetti.GalreVik.UI.Notifications.Tooltips;
 using Model.Items;
