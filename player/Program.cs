@@ -386,7 +386,7 @@ public static class Program
 		EventSystem.SetPointerOver(go);
 		var data = new PointerEventData(EventSystem.current) { position = Input.mousePosition, button = button };
 		ExecuteEvents.ExecuteHierarchy(go, data, ExecuteEvents.pointerEnterHandler);
-		var down = ExecuteEvents.ExecuteHierarchy(go, data, ExecuteEvents.pointerDownHandler);
+		var down = EventSystem.Press(go, data);
 		var up = ExecuteEvents.ExecuteHierarchy(go, data, ExecuteEvents.pointerUpHandler);
 		if (ExecuteEvents.ExecuteHierarchy(go, data, ExecuteEvents.pointerClickHandler) == null && down == null && up == null)
 			throw new ArgumentException(go.name + " takes no click");
@@ -396,7 +396,7 @@ public static class Program
 	{
 		EventSystem.SetPointerOver(go);
 		var data = new PointerEventData(EventSystem.current) { position = Input.mousePosition, pressPosition = Input.mousePosition };
-		ExecuteEvents.ExecuteHierarchy(go, data, ExecuteEvents.pointerDownHandler);
+		EventSystem.Press(go, data);
 		ExecuteEvents.ExecuteHierarchy(go, data, ExecuteEvents.beginDragHandler);
 		Input.MoveMouse(to);
 		(data.position, data.dragging) = (to, true);

@@ -5,6 +5,7 @@
 // the mouse stays over it until Input.mousePosition changes. RaycastAll then reports that object and its
 // ancestors that are raycast targets (an enabled Graphic with raycastTarget, or an enabled Selectable) and
 // that no CanvasGroup with blocksRaycasts == false covers; IsPointerOverGameObject is true when there is one.
+// The player presses through EventSystem.Press, which clears the selected object as Unity's input module does.
 using System.Collections.Generic;
 using UnityEngine.UI;
 
@@ -91,6 +92,15 @@ namespace UnityEngine.EventSystems
 		{
 			pointerOver = target;
 			pointerOverAt = Input.mousePosition;
+		}
+
+		// Not a Unity member: a press of the pointer on the object, as the input module handles it: a press on anything but
+		// the selected object's selectable (the plan, say) clears the selection first; returns the object that took the press.
+		public static GameObject Press(GameObject target, PointerEventData data)
+		{
+			if (current != null && ExecuteEvents.GetEventHandler<ISelectHandler>(target) != current.selected)
+				current.SetSelectedGameObject(null, data);
+			return ExecuteEvents.ExecuteHierarchy(target, data, ExecuteEvents.pointerDownHandler);
 		}
 
 		// Not a Unity member: the UI object under the mouse by the rule above, or null.
