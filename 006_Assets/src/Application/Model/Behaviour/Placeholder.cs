@@ -5,8 +5,8 @@ using UnityEngine;
 namespace Model.Behaviour
 {
     /// <summary>
-    /// A stand-in box for an item the user pictures with own images: its scale and one texture, or one per face
-    /// (material) when it is a cube.
+    /// A stand-in box for an item the user pictures with own images: its scale and six textures (as its message pack and the
+    /// preset importer carry six), one per face (material) when it is a cube; otherwise its material shows the first.
     /// </summary>
     [RequireComponent(typeof(MeshRenderer))]
     public class Placeholder : MonoBehaviour
@@ -21,7 +21,7 @@ namespace Model.Behaviour
 
         private Texture2D[] NewTextures()
         {
-            var result = new Texture2D[IsCube ? 6 : 1];
+            var result = new Texture2D[6];
             for (int i = 0; i < result.Length; i++)
             {
                 result[i] = Texture2D.whiteTexture.DeCompress();
@@ -68,6 +68,8 @@ namespace Model.Behaviour
         private void SetTexture(Texture2D texture, int index)
         {
             Textures[index] = texture;
+            if (!IsCube && index > 0)
+                return; // not a cube: its one material shows the first texture
             var renderer = GetComponent<Renderer>();
             var material = IsCube && index < renderer.sharedMaterials.Length ? renderer.materials[index] : renderer.material;
             material.mainTexture = texture;
