@@ -106,6 +106,16 @@ namespace Model.Behaviour
 
         public void SetPersonOnIndex(int index)
         {
+            if (!sittingPeople)
+            {
+                if (index == 0)
+                    return;
+                sittingPeople = Instantiate(sittingPeoplePrefab);
+                sittingPeople.transform.SetParent(transform);
+                for (var i = 0; i < sittingPeople.transform.childCount; i++)
+                    sittingPeople.transform.GetChild(i).gameObject.SetActive(false);
+            }
+
             var currentPerson = sittingPeople.transform.GetChild(index);
             currentPerson.gameObject.SetActive(true);
             currentPerson.transform.position =
