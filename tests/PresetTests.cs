@@ -11,6 +11,7 @@ using Systems.ExitPaths.RuleSet;
 using Systems.Persistence.Presets;
 using UniRx;
 using UnityEngine;
+using UnityEngine.UI;
 using Xunit;
 using Zenject;
 
@@ -86,15 +87,21 @@ namespace Galmeno.Tests
 		{
 			NewRoom();
 			var undo = R<DoUndoManager>();
+			Await(R<LifecycleManager>().Create(2001, new Vector3(0, 0, 3), Quaternion.identity)); // a chair without a person, one with
+			Await(R<LifecycleManager>().Create(2001, new Vector3(1, 0, 3), Quaternion.identity)).GetComponent<TableSeat>().SwitchOnRandomSittingPerson();
+			int Seated() => R<InstanceManager>().AllItems.Count(i => i.GetComponent<TableSeat>()?.PersonOnIndex() > 0);
 			for (int i = 0; i < 2; i++)
 			{
-				Await(R<LifecycleManager>().Create(6001, new Vector3(i * 3, 0, 0), Quaternion.identity));
+				Await(R<LifecycleManager>().Create(i == 0 ? 6001 : 5001, new Vector3(i * 3, 0, 0), Quaternion.identity)); // then a placeholder
 				undo.Push(); // as placing pushes
 			}
 			// the empty room is on the stack too: the detail view's light switches push it when they bind at start
-			Assert.Equal(1, Key(KeyCode.Z));
+			Assert.Equal(3, Key(KeyCode.Z));
+			Assert.Equal(1, Seated()); // the chair after the empty one is seated again
 			Assert.Equal(0, Key(KeyCode.Z));
-			Assert.Equal(1, Key(KeyCode.Y));
+			Assert.Equal(3, Key(KeyCode.Y));
+			Assert.Equal(4, Key(KeyCode.Y));
+			Assert.Equal(1, Seated()); // with a placeholder, the steps after its textures run too
 		}
 
 		[Fact]
@@ -105,6 +112,10 @@ namespace Galmeno.Tests
 			foreach (var name in new[] { "Vorlage", "Leerer Raum" })
 				presets.AddPreset(presets.Create(name));
 			Assert.Equal("Vorlage 2", presets.GetUniqueName());
+			GameObject.Find("PresetUISystem/newPresetButton").GetComponent<Button>().onClick.Invoke();
+			GameObject.Find("PresetUISystem/presetNameInputField").GetComponent<TMPro.TMP_InputField>().text = "Vorlage";
+			GameObject.Find("PresetUISystem/savePresetButton").GetComponent<Button>().onClick.Invoke();
+			Assert.NotNull(GameObject.Find("DialogsCanvas/YesNoDialog")); // asks before overwriting "Vorlage"
 			presets.Remove("Leerer Raum", "Saal"); // refused only on the VR platform
 			Assert.False(presets.Contains("Leerer Raum"));
 		}

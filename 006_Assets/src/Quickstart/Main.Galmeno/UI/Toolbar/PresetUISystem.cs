@@ -291,7 +291,7 @@ namespace UI.Toolbar
                 presetNew.Name = presetSystem.GetUniqueName("Vorlage");
             }
 
-            if (presetSystem.Contains(presetNew.Name + "_" + roomSystem.Room.Identifier))
+            if (presetSystem.Contains(presetNew.Name))
             {
                 //overwrite
                 Preset presetOld = presetSystem.Get(presetNameInputField.text, roomSystem.Room.Identifier);
@@ -344,7 +344,7 @@ namespace UI.Toolbar
                 presetNew.Name = presetSystem.GetUniqueName("Vorlage");
             }
             
-            if (presetSystem.Contains(presetNew.Name + "_" + presetNew.RoomName))
+            if (presetSystem.Contains(presetNew.Name))
             {
                 //overwrite
                 Preset presetOld = presetSystem.Get(presetNameInputField.text, roomSystem.Room.Identifier);
