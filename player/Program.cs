@@ -55,9 +55,12 @@ public static class Program
 		"DragSelectionHandler",
 		"DetailItemViewUISystem",
 		"ProjectSettingsDialog",
-		"MaterialUISystem", "SettingsView", "VRSettingsUISystem",
+		"MaterialUISystem",
 		"EmergencyExitUISystem",
 	};
+	// The Settings scene's behaviours: LoadMainInterfaceUISystem loads that scene after the Toolbar scene, so they are built
+	// once the others have started (the toolbar's settings toggle has shown the view before the view hides itself).
+	static readonly string[] SettingsSceneBehaviours = { "SettingsView", "VRSettingsUISystem" };
 	// The names the scenes give to the objects that code looks up by name (a scene behaviour's object, or a plain object).
 	static readonly Dictionary<string, string> SceneObjectNames = new Dictionary<string, string> { ["DialogUISystem"] = "DialogsCanvas" };
 	static readonly string[] SceneObjects = { "LabelsCanvas/Labels" }; // "Canvas/Child": a child of the canvas
@@ -170,54 +173,7 @@ public static class Program
 		foreach (var installer in project.ScriptableObjectInstallers.Cast<object>().Concat(project.Installers).Concat(scene.Installers))
 			AddAssetArrays(installer, 2);
 
-		var behaviours = new List<GameObject>();
-		foreach (var type in Found(SceneBehaviours))
-		{
-			var go = new GameObject(SceneObjectNames.GetValueOrDefault(type.Name, type.Name));
-			go.SetActive(false);
-			var children = SceneChildren.GetValueOrDefault(type.Name, new string[0]);
-			foreach (var child in children.Where(c => !c.Contains('/') && !c.Contains('=')))
-				new GameObject(child).transform.SetParent(go.transform, false);
-			var behaviour = go.AddComponent(type);
-			foreach (var name in FieldObjects.GetValueOrDefault(type.Name, new string[0]))
-			{
-				var field = type.GetField(name.TrimStart('/'), System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic);
-				var obj = new GameObject(name.TrimStart('/'), typeof(RectTransform));
-				if (!name.StartsWith("/"))
-					obj.transform.SetParent(go.transform, false);
-				field.SetValue(behaviour, field.FieldType == typeof(Transform) ? obj.transform : obj.AddComponent(field.FieldType));
-			}
-			Placeholders.Fill(go);
-			foreach (var path in SceneFieldParts.GetValueOrDefault(type.Name, new string[0]).Select(p => p.Split('/')))
-			{
-				var panel = NewChild(go.transform, path[0]); // a Transform field's own panel (the placeholder is the behaviour's transform)
-				type.GetField(path[0]).SetValue(go.GetComponent(type), panel);
-				Placeholders.Fill(NewChild(panel, path[1]).gameObject.AddComponent(AnyType(path[2])), 1);
-			}
-			foreach (var field in SceneRootFields.GetValueOrDefault(type.Name, new string[0]))
-				go.transform.Find(field).SetParent(null, false);
-			foreach (var child in children.Where(c => c.Contains('/') || c.Contains('=')))
-			{
-				var path = child.Split('=');
-				var slash = path[0].LastIndexOf('/');
-				var parent = slash < 0 ? go.transform : go.transform.Find(path[0][..slash]) ?? NewChild(go.transform, path[0][..slash]);
-				var name = path[0][(slash + 1)..];
-				var holder = parent.Find(name) ?? go.transform.Find(name) ?? NewChild(parent, name);
-				holder.SetParent(parent, false);
-				foreach (var part in Found(path.Length > 1 ? path[1].Split(',') : new string[0]))
-					Placeholders.Fill(holder.gameObject.AddComponent(part), 2);
-			}
-			foreach (var entry in SceneParts.GetValueOrDefault(type.Name, new string[0]))
-			{
-				var path = entry.Split('/');
-				var holder = path.Length == 1 ? go.transform : go.transform.Find(path[0]);
-				var part = holder.gameObject.AddComponent(AnyType(path[^1]));
-				Placeholders.Fill(part, 1);
-				if (part is Toggle toggle) // on, as the editor makes a toggle
-					toggle.SetIsOnWithoutNotify(true);
-			}
-			behaviours.Add(go);
-		}
+		var behaviours = Found(SceneBehaviours).Select(BuildBehaviour).ToList();
 		foreach (var path in SceneObjects.Select(n => n.Split('/')))
 			if (path.Length > 1)
 				new GameObject(path[1]).transform.SetParent(new GameObject(path[0], typeof(Canvas)).transform, false);
@@ -232,7 +188,62 @@ public static class Program
 			go.SetActive(true);
 		project.Run();
 		scene.Run();
+		EngineLoop.RunFrame(); // the scenes above start, then the Settings scene comes
+		foreach (var go in Found(SettingsSceneBehaviours).Select(BuildBehaviour).ToList())
+		{
+			go.SetActive(true);
+			scene.Container.InjectGameObject(go);
+		}
 		return scene.Container;
+	}
+
+	// Builds a scene behaviour's object as its scene holds it (inactive): its children, fields' placeholders and parts.
+	static GameObject BuildBehaviour(Type type)
+	{
+		var go = new GameObject(SceneObjectNames.GetValueOrDefault(type.Name, type.Name));
+		go.SetActive(false);
+		var children = SceneChildren.GetValueOrDefault(type.Name, new string[0]);
+		foreach (var child in children.Where(c => !c.Contains('/') && !c.Contains('=')))
+			new GameObject(child).transform.SetParent(go.transform, false);
+		var behaviour = go.AddComponent(type);
+		foreach (var name in FieldObjects.GetValueOrDefault(type.Name, new string[0]))
+		{
+			var field = type.GetField(name.TrimStart('/'), System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic);
+			var obj = new GameObject(name.TrimStart('/'), typeof(RectTransform));
+			if (!name.StartsWith("/"))
+				obj.transform.SetParent(go.transform, false);
+			field.SetValue(behaviour, field.FieldType == typeof(Transform) ? obj.transform : obj.AddComponent(field.FieldType));
+		}
+		Placeholders.Fill(go);
+		foreach (var path in SceneFieldParts.GetValueOrDefault(type.Name, new string[0]).Select(p => p.Split('/')))
+		{
+			var panel = NewChild(go.transform, path[0]); // a Transform field's own panel (the placeholder is the behaviour's transform)
+			type.GetField(path[0]).SetValue(go.GetComponent(type), panel);
+			Placeholders.Fill(NewChild(panel, path[1]).gameObject.AddComponent(AnyType(path[2])), 1);
+		}
+		foreach (var field in SceneRootFields.GetValueOrDefault(type.Name, new string[0]))
+			go.transform.Find(field).SetParent(null, false);
+		foreach (var child in children.Where(c => c.Contains('/') || c.Contains('=')))
+		{
+			var path = child.Split('=');
+			var slash = path[0].LastIndexOf('/');
+			var parent = slash < 0 ? go.transform : go.transform.Find(path[0][..slash]) ?? NewChild(go.transform, path[0][..slash]);
+			var name = path[0][(slash + 1)..];
+			var holder = parent.Find(name) ?? go.transform.Find(name) ?? NewChild(parent, name);
+			holder.SetParent(parent, false);
+			foreach (var part in Found(path.Length > 1 ? path[1].Split(',') : new string[0]))
+				Placeholders.Fill(holder.gameObject.AddComponent(part), 2);
+		}
+		foreach (var entry in SceneParts.GetValueOrDefault(type.Name, new string[0]))
+		{
+			var path = entry.Split('/');
+			var holder = path.Length == 1 ? go.transform : go.transform.Find(path[0]);
+			var part = holder.gameObject.AddComponent(AnyType(path[^1]));
+			Placeholders.Fill(part, 1);
+			if (part is Toggle toggle) // on, as the editor makes a toggle
+				toggle.SetIsOnWithoutNotify(true);
+		}
+		return go;
 	}
 
 	// A project or engine type by its name.

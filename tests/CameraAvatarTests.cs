@@ -159,7 +159,7 @@ namespace Galmeno.Tests
 		public void TheSettingsToggleShowsTheSettingsViewAndTheDefaultFolderIsKept()
 		{
 			var view = Object.FindObjectOfType<SettingsView>();
-			c.Resolve<SettingsViewSystem>().Show(false);
+			Assert.False(view.Content.activeSelf); // hidden until the toggle shows it
 			Part<Toggle>(Object.FindObjectOfType<ToolbarUISystem>(true), "toggleSettings").isOn = true;
 			Assert.True(view.Content.activeSelf);
 			var folder = Directory.CreateTempSubdirectory().FullName;
