@@ -88,6 +88,13 @@ public static class Program
 		["DialogUISystem"] = new[] { "LayoutsImportLayoutPrefab/Toggle", "LayoutsImportLayoutPrefab/TextMeshProUGUI" },
 		["DetailItemViewUISystem"] = new[] { "Canvas", "ExitMenu/RectTransform", "ExitMenu/Animation", "ColorPicker/RectTransform" },
 		["VRSettingsUISystem"] = new[] { "VREnableToggle/Text" },
+		["SettingsView"] = new[] { "DefaultLocationInputField/InputTextUGUIResolver" },
+	};
+	// Values the scene gives its objects' members ("Object/Child/Component.member", in this order): the default folder field's
+	// binding to its setting.
+	static readonly (string Path, object Value)[] SceneValues =
+	{
+		("SettingsView/DefaultLocationInputField/InputTextUGUIResolver.ID", "defaultLocation"),
 	};
 	// Fields that the scene points at objects of their own (not the behaviour's own transform): a child named after the field,
 	// or a root object for "/name" (the 2D fullscreen toggle stays outside the toolbar, which it shows again).
@@ -242,6 +249,17 @@ public static class Program
 			Placeholders.Fill(part, 1);
 			if (part is Toggle toggle) // on, as the editor makes a toggle
 				toggle.SetIsOnWithoutNotify(true);
+		}
+		foreach (var (path, value) in SceneValues.Where(v => v.Path.StartsWith(go.name + "/")))
+		{
+			var at = path.LastIndexOf('/');
+			var member = path[(at + 1)..].Split('.');
+			var part = go.transform.Find(path[(go.name.Length + 1)..at]).GetComponent(AnyType(member[0]));
+			var property = part.GetType().GetProperty(member[1]);
+			if (property != null)
+				property.SetValue(part, value);
+			else
+				part.GetType().GetField(member[1]).SetValue(part, value);
 		}
 		return go;
 	}

@@ -1,4 +1,6 @@
-// Stand-in for the Kamgam Settings Generator plug-in: the settings the user saved, kept in PlayerPrefs under their ids.
+// Stand-in for the Kamgam Settings Generator plug-in: the settings the user saved, kept in PlayerPrefs under their ids,
+// and the UI bindings that the settings scene puts on its widgets.
+using TMPro;
 using UnityEngine;
 
 namespace Kamgam.SettingsGenerator
@@ -31,4 +33,23 @@ namespace Kamgam.SettingsGenerator
 
 	// Marks a TMP_Dropdown that the settings UI drives itself.
 	public class DropDownUGUIResolver : MonoBehaviour { }
+
+	// Binds a TMP_InputField to the text setting ID: the field shows the setting, and each text the field takes
+	// (typed, or set by the code) is saved as the setting.
+	public class InputTextUGUIResolver : MonoBehaviour
+	{
+		public string ID;
+
+		void Start()
+		{
+			var field = GetComponent<TMP_InputField>();
+			var provider = SettingsInitializer.Instance.Provider;
+			field.SetTextWithoutNotify(provider.Settings.GetValue(ID) as string ?? "");
+			field.onValueChanged.AddListener(text =>
+			{
+				provider.Settings.SetValue(ID, text);
+				provider.Save();
+			});
+		}
+	}
 }
