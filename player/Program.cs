@@ -90,10 +90,14 @@ public static class Program
 		["VRSettingsUISystem"] = new[] { "VREnableToggle/Text" },
 		["SettingsView"] = new[] { "DefaultLocationInputField/InputTextUGUIResolver" },
 	};
-	// Values the scene gives its objects' members ("Object/Child/Component.member", in this order): the default folder field's
-	// binding to its setting.
+	// Values the scene gives its objects' members ("Object/Child/Component.member", in this order): the settings' speed and body
+	// height sliders (range, start), the default folder field's binding to its setting.
 	static readonly (string Path, object Value)[] SceneValues =
 	{
+		("VRSettingsUISystem/PlayerSpeedSlider/Slider.minValue", 1f), ("VRSettingsUISystem/PlayerSpeedSlider/Slider.maxValue", 10f),
+		("VRSettingsUISystem/PlayerSpeedSlider/Slider.value", 5f),
+		("VRSettingsUISystem/PlayerHeightSlider/Slider.minValue", 1.5f), ("VRSettingsUISystem/PlayerHeightSlider/Slider.maxValue", 2.2f),
+		("VRSettingsUISystem/PlayerHeightSlider/Slider.value", 1.84f),
 		("SettingsView/DefaultLocationInputField/InputTextUGUIResolver.ID", "defaultLocation"),
 	};
 	// Fields that the scene points at objects of their own (not the behaviour's own transform): a child named after the field,
@@ -380,6 +384,12 @@ public static class Program
 				break;
 			case "select":
 				Widgets.Select(Find(Arg(0)), Arg(1));
+				break;
+			case "slide":
+				Widgets.Slide(Find(Arg(0)), Arg(1));
+				break;
+			case "color":
+				Widgets.Color(Find(Arg(0)), Arg(1));
 				break;
 			case "key":
 				Input.Press(Key(rest));

@@ -42,6 +42,26 @@ static class Widgets
 		dropdown.value = Index(dropdown.options.Select(o => o.text).ToList(), option);
 	}
 
+	// A drag of the slider's handle to the value: onValueChanged fires as the value changes.
+	public static void Slide(GameObject go, string value)
+	{
+		var slider = go.GetComponent<Slider>();
+		if (!slider)
+			throw new ArgumentException(go.name + " is no slider");
+		slider.value = float.Parse(value, System.Globalization.CultureInfo.InvariantCulture);
+	}
+
+	// A pick of the colour RRGGBB on a colour picker: onValueChanged fires with it.
+	public static void Color(GameObject go, string rgb)
+	{
+		var picker = go.GetComponent<UnityEngine.UI.Extensions.ColorPicker.ColorPickerControl>();
+		if (!picker)
+			throw new ArgumentException(go.name + " is no colour picker");
+		if (!ColorUtility.TryParseHtmlString("#" + rgb.TrimStart('#'), out var color))
+			throw new ArgumentException("no colour RRGGBB: " + rgb);
+		picker.CurrentColor = color;
+	}
+
 	static int Index(System.Collections.Generic.List<string> options, string option)
 	{
 		int index = options.IndexOf(option);
@@ -76,6 +96,8 @@ static class Widgets
 				return $"Camera {(cam.enabled ? "on" : "off")} rect {cam.rect} size {cam.orthographicSize}";
 			case Main.Galmeno.Application.Model.Behaviour.Item i when c.GetType() == typeof(Main.Galmeno.Application.Model.Behaviour.Item):
 				return $"Item at {i.transform.position} turned {i.transform.eulerAngles.y:0}°";
+			case Model.Behaviour.Colorables.Colorable col when col.Color.a > 0: // its colour, once one is set
+				return "Colorable #" + ColorUtility.ToHtmlStringRGB(col.Color);
 			case Light l:
 				return "Light " + (l.enabled ? "on" : "off");
 			case CharacterController cc:
