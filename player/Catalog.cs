@@ -19,8 +19,10 @@ using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using UnityEngine;
 using Plugins.GalreVik.Scenes.Rooms;
+using Systems.ExitPaths.Behaviours;
 using UnityEngine.AddressableAssets;
 using UnityEngine.SceneManagement;
+using Zenject;
 using Object = UnityEngine.Object;
 
 public static class Catalog
@@ -92,7 +94,8 @@ public static class Catalog
 		return list;
 	}
 
-	// A room scene: a blank floor to place on, walls of the room's size round it, a spawn point in the middle.
+	// A room scene: a blank floor to place on, walls of the room's size round it, a spawn point in the middle, an emergency
+	// exit (Sink) at each of its exits' positions, injected when the scene loads.
 	static void BuildRoom(RoomData data)
 	{
 		var size = new Vector3(data.Size[0], data.Size[1], data.Size[2]);
@@ -118,6 +121,12 @@ public static class Catalog
 		room.SpawnPointPlayer = new GameObject("SpawnPoint").transform;
 		room.SpawnPointPlayer.SetParent(room.transform, false);
 		room.CenterOfRoom = room.SpawnPointPlayer;
+		for (var i = 0; i < data.Exits.Length; i++)
+		{
+			var exit = new GameObject("Exit" + i, typeof(Sink), typeof(ZenAutoInjecter));
+			exit.transform.SetParent(room.transform, false);
+			exit.transform.localPosition = new Vector3(data.Exits[i][0], 0f, data.Exits[i][1]);
+		}
 	}
 
 	static GameObject BuildPrefab(ItemData data, VariantGroup group)
@@ -181,6 +190,7 @@ public static class Catalog
 		public string SceneName;
 		public string Uuid;
 		public float[] Size;
+		public float[][] Exits;
 	}
 
 	class VariantGroupData

@@ -31,12 +31,15 @@ public static class Program
 		["SittingPeoplePrefab"] = new[] { "Nobody/MeshRenderer", "Person/MeshRenderer" }, // child 0 is "no person"
 		["SourceIconPrefab"] = new[] { "SourceIcon" },
 		["WallMeasurementTextPrefab"] = new[] { "Text/TextMeshProUGUI" },
+		["EmergencyExitButtonPrefab"] = new[] { "BoxCollider" }, // clicked on the plan
 		["AvatarPrefab"] = new[] { "CharacterController", "AvatarCamera/Camera", "AvatarCamera/AvatarCamera", "AvatarCamera/PostProcessLayer", "VRCamera/Camera", "VRCamera/VRCamera", "VRCamera/PostProcessLayer" },
 	};
 	// The fields a prefab leaves empty for the code to set ("Prefab/Component.field": an exit button's exit): no placeholder.
 	static readonly string[] PrefabEmptyFields = { "EmergencyExitButtonPrefab/EmergencyExitButton.Sink" };
 	// The tags the prefabs carry (the avatar is the "Player" that doors, interactables and portals wait for).
 	static readonly Dictionary<string, string> PrefabTags = new Dictionary<string, string> { ["AvatarPrefab"] = "Player" };
+	// The layers the prefabs are on (an exit's button is found by the plan's click).
+	static readonly Dictionary<string, Infrastructure.Layers.Layer> PrefabLayers = new Dictionary<string, Infrastructure.Layers.Layer> { ["EmergencyExitButtonPrefab"] = Infrastructure.Layers.Layer.Selectables };
 	// The prefabs the project loads from Resources (path), blank assets that get their parts from PrefabParts.
 	static readonly string[] ResourcePrefabs = { "Prefabs/Label" };
 	// The prefab arrays the scene fills: field name and count (the sun and the fill light).
@@ -286,6 +289,8 @@ public static class Program
 			}
 		foreach (var tag in PrefabTags)
 			Prefab(tag.Key).gameObject.tag = tag.Value;
+		foreach (var layer in PrefabLayers)
+			Prefab(layer.Key).gameObject.layer = (int)layer.Value;
 		// the top view's camera prefab looks straight down, orthographic, 20 m high on the screen
 		var plan = Prefab("TopdownCameraPrefab").GetComponent<Camera>();
 		(plan.transform.rotation, plan.orthographic, plan.orthographicSize) = (Quaternion.Euler(90, 0, 0), true, 10);

@@ -100,6 +100,8 @@ static class Widgets
 				return "Colorable #" + ColorUtility.ToHtmlStringRGB(col.Color);
 			case Light l:
 				return "Light " + (l.enabled ? "on" : "off");
+			case LineRenderer line when line.positionCount > 0: // a path: where it starts and ends
+				return $"LineRenderer from {line.GetPosition(0)} to {line.GetPosition(line.positionCount - 1)}";
 			case CharacterController cc:
 				return "CharacterController at " + cc.transform.position;
 			default:
