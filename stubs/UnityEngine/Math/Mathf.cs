@@ -64,7 +64,6 @@ namespace UnityEngine
 		}
 
 		public static float Floor(float f) { return (float)Math.Floor(f); }
-		public static float Ceil(float f) { return (float)Math.Ceiling(f); }
 		// Unity rounds halves to the even neighbour, like Math.Round.
 		public static float Round(float f) { return (float)Math.Round(f); }
 		public static int FloorToInt(float f) { return (int)Math.Floor(f); }
@@ -94,12 +93,6 @@ namespace UnityEngine
 
 		public static float Lerp(float a, float b, float t) { return a + (b - a) * Clamp01(t); }
 		public static float LerpUnclamped(float a, float b, float t) { return a + (b - a) * t; }
-		public static float LerpAngle(float a, float b, float t)
-		{
-			float delta = Repeat(b - a, 360f);
-			if (delta > 180f) delta -= 360f;
-			return a + delta * Clamp01(t);
-		}
 		public static float InverseLerp(float a, float b, float value)
 		{
 			if (a == b) return 0f;
@@ -126,25 +119,6 @@ namespace UnityEngine
 		{
 			if (Abs(target - current) <= maxDelta) return target;
 			return current + Sign(target - current) * maxDelta;
-		}
-		public static float MoveTowardsAngle(float current, float target, float maxDelta)
-		{
-			float delta = DeltaAngle(current, target);
-			if (-maxDelta < delta && delta < maxDelta) return target;
-			return MoveTowards(current, current + delta, maxDelta);
-		}
-		public static float DeltaAngle(float current, float target)
-		{
-			float delta = Repeat(target - current, 360f);
-			if (delta > 180f) delta -= 360f;
-			return delta;
-		}
-
-		public static float SmoothStep(float from, float to, float t)
-		{
-			t = Clamp01(t);
-			t = t * t * (3f - 2f * t);
-			return from + (to - from) * t;
 		}
 
 		// Critically damped spring towards target; deltaTime is passed explicitly here.
@@ -181,26 +155,6 @@ namespace UnityEngine
 			if (value <= 0f) return 0f;
 			if (value <= 0.04045f) return value / 12.92f;
 			return (float)Math.Pow((value + 0.055) / 1.055, 2.4);
-		}
-
-		public static bool IsPowerOfTwo(int value) { return value > 0 && (value & (value - 1)) == 0; }
-		public static int NextPowerOfTwo(int value)
-		{
-			if (value <= 0) return 0;
-			value--;
-			value |= value >> 1;
-			value |= value >> 2;
-			value |= value >> 4;
-			value |= value >> 8;
-			value |= value >> 16;
-			return value + 1;
-		}
-		public static int ClosestPowerOfTwo(int value)
-		{
-			if (value <= 0) return 0;
-			int next = NextPowerOfTwo(value);
-			int prev = next >> 1;
-			return (next - value) < (value - prev) ? next : prev;
 		}
 	}
 }

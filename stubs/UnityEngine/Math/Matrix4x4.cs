@@ -90,17 +90,6 @@ namespace UnityEngine
 		}
 
 		public Vector4 GetColumn(int index) { return new Vector4(this[0, index], this[1, index], this[2, index], this[3, index]); }
-		public Vector4 GetRow(int index) { return new Vector4(this[index, 0], this[index, 1], this[index, 2], this[index, 3]); }
-		public void SetColumn(int index, Vector4 column)
-		{
-			this[0, index] = column.x; this[1, index] = column.y; this[2, index] = column.z; this[3, index] = column.w;
-		}
-		public void SetRow(int index, Vector4 row)
-		{
-			this[index, 0] = row.x; this[index, 1] = row.y; this[index, 2] = row.z; this[index, 3] = row.w;
-		}
-
-		public bool isIdentity { get { return this == identity; } }
 
 		public Matrix4x4 transpose
 		{
@@ -113,7 +102,6 @@ namespace UnityEngine
 				return t;
 			}
 		}
-		public static Matrix4x4 Transpose(Matrix4x4 m) { return m.transpose; }
 
 		public float determinant
 		{
@@ -134,7 +122,6 @@ namespace UnityEngine
 				return s0 * c5 - s1 * c4 + s2 * c3 + s3 * c2 - s4 * c1 + s5 * c0;
 			}
 		}
-		public static float Determinant(Matrix4x4 m) { return m.determinant; }
 
 		// General inverse by cofactors; a singular matrix gives zero (as Unity does).
 		public Matrix4x4 inverse
@@ -202,12 +189,6 @@ namespace UnityEngine
 			}
 		}
 
-		public bool ValidTRS()
-		{
-			Vector3 s = lossyScale;
-			return s.x != 0f && s.y != 0f && s.z != 0f && m30 == 0f && m31 == 0f && m32 == 0f && m33 == 1f;
-		}
-
 		public static Matrix4x4 Translate(Vector3 v)
 		{
 			Matrix4x4 m = identity;
@@ -245,7 +226,6 @@ namespace UnityEngine
 			m.m03 = pos.x; m.m13 = pos.y; m.m23 = pos.z;
 			return m;
 		}
-		public void SetTRS(Vector3 pos, Quaternion q, Vector3 s) { this = TRS(pos, q, s); }
 
 		// Object-to-world matrix placed at 'from' and looking at 'to'.
 		public static Matrix4x4 LookAt(Vector3 from, Vector3 to, Vector3 up)
@@ -277,30 +257,6 @@ namespace UnityEngine
 			m.m13 = -(top + bottom) / (top - bottom);
 			m.m23 = -(zFar + zNear) / (zFar - zNear);
 			return m;
-		}
-
-		public static Matrix4x4 Frustum(float left, float right, float bottom, float top, float zNear, float zFar)
-		{
-			Matrix4x4 m = new Matrix4x4();
-			m.m00 = 2f * zNear / (right - left);
-			m.m02 = (right + left) / (right - left);
-			m.m11 = 2f * zNear / (top - bottom);
-			m.m12 = (top + bottom) / (top - bottom);
-			m.m22 = -(zFar + zNear) / (zFar - zNear);
-			m.m23 = -2f * zFar * zNear / (zFar - zNear);
-			m.m32 = -1f;
-			return m;
-		}
-
-		// Full projective transform with divide by w.
-		public Vector3 MultiplyPoint(Vector3 p)
-		{
-			float rx = m00 * p.x + m01 * p.y + m02 * p.z + m03;
-			float ry = m10 * p.x + m11 * p.y + m12 * p.z + m13;
-			float rz = m20 * p.x + m21 * p.y + m22 * p.z + m23;
-			float rw = m30 * p.x + m31 * p.y + m32 * p.z + m33;
-			rw = 1f / rw;
-			return new Vector3(rx * rw, ry * rw, rz * rw);
 		}
 
 		public Vector3 MultiplyPoint3x4(Vector3 p)

@@ -74,16 +74,6 @@ namespace UnityEngine
 			return new Quaternion(n.x * s, n.y * s, n.z * s, (float)Math.Cos(half));
 		}
 
-		public void ToAngleAxis(out float angle, out Vector3 axis)
-		{
-			Quaternion q = Normalize(this);
-			float cw = Mathf.Clamp(q.w, -1f, 1f);
-			angle = 2f * (float)Math.Acos(cw) * Mathf.Rad2Deg;
-			float s = (float)Math.Sqrt(1.0 - cw * cw);
-			if (s < 0.0001f) axis = Vector3.right;
-			else axis = new Vector3(q.x / s, q.y / s, q.z / s);
-		}
-
 		// Unity's Euler order: rotate about Z, then X, then Y (q = qY * qX * qZ).
 		public static Quaternion Euler(float x, float y, float z)
 		{
@@ -211,7 +201,6 @@ namespace UnityEngine
 			Vector3 c = Vector3.Cross(a, b);
 			return Normalize(new Quaternion(c.x, c.y, c.z, 1f + dot));
 		}
-		public void SetFromToRotation(Vector3 fromDirection, Vector3 toDirection) { this = FromToRotation(fromDirection, toDirection); }
 
 		private static bool IsEqualUsingDot(float dot) { return dot > 1f - kEpsilon; }
 
@@ -244,13 +233,6 @@ namespace UnityEngine
 			if (Dot(a, b) < 0f) b = new Quaternion(-b.x, -b.y, -b.z, -b.w);
 			float s = 1f - t;
 			return Normalize(new Quaternion(a.x * s + b.x * t, a.y * s + b.y * t, a.z * s + b.z * t, a.w * s + b.w * t));
-		}
-
-		public static Quaternion RotateTowards(Quaternion from, Quaternion to, float maxDegreesDelta)
-		{
-			float angle = Angle(from, to);
-			if (angle == 0f) return to;
-			return SlerpUnclamped(from, to, Math.Min(1f, maxDegreesDelta / angle));
 		}
 
 		public static Quaternion operator *(Quaternion a, Quaternion b)

@@ -57,29 +57,8 @@ namespace UnityEngine
 		public Vector3 normal { get { return m_Normal; } set { m_Normal = value; } }
 		public float distance { get { return m_Distance; } set { m_Distance = value; } }
 
-		public void SetNormalAndPosition(Vector3 inNormal, Vector3 inPoint)
-		{
-			m_Normal = inNormal.normalized;
-			m_Distance = -Vector3.Dot(m_Normal, inPoint);
-		}
-		public void Set3Points(Vector3 a, Vector3 b, Vector3 c) { this = new Plane(a, b, c); }
-
-		public void Flip() { m_Normal = -m_Normal; m_Distance = -m_Distance; }
-		public Plane flipped { get { return new Plane(-m_Normal, -m_Distance); } }
 		public void Translate(Vector3 translation) { m_Distance += Vector3.Dot(m_Normal, translation); }
 		public static Plane Translate(Plane plane, Vector3 translation) { return new Plane(plane.m_Normal, plane.m_Distance + Vector3.Dot(plane.m_Normal, translation)); }
-
-		public Vector3 ClosestPointOnPlane(Vector3 point)
-		{
-			return point - m_Normal * (Vector3.Dot(m_Normal, point) + m_Distance);
-		}
-		public float GetDistanceToPoint(Vector3 point) { return Vector3.Dot(m_Normal, point) + m_Distance; }
-		public bool GetSide(Vector3 point) { return Vector3.Dot(m_Normal, point) + m_Distance > 0f; }
-		public bool SameSide(Vector3 inPt0, Vector3 inPt1)
-		{
-			float d0 = GetDistanceToPoint(inPt0), d1 = GetDistanceToPoint(inPt1);
-			return (d0 > 0f && d1 > 0f) || (d0 <= 0f && d1 <= 0f);
-		}
 
 		// False when the ray is parallel or points away; enter is then 0 or negative.
 		public bool Raycast(Ray ray, out float enter)

@@ -89,7 +89,6 @@ namespace UnityEngine
 			float angle = Angle(from, to);
 			return (from.x * to.y - from.y * to.x) < 0f ? -angle : angle;
 		}
-		public static Vector2 Perpendicular(Vector2 inDirection) { return new Vector2(-inDirection.y, inDirection.x); }
 		public static Vector2 Reflect(Vector2 inDirection, Vector2 inNormal) { return inDirection - 2f * Dot(inNormal, inDirection) * inNormal; }
 		public static Vector2 Scale(Vector2 a, Vector2 b) { return new Vector2(a.x * b.x, a.y * b.y); }
 		public void Scale(Vector2 scale) { x *= scale.x; y *= scale.y; }

@@ -151,12 +151,6 @@ namespace UnityEngine
 			if (sqr < Mathf.Epsilon) return zero;
 			return onNormal * (Dot(vector, onNormal) / sqr);
 		}
-		public static Vector3 ProjectOnPlane(Vector3 vector, Vector3 planeNormal)
-		{
-			float sqr = planeNormal.sqrMagnitude;
-			if (sqr < Mathf.Epsilon) return vector;
-			return vector - planeNormal * (Dot(vector, planeNormal) / sqr);
-		}
 		public static Vector3 Reflect(Vector3 inDirection, Vector3 inNormal)
 		{
 			return inDirection - 2f * Dot(inNormal, inDirection) * inNormal;
