@@ -212,14 +212,6 @@ namespace UnityEngine.ResourceManagement.ResourceProviders
 		internal string sceneName;
 
 		public Scene Scene => SceneManager.GetSceneByName(sceneName);
-
-		// The scene is active as soon as it is loaded here.
-		public AsyncOperation ActivateAsync()
-		{
-			var op = new AsyncOperation();
-			op.Complete();
-			return op;
-		}
 	}
 }
 
@@ -455,7 +447,5 @@ namespace UnityEngine.AddressableAssets
 
 		public static AsyncOperationHandle<SceneInstance> UnloadSceneAsync(AsyncOperationHandle<SceneInstance> handle, bool autoReleaseHandle = true) =>
 			UnloadSceneAsync(handle.Result, autoReleaseHandle);
-
-		public static AsyncOperationHandle<object> InitializeAsync() => Finished<object>(null);
 	}
 }

@@ -6,8 +6,6 @@ namespace UnityEngine
 {
 	public enum RuntimePlatform { OSXEditor = 0, OSXPlayer = 1, WindowsPlayer = 2, WindowsEditor = 7, IPhonePlayer = 8, Android = 11, LinuxPlayer = 13, LinuxEditor = 16, WebGLPlayer = 17 }
 
-	public enum SystemLanguage { German = 12, English = 10, Unknown = 43 }
-
 	public static class Application
 	{
 		static string dataFolder = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.UserProfile), ".galmeno");
@@ -30,22 +28,13 @@ namespace UnityEngine
 		}
 
 		public static string dataPath => Path.Combine(dataFolder, "Data");
-		public static string streamingAssetsPath => Path.Combine(dataPath, "StreamingAssets");
-		public static string temporaryCachePath => Path.Combine(Path.GetTempPath(), "galmeno");
 		public static string companyName { get; set; } = "Galmeno";
 		public static string productName { get; set; } = "Galmeno";
 		public static string version { get; set; } = "1.0.0";
-		public static string unityVersion => "2022.3.0f1";
 		public static string identifier => "com.galmeno.app";
-		public static string absoluteURL { get; set; } = "";
 		public static bool isPlaying => true;
-		public static bool isEditor => false;
 		public static bool isFocused => true;
-		public static bool isMobilePlatform => false;
-		public static bool runInBackground { get; set; }
-		public static int targetFrameRate { get; set; } = -1;
 		public static RuntimePlatform platform => RuntimePlatform.WindowsPlayer;
-		public static SystemLanguage systemLanguage => SystemLanguage.German;
 		public static bool QuitRequested { get; private set; }
 
 		public static event Action quitting;

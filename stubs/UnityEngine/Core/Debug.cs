@@ -11,20 +11,14 @@ namespace UnityEngine
 		public static Action<LogType, string> LogHandler = (type, text) =>
 			(type == LogType.Log ? Console.Out : Console.Error).WriteLine(type == LogType.Log ? text : $"[{type}] {text}");
 
-		public static bool isDebugBuild => true;
-		public static bool developerConsoleVisible { get; set; }
-
 		static void Write(LogType type, object message) => LogHandler?.Invoke(type, message?.ToString() ?? "Null");
 
 		public static void Log(object message) => Write(LogType.Log, message);
 		public static void Log(object message, Object context) => Write(LogType.Log, message);
-		public static void LogFormat(string format, params object[] args) => Write(LogType.Log, string.Format(format, args));
 		public static void LogWarning(object message) => Write(LogType.Warning, message);
 		public static void LogWarning(object message, Object context) => Write(LogType.Warning, message);
-		public static void LogWarningFormat(string format, params object[] args) => Write(LogType.Warning, string.Format(format, args));
 		public static void LogError(object message) => Write(LogType.Error, message);
 		public static void LogError(object message, Object context) => Write(LogType.Error, message);
-		public static void LogErrorFormat(string format, params object[] args) => Write(LogType.Error, string.Format(format, args));
 		public static void LogException(Exception exception) => Write(LogType.Exception, exception);
 		public static void LogException(Exception exception, Object context) => Write(LogType.Exception, exception);
 

@@ -40,8 +40,6 @@ namespace UnityEngine
 		// Raised once per frame after all MonoBehaviour.Update calls, before LateUpdate.
 		public static event Action Updating;
 
-		public static int FrameCount => Time.frameCount;
-
 		// Makes the calling thread the main thread and installs the loop's SynchronizationContext on it.
 		public static void Attach()
 		{

@@ -174,10 +174,6 @@ namespace UnityEngine
 			return AllObjects.FirstOrDefault(o => o.activeInHierarchy && o.name == name);
 		}
 
-		public static GameObject FindWithTag(string tag) => FindGameObjectWithTag(tag);
-		public static GameObject FindGameObjectWithTag(string tag) => AllObjects.FirstOrDefault(o => o.activeInHierarchy && o.tag == tag);
-		public static GameObject[] FindGameObjectsWithTag(string tag) => AllObjects.Where(o => o.activeInHierarchy && o.tag == tag).ToArray();
-
 		internal override void DestroyNow()
 		{
 			if (isDestroyed)

@@ -15,12 +15,7 @@ namespace UnityEngine
 
 		public static Vector3 mousePosition { get; private set; }
 		public static Vector2 mouseScrollDelta { get; private set; }
-		public static bool anyKey => held.Count > 0;
-		public static bool anyKeyDown => down.Count > 0;
 		public static string inputString { get; private set; } = "";
-		public static bool mousePresent => true;
-		public static bool touchSupported => false;
-		public static int touchCount => 0;
 
 		// A key pressed for one frame: down now, up at the next frame.
 		public static void Press(KeyCode key)
@@ -51,8 +46,6 @@ namespace UnityEngine
 
 		public static void SetAxis(string axis, float value) => axes[axis] = value;
 
-		public static void TypeText(string text) => inputString = text;
-
 		// Called by the engine loop at the end of each frame.
 		internal static void EndFrame()
 		{
@@ -80,10 +73,6 @@ namespace UnityEngine
 		public static bool GetMouseButtonDown(int button) => GetKeyDown(KeyCode.Mouse0 + button);
 		public static bool GetMouseButtonUp(int button) => GetKeyUp(KeyCode.Mouse0 + button);
 		public static float GetAxis(string axisName) => axes.TryGetValue(axisName, out var v) ? v : 0f;
-		public static float GetAxisRaw(string axisName) => Math.Sign(GetAxis(axisName));
-		public static bool GetButton(string buttonName) => GetAxis(buttonName) != 0f;
-		public static bool GetButtonDown(string buttonName) => GetAxis(buttonName) != 0f;
-		public static bool GetButtonUp(string buttonName) => false;
 
 		static KeyCode Parse(string name)
 		{

@@ -12,9 +12,6 @@ namespace UnityEngine
 		internal bool awoken, started, startPending;
 		internal readonly List<Coroutine> Coroutines = new List<Coroutine>();
 
-		public bool useGUILayout { get; set; } = true;
-		public bool runInEditMode { get; set; }
-
 		internal static readonly List<MonoBehaviour> Live = new List<MonoBehaviour>();
 		static readonly Dictionary<(Type, string), MethodInfo> messageCache = new Dictionary<(Type, string), MethodInfo>();
 
@@ -31,8 +28,6 @@ namespace UnityEngine
 			messageCache[(type, message)] = m;
 			return m;
 		}
-
-		internal bool HasMessage(string message) => FindMessage(GetType(), message) != null;
 
 		internal void Message(string message, object value = null)
 		{
@@ -150,13 +145,6 @@ namespace UnityEngine
 
 		public void StopCoroutine(IEnumerator routine) => Coroutines.RemoveAll(c => c.Routine == routine && c.Stop());
 
-		public void StopAllCoroutines()
-		{
-			foreach (var c in Coroutines)
-				c.Stop();
-			Coroutines.Clear();
-		}
-
 		public void Invoke(string methodName, float time) => StartCoroutine(InvokeLater(methodName, time));
 
 		IEnumerator InvokeLater(string methodName, float time)
@@ -164,7 +152,5 @@ namespace UnityEngine
 			yield return new WaitForSeconds(time);
 			Message(methodName);
 		}
-
-		public static void print(object message) => Debug.Log(message);
 	}
 }

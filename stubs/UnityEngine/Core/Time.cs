@@ -11,12 +11,8 @@ namespace UnityEngine
 		public static int frameCount { get; private set; }
 		public static float timeScale { get; set; } = 1f;
 		public static float deltaTime => FrameStep * timeScale;
-		public static float unscaledDeltaTime => FrameStep;
-		public static float smoothDeltaTime => deltaTime;
-		public static float fixedDeltaTime { get; set; } = 0.02f;
 		public static float time { get; private set; }
 		public static float unscaledTime { get; private set; }
-		public static float timeSinceLevelLoad => time;
 		public static float realtimeSinceStartup => (float)clock.Elapsed.TotalSeconds;
 
 		internal static void Advance()

@@ -12,7 +12,6 @@ namespace UnityEngine.Events
 	public delegate void UnityAction<T0, T1, T2, T3>(T0 arg0, T1 arg1, T2 arg2, T3 arg3);
 
 	public enum PersistentListenerMode { EventDefined, Void, Object, Int, Float, String, Bool }
-	public enum UnityEventCallState { Off = 0, EditorAndRuntime = 1, RuntimeOnly = 2 }
 
 	// Listeners are called in the order they were added; a listener added or removed during Invoke
 	// takes effect from the next Invoke. An exception thrown by a listener goes to the caller, as in Unity.
@@ -37,14 +36,6 @@ namespace UnityEngine.Events
 		protected Delegate[] Calls() => listeners.ToArray();
 
 		public void RemoveAllListeners() => listeners.Clear();
-
-		public int GetPersistentEventCount() => 0;
-		public string GetPersistentMethodName(int index) => null;
-		public Object GetPersistentTarget(int index) => null;
-		public void SetPersistentListenerState(int index, UnityEventCallState state) { }
-
-		// Not a Unity member: the number of runtime listeners, for the player's "tree" and for tests.
-		public int ListenerCount => listeners.Count;
 
 		public override string ToString() => base.ToString() + " " + GetType().FullName;
 	}

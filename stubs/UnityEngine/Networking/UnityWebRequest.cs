@@ -26,7 +26,6 @@ namespace UnityEngine.Networking
 
 	public sealed class DownloadHandlerBuffer : DownloadHandler
 	{
-		public static string GetContent(UnityWebRequest www) => www.downloadHandler?.text;
 	}
 
 	public class UploadHandler : IDisposable
@@ -89,9 +88,6 @@ namespace UnityEngine.Networking
 		public UploadHandler uploadHandler { get; set; }
 		public CertificateHandler certificateHandler { get; set; }
 		public int timeout { get; set; }
-		public int redirectLimit { get; set; } = 32;
-		public bool useHttpContinue { get; set; } = true;
-		public bool chunkedTransfer { get; set; }
 		public bool disposeDownloadHandlerOnDispose { get; set; } = true;
 		public bool disposeUploadHandlerOnDispose { get; set; } = true;
 		public bool disposeCertificateHandlerOnDispose { get; set; } = true;
@@ -102,11 +98,6 @@ namespace UnityEngine.Networking
 		public Result result { get; private set; } = Result.InProgress;
 		public bool isNetworkError => result == Result.ConnectionError;
 		public bool isHttpError => result == Result.ProtocolError;
-		public bool isModifiable => operation == null;
-		public float downloadProgress => isDone ? 1f : 0f;
-		public float uploadProgress => isDone ? 1f : 0f;
-		public ulong downloadedBytes => (ulong)(downloadHandler?.data?.Length ?? 0);
-		public ulong uploadedBytes => (ulong)(uploadHandler?.data?.Length ?? 0);
 
 		public static UnityWebRequest Get(string uri) => new UnityWebRequest(uri, kHttpVerbGET, new DownloadHandlerBuffer(), null);
 		public static UnityWebRequest Get(Uri uri) => Get(uri.ToString());
@@ -138,8 +129,6 @@ namespace UnityEngine.Networking
 			requestHeaders[name] = value;
 		}
 
-		public string GetRequestHeader(string name) => requestHeaders.TryGetValue(name, out var v) ? v : null;
-		public string GetResponseHeader(string name) => responseHeaders != null && responseHeaders.TryGetValue(name, out var v) ? v : null;
 		public Dictionary<string, string> GetResponseHeaders() => responseHeaders == null ? null : new Dictionary<string, string>(responseHeaders);
 
 		public UnityWebRequestAsyncOperation SendWebRequest()
@@ -173,7 +162,7 @@ namespace UnityEngine.Networking
 				}
 				catch (OperationCanceledException)
 				{
-					failure = timeout > 0 && !aborted ? "Request timeout" : "Request aborted";
+					failure = timeout > 0 ? "Request timeout" : "Request aborted";
 				}
 				catch (Exception e)
 				{
@@ -187,8 +176,6 @@ namespace UnityEngine.Networking
 			});
 			return operation;
 		}
-
-		bool aborted;
 
 		HttpRequestMessage BuildMessage()
 		{
@@ -226,12 +213,6 @@ namespace UnityEngine.Networking
 			result = failure == null ? Result.Success : code >= 400 ? Result.ProtocolError : Result.ConnectionError;
 			isDone = true;
 			operation.Complete();
-		}
-
-		public void Abort()
-		{
-			aborted = true;
-			cancel?.Cancel();
 		}
 
 		public void Dispose()
@@ -287,7 +268,6 @@ namespace UnityEngine
 		public string error => request.isDone ? request.error : null;
 		public byte[] bytes => request.downloadHandler?.data ?? new byte[0];
 		public string text => request.downloadHandler?.text ?? "";
-		public int bytesDownloaded => bytes.Length;
 		public Dictionary<string, string> responseHeaders => request.GetResponseHeaders() ?? new Dictionary<string, string>();
 		public override bool keepWaiting => !request.isDone;
 

@@ -15,9 +15,7 @@ namespace UnityEngine.SceneManagement
 
 		public string name => sceneName;
 		public string path => sceneName == null ? null : "Assets/Scenes/" + sceneName + ".unity";
-		public int buildIndex => SceneManager.IndexOf(sceneName);
 		public bool isLoaded => sceneName != null && SceneManager.IsLoaded(sceneName);
-		public int rootCount => GetRootGameObjects().Length;
 		public bool IsValid() => sceneName != null;
 
 		public GameObject[] GetRootGameObjects()
@@ -75,15 +73,6 @@ namespace UnityEngine.SceneManagement
 			activeSceneChanged?.Invoke(old, scene);
 			return true;
 		}
-
-		public static Scene CreateScene(string name)
-		{
-			if (!loaded.Contains(name))
-				loaded.Add(name);
-			return new Scene(name);
-		}
-
-		public static void MoveGameObjectToScene(GameObject go, Scene scene) => go.scene = scene;
 
 		public static void LoadScene(string name) => LoadScene(name, LoadSceneMode.Single);
 
