@@ -10,14 +10,7 @@ namespace UnityEngine
 	public class AnimationClip : Object
 	{
 		public float length { get; set; } = 1f;
-		public float frameRate { get; set; } = 60f;
 		public WrapMode wrapMode { get; set; }
-		public bool legacy { get; set; }
-	}
-
-	public class RuntimeAnimatorController : Object
-	{
-		public AnimationClip[] animationClips { get; set; } = new AnimationClip[0];
 	}
 
 	public struct AnimatorStateInfo
@@ -25,18 +18,10 @@ namespace UnityEngine
 		internal string stateName;
 		internal int hash;
 
-		public int fullPathHash => hash;
-		public int shortNameHash => hash;
-		public int nameHash => hash;
 		public float normalizedTime { get; internal set; }
 		public float length { get; internal set; }
 		public float speed { get; internal set; }
-		public float speedMultiplier => 1f;
-		public int tagHash => 0;
 		public bool loop => true;
-
-		public bool IsName(string name) => name != null && (name == stateName || Animator.StringToHash(name) == hash || stateName != null && stateName.EndsWith("." + name));
-		public bool IsTag(string tag) => false;
 	}
 
 	public class Animator : Behaviour
@@ -47,12 +32,7 @@ namespace UnityEngine
 		readonly HashSet<int> triggers = new HashSet<int>();
 		readonly Dictionary<int, AnimatorStateInfo> states = new Dictionary<int, AnimatorStateInfo>();
 
-		public RuntimeAnimatorController runtimeAnimatorController { get; set; }
 		public float speed { get; set; } = 1f;
-		public bool applyRootMotion { get; set; }
-		public bool isInitialized => true;
-		public int layerCount => 1;
-		public bool hasBoundPlayables => runtimeAnimatorController != null;
 
 		// The hash Unity uses for state and parameter names (here a stable hash of the name).
 		public static int StringToHash(string name)
@@ -71,7 +51,6 @@ namespace UnityEngine
 		public void Play(string stateName, int layer, float normalizedTime) => SetState(stateName, StringToHash(stateName), layer, normalizedTime);
 		public void Play(int stateNameHash, int layer = -1, float normalizedTime = float.NegativeInfinity) => SetState(null, stateNameHash, layer, normalizedTime);
 		public void CrossFade(string stateName, float normalizedTransitionDuration, int layer = -1, float normalizedTimeOffset = float.NegativeInfinity) => Play(stateName, layer, normalizedTimeOffset);
-		public void CrossFadeInFixedTime(string stateName, float fixedTransitionDuration, int layer = -1, float fixedTimeOffset = 0f) => Play(stateName, layer, 0f);
 
 		void SetState(string name, int hash, int layer, float normalizedTime)
 		{
@@ -88,11 +67,6 @@ namespace UnityEngine
 
 		public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex) =>
 			states.TryGetValue(layerIndex, out var info) ? info : new AnimatorStateInfo { length = 1f, speed = 1f };
-
-		public AnimatorStateInfo GetNextAnimatorStateInfo(int layerIndex) => default;
-		public bool IsInTransition(int layerIndex) => false;
-		public float GetLayerWeight(int layerIndex) => 1f;
-		public void SetLayerWeight(int layerIndex, float weight) { }
 
 		public void SetFloat(string name, float value) => floats[StringToHash(name)] = value;
 		public void SetFloat(int id, float value) => floats[id] = value;
@@ -111,9 +85,6 @@ namespace UnityEngine
 		public void ResetTrigger(string name) => triggers.Remove(StringToHash(name));
 		public void ResetTrigger(int id) => triggers.Remove(id);
 
-		// Whether a trigger is set and not yet reset (nothing consumes triggers here).
-		public bool IsTriggerSet(string name) => triggers.Contains(StringToHash(name));
-
 		public void Rebind() { }
 		public void Update(float deltaTime) { }
 	}
@@ -127,7 +98,6 @@ namespace UnityEngine
 		public float speed { get; set; } = 1f;
 		public float length => clip != null ? clip.length : 0f;
 		public bool enabled { get; set; }
-		public float weight { get; set; } = 1f;
 		public WrapMode wrapMode { get; set; }
 	}
 
@@ -137,9 +107,7 @@ namespace UnityEngine
 		string playing;
 
 		public AnimationClip clip { get; set; }
-		public bool playAutomatically { get; set; } = true;
 		public WrapMode wrapMode { get; set; }
-		public bool animatePhysics { get; set; }
 
 		// Playing until Stop: nothing advances animation time here.
 		public bool isPlaying => playing != null;
@@ -178,14 +146,7 @@ namespace UnityEngine
 				playing = null;
 		}
 
-		public void Rewind() { }
 		public void Sample() { }
-
-		public void AddClip(AnimationClip clip, string newName) =>
-			states[newName] = new AnimationState { name = newName, clip = clip };
-
-		public void RemoveClip(string clipName) => states.Remove(clipName);
-		public int GetClipCount() => states.Count;
 
 		public IEnumerator<AnimationState> GetEnumerator() => states.Values.GetEnumerator();
 		System.Collections.IEnumerator System.Collections.IEnumerable.GetEnumerator() => GetEnumerator();

@@ -9,11 +9,6 @@ namespace UnityEngine
 {
 	public enum CameraClearFlags { Skybox = 1, Color = 2, SolidColor = 2, Depth = 3, Nothing = 4 }
 
-	[Flags]
-	public enum DepthTextureMode { None = 0, Depth = 1, DepthNormals = 2, MotionVectors = 4 }
-
-	public enum StereoTargetEyeMask { None = 0, Left = 1, Right = 2, Both = 3 }
-
 	public sealed class Camera : Behaviour
 	{
 		float? fixedAspect;
@@ -26,17 +21,10 @@ namespace UnityEngine
 		public Rect rect { get; set; } = new Rect(0f, 0f, 1f, 1f);
 		public float depth { get; set; }
 		public int cullingMask { get; set; } = -1;
-		public int eventMask { get; set; } = -1;
 		public CameraClearFlags clearFlags { get; set; } = CameraClearFlags.Skybox;
 		public Color backgroundColor { get; set; } = new Color(0.19215687f, 0.3019608f, 0.4745098f, 0f);
 		public RenderTexture targetTexture { get; set; }
 		public int targetDisplay { get; set; }
-		public bool allowHDR { get; set; } = true;
-		public bool allowMSAA { get; set; } = true;
-		public bool useOcclusionCulling { get; set; } = true;
-		public DepthTextureMode depthTextureMode { get; set; }
-		public StereoTargetEyeMask stereoTargetEye { get; set; } = StereoTargetEyeMask.Both;
-		public bool stereoEnabled => false;
 
 		public static Camera current => null;
 
@@ -56,16 +44,6 @@ namespace UnityEngine
 				.SelectMany(go => go.ComponentList.OfType<Camera>())
 				.Where(c => c.enabled && !c.isDestroyed)
 				.ToArray();
-
-		public static int allCamerasCount => allCameras.Length;
-
-		public static int GetAllCameras(Camera[] cameras)
-		{
-			var all = allCameras;
-			int n = Math.Min(all.Length, cameras.Length);
-			Array.Copy(all, cameras, n);
-			return n;
-		}
 
 		float TargetWidth => targetTexture != null ? targetTexture.width : Screen.width;
 		float TargetHeight => targetTexture != null ? targetTexture.height : Screen.height;
@@ -87,8 +65,6 @@ namespace UnityEngine
 
 		public int pixelWidth => (int)pixelRect.width;
 		public int pixelHeight => (int)pixelRect.height;
-		public int scaledPixelWidth => pixelWidth;
-		public int scaledPixelHeight => pixelHeight;
 
 		public float aspect
 		{
@@ -102,15 +78,9 @@ namespace UnityEngine
 			set => fixedAspect = value;
 		}
 
-		public void ResetAspect() => fixedAspect = null;
-
 		Vector3 Position => transform.position;
 		Quaternion Rotation => transform.rotation;
 		float TanHalf => (float)Math.Tan(fieldOfView * 0.5f * Math.PI / 180.0);
-
-		// Unity's view matrix: camera space looks down -Z (the transform's forward is flipped).
-		public Matrix4x4 worldToCameraMatrix => Matrix4x4.Scale(new Vector3(1f, 1f, -1f)) * Matrix4x4.TRS(Position, Rotation, Vector3.one).inverse;
-		public Matrix4x4 cameraToWorldMatrix => worldToCameraMatrix.inverse;
 
 		public Matrix4x4 projectionMatrix
 		{
@@ -172,8 +142,6 @@ namespace UnityEngine
 		public Ray ScreenPointToRay(Vector3 position) => ViewportPointToRay(ScreenToViewportPoint(position));
 
 		public void Render() { }
-		public void RenderWithShader(Shader shader, string replacementTag) { }
-		public bool RenderToCubemap(Texture cubemap) => true;
 		public void CopyFrom(Camera other)
 		{
 			fieldOfView = other.fieldOfView;

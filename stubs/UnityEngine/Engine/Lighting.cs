@@ -12,14 +12,6 @@ namespace UnityEngine.Rendering
 
 	public enum ReflectionProbeMode { Baked = 0, Realtime = 1, Custom = 2 }
 
-	public enum ReflectionProbeRefreshMode { OnAwake = 0, EveryFrame = 1, ViaScripting = 2 }
-
-	public enum ReflectionProbeTimeSlicingMode { AllFacesAtOnce = 0, IndividualFaces = 1, NoTimeSlicing = 2 }
-
-	public enum AmbientMode { Skybox = 0, Trilight = 1, Flat = 3, Custom = 4 }
-
-	public enum DefaultReflectionMode { Skybox = 0, Custom = 1 }
-
 	// Second-order spherical harmonics: 9 coefficients for each of red, green and blue.
 	public unsafe struct SphericalHarmonicsL2 : IEquatable<SphericalHarmonicsL2>
 	{
@@ -49,13 +41,6 @@ namespace UnityEngine.Rendering
 		{
 			for (int i = 0; i < 27; i++)
 				c[i] = 0f;
-		}
-
-		public void AddAmbientLight(Color color)
-		{
-			c[0] += color.r;
-			c[9] += color.g;
-			c[18] += color.b;
 		}
 
 		public static SphericalHarmonicsL2 operator +(SphericalHarmonicsL2 a, SphericalHarmonicsL2 b)
@@ -109,43 +94,23 @@ namespace UnityEngine
 
 	public enum LightRenderMode { Auto = 0, ForcePixel = 1, ForceVertex = 2 }
 
-	public enum LightmapBakeType { Realtime = 4, Baked = 2, Mixed = 1 }
-
-	public enum LightmapsMode { NonDirectional = 0, CombinedDirectional = 1 }
-
 	public sealed class Light : Behaviour
 	{
 		public LightType type { get; set; } = LightType.Point;
 		public Color color { get; set; } = new Color(1f, 0.95686275f, 0.8392157f, 1f);
 		public float intensity { get; set; } = 1f;
-		public float bounceIntensity { get; set; } = 1f;
 		public float range { get; set; } = 10f;
-		public float spotAngle { get; set; } = 30f;
-		public float innerSpotAngle { get; set; } = 21.8f;
-		public float colorTemperature { get; set; } = 6570f;
-		public bool useColorTemperature { get; set; }
 		public LightShadows shadows { get; set; } = LightShadows.None;
-		public float shadowStrength { get; set; } = 1f;
 		public float shadowBias { get; set; } = 0.05f;
-		public float shadowNormalBias { get; set; } = 0.4f;
-		public float shadowNearPlane { get; set; } = 0.2f;
 		public LightRenderMode renderMode { get; set; }
-		public LightmapBakeType lightmapBakeType { get; set; } = LightmapBakeType.Realtime;
 		public int cullingMask { get; set; } = -1;
-		public Texture cookie { get; set; }
-		public float cookieSize { get; set; } = 10f;
-		public Flare flare { get; set; }
 	}
-
-	public sealed class Flare : Object { }
 
 	public sealed class ReflectionProbe : Behaviour
 	{
 		int renderCount;
 
 		public ReflectionProbeMode mode { get; set; } = ReflectionProbeMode.Baked;
-		public ReflectionProbeRefreshMode refreshMode { get; set; } = ReflectionProbeRefreshMode.OnAwake;
-		public ReflectionProbeTimeSlicingMode timeSlicingMode { get; set; }
 		public Texture bakedTexture { get; set; }
 		public Texture customBakedTexture { get; set; }
 		public RenderTexture realtimeTexture { get; set; }
@@ -153,9 +118,6 @@ namespace UnityEngine
 		public Vector3 size { get; set; } = new Vector3(10f, 10f, 10f);
 		public Vector3 center { get; set; }
 		public float intensity { get; set; } = 1f;
-		public int importance { get; set; } = 1;
-		public float blendDistance { get; set; } = 1f;
-		public bool boxProjection { get; set; }
 		public int resolution { get; set; } = 128;
 		public bool hdr { get; set; } = true;
 		public float nearClipPlane { get; set; } = 0.3f;
@@ -166,7 +128,6 @@ namespace UnityEngine
 		// Nothing renders: each call counts as one finished rendering and returns its id.
 		public int RenderProbe() => ++renderCount;
 		public int RenderProbe(RenderTexture targetTexture) => ++renderCount;
-		public bool IsFinishedRendering(int renderId) => true;
 		public void Reset() { }
 	}
 
@@ -175,26 +136,16 @@ namespace UnityEngine
 		public SphericalHarmonicsL2[] bakedProbes { get; set; } = new SphericalHarmonicsL2[0];
 		public Vector3[] positions { get; set; } = new Vector3[0];
 		public int count => positions?.Length ?? 0;
-		public int cellCount => 0;
 
 		public static event Action tetrahedralizationCompleted;
-		public static event Action needsRetetrahedralization;
 
 		public static void Tetrahedralize() => tetrahedralizationCompleted?.Invoke();
-		public static void TetrahedralizeAsync() => tetrahedralizationCompleted?.Invoke();
-
-		public static void GetInterpolatedProbe(Vector3 position, Renderer renderer, out SphericalHarmonicsL2 probe)
-		{
-			probe = new SphericalHarmonicsL2();
-			probe.AddAmbientLight(RenderSettings.ambientLight);
-		}
 	}
 
 	public sealed class LightmapData
 	{
 		public Texture2D lightmapColor { get; set; }
 		public Texture2D lightmapDir { get; set; }
-		public Texture2D shadowMask { get; set; }
 	}
 
 	public static class LightmapSettings
@@ -203,32 +154,11 @@ namespace UnityEngine
 
 		public static LightmapData[] lightmaps { get => maps; set => maps = value ?? new LightmapData[0]; }
 		public static LightProbes lightProbes { get; set; } = new LightProbes { name = "LightProbes" };
-		public static LightmapsMode lightmapsMode { get; set; } = LightmapsMode.CombinedDirectional;
 	}
 
 	public static class RenderSettings
 	{
 		public static Material skybox { get; set; }
 		public static Light sun { get; set; }
-		public static AmbientMode ambientMode { get; set; } = AmbientMode.Skybox;
-		public static Color ambientLight { get; set; } = new Color(0.212f, 0.227f, 0.259f, 1f);
-		public static Color ambientSkyColor { get => ambientLight; set => ambientLight = value; }
-		public static Color ambientEquatorColor { get; set; } = new Color(0.114f, 0.125f, 0.133f, 1f);
-		public static Color ambientGroundColor { get; set; } = new Color(0.047f, 0.043f, 0.035f, 1f);
-		public static float ambientIntensity { get; set; } = 1f;
-		public static SphericalHarmonicsL2 ambientProbe { get; set; }
-		public static float reflectionIntensity { get; set; } = 1f;
-		public static int reflectionBounces { get; set; } = 1;
-		public static DefaultReflectionMode defaultReflectionMode { get; set; }
-		public static Texture customReflection { get; set; }
-		public static bool fog { get; set; }
-		public static Color fogColor { get; set; } = Color.gray;
-		public static float fogDensity { get; set; } = 0.01f;
-		public static float fogStartDistance { get; set; }
-		public static float fogEndDistance { get; set; } = 300f;
-		public static FogMode fogMode { get; set; } = FogMode.ExponentialSquared;
-		public static Color subtractiveShadowColor { get; set; } = new Color(0.42f, 0.478f, 0.627f, 1f);
 	}
-
-	public enum FogMode { Linear = 1, Exponential = 2, ExponentialSquared = 3 }
 }

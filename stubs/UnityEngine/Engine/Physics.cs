@@ -14,8 +14,6 @@ namespace UnityEngine
 
 	public enum RigidbodyInterpolation { None = 0, Interpolate = 1, Extrapolate = 2 }
 
-	public enum CollisionDetectionMode { Discrete = 0, Continuous = 1, ContinuousDynamic = 2, ContinuousSpeculative = 3 }
-
 	[Flags]
 	public enum RigidbodyConstraints { None = 0, FreezePositionX = 2, FreezePositionY = 4, FreezePositionZ = 8, FreezeRotationX = 16, FreezeRotationY = 32, FreezeRotationZ = 64, FreezePosition = 14, FreezeRotation = 112, FreezeAll = 126 }
 
@@ -24,9 +22,6 @@ namespace UnityEngine
 
 	public sealed class PhysicMaterial : Object
 	{
-		public float dynamicFriction { get; set; } = 0.6f;
-		public float staticFriction { get; set; } = 0.6f;
-		public float bounciness { get; set; }
 	}
 
 	public class Collider : Component
@@ -35,7 +30,6 @@ namespace UnityEngine
 
 		public bool enabled { get => isEnabled; set => isEnabled = value; }
 		public bool isTrigger { get; set; }
-		public float contactOffset { get; set; } = 0.01f;
 		public PhysicMaterial sharedMaterial { get; set; }
 		public PhysicMaterial material { get => sharedMaterial ??= new PhysicMaterial(); set => sharedMaterial = value; }
 		public Rigidbody attachedRigidbody => gameObject?.GetComponentInParent<Rigidbody>();
@@ -242,15 +236,8 @@ namespace UnityEngine
 		public float radius { get; set; } = 0.5f;
 		public float height { get; set; } = 2f;
 		public Vector3 center { get; set; }
-		public float slopeLimit { get; set; } = 45f;
-		public float stepOffset { get; set; } = 0.3f;
-		public float skinWidth { get; set; } = 0.08f;
-		public float minMoveDistance { get; set; } = 0.001f;
 		public bool detectCollisions { get; set; } = true;
-		public bool enableOverlapRecovery { get; set; } = true;
-		public bool isGrounded { get; private set; }
 		public Vector3 velocity { get; private set; }
-		public CollisionFlags collisionFlags { get; private set; }
 
 		// Moves the transform by the motion; nothing blocks it. A trigger collider whose bounds it enters or leaves gets
 		// OnTriggerEnter/OnTriggerExit with this controller, and this controller's object gets them with the trigger.
@@ -269,12 +256,6 @@ namespace UnityEngine
 			return CollisionFlags.None;
 		}
 
-		public bool SimpleMove(Vector3 speed)
-		{
-			Move(speed * Time.deltaTime);
-			return false;
-		}
-
 		internal override Bounds WorldBounds
 		{
 			get
@@ -288,17 +269,10 @@ namespace UnityEngine
 	public sealed class Rigidbody : Component
 	{
 		public Vector3 velocity { get; set; }
-		public Vector3 angularVelocity { get; set; }
-		public float mass { get; set; } = 1f;
 		public float drag { get; set; }
-		public float angularDrag { get; set; } = 0.05f;
-		public bool useGravity { get; set; } = true;
-		public bool isKinematic { get; set; }
 		public bool detectCollisions { get; set; } = true;
 		public RigidbodyConstraints constraints { get; set; }
 		public RigidbodyInterpolation interpolation { get; set; }
-		public CollisionDetectionMode collisionDetectionMode { get; set; }
-		public Vector3 centerOfMass { get; set; }
 
 		public bool freezeRotation
 		{
@@ -309,14 +283,9 @@ namespace UnityEngine
 		public Vector3 position { get => transform.position; set => transform.position = value; }
 		public Quaternion rotation { get => transform.rotation; set => transform.rotation = value; }
 
-		public void MovePosition(Vector3 position) => transform.position = position;
-		public void MoveRotation(Quaternion rot) => transform.rotation = rot;
 		public void AddForce(Vector3 force) => AddForce(force, ForceMode.Force);
 		public void AddForce(Vector3 force, ForceMode mode) { }
-		public void AddTorque(Vector3 torque) { }
 		public void Sleep() { }
-		public void WakeUp() { }
-		public bool IsSleeping() => false;
 	}
 
 	public struct RaycastHit
@@ -327,15 +296,10 @@ namespace UnityEngine
 		public Vector3 normal { get; set; }
 		public float distance { get; set; }
 		public int triangleIndex { get; internal set; }
-		public Vector3 barycentricCoordinate { get; set; }
-		public Vector2 textureCoord => Vector2.zero;
 		public Collider collider => m_Collider;
 		public Transform transform => m_Collider != null ? m_Collider.transform : null;
 		public Rigidbody rigidbody => m_Collider != null ? m_Collider.attachedRigidbody : null;
-		public ArticulationBody articulationBody => null;
 	}
-
-	public sealed class ArticulationBody : Behaviour { }
 
 	public struct LayerMask
 	{
@@ -367,15 +331,6 @@ namespace UnityEngine
 		public static implicit operator int(LayerMask mask) => mask.mask;
 		public static implicit operator LayerMask(int intVal) => new LayerMask { mask = intVal };
 
-		// Names a layer (what the tag manager of a Unity project holds); for the player or a test.
-		public static void SetLayerName(int layer, string name)
-		{
-			if (layer >= 0 && layer < 32)
-				names[layer] = name ?? "";
-		}
-
-		public static string LayerToName(int layer) => layer >= 0 && layer < 32 ? names[layer] ?? "" : "";
-
 		// -1 when no layer has the name ("IgnoreRaycast" is taken for "Ignore Raycast", as the project's enum spells it).
 		public static int NameToLayer(string layerName)
 		{
@@ -386,20 +341,6 @@ namespace UnityEngine
 					return i;
 			return layerName == "IgnoreRaycast" ? 2 : -1;
 		}
-
-		public static int GetMask(params string[] layerNames)
-		{
-			if (layerNames == null)
-				throw new ArgumentNullException(nameof(layerNames));
-			int m = 0;
-			foreach (var n in layerNames)
-			{
-				int layer = NameToLayer(n);
-				if (layer != -1)
-					m |= 1 << layer;
-			}
-			return m;
-		}
 	}
 
 	public static class Physics
@@ -409,16 +350,6 @@ namespace UnityEngine
 		public const int AllLayers = ~0;
 
 		public static bool queriesHitTriggers { get; set; } = true;
-		public static bool queriesHitBackfaces { get; set; }
-		public static bool autoSimulation { get; set; } = true;
-		public static bool autoSyncTransforms { get; set; }
-		public static Vector3 gravity { get; set; } = new Vector3(0f, -9.81f, 0f);
-		public static float defaultContactOffset { get; set; } = 0.01f;
-
-		public static void SyncTransforms() { }
-		public static void Simulate(float step) { }
-		public static void IgnoreCollision(Collider collider1, Collider collider2, bool ignore = true) { }
-		public static void IgnoreLayerCollision(int layer1, int layer2, bool ignore = true) { }
 
 		// The colliders a query looks at: enabled, on active objects, in the mask, triggers as asked.
 		static IEnumerable<Collider> Candidates(int layerMask, QueryTriggerInteraction triggers)
@@ -474,15 +405,6 @@ namespace UnityEngine
 		public static RaycastHit[] RaycastAll(Vector3 origin, Vector3 direction, float maxDistance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers, QueryTriggerInteraction queryTriggerInteraction = QueryTriggerInteraction.UseGlobal) =>
 			RaycastAll(new Ray(origin, direction), maxDistance, layerMask, queryTriggerInteraction);
 
-		public static int RaycastNonAlloc(Ray ray, RaycastHit[] results, float maxDistance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers, QueryTriggerInteraction queryTriggerInteraction = QueryTriggerInteraction.UseGlobal)
-		{
-			var hits = Hits(ray, maxDistance, layerMask, queryTriggerInteraction);
-			int n = Math.Min(results.Length, hits.Count);
-			for (int i = 0; i < n; i++)
-				results[i] = hits[i];
-			return n;
-		}
-
 		public static bool Linecast(Vector3 start, Vector3 end, int layerMask = DefaultRaycastLayers, QueryTriggerInteraction queryTriggerInteraction = QueryTriggerInteraction.UseGlobal) =>
 			Linecast(start, end, out _, layerMask, queryTriggerInteraction);
 
@@ -518,14 +440,8 @@ namespace UnityEngine
 			return Overlapping(b => b.Intersects(box), layerMask, queryTriggerInteraction);
 		}
 
-		public static int OverlapBoxNonAlloc(Vector3 center, Vector3 halfExtents, Collider[] results, Quaternion orientation, int layerMask = AllLayers, QueryTriggerInteraction queryTriggerInteraction = QueryTriggerInteraction.UseGlobal) =>
-			Fill(OverlapBox(center, halfExtents, orientation, layerMask, queryTriggerInteraction), results);
-
 		public static Collider[] OverlapSphere(Vector3 position, float radius, int layerMask = AllLayers, QueryTriggerInteraction queryTriggerInteraction = QueryTriggerInteraction.UseGlobal) =>
 			Overlapping(b => SphereTouches(b, position, radius), layerMask, queryTriggerInteraction);
-
-		public static int OverlapSphereNonAlloc(Vector3 position, float radius, Collider[] results, int layerMask = AllLayers, QueryTriggerInteraction queryTriggerInteraction = QueryTriggerInteraction.UseGlobal) =>
-			Fill(OverlapSphere(position, radius, layerMask, queryTriggerInteraction), results);
 
 		public static Collider[] OverlapCapsule(Vector3 point0, Vector3 point1, float radius, int layerMask = AllLayers, QueryTriggerInteraction queryTriggerInteraction = QueryTriggerInteraction.UseGlobal) =>
 			Overlapping(b => CapsuleTouches(b, point0, point1, radius), layerMask, queryTriggerInteraction);

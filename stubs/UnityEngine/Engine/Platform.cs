@@ -18,28 +18,15 @@ namespace UnityEngine
 
 	public enum ScreenOrientation { Portrait = 1, PortraitUpsideDown = 2, LandscapeLeft = 3, LandscapeRight = 4, AutoRotation = 5, Landscape = 3 }
 
-	public struct Resolution
-	{
-		public int width { get; set; }
-		public int height { get; set; }
-		public int refreshRate { get; set; }
-		public override string ToString() => $"{width} x {height} @ {refreshRate}Hz";
-	}
-
 	public static class Screen
 	{
 		static int screenWidth = 1920, screenHeight = 1080;
 
 		public static int width => screenWidth;
 		public static int height => screenHeight;
-		public static float dpi { get; set; } = 96f;
 		public static bool fullScreen { get; set; } = true;
 		public static FullScreenMode fullScreenMode { get; set; } = FullScreenMode.FullScreenWindow;
 		public static ScreenOrientation orientation { get; set; } = ScreenOrientation.LandscapeLeft;
-		public static int sleepTimeout { get; set; } = -2;
-		public static Rect safeArea => new Rect(0f, 0f, screenWidth, screenHeight);
-		public static Resolution currentResolution => new Resolution { width = screenWidth, height = screenHeight, refreshRate = 60 };
-		public static Resolution[] resolutions => new[] { currentResolution };
 
 		public static void SetResolution(int width, int height, bool fullscreen) => SetResolution(width, height, fullscreen ? FullScreenMode.FullScreenWindow : FullScreenMode.Windowed);
 
@@ -81,26 +68,17 @@ namespace UnityEngine
 		public static Display[] displays => all;
 		public static Display main => all[0];
 		public bool active { get; private set; } = true;
-		public int systemWidth => Screen.width;
-		public int systemHeight => Screen.height;
-		public int renderingWidth => Screen.width;
-		public int renderingHeight => Screen.height;
 
 		public void Activate() => active = true;
 		public void Activate(int width, int height, int refreshRate) => active = true;
-		public void SetRenderingResolution(int w, int h) { }
 	}
 
 	public enum DeviceType { Unknown = 0, Handheld = 1, Console = 2, Desktop = 3 }
 
 	public enum NPOTSupport { None = 0, Restricted = 1, Full = 2 }
 
-	public enum OperatingSystemFamily { Other = 0, MacOSX = 1, Windows = 2, Linux = 3 }
-
 	public static class SystemInfo
 	{
-		public const string unsupportedIdentifier = "n/a";
-
 		public static string deviceName => Environment.MachineName;
 		public static string deviceModel => "PC";
 		public static DeviceType deviceType => DeviceType.Desktop;
@@ -116,20 +94,11 @@ namespace UnityEngine
 		}
 
 		public static string operatingSystem => RuntimeInformation.OSDescription;
-		public static OperatingSystemFamily operatingSystemFamily =>
-			RuntimeInformation.IsOSPlatform(OSPlatform.Windows) ? OperatingSystemFamily.Windows :
-			RuntimeInformation.IsOSPlatform(OSPlatform.OSX) ? OperatingSystemFamily.MacOSX :
-			RuntimeInformation.IsOSPlatform(OSPlatform.Linux) ? OperatingSystemFamily.Linux : OperatingSystemFamily.Other;
 		public static string processorType => RuntimeInformation.ProcessArchitecture.ToString();
 		public static int processorCount => Environment.ProcessorCount;
 		public static int processorFrequency => 0;
 		public static int systemMemorySize => (int)(GC.GetGCMemoryInfo().TotalAvailableMemoryBytes / (1024 * 1024));
-		public static string graphicsDeviceName => "Null Device";
 		public static string graphicsDeviceVendor => "None";
-		public static string graphicsDeviceVersion => "NULL 1.0 [1.0]";
-		public static int graphicsMemorySize => 0;
-		public static int graphicsShaderLevel => 50;
-		public static bool graphicsMultiThreaded => false;
 		public static int maxTextureSize => 16384;
 		public static int maxCubemapSize => 16384;
 		public static NPOTSupport npotSupport => NPOTSupport.Full;
@@ -137,7 +106,6 @@ namespace UnityEngine
 		public static bool supportsShadows => true;
 		public static bool supports3DTextures => true;
 		public static bool supports3DRenderTextures => true;
-		public static bool supports2DArrayTextures => true;
 		public static bool supportsCubemapArrayTextures => true;
 		public static bool supportsInstancing => true;
 		public static bool supportsImageEffects => true;
@@ -152,9 +120,6 @@ namespace UnityEngine
 		public static bool supportsRawShadowDepthSampling => true;
 		public static bool supportsSeparatedRenderTargetsBlend => true;
 		public static bool supportsMultisampleAutoResolve => true;
-		public static bool supportsAudio => false;
-		public static bool supportsGyroscope => false;
-		public static bool supportsVibration => false;
 	}
 
 	public enum ShadowQuality { Disable = 0, HardOnly = 1, All = 2 }
@@ -177,8 +142,6 @@ namespace UnityEngine
 		public static int GetQualityLevel() => level;
 		public static void SetQualityLevel(int index) => SetQualityLevel(index, true);
 		public static void SetQualityLevel(int index, bool applyExpensiveChanges) => level = Math.Max(0, Math.Min(names.Length - 1, index));
-		public static void IncreaseLevel(bool applyExpensiveChanges = false) => SetQualityLevel(level + 1);
-		public static void DecreaseLevel(bool applyExpensiveChanges = false) => SetQualityLevel(level - 1);
 
 		public static ShadowQuality shadows { get; set; } = ShadowQuality.All;
 		public static int antiAliasing { get; set; } = 2;
@@ -193,11 +156,7 @@ namespace UnityEngine
 		public static bool realtimeReflectionProbes { get; set; } = true;
 		public static AnisotropicFiltering anisotropicFiltering { get; set; } = AnisotropicFiltering.ForceEnable;
 		public static int maximumLODLevel { get; set; }
-		public static float lodBias { get; set; } = 2f;
 		public static int masterTextureLimit { get; set; }
-		public static int globalTextureMipmapLimit { get => masterTextureLimit; set => masterTextureLimit = value; }
-		public static int vSyncCount { get; set; } = 1;
-		public static bool softParticles { get; set; } = true;
 	}
 
 	// Saved in PlayerPrefs.json in Application.DataFolder at each change, so values outlive the process.
@@ -257,18 +216,6 @@ namespace UnityEngine
 		public static float GetFloat(string key, float defaultValue) => Get(key, "float") is string s ? float.Parse(s, CultureInfo.InvariantCulture) : defaultValue;
 
 		public static bool HasKey(string key) => Values.ContainsKey(key);
-
-		public static void DeleteKey(string key)
-		{
-			if (Values.Remove(key))
-				Save();
-		}
-
-		public static void DeleteAll()
-		{
-			Values.Clear();
-			Save();
-		}
 
 		public static void Save()
 		{
@@ -340,8 +287,6 @@ namespace UnityEngine
 
 		public static T[] FindObjectsOfTypeAll<T>() where T : Object => Object.FindObjectsOfType<T>(true);
 
-		public static void UnloadAsset(Object assetToUnload) { }
-
 		public static AsyncOperation UnloadUnusedAssets()
 		{
 			var op = new AsyncOperation();
@@ -412,7 +357,6 @@ namespace UnityEngine
 		}
 
 		public static Quaternion rotation => Quaternion.Euler(Range(0f, 360f), Range(0f, 360f), Range(0f, 360f));
-		public static Quaternion rotationUniform => rotation;
 
 		public static Color ColorHSV() => ColorHSV(0f, 1f, 0f, 1f, 0f, 1f, 1f, 1f);
 		public static Color ColorHSV(float hueMin, float hueMax) => ColorHSV(hueMin, hueMax, 0f, 1f, 0f, 1f, 1f, 1f);
@@ -480,12 +424,6 @@ namespace UnityEngine
 			return true;
 		}
 
-		public static string ToHtmlStringRGB(Color color)
-		{
-			Color32 c = color;
-			return $"{c.r:X2}{c.g:X2}{c.b:X2}";
-		}
-
 		public static string ToHtmlStringRGBA(Color color)
 		{
 			Color32 c = color;
@@ -499,7 +437,6 @@ namespace UnityEngine
 	{
 		public static Color color { get; set; } = Color.white;
 		public static Color backgroundColor { get; set; } = Color.white;
-		public static Color contentColor { get; set; } = Color.white;
 		public static bool enabled { get; set; } = true;
 		public static int depth { get; set; }
 		public static bool changed { get; set; }
@@ -527,7 +464,6 @@ namespace UnityEngine
 		public static Event current { get => currentEvent; set => currentEvent = value ?? new Event { type = EventType.Layout }; }
 
 		public EventType type { get; set; } = EventType.Ignore;
-		public EventType rawType => type;
 		public KeyCode keyCode { get; set; }
 		public char character { get; set; }
 		public EventModifiers modifiers { get; set; }
@@ -535,19 +471,12 @@ namespace UnityEngine
 		public Vector2 delta { get; set; }
 		public int button { get; set; }
 		public int clickCount { get; set; }
-		public string commandName { get; set; } = "";
 		public bool isKey => type == EventType.KeyDown || type == EventType.KeyUp;
-		public bool isMouse => type == EventType.MouseDown || type == EventType.MouseUp || type == EventType.MouseMove || type == EventType.MouseDrag;
-		public bool isScrollWheel => type == EventType.ScrollWheel;
 		public bool shift => (modifiers & EventModifiers.Shift) != 0;
 		public bool control => (modifiers & EventModifiers.Control) != 0;
-		public bool alt => (modifiers & EventModifiers.Alt) != 0;
 		public bool command => (modifiers & EventModifiers.Command) != 0;
 
 		public void Use() => type = EventType.Used;
-
-		public static Event KeyboardEvent(string key) =>
-			new Event { type = EventType.KeyDown, keyCode = Enum.TryParse(key, true, out KeyCode k) ? k : KeyCode.None };
 	}
 
 	public class UnityException : SystemException

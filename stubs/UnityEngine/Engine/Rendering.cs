@@ -10,10 +10,6 @@ namespace UnityEngine
 {
 	public enum LineAlignment { View = 0, TransformZ = 1 }
 
-	public enum LineTextureMode { Stretch = 0, Tile = 1, DistributePerSegment = 2, RepeatPerSegment = 3 }
-
-	public enum SpriteDrawMode { Simple = 0, Sliced = 1, Tiled = 2 }
-
 	public enum MeshTopology { Triangles = 0, Quads = 2, Lines = 3, LineStrip = 4, Points = 5 }
 
 	public enum GraphicsTier { Tier1 = 0, Tier2 = 1, Tier3 = 2 }
@@ -36,13 +32,10 @@ namespace UnityEngine
 	public sealed class Shader : Object
 	{
 		static readonly Dictionary<string, Shader> shaders = new Dictionary<string, Shader>();
-		static readonly Dictionary<string, int> propertyIds = new Dictionary<string, int>();
 		static readonly List<string> propertyNames = new List<string>();
 		static readonly HashSet<string> globalKeywords = new HashSet<string>();
 
 		public int renderQueue { get; set; } = 2000;
-		public bool isSupported => true;
-		public static int globalMaximumLOD { get; set; } = int.MaxValue;
 
 		// Any shader name is known: each name gives one shader object.
 		public static Shader Find(string name)
@@ -54,26 +47,11 @@ namespace UnityEngine
 			return s;
 		}
 
-		public static int PropertyToID(string name)
-		{
-			if (!propertyIds.TryGetValue(name, out int id))
-			{
-				id = propertyNames.Count;
-				propertyIds[name] = id;
-				propertyNames.Add(name);
-			}
-			return id;
-		}
-
 		internal static string NameOf(int id) => id >= 0 && id < propertyNames.Count ? propertyNames[id] : "";
 
 		public static void EnableKeyword(string keyword) => globalKeywords.Add(keyword);
 		public static void DisableKeyword(string keyword) => globalKeywords.Remove(keyword);
 		public static bool IsKeywordEnabled(string keyword) => globalKeywords.Contains(keyword);
-		public static void SetGlobalFloat(string name, float value) { }
-		public static void SetGlobalColor(string name, Color value) { }
-		public static void SetGlobalVector(string name, Vector4 value) { }
-		public static void SetGlobalTexture(string name, Texture value) { }
 	}
 
 	public class Material : Object
@@ -114,10 +92,8 @@ namespace UnityEngine
 		public Vector2 mainTextureOffset { get => GetTextureOffset("_MainTex"); set => SetTextureOffset("_MainTex", value); }
 		public Vector2 mainTextureScale { get => GetTextureScale("_MainTex"); set => SetTextureScale("_MainTex", value); }
 		public bool enableInstancing { get; set; }
-		public bool doubleSidedGI { get; set; }
 		public MaterialGlobalIlluminationFlags globalIlluminationFlags { get; set; } = MaterialGlobalIlluminationFlags.EmissiveIsBlack;
 		public int renderQueue { get => queue >= 0 ? queue : shader != null ? shader.renderQueue : 2000; set => queue = value; }
-		public int passCount => 1;
 
 		public string[] shaderKeywords
 		{
@@ -155,14 +131,10 @@ namespace UnityEngine
 		public void SetVector(string name, Vector4 value) => vectors[name] = value;
 		public void SetVector(int nameID, Vector4 value) => SetVector(Shader.NameOf(nameID), value);
 
-		public Matrix4x4 GetMatrix(string name) => matrices.TryGetValue(name, out var m) ? m : Matrix4x4.identity;
-		public void SetMatrix(string name, Matrix4x4 value) => matrices[name] = value;
-
 		public Texture GetTexture(string name) => textures.TryGetValue(name, out var t) ? t : null;
 		public Texture GetTexture(int nameID) => GetTexture(Shader.NameOf(nameID));
 		public void SetTexture(string name, Texture value) => textures[name] = value;
 		public void SetTexture(int nameID, Texture value) => SetTexture(Shader.NameOf(nameID), value);
-		public string[] GetTexturePropertyNames() => textures.Keys.ToArray();
 
 		public Vector2 GetTextureOffset(string name) => offsets.TryGetValue(name, out var o) ? o : Vector2.zero;
 		public void SetTextureOffset(string name, Vector2 value) => offsets[name] = value;
@@ -205,9 +177,6 @@ namespace UnityEngine
 			foreach (var key in start.floats.Keys.Intersect(end.floats.Keys).ToList())
 				floats[key] = Mathf.Lerp(start.floats[key], end.floats[key], t);
 		}
-
-		public int FindPass(string passName) => -1;
-		public bool SetPass(int pass) => true;
 	}
 
 	[Flags]
@@ -245,11 +214,9 @@ namespace UnityEngine
 
 		public Vector3[] vertices { get => (Vector3[])verts.Clone(); set { verts = value == null ? new Vector3[0] : (Vector3[])value.Clone(); RecalculateBounds(); } }
 		public Vector3[] normals { get => (Vector3[])norms.Clone(); set => norms = value == null ? new Vector3[0] : (Vector3[])value.Clone(); }
-		public Vector4[] tangents { get => (Vector4[])tans.Clone(); set => tans = value == null ? new Vector4[0] : (Vector4[])value.Clone(); }
 		public Vector2[] uv { get => (Vector2[])uv0.Clone(); set => uv0 = value == null ? new Vector2[0] : (Vector2[])value.Clone(); }
 		public Vector2[] uv2 { get => (Vector2[])uv1.Clone(); set => uv1 = value == null ? new Vector2[0] : (Vector2[])value.Clone(); }
 		public Color[] colors { get => (Color[])cols.Clone(); set => cols = value == null ? new Color[0] : (Color[])value.Clone(); }
-		public Color32[] colors32 { get => cols.Select(c => (Color32)c).ToArray(); set => cols = value == null ? new Color[0] : value.Select(c => (Color)c).ToArray(); }
 
 		public int[] triangles
 		{
@@ -293,14 +260,10 @@ namespace UnityEngine
 
 		public void SetVertices(List<Vector3> inVertices) => vertices = inVertices?.ToArray();
 		public void SetVertices(Vector3[] inVertices) => vertices = inVertices;
-		public void GetVertices(List<Vector3> result) { result.Clear(); result.AddRange(verts); }
 		public void SetNormals(List<Vector3> inNormals) => normals = inNormals?.ToArray();
 		public void SetNormals(Vector3[] inNormals) => normals = inNormals;
-		public void GetNormals(List<Vector3> result) { result.Clear(); result.AddRange(norms); }
-		public void SetColors(List<Color> inColors) => colors = inColors?.ToArray();
 		public void SetUVs(int channel, List<Vector2> uvs) { if (channel == 0) uv = uvs?.ToArray(); else if (channel == 1) uv2 = uvs?.ToArray(); }
 		public void SetUVs(int channel, Vector2[] uvs) { if (channel == 0) uv = uvs; else if (channel == 1) uv2 = uvs; }
-		public void GetUVs(int channel, List<Vector2> result) { result.Clear(); result.AddRange(channel == 0 ? uv0 : channel == 1 ? uv1 : new Vector2[0]); }
 
 		public void SetTriangles(int[] inTriangles, int submesh) => SetTriangles(inTriangles, submesh, true);
 
@@ -316,8 +279,6 @@ namespace UnityEngine
 		public void SetTriangles(List<int> inTriangles, int submesh, bool calculateBounds) => SetTriangles(inTriangles?.ToArray(), submesh, calculateBounds);
 		public int[] GetTriangles(int submesh) => (int[])subMeshes[submesh].Clone();
 		public void GetTriangles(List<int> result, int submesh) { result.Clear(); result.AddRange(subMeshes[submesh]); }
-		public int[] GetIndices(int submesh) => GetTriangles(submesh);
-		public void SetIndices(int[] indices, MeshTopology topology, int submesh) => SetTriangles(indices, submesh);
 
 		public void RecalculateBounds()
 		{
@@ -354,13 +315,6 @@ namespace UnityEngine
 				n[i] = n[i].normalized;
 			norms = n;
 		}
-
-		public void RecalculateTangents() { }
-		public void Optimize() { }
-		public void OptimizeIndexBuffers() { }
-		public void OptimizeReorderVertexBuffer() { }
-		public void MarkDynamic() { }
-		public void UploadMeshData(bool markNoLongerReadable) { }
 
 		// Ray against the triangles in mesh space; both faces count. Returns the nearest hit distance.
 		internal bool Raycast(Ray ray, float maxDistance, out float distance, out Vector3 normal, out int triangleIndex)
@@ -437,21 +391,12 @@ namespace UnityEngine
 		bool isEnabled = true;
 
 		public bool enabled { get => isEnabled; set => isEnabled = value; }
-		public bool isVisible => isEnabled && gameObject != null && gameObject.activeInHierarchy;
 		public ShadowCastingMode shadowCastingMode { get; set; } = ShadowCastingMode.On;
-		public bool receiveShadows { get; set; } = true;
 		public LightProbeUsage lightProbeUsage { get; set; } = LightProbeUsage.BlendProbes;
 		public ReflectionProbeUsage reflectionProbeUsage { get; set; } = ReflectionProbeUsage.BlendProbes;
-		public MotionVectorGenerationMode motionVectorGenerationMode { get; set; } = MotionVectorGenerationMode.Object;
-		public Transform probeAnchor { get; set; }
 		public int sortingOrder { get; set; }
 		public int sortingLayerID { get; set; }
 		public string sortingLayerName { get; set; } = "Default";
-		public int lightmapIndex { get; set; } = -1;
-		public Vector4 lightmapScaleOffset { get; set; } = new Vector4(1f, 1f, 0f, 0f);
-		public uint renderingLayerMask { get; set; } = 1;
-		public bool allowOcclusionWhenDynamic { get; set; } = true;
-		public bool forceRenderingOff { get; set; }
 
 		public Material sharedMaterial
 		{
@@ -510,9 +455,6 @@ namespace UnityEngine
 			return m;
 		}
 
-		public void GetMaterials(List<Material> m) { m.Clear(); m.AddRange(materials); }
-		public void GetSharedMaterials(List<Material> m) { m.Clear(); m.AddRange(mats); }
-
 		// The box in the renderer's own space; null when the renderer keeps world coordinates itself.
 		internal virtual Bounds LocalBounds
 		{
@@ -525,8 +467,6 @@ namespace UnityEngine
 			}
 		}
 
-		public Bounds localBounds { get => LocalBounds; set { } }
-
 		public virtual Bounds bounds
 		{
 			get => transform == null ? LocalBounds : BoundsMath.Transform(LocalBounds, transform.localToWorldMatrix);
@@ -535,23 +475,10 @@ namespace UnityEngine
 
 		public Matrix4x4 localToWorldMatrix => transform.localToWorldMatrix;
 		public Matrix4x4 worldToLocalMatrix => transform.worldToLocalMatrix;
-		public void SetPropertyBlock(MaterialPropertyBlock properties) { }
-		public void GetPropertyBlock(MaterialPropertyBlock properties) { }
-	}
-
-	public enum MotionVectorGenerationMode { Camera = 0, Object = 1, ForceNoMotion = 2 }
-
-	public sealed class MaterialPropertyBlock
-	{
-		public void SetColor(string name, Color value) { }
-		public void SetFloat(string name, float value) { }
-		public void SetTexture(string name, Texture value) { }
-		public void Clear() { }
 	}
 
 	public class MeshRenderer : Renderer
 	{
-		public Mesh additionalVertexStreams { get; set; }
 	}
 
 	public class SkinnedMeshRenderer : Renderer
@@ -564,9 +491,6 @@ namespace UnityEngine
 	{
 		public Sprite sprite { get; set; }
 		public Color color { get; set; } = Color.white;
-		public bool flipX { get; set; }
-		public bool flipY { get; set; }
-		public SpriteDrawMode drawMode { get; set; }
 		public Vector2 size { get; set; } = Vector2.one;
 
 		internal override Bounds LocalBounds => sprite != null ? sprite.bounds : new Bounds(Vector3.zero, Vector3.zero);
@@ -579,16 +503,12 @@ namespace UnityEngine
 		public bool useWorldSpace { get; set; } = true;
 		public bool loop { get; set; }
 		public LineAlignment alignment { get; set; } = LineAlignment.View;
-		public LineTextureMode textureMode { get; set; }
 		public float startWidth { get; set; } = 1f;
 		public float endWidth { get; set; } = 1f;
 		public float widthMultiplier { get; set; } = 1f;
 		public Color startColor { get; set; } = Color.white;
 		public Color endColor { get; set; } = Color.white;
-		public int numCapVertices { get; set; }
-		public int numCornerVertices { get; set; }
 		public float shadowBias { get; set; }
-		public bool generateLightingData { get; set; }
 
 		public int positionCount
 		{
@@ -702,8 +622,6 @@ namespace UnityEngine
 			mesh.triangles = tris.ToArray();
 			mesh.RecalculateNormals();
 		}
-
-		public void Simplify(float tolerance) { }
 	}
 
 	public sealed class TrailRenderer : Renderer
@@ -711,7 +629,6 @@ namespace UnityEngine
 		public float time { get; set; } = 5f;
 		public float startWidth { get; set; } = 1f;
 		public float endWidth { get; set; } = 1f;
-		public bool emitting { get; set; } = true;
 		public void Clear() { }
 	}
 

@@ -25,15 +25,9 @@ namespace UnityEngine
 		public virtual int width { get => texWidth; set => texWidth = value; }
 		public virtual int height { get => texHeight; set => texHeight = value; }
 		public TextureWrapMode wrapMode { get; set; }
-		public TextureWrapMode wrapModeU { get => wrapMode; set => wrapMode = value; }
-		public TextureWrapMode wrapModeV { get => wrapMode; set => wrapMode = value; }
 		public FilterMode filterMode { get; set; } = FilterMode.Bilinear;
-		public int anisoLevel { get; set; } = 1;
-		public float mipMapBias { get; set; }
 		public virtual int mipmapCount => 1;
 		public virtual bool isReadable => true;
-		public Vector2 texelSize => new Vector2(width > 0 ? 1f / width : 0f, height > 0 ? 1f / height : 0f);
-		public IntPtr GetNativeTexturePtr() => IntPtr.Zero;
 	}
 
 	public class Texture2D : Texture
@@ -68,12 +62,9 @@ namespace UnityEngine
 
 		public TextureFormat format => textureFormat;
 		public override int mipmapCount => hasMips ? 1 + (int)Math.Floor(Math.Log(Math.Max(1, Math.Max(width, height)), 2)) : 1;
-		public bool alphaIsTransparency { get; set; }
 
-		static Texture2D white, black, gray;
+		static Texture2D white;
 		public static Texture2D whiteTexture => white ??= Filled(Color.white, "UnityWhite");
-		public static Texture2D blackTexture => black ??= Filled(Color.black, "UnityBlack");
-		public static Texture2D grayTexture => gray ??= Filled(Color.gray, "UnityGrey");
 
 		static Texture2D Filled(Color c, string name)
 		{
@@ -93,16 +84,6 @@ namespace UnityEngine
 
 		public Color GetPixel(int x, int y) => pixels.Length == 0 ? Color.clear : (Color)pixels[Wrap(y, height) * width + Wrap(x, width)];
 		public Color GetPixel(int x, int y, int mipLevel) => GetPixel(x, y);
-
-		public Color GetPixelBilinear(float u, float v)
-		{
-			float x = u * width - 0.5f, y = v * height - 0.5f;
-			int x0 = (int)Math.Floor(x), y0 = (int)Math.Floor(y);
-			float fx = x - x0, fy = y - y0;
-			var bottom = Color.Lerp(GetPixel(x0, y0), GetPixel(x0 + 1, y0), fx);
-			var top = Color.Lerp(GetPixel(x0, y0 + 1), GetPixel(x0 + 1, y0 + 1), fx);
-			return Color.Lerp(bottom, top, fy);
-		}
 
 		public void SetPixel(int x, int y, Color color)
 		{
@@ -153,18 +134,9 @@ namespace UnityEngine
 
 		public void SetPixels32(Color32[] colors, int miplevel) => SetPixels32(colors);
 
-		public byte[] GetRawTextureData() => ToRgba(false);
-
-		public void LoadRawTextureData(byte[] data)
-		{
-			for (int i = 0; i < pixels.Length && i * 4 + 3 < data.Length; i++)
-				pixels[i] = new Color32(data[i * 4], data[i * 4 + 1], data[i * 4 + 2], data[i * 4 + 3]);
-		}
-
 		public void Apply() { }
 		public void Apply(bool updateMipmaps) { }
 		public void Apply(bool updateMipmaps, bool makeNoLongerReadable) { }
-		public void Compress(bool highQuality) { }
 
 		public bool Reinitialize(int width, int height) { Allocate(width, height); return true; }
 		public bool Reinitialize(int width, int height, TextureFormat format, bool hasMipMap) { textureFormat = format; hasMips = hasMipMap; Allocate(width, height); return true; }
@@ -269,21 +241,14 @@ namespace UnityEngine
 		public int depth { get; set; }
 		public RenderTextureFormat format { get; set; }
 		public int antiAliasing { get; set; } = 1;
-		public bool useMipMap { get; set; }
-		public bool autoGenerateMips { get; set; } = true;
-		public bool enableRandomWrite { get; set; }
-		bool created;
 
-		public bool Create() { created = true; return true; }
-		public void Release() => created = false;
-		public bool IsCreated() => created;
-		public void DiscardContents() { }
+		public bool Create() => true;
+		public void Release() { }
 
 		public static RenderTexture GetTemporary(int width, int height) => new RenderTexture(width, height, 0);
 		public static RenderTexture GetTemporary(int width, int height, int depthBuffer) => new RenderTexture(width, height, depthBuffer);
 		public static RenderTexture GetTemporary(int width, int height, int depthBuffer, RenderTextureFormat format) => new RenderTexture(width, height, depthBuffer, format);
 		public static RenderTexture GetTemporary(int width, int height, int depthBuffer, RenderTextureFormat format, RenderTextureReadWrite readWrite) => new RenderTexture(width, height, depthBuffer, format, readWrite);
-		public static void ReleaseTemporary(RenderTexture temp) { }
 
 		internal Color32 Read(int x, int y) => x < 0 || y < 0 || x >= width || y >= height ? default : pixels[y * width + x];
 
@@ -307,7 +272,6 @@ namespace UnityEngine
 	{
 		public Texture2D texture { get; private set; }
 		public Rect rect { get; private set; }
-		public Rect textureRect => rect;
 		public Vector2 pivot { get; private set; }
 		public float pixelsPerUnit { get; private set; } = 100f;
 		public Vector4 border { get; private set; }
