@@ -24,9 +24,7 @@ namespace TMPro
 		[Serializable] public class SubmitEvent : UnityEvent<string> { }
 		[Serializable] public class OnChangeEvent : UnityEvent<string> { }
 		[Serializable] public class SelectionEvent : UnityEvent<string> { }
-		[Serializable] public class TextSelectionEvent : UnityEvent<string, int, int> { }
 
-		[SerializeField] RectTransform m_TextViewport;
 		[SerializeField] TMP_Text m_TextComponent;
 		[SerializeField] Graphic m_Placeholder;
 		[SerializeField] ContentType m_ContentType = ContentType.Standard;
@@ -44,8 +42,6 @@ namespace TMPro
 		[NonSerialized] SubmitEvent m_OnSubmit = new SubmitEvent();
 		[NonSerialized] SelectionEvent m_OnSelect = new SelectionEvent();
 		[NonSerialized] SelectionEvent m_OnDeselect = new SelectionEvent();
-		[NonSerialized] TextSelectionEvent m_OnTextSelection = new TextSelectionEvent();
-		[NonSerialized] TextSelectionEvent m_OnEndTextSelection = new TextSelectionEvent();
 		[NonSerialized] OnChangeEvent m_OnValueChanged = new OnChangeEvent();
 		[NonSerialized] bool m_AllowInput;
 		[NonSerialized] string m_OriginalText = "";
@@ -61,27 +57,19 @@ namespace TMPro
 		public char asteriskChar { get => m_AsteriskChar; set { m_AsteriskChar = value; UpdateLabel(); } }
 		public int characterLimit { get => m_CharacterLimit; set { m_CharacterLimit = Math.Max(0, value); SetText(m_Text, true); } }
 		public bool shouldActivateOnSelect { get => m_ShouldActivateOnSelect; set => m_ShouldActivateOnSelect = value; }
-		public bool restoreOriginalTextOnEscape { get => m_RestoreOriginalTextOnEscape; set => m_RestoreOriginalTextOnEscape = value; }
 		public bool richText { get; set; } = true;
-		public bool isRichTextEditingAllowed { get; set; }
-		public float pointSize { get; set; } = 14f;
 		public int caretPosition { get; set; }
 		public int stringPosition { get; set; }
 		public int selectionAnchorPosition { get; set; }
 		public int selectionFocusPosition { get; set; }
-		public int selectionStringAnchorPosition { get; set; }
-		public int selectionStringFocusPosition { get; set; }
 		public float caretBlinkRate { get; set; } = 0.85f;
 		public int caretWidth { get; set; } = 1;
 		public OnValidateInput onValidateInput { get; set; }
-		public RectTransform textViewport { get => m_TextViewport; set => m_TextViewport = value; }
 
 		public SubmitEvent onEndEdit { get => m_OnEndEdit; set => m_OnEndEdit = value; }
 		public SubmitEvent onSubmit { get => m_OnSubmit; set => m_OnSubmit = value; }
 		public SelectionEvent onSelect { get => m_OnSelect; set => m_OnSelect = value; }
 		public SelectionEvent onDeselect { get => m_OnDeselect; set => m_OnDeselect = value; }
-		public TextSelectionEvent onTextSelection { get => m_OnTextSelection; set => m_OnTextSelection = value; }
-		public TextSelectionEvent onEndTextSelection { get => m_OnEndTextSelection; set => m_OnEndTextSelection = value; }
 		public OnChangeEvent onValueChanged { get => m_OnValueChanged; set => m_OnValueChanged = value; }
 
 		public TMP_Text textComponent

@@ -25,21 +25,12 @@ namespace TMPro
 		}
 
 		public float fontSize { get => m_fontSize; set => m_fontSize = value; }
-		public bool enableAutoSizing { get; set; }
-		public float fontSizeMin { get; set; } = 18f;
-		public float fontSizeMax { get; set; } = 72f;
 		public bool richText { get; set; } = true;
-		public bool enableWordWrapping { get; set; } = true;
-		public int maxVisibleCharacters { get; set; } = 99999;
-		public float characterSpacing { get; set; }
 		public float lineSpacing { get; set; }
 
 		public void SetText(string sourceText) => text = sourceText;
 		public void SetText(string sourceText, bool syncTextInputBox) => text = sourceText;
 		public void SetText(StringBuilder sourceText) => text = sourceText?.ToString();
-
-		// The text without its rich-text tags.
-		public string GetParsedText() => richText ? Regex.Replace(m_text, "<[^<>]*>", "") : m_text;
 
 		public void ForceMeshUpdate() { }
 		public void ForceMeshUpdate(bool ignoreActiveState, bool forceTextReparsing) { }

@@ -4,8 +4,6 @@ using System.Collections.Generic;
 
 namespace UnityEngine.EventSystems
 {
-	public enum MoveDirection { Left, Up, Right, Down, None }
-
 	public abstract class AbstractEventData
 	{
 		protected bool m_Used;
@@ -31,9 +29,6 @@ namespace UnityEngine.EventSystems
 	public class AxisEventData : BaseEventData
 	{
 		public AxisEventData(EventSystem eventSystem) : base(eventSystem) { }
-
-		public Vector2 moveVector { get; set; }
-		public MoveDirection moveDir { get; set; } = MoveDirection.None;
 	}
 
 	public class PointerEventData : BaseEventData
@@ -43,21 +38,12 @@ namespace UnityEngine.EventSystems
 
 		public PointerEventData(EventSystem eventSystem) : base(eventSystem) { }
 
-		public List<GameObject> hovered = new List<GameObject>();
-
 		public GameObject pointerEnter { get; set; }
 		public GameObject lastPress { get; private set; }
-		public GameObject rawPointerPress { get; set; }
-		public GameObject pointerDrag { get; set; }
-		public GameObject pointerClick { get; set; }
-		public RaycastResult pointerCurrentRaycast { get; set; }
-		public RaycastResult pointerPressRaycast { get; set; }
-		public bool eligibleForClick { get; set; }
 		public int pointerId { get; set; } = -1;
 		public Vector2 position { get; set; }
 		public Vector2 delta { get; set; }
 		public Vector2 pressPosition { get; set; }
-		public float clickTime { get; set; }
 		public int clickCount { get; set; }
 		public Vector2 scrollDelta { get; set; }
 		public bool useDragThreshold { get; set; } = true;
@@ -78,9 +64,6 @@ namespace UnityEngine.EventSystems
 			}
 		}
 
-		public bool IsPointerMoving() => delta.sqrMagnitude > 0f;
-		public bool IsScrolling() => scrollDelta.sqrMagnitude > 0f;
-
 		public override string ToString() => $"PointerEventData button={button} position={position} scrollDelta={scrollDelta} press={pointerPress} enter={pointerEnter}";
 	}
 
@@ -93,12 +76,10 @@ namespace UnityEngine.EventSystems
 		public float distance;
 		public float index;
 		public int depth;
-		public int sortingLayer;
 		public int sortingOrder;
 		public Vector3 worldPosition;
 		public Vector3 worldNormal;
 		public Vector2 screenPosition;
-		public int displayIndex;
 
 		public bool isValid => hit != null;
 

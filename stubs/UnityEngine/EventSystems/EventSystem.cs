@@ -16,10 +16,6 @@ namespace UnityEngine.EventSystems
 		static GameObject pointerOver;
 		static Vector3 pointerOverAt;
 
-		[SerializeField] GameObject m_FirstSelected;
-		[SerializeField] bool m_sendNavigationEvents = true;
-		[SerializeField] int m_DragThreshold = 10;
-
 		GameObject selected;
 		bool selecting;
 
@@ -35,9 +31,6 @@ namespace UnityEngine.EventSystems
 			}
 		}
 
-		public GameObject firstSelectedGameObject { get => m_FirstSelected; set => m_FirstSelected = value; }
-		public bool sendNavigationEvents { get => m_sendNavigationEvents; set => m_sendNavigationEvents = value; }
-		public int pixelDragThreshold { get => m_DragThreshold; set => m_DragThreshold = value; }
 		public GameObject currentSelectedGameObject => selected;
 		public bool alreadySelecting => selecting;
 		public bool isFocused => true;
@@ -52,13 +45,6 @@ namespace UnityEngine.EventSystems
 		{
 			systems.Remove(this);
 			base.OnDisable();
-		}
-
-		protected override void Start()
-		{
-			base.Start();
-			if (m_FirstSelected != null && selected == null)
-				SetSelectedGameObject(m_FirstSelected);
 		}
 
 		public void SetSelectedGameObject(GameObject selected) => SetSelectedGameObject(selected, new BaseEventData(this));
@@ -172,8 +158,6 @@ namespace UnityEngine.EventSystems
 	public abstract class BaseRaycaster : UIBehaviour
 	{
 		public abstract void Raycast(PointerEventData eventData, List<RaycastResult> resultAppendList);
-		public virtual int sortOrderPriority => int.MinValue;
-		public virtual int renderOrderPriority => int.MinValue;
 		public override string ToString() => "Name: " + name;
 	}
 }

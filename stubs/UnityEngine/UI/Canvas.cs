@@ -15,28 +15,11 @@ namespace UnityEngine
 		public RenderMode renderMode { get; set; } = RenderMode.ScreenSpaceOverlay;
 		public float scaleFactor { get; set; } = 1f;
 		public float referencePixelsPerUnit { get; set; } = 100f;
-		public bool overrideSorting { get; set; }
-		public bool pixelPerfect { get; set; }
-		public float planeDistance { get; set; } = 100f;
 		public int sortingOrder { get; set; }
 		public int sortingLayerID { get; set; }
 		public string sortingLayerName { get; set; } = "Default";
 		public int targetDisplay { get; set; }
-		public bool isRootCanvas => RootOf(this) == this;
-		public Canvas rootCanvas => RootOf(this);
 		public Rect pixelRect => new Rect(0f, 0f, 1920f, 1080f);
-
-		static Canvas RootOf(Canvas c)
-		{
-			var root = c;
-			for (var t = c.transform.parent; t != null; t = t.parent)
-			{
-				var above = t.GetComponent<Canvas>();
-				if (above != null)
-					root = above;
-			}
-			return root;
-		}
 
 		public static void ForceUpdateCanvases() => willRenderCanvases?.Invoke();
 	}

@@ -1,5 +1,5 @@
 // Stand-in for UnityEngine.UI.Graphic, MaskableGraphic, Image, RawImage and Text: the drawn UI elements keep
-// their colour, raycast target flag and content (sprite, fill, text); nothing is drawn.
+// their colour, raycast target flag and content (sprite, text); nothing is drawn.
 using UnityEngine.EventSystems;
 
 namespace UnityEngine.UI
@@ -20,7 +20,6 @@ namespace UnityEngine.UI
 		public virtual void SetLayoutDirty() { }
 		public virtual void SetVerticesDirty() { }
 		public virtual void SetMaterialDirty() { }
-		public virtual void SetNativeSize() { }
 		public virtual void Rebuild(CanvasUpdate update) { }
 
 		// Cross fades finish at once: nothing is drawn in between.
@@ -29,44 +28,27 @@ namespace UnityEngine.UI
 
 		public virtual void CrossFadeColor(Color targetColor, float duration, bool ignoreTimeScale, bool useAlpha, bool useRGB) =>
 			color = new Color(useRGB ? targetColor.r : color.r, useRGB ? targetColor.g : color.g, useRGB ? targetColor.b : color.b, useAlpha ? targetColor.a : color.a);
-
-		public virtual void CrossFadeAlpha(float alpha, float duration, bool ignoreTimeScale) =>
-			color = new Color(color.r, color.g, color.b, alpha);
 	}
 
 	public enum CanvasUpdate { Prelayout = 0, Layout = 1, PostLayout = 2, PreRender = 3, LatePreRender = 4, MaxUpdateValue = 5 }
 
 	public abstract class MaskableGraphic : Graphic
 	{
-		public bool maskable { get; set; } = true;
-		public bool isMaskingGraphic { get; set; }
 	}
 
 	public partial class Image : MaskableGraphic
 	{
 		public enum Type { Simple = 0, Sliced = 1, Tiled = 2, Filled = 3 }
-		public enum FillMethod { Horizontal = 0, Vertical = 1, Radial90 = 2, Radial180 = 3, Radial360 = 4 }
 
 		[SerializeField] Type m_Type = Type.Simple;
-		[SerializeField] float m_FillAmount = 1f;
 
 		public Type type { get => m_Type; set => m_Type = value; }
-		public FillMethod fillMethod { get; set; } = FillMethod.Radial360;
-		public float fillAmount { get => m_FillAmount; set => m_FillAmount = Mathf.Clamp01(value); }
-		public bool fillClockwise { get; set; } = true;
-		public int fillOrigin { get; set; }
-		public bool fillCenter { get; set; } = true;
-		public bool preserveAspect { get; set; }
-		public float alphaHitTestMinimumThreshold { get; set; }
-		public float pixelsPerUnitMultiplier { get; set; } = 1f;
 
 		protected Image() { }
 	}
 
 	public partial class RawImage : MaskableGraphic
 	{
-		public Rect uvRect { get; set; } = new Rect(0f, 0f, 1f, 1f);
-
 		protected RawImage() { }
 	}
 
@@ -76,12 +58,7 @@ namespace UnityEngine.UI
 
 		public virtual string text { get => m_Text; set { m_Text = value ?? ""; SetVerticesDirty(); } }
 		public int fontSize { get; set; } = 14;
-		public bool supportRichText { get; set; } = true;
-		public bool resizeTextForBestFit { get; set; }
-		public int resizeTextMinSize { get; set; } = 10;
-		public int resizeTextMaxSize { get; set; } = 40;
 		public float lineSpacing { get; set; } = 1f;
-		public bool alignByGeometry { get; set; }
 
 		protected Text() { }
 

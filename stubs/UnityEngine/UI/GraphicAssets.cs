@@ -10,8 +10,6 @@ namespace UnityEngine.UI
 		[SerializeField] protected Material m_Material;
 
 		public virtual Material material { get => m_Material; set => m_Material = value; }
-		public virtual Material materialForRendering => material;
-		public virtual Material defaultMaterial => null;
 		public virtual Texture mainTexture => null;
 	}
 
@@ -23,7 +21,6 @@ namespace UnityEngine.UI
 		public Sprite sprite { get => m_Sprite; set { m_Sprite = value; SetAllDirty(); } }
 		public Sprite overrideSprite { get => m_OverrideSprite != null ? m_OverrideSprite : m_Sprite; set { m_OverrideSprite = value; SetAllDirty(); } }
 		public override Texture mainTexture => overrideSprite != null ? overrideSprite.texture : null;
-		public bool hasBorder => false;
 	}
 
 	public partial class RawImage

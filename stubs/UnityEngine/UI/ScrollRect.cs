@@ -9,16 +9,11 @@ namespace UnityEngine.UI
 	[RequireComponent(typeof(RectTransform))]
 	public class ScrollRect : UIBehaviour, IInitializePotentialDragHandler, IBeginDragHandler, IEndDragHandler, IDragHandler, IScrollHandler
 	{
-		public enum MovementType { Unrestricted, Elastic, Clamped }
-		public enum ScrollbarVisibility { Permanent, AutoHide, AutoHideAndExpandViewport }
-
 		[Serializable]
 		public class ScrollRectEvent : UnityEvent<Vector2> { }
 
 		[SerializeField] RectTransform m_Content;
 		[SerializeField] RectTransform m_Viewport;
-		[SerializeField] Scrollbar m_HorizontalScrollbar;
-		[SerializeField] Scrollbar m_VerticalScrollbar;
 		[SerializeField] Vector2 m_Position = new Vector2(0f, 1f);
 		[NonSerialized] ScrollRectEvent m_OnValueChanged = new ScrollRectEvent();
 
@@ -28,17 +23,7 @@ namespace UnityEngine.UI
 		public RectTransform viewport { get => m_Viewport; set => m_Viewport = value; }
 		public bool horizontal { get; set; } = true;
 		public bool vertical { get; set; } = true;
-		public MovementType movementType { get; set; } = MovementType.Elastic;
-		public float elasticity { get; set; } = 0.1f;
-		public bool inertia { get; set; } = true;
-		public float decelerationRate { get; set; } = 0.135f;
 		public float scrollSensitivity { get; set; } = 1f;
-		public Scrollbar horizontalScrollbar { get => m_HorizontalScrollbar; set { m_HorizontalScrollbar = value; SyncScrollbars(); } }
-		public Scrollbar verticalScrollbar { get => m_VerticalScrollbar; set { m_VerticalScrollbar = value; SyncScrollbars(); } }
-		public ScrollbarVisibility horizontalScrollbarVisibility { get; set; }
-		public ScrollbarVisibility verticalScrollbarVisibility { get; set; }
-		public float horizontalScrollbarSpacing { get; set; }
-		public float verticalScrollbarSpacing { get; set; }
 		public Vector2 velocity { get; set; }
 		public ScrollRectEvent onValueChanged { get => m_OnValueChanged; set => m_OnValueChanged = value; }
 
@@ -65,16 +50,7 @@ namespace UnityEngine.UI
 			if (p == m_Position)
 				return;
 			m_Position = p;
-			SyncScrollbars();
 			m_OnValueChanged.Invoke(m_Position);
-		}
-
-		void SyncScrollbars()
-		{
-			if (m_HorizontalScrollbar != null)
-				m_HorizontalScrollbar.SetValueWithoutNotify(m_Position.x);
-			if (m_VerticalScrollbar != null)
-				m_VerticalScrollbar.SetValueWithoutNotify(m_Position.y);
 		}
 
 		// How far the content reaches past the viewport, in pixels (at least 100, as nothing is laid out).
@@ -120,7 +96,6 @@ namespace UnityEngine.UI
 				MoveBy(eventData.delta);
 		}
 
-		public virtual void StopMovement() => velocity = Vector2.zero;
 		public virtual void Rebuild(CanvasUpdate executing) { }
 	}
 }

@@ -35,11 +35,6 @@ namespace UnityEngine.UI
 		public enum Mode { None = 0, Horizontal = 1, Vertical = 2, Automatic = 3, Explicit = 4 }
 
 		public Mode mode { get; set; }
-		public bool wrapAround { get; set; }
-		public Selectable selectOnUp { get; set; }
-		public Selectable selectOnDown { get; set; }
-		public Selectable selectOnLeft { get; set; }
-		public Selectable selectOnRight { get; set; }
 
 		public static Navigation defaultNavigation => new Navigation { mode = Mode.Automatic };
 	}
@@ -47,12 +42,8 @@ namespace UnityEngine.UI
 	[RequireComponent(typeof(RectTransform))]
 	public partial class Selectable : UIBehaviour, IMoveHandler, IPointerDownHandler, IPointerUpHandler, IPointerEnterHandler, IPointerExitHandler, ISelectHandler, IDeselectHandler
 	{
-		public enum Transition { None, ColorTint, SpriteSwap, Animation }
-		protected enum SelectionState { Normal, Highlighted, Pressed, Selected, Disabled }
-
 		[SerializeField] bool m_Interactable = true;
 		[SerializeField] Graphic m_TargetGraphic;
-		[SerializeField] Transition m_Transition = Transition.ColorTint;
 		[SerializeField] ColorBlock m_Colors = ColorBlock.defaultColorBlock;
 		[SerializeField] Navigation m_Navigation = Navigation.defaultNavigation;
 
@@ -74,23 +65,14 @@ namespace UnityEngine.UI
 			}
 		}
 
-		public Graphic targetGraphic { get => m_TargetGraphic; set => m_TargetGraphic = value; }
 		public Image image { get => m_TargetGraphic as Image; set => m_TargetGraphic = value; }
-		public Transition transition { get => m_Transition; set => m_Transition = value; }
 		public ColorBlock colors { get => m_Colors; set => m_Colors = value; }
 		public Navigation navigation { get => m_Navigation; set => m_Navigation = value; }
-
-		protected SelectionState currentSelectionState =>
-			!IsInteractable() ? SelectionState.Disabled :
-			isPointerDown ? SelectionState.Pressed :
-			hasSelection ? SelectionState.Selected :
-			isPointerInside ? SelectionState.Highlighted : SelectionState.Normal;
 
 		// Interactable when its own flag is on and no enabled CanvasGroup above it turns interaction off.
 		public virtual bool IsInteractable() => m_Interactable && CanvasGroup.AllowsInteraction(transform);
 
 		protected bool IsHighlighted() => IsActive() && IsInteractable() && isPointerInside && !isPointerDown && !hasSelection;
-		protected bool IsPressed() => IsActive() && IsInteractable() && isPointerDown;
 
 		public virtual void Select()
 		{

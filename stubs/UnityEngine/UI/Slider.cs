@@ -14,10 +14,8 @@ namespace UnityEngine.UI
 		[Serializable]
 		public class SliderEvent : UnityEvent<float> { }
 
-		[SerializeField] RectTransform m_FillRect;
 		[SerializeField] RectTransform m_HandleRect;
 		[SerializeField] Direction m_Direction = Direction.LeftToRight;
-		[SerializeField] float m_MinValue;
 		[SerializeField] float m_MaxValue = 1f;
 		[SerializeField] bool m_WholeNumbers;
 		[SerializeField] protected float m_Value;
@@ -25,10 +23,8 @@ namespace UnityEngine.UI
 
 		protected Slider() { }
 
-		public RectTransform fillRect { get => m_FillRect; set => m_FillRect = value; }
 		public RectTransform handleRect { get => m_HandleRect; set => m_HandleRect = value; }
 		public Direction direction { get => m_Direction; set => m_Direction = value; }
-		public float minValue { get => m_MinValue; set { if (m_MinValue != value) { m_MinValue = value; Set(m_Value); } } }
 		public float maxValue { get => m_MaxValue; set { if (m_MaxValue != value) { m_MaxValue = value; Set(m_Value); } } }
 		public bool wholeNumbers { get => m_WholeNumbers; set { if (m_WholeNumbers != value) { m_WholeNumbers = value; Set(m_Value); } } }
 		public SliderEvent onValueChanged { get => m_OnValueChanged; set => m_OnValueChanged = value; }
@@ -41,15 +37,15 @@ namespace UnityEngine.UI
 
 		public float normalizedValue
 		{
-			get => Mathf.Approximately(m_MinValue, m_MaxValue) ? 0f : Mathf.InverseLerp(m_MinValue, m_MaxValue, value);
-			set => this.value = Mathf.Lerp(m_MinValue, m_MaxValue, value);
+			get => Mathf.Approximately(0f, m_MaxValue) ? 0f : Mathf.InverseLerp(0f, m_MaxValue, value);
+			set => this.value = Mathf.Lerp(0f, m_MaxValue, value);
 		}
 
 		public virtual void SetValueWithoutNotify(float input) => Set(input, false);
 
 		float ClampValue(float input)
 		{
-			float v = Mathf.Clamp(input, Math.Min(m_MinValue, m_MaxValue), Math.Max(m_MinValue, m_MaxValue));
+			float v = Mathf.Clamp(input, Math.Min(0f, m_MaxValue), Math.Max(0f, m_MaxValue));
 			return m_WholeNumbers ? Mathf.Round(v) : v;
 		}
 
@@ -101,7 +97,6 @@ namespace UnityEngine.UI
 		[SerializeField] Direction m_Direction = Direction.LeftToRight;
 		[SerializeField] float m_Value;
 		[SerializeField] float m_Size = 0.2f;
-		[SerializeField] int m_NumberOfSteps;
 		[NonSerialized] ScrollEvent m_OnValueChanged = new ScrollEvent();
 
 		protected Scrollbar() { }
@@ -109,18 +104,11 @@ namespace UnityEngine.UI
 		public RectTransform handleRect { get => m_HandleRect; set => m_HandleRect = value; }
 		public Direction direction { get => m_Direction; set => m_Direction = value; }
 		public float size { get => m_Size; set => m_Size = Mathf.Clamp01(value); }
-		public int numberOfSteps { get => m_NumberOfSteps; set { m_NumberOfSteps = value; Set(m_Value); } }
 		public ScrollEvent onValueChanged { get => m_OnValueChanged; set => m_OnValueChanged = value; }
 
 		public float value
 		{
-			get
-			{
-				float v = m_Value;
-				if (m_NumberOfSteps > 1)
-					v = Mathf.Round(v * (m_NumberOfSteps - 1)) / (m_NumberOfSteps - 1);
-				return v;
-			}
+			get => m_Value;
 			set => Set(value);
 		}
 

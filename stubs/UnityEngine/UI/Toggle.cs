@@ -11,13 +11,9 @@ namespace UnityEngine.UI
 {
 	public partial class Toggle : Selectable, IPointerClickHandler, ISubmitHandler
 	{
-		public enum ToggleTransition { None, Fade }
-
 		[Serializable]
 		public class ToggleEvent : UnityEvent<bool> { }
 
-		public ToggleTransition toggleTransition = ToggleTransition.Fade;
-		public Graphic graphic;
 		[SerializeField] ToggleGroup m_Group;
 		[SerializeField] bool m_IsOn;
 
@@ -148,28 +144,6 @@ namespace UnityEngine.UI
 		internal bool AnyOtherToggleOn(Toggle toggle) => m_Toggles.Any(t => t != toggle && t.isOn);
 
 		public bool AnyTogglesOn() => m_Toggles.Any(t => t.isOn);
-
-		public IEnumerable<Toggle> ActiveToggles() => m_Toggles.Where(t => t.isOn);
-
-		public Toggle GetFirstActiveToggle() => m_Toggles.FirstOrDefault(t => t.isOn);
-
-		public void SetAllTogglesOff(bool sendCallback = true)
-		{
-			bool old = m_AllowSwitchOff;
-			m_AllowSwitchOff = true;
-			try
-			{
-				foreach (var t in m_Toggles.ToArray())
-					if (sendCallback)
-						t.isOn = false;
-					else
-						t.SetIsOnWithoutNotify(false);
-			}
-			finally
-			{
-				m_AllowSwitchOff = old;
-			}
-		}
 
 		// Without allowSwitchOff, one toggle of the group is on: the first if none is, the first that is if several are.
 		public void EnsureValidState()
