@@ -63,14 +63,7 @@ namespace BanquetProfiServer
 			}
 		}
 
-		public void SetStock(string id, string name, int count, decimal price = 0)
-		{
-			lock (gate) stock[id] = new Stock { Name = name, Count = count, Price = price };
-		}
-
 		public IReadOnlyList<Process> Processes { get { lock (gate) return processes.ToList(); } }
-
-		public IReadOnlyList<string> RegisteredArticleIDs { get { lock (gate) return registered.Keys.ToList(); } }
 
 		async Task Serve()
 		{

@@ -88,11 +88,5 @@ namespace Pathfinding
 			vectorPath = new List<Vector3> { Graph.Center(cell) };
 			CompleteState = PathCompleteState.Complete;
 		}
-
-		public bool HasPathTo(Vector3 position)
-		{
-			int cell = Graph?.NearestCell(position) ?? -1;
-			return cell >= 0 && parents.ContainsKey(cell);
-		}
 	}
 }

@@ -25,7 +25,6 @@ namespace Zenject
 		ComponentInNewPrefab,
 		NewComponentOnNewPrefab,
 		ComponentOn,
-		NewComponentOn,
 	}
 
 	internal enum ScopeKind
@@ -34,13 +33,6 @@ namespace Zenject
 		Transient,
 		Cached,
 		Single,
-	}
-
-	internal enum PoolExpand
-	{
-		OneAtATime,
-		Doubling,
-		Fixed,
 	}
 
 	internal sealed class BindInfo
@@ -70,10 +62,6 @@ namespace Zenject
 		public ScopeKind Scope;
 		public bool NonLazy;
 		public bool CopyIntoSubContainers;
-
-		public int InitialSize;
-		public int MaxSize = int.MaxValue;
-		public PoolExpand Expand = PoolExpand.OneAtATime;
 
 		public BindInfo Clone()
 		{

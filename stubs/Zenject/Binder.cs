@@ -137,13 +137,6 @@ namespace Zenject
 			return this;
 		}
 
-		public ConcreteIdBinder<TContract> FromNewComponentOn(GameObject gameObject)
-		{
-			Info.From = FromKind.NewComponentOn;
-			Info.TargetGameObject = gameObject;
-			return this;
-		}
-
 		public ConcreteIdBinder<TContract> WithArguments(params object[] arguments)
 		{
 			Info.Arguments = new List<object>(arguments);
@@ -179,13 +172,6 @@ namespace Zenject
 			return this;
 		}
 
-		// One instance for this binding.
-		public ConcreteIdBinder<TContract> AsCached()
-		{
-			Info.Scope = ScopeKind.Cached;
-			return this;
-		}
-
 		// A new instance every time it is injected.
 		public ConcreteIdBinder<TContract> AsTransient()
 		{
@@ -199,12 +185,6 @@ namespace Zenject
 			return this;
 		}
 
-		public ConcreteIdBinder<TContract> Lazy()
-		{
-			Info.NonLazy = false;
-			return this;
-		}
-
 		// The binding is installed again (with its own instances) in every container made below this one.
 		public ConcreteIdBinder<TContract> CopyIntoAllSubContainers()
 		{
@@ -213,36 +193,5 @@ namespace Zenject
 		}
 
 		// ---- memory pools ----
-
-		public ConcreteIdBinder<TContract> WithInitialSize(int size)
-		{
-			Info.InitialSize = size;
-			return this;
-		}
-
-		public ConcreteIdBinder<TContract> WithMaxSize(int size)
-		{
-			Info.MaxSize = size;
-			return this;
-		}
-
-		public ConcreteIdBinder<TContract> WithFixedSize(int size)
-		{
-			Info.InitialSize = size;
-			Info.Expand = PoolExpand.Fixed;
-			return this;
-		}
-
-		public ConcreteIdBinder<TContract> ExpandByOneAtATime()
-		{
-			Info.Expand = PoolExpand.OneAtATime;
-			return this;
-		}
-
-		public ConcreteIdBinder<TContract> ExpandByDoubling()
-		{
-			Info.Expand = PoolExpand.Doubling;
-			return this;
-		}
 	}
 }

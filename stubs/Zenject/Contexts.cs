@@ -36,13 +36,6 @@ namespace Zenject
 			NormalInstallers.Add(installer);
 		}
 
-		public void AddNormalInstallerType(Type installerType)
-		{
-			if (!typeof(InstallerBase).IsAssignableFrom(installerType))
-				throw new ZenjectException(TypeNames.Pretty(installerType) + " is not an Installer");
-			NormalInstallerTypes.Add(installerType);
-		}
-
 		public void AddNormalInstaller<TInstaller>() where TInstaller : InstallerBase
 		{
 			NormalInstallerTypes.Add(typeof(TInstaller));

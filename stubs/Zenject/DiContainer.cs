@@ -52,10 +52,6 @@ namespace Zenject
 			}
 		}
 
-		public DiContainer ParentContainer => parent;
-
-		public DiContainer[] ParentContainers => parent == null ? new DiContainer[0] : new[] { parent };
-
 		// New game objects without a parent of their own go here (the ProjectContext's transform, for the project).
 		public Transform DefaultParent { get; set; }
 

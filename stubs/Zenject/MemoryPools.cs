@@ -31,7 +31,7 @@ namespace Zenject
 
 	internal interface IMemoryPoolInternal
 	{
-		void Setup(ProductMaker maker, int initialSize, int maxSize, PoolExpand expand);
+		void Setup(ProductMaker maker);
 	}
 
 	public class MemoryPool<TValue> : IMemoryPool<TValue>, IMemoryPoolInternal, IDisposable
@@ -40,16 +40,10 @@ namespace Zenject
 		readonly HashSet<TValue> inactiveSet = new HashSet<TValue>();
 		ProductMaker maker;
 		int activeCount;
-		int maxSize = int.MaxValue;
-		PoolExpand expand;
 
-		void IMemoryPoolInternal.Setup(ProductMaker value, int initialSize, int max, PoolExpand expandMethod)
+		void IMemoryPoolInternal.Setup(ProductMaker value)
 		{
 			maker = value;
-			maxSize = max;
-			expand = expandMethod;
-			if (initialSize > 0)
-				Resize(initialSize);
 		}
 
 		public int NumTotal => NumInactive + NumActive;
@@ -67,11 +61,7 @@ namespace Zenject
 		protected TValue GetInternal()
 		{
 			if (inactive.Count == 0)
-			{
-				if (expand == PoolExpand.Fixed)
-					throw new ZenjectException("Pool " + TypeNames.Pretty(GetType()) + " is empty and has a fixed size");
-				ExpandBy(expand == PoolExpand.Doubling && NumTotal > 0 ? NumTotal : 1);
-			}
+				ExpandBy(1);
 			TValue item = inactive.Pop();
 			inactiveSet.Remove(item);
 			activeCount++;
@@ -87,8 +77,6 @@ namespace Zenject
 			inactive.Push(item);
 			inactiveSet.Add(item);
 			OnDespawned(item);
-			if (inactive.Count > maxSize)
-				DestroyOne();
 		}
 
 		void IMemoryPool.Despawn(object item)

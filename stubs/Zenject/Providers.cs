@@ -62,7 +62,6 @@ namespace Zenject
 
 		public BindInfo Info => creator.Info;
 		public bool HasInstance => hasCached;
-		public object CachedInstance => cached;
 
 		public object Get(InjectContext context, List<TypeValuePair> args)
 		{
@@ -264,14 +263,6 @@ namespace Zenject
 		public override object Create(InjectContext context, List<TypeValuePair> args, out Action finish)
 		{
 			GameObject go = Info.TargetGameObject;
-			if (Info.From == FromKind.NewComponentOn)
-			{
-				Component added = go.AddComponent(Info.ConcreteType);
-				List<TypeValuePair> all = Container.WithBindArguments(Info, args);
-				Container.MarkInjected(added);
-				finish = () => Container.InjectExplicit(added, all);
-				return added;
-			}
 			Component found = go.GetComponent(Info.ConcreteType);
 			if (found == null)
 				throw new ZenjectException("FromComponentOn: " + go.name + " has no " + TypeNames.Pretty(Info.ConcreteType));
@@ -304,7 +295,7 @@ namespace Zenject
 			finish = () =>
 			{
 				inject?.Invoke();
-				((IMemoryPoolInternal)pool).Setup(new ProductMaker(Container, Product), Info.InitialSize, Info.MaxSize, Info.Expand);
+				((IMemoryPoolInternal)pool).Setup(new ProductMaker(Container, Product));
 			};
 			return pool;
 		}

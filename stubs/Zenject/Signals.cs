@@ -30,8 +30,6 @@ namespace Zenject
 		{
 		}
 
-		public int NumSubscribers => subscriptions.Values.Sum(l => l.Count);
-
 		public bool IsSignalDeclared<TSignal>()
 		{
 			return IsSignalDeclared(typeof(TSignal));
@@ -168,12 +166,6 @@ namespace Zenject
 	// What DeclareSignal returns; the options change nothing here (signals always run at once).
 	public class DeclareSignalBinder
 	{
-		public DeclareSignalBinder OptionalSubscriber() => this;
-		public DeclareSignalBinder OptionalSubscriberWithWarning() => this;
-		public DeclareSignalBinder RequireSubscriber() => this;
-		public DeclareSignalBinder RunSync() => this;
-		public DeclareSignalBinder RunAsync() => this;
-		public DeclareSignalBinder WithTickPriority(int priority) => this;
 		public DeclareSignalBinder WithId(object identifier) => this;
 		public DeclareSignalBinder CopyIntoAllSubContainers() => this;
 	}

@@ -67,8 +67,6 @@ namespace Zenject
 		public InjectableInfo[] ConstructorParameters = new InjectableInfo[0];
 		public readonly List<InjectableInfo> Members = new List<InjectableInfo>(); // fields and properties, base class first
 		public readonly List<InjectMethodInfo> Methods = new List<InjectMethodInfo>(); // base class first
-
-		public bool HasMembers => Members.Count > 0 || Methods.Count > 0;
 	}
 
 	internal static class TypeAnalyzer

@@ -20,9 +20,7 @@ namespace UnityEngine.ProBuilder
 		public Status status { get; }
 		public string notification { get; }
 		public static ActionResult Success => new ActionResult(Status.Success, "");
-		public static ActionResult NoSelection => new ActionResult(Status.Canceled, "Nothing Selected");
 		public static implicit operator bool(ActionResult res) => res != null && res.status == Status.Success;
-		public bool ToBool() => status == Status.Success;
 	}
 
 	[DisallowMultipleComponent]

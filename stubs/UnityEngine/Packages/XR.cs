@@ -10,15 +10,8 @@ namespace UnityEngine.XR
 		static string[] supported = new string[0];
 		static bool isEnabled;
 
-		public static string[] supportedDevices => (string[])supported.Clone();
 		public static string loadedDeviceName { get; private set; } = "";
-		public static bool isDeviceActive => isEnabled && loadedDeviceName.Length > 0;
 		public static bool enabled { get => isEnabled && loadedDeviceName.Length > 0; set => isEnabled = value; }
-		public static int eyeTextureWidth => 0;
-		public static int eyeTextureHeight => 0;
-		public static float eyeTextureResolutionScale { get; set; } = 1f;
-		public static float renderViewportScale { get; set; } = 1f;
-		public static bool showDeviceView { get; set; } = true;
 
 		// The VR devices this machine has (none by default).
 		public static void SetSupportedDevices(params string[] devices) => supported = devices ?? new string[0];
