@@ -103,9 +103,7 @@ namespace UnityEngine.ResourceManagement.AsyncOperations
 		public bool IsDone => state != null && state.Done;
 		public AsyncOperationStatus Status => state?.Status ?? AsyncOperationStatus.None;
 		public TObject Result => state != null && state.Result is TObject r ? r : default;
-		public float PercentComplete => IsDone ? 1f : 0f;
 		public Exception OperationException => state?.Error;
-		public string DebugName => state?.DebugName ?? "";
 		public bool IsValid() => state != null && !state.Released;
 
 		public Task<TObject> Task
@@ -152,8 +150,6 @@ namespace UnityEngine.ResourceManagement.AsyncOperations
 			remove { }
 		}
 
-		public TObject WaitForCompletion() => Result;
-
 		public static implicit operator AsyncOperationHandle(AsyncOperationHandle<TObject> handle) => new AsyncOperationHandle(handle.state);
 
 		object IEnumerator.Current => Result;
@@ -174,9 +170,7 @@ namespace UnityEngine.ResourceManagement.AsyncOperations
 		public bool IsDone => state != null && state.Done;
 		public AsyncOperationStatus Status => state?.Status ?? AsyncOperationStatus.None;
 		public object Result => state?.Result;
-		public float PercentComplete => IsDone ? 1f : 0f;
 		public Exception OperationException => state?.Error;
-		public string DebugName => state?.DebugName ?? "";
 		public bool IsValid() => state != null && !state.Released;
 		public Task<object> Task => state != null ? state.Task : System.Threading.Tasks.Task.FromResult<object>(null);
 
@@ -193,7 +187,6 @@ namespace UnityEngine.ResourceManagement.AsyncOperations
 		}
 
 		public AsyncOperationHandle<T> Convert<T>() => new AsyncOperationHandle<T>(state);
-		public object WaitForCompletion() => Result;
 
 		object IEnumerator.Current => Result;
 		bool IEnumerator.MoveNext() => !IsDone;
@@ -238,7 +231,6 @@ namespace UnityEngine.AddressableAssets
 
 		static readonly Dictionary<string, List<Object>> assets = new Dictionary<string, List<Object>>();
 		static readonly Dictionary<string, string> scenes = new Dictionary<string, string>();
-		static readonly HashSet<GameObject> instances = new HashSet<GameObject>();
 
 		// Registers an asset under an address or label; one key may hold several assets.
 		public static void Register(string key, Object asset)
@@ -372,38 +364,9 @@ namespace UnityEngine.AddressableAssets
 			return new AsyncOperationHandle<IList<TObject>>(state);
 		}
 
-		public static AsyncOperationHandle<GameObject> InstantiateAsync(object key, Transform parent = null, bool instantiateInWorldSpace = false, bool trackHandle = true) =>
-			Instantiate(key, prefab => Object.Instantiate(prefab, parent, instantiateInWorldSpace));
-
-		public static AsyncOperationHandle<GameObject> InstantiateAsync(object key, Vector3 position, Quaternion rotation, Transform parent = null, bool trackHandle = true) =>
-			Instantiate(key, prefab => Object.Instantiate(prefab, position, rotation, parent));
-
-		static AsyncOperationHandle<GameObject> Instantiate(object key, Func<GameObject, GameObject> make)
-		{
-			var state = Pending<GameObject>(key);
-			Later(state, () =>
-			{
-				var found = Find(key, typeof(GameObject));
-				if (found.Count == 0)
-					throw new InvalidKeyException(key, typeof(GameObject));
-				var go = make((GameObject)found[0]);
-				instances.Add(go);
-				return go;
-			});
-			return new AsyncOperationHandle<GameObject>(state);
-		}
-
-		// Destroys an object made by InstantiateAsync and returns true; false (object untouched) for any other.
-		public static bool ReleaseInstance(GameObject instance)
-		{
-			if (instance == null || !instances.Remove(instance))
-				return false;
-			Object.Destroy(instance);
-			return true;
-		}
-
-		public static bool ReleaseInstance(AsyncOperationHandle handle) => ReleaseInstance(handle.Result as GameObject);
-		public static bool ReleaseInstance(AsyncOperationHandle<GameObject> handle) => ReleaseInstance(handle.Result);
+		// The package releases only objects made by its InstantiateAsync, which the project does not call: any other
+		// object is left untouched and the answer is false.
+		public static bool ReleaseInstance(GameObject instance) => false;
 
 		public static void Release<TObject>(TObject obj) { }
 

@@ -53,7 +53,5 @@ namespace UnityEngine
 				b.Message("OnApplicationQuit");
 			quitting?.Invoke();
 		}
-
-		public static void OpenURL(string url) => Debug.Log("OpenURL " + url);
 	}
 }

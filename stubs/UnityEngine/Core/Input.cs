@@ -1,5 +1,5 @@
-// Stand-in for UnityEngine.Input: reports the keys, buttons, axes and mouse position that the player
-// (or a test) was told through Press, Hold, Release, MoveMouse and SetAxis.
+// Stand-in for UnityEngine.Input: reports the keys, the scroll wheel (also as the "Mouse ScrollWheel" axis) and the
+// mouse position that the player (or a test) was told through Press, Hold, Release, Scroll and MoveMouse.
 using System;
 using System.Collections.Generic;
 
@@ -43,8 +43,6 @@ namespace UnityEngine
 			mouseScrollDelta = new Vector2(0f, delta);
 			axes["Mouse ScrollWheel"] = delta;
 		}
-
-		public static void SetAxis(string axis, float value) => axes[axis] = value;
 
 		// Called by the engine loop at the end of each frame.
 		internal static void EndFrame()

@@ -106,8 +106,6 @@ namespace UnityEngine
 
 		public static T FindObjectOfType<T>() where T : Object => (T)FindObjectOfType(typeof(T), false);
 		public static T FindObjectOfType<T>(bool includeInactive) where T : Object => (T)FindObjectOfType(typeof(T), includeInactive);
-		public static T FindFirstObjectByType<T>() where T : Object => FindObjectOfType<T>();
-		public static T FindAnyObjectByType<T>() where T : Object => FindObjectOfType<T>();
 		public static T[] FindObjectsOfType<T>() where T : Object => FindObjectsOfType<T>(false);
 		public static T[] FindObjectsOfType<T>(bool includeInactive) where T : Object => FindAll(typeof(T), includeInactive).Cast<T>().ToArray();
 		public static T[] FindObjectsByType<T>(FindObjectsSortMode sortMode) where T : Object => FindObjectsOfType<T>(false);

@@ -50,7 +50,6 @@ namespace UnityEngine
 		public void Play(string stateName, int layer) => Play(stateName, layer, float.NegativeInfinity);
 		public void Play(string stateName, int layer, float normalizedTime) => SetState(stateName, StringToHash(stateName), layer, normalizedTime);
 		public void Play(int stateNameHash, int layer = -1, float normalizedTime = float.NegativeInfinity) => SetState(null, stateNameHash, layer, normalizedTime);
-		public void CrossFade(string stateName, float normalizedTransitionDuration, int layer = -1, float normalizedTimeOffset = float.NegativeInfinity) => Play(stateName, layer, normalizedTimeOffset);
 
 		void SetState(string name, int hash, int layer, float normalizedTime)
 		{
@@ -78,12 +77,8 @@ namespace UnityEngine
 		public int GetInteger(int id) => ints.TryGetValue(id, out var v) ? v : 0;
 		public void SetBool(string name, bool value) => bools[StringToHash(name)] = value;
 		public void SetBool(int id, bool value) => bools[id] = value;
-		public bool GetBool(string name) => GetBool(StringToHash(name));
-		public bool GetBool(int id) => bools.TryGetValue(id, out var v) && v;
 		public void SetTrigger(string name) => triggers.Add(StringToHash(name));
 		public void SetTrigger(int id) => triggers.Add(id);
-		public void ResetTrigger(string name) => triggers.Remove(StringToHash(name));
-		public void ResetTrigger(int id) => triggers.Remove(id);
 
 		public void Rebind() { }
 		public void Update(float deltaTime) { }
@@ -128,7 +123,6 @@ namespace UnityEngine
 
 		public bool Play(PlayMode mode) => Play();
 		public bool Play(string animation, PlayMode mode) => Play(animation);
-		public void CrossFade(string animation, float fadeLength = 0.3f) => Play(animation);
 		public bool IsPlaying(string name) => playing != null && playing == name;
 
 		public void Stop()

@@ -1,73 +1,8 @@
-// Stand-in for UnityEngine.Assertions.Assert: a failed assertion is logged (Debug.LogAssertion's level), or thrown as
-// an AssertionException when Assert.raiseExceptions is set.
-using System;
-using System.Collections.Generic;
-
+// Stand-in for the UnityEngine.Assertions namespace: a first-commit file (CsvReadWrite.cs) imports it and calls
+// nothing in it, so it holds only the Assert class, empty.
 namespace UnityEngine.Assertions
 {
-	public class AssertionException : Exception
-	{
-		public AssertionException(string message, string userMessage) : base(userMessage == null ? message : message + "\n" + userMessage) { }
-	}
-
 	public static class Assert
 	{
-		public static bool raiseExceptions = false;
-
-		static void Fail(string message, string userMessage)
-		{
-			if (raiseExceptions)
-				throw new AssertionException(message, userMessage);
-			Debug.LogHandler?.Invoke(LogType.Assert, "Assertion failed. " + message + (userMessage == null ? "" : "\n" + userMessage));
-		}
-
-		public static void IsTrue(bool condition) => IsTrue(condition, null);
-		public static void IsTrue(bool condition, string message) { if (!condition) Fail("Value was False", message); }
-		public static void IsFalse(bool condition) => IsFalse(condition, null);
-		public static void IsFalse(bool condition, string message) { if (condition) Fail("Value was True", message); }
-
-		public static void AreEqual<T>(T expected, T actual) => AreEqual(expected, actual, null);
-
-		public static void AreEqual<T>(T expected, T actual, string message)
-		{
-			if (!Same(expected, actual))
-				Fail($"Values are not equal.\nExpected: {expected} == {actual}", message);
-		}
-
-		public static void AreNotEqual<T>(T expected, T actual) => AreNotEqual(expected, actual, null);
-
-		public static void AreNotEqual<T>(T expected, T actual, string message)
-		{
-			if (Same(expected, actual))
-				Fail($"Values are equal.\nExpected: {expected} != {actual}", message);
-		}
-
-		static bool Same<T>(T a, T b) => a is Object ua || b is Object ? (a as Object) == (b as Object) : EqualityComparer<T>.Default.Equals(a, b);
-
-		public static void AreApproximatelyEqual(float expected, float actual) => AreApproximatelyEqual(expected, actual, 0.00001f, null);
-		public static void AreApproximatelyEqual(float expected, float actual, string message) => AreApproximatelyEqual(expected, actual, 0.00001f, message);
-		public static void AreApproximatelyEqual(float expected, float actual, float tolerance) => AreApproximatelyEqual(expected, actual, tolerance, null);
-
-		public static void AreApproximatelyEqual(float expected, float actual, float tolerance, string message)
-		{
-			if (Math.Abs(expected - actual) > tolerance)
-				Fail($"Values are not close enough.\nExpected: {expected} == {actual}", message);
-		}
-
-		public static void IsNull<T>(T value) where T : class => IsNull(value, null);
-
-		public static void IsNull<T>(T value, string message) where T : class
-		{
-			if (!(value is Object o ? o == null : value == null))
-				Fail("Value was not Null", message);
-		}
-
-		public static void IsNotNull<T>(T value) where T : class => IsNotNull(value, null);
-
-		public static void IsNotNull<T>(T value, string message) where T : class
-		{
-			if (value is Object o ? o == null : value == null)
-				Fail("Value was Null", message);
-		}
 	}
 }

@@ -10,8 +10,6 @@ namespace UnityEngine
 {
 	public enum QueryTriggerInteraction { UseGlobal = 0, Ignore = 1, Collide = 2 }
 
-	public enum ForceMode { Force = 0, Acceleration = 5, Impulse = 1, VelocityChange = 2 }
-
 	public enum RigidbodyInterpolation { None = 0, Interpolate = 1, Extrapolate = 2 }
 
 	[Flags]
@@ -236,7 +234,6 @@ namespace UnityEngine
 		public float radius { get; set; } = 0.5f;
 		public float height { get; set; } = 2f;
 		public Vector3 center { get; set; }
-		public bool detectCollisions { get; set; } = true;
 		public Vector3 velocity { get; private set; }
 
 		// Moves the transform by the motion; nothing blocks it. A trigger collider whose bounds it enters or leaves gets
@@ -270,7 +267,6 @@ namespace UnityEngine
 	{
 		public Vector3 velocity { get; set; }
 		public float drag { get; set; }
-		public bool detectCollisions { get; set; } = true;
 		public RigidbodyConstraints constraints { get; set; }
 		public RigidbodyInterpolation interpolation { get; set; }
 
@@ -283,8 +279,6 @@ namespace UnityEngine
 		public Vector3 position { get => transform.position; set => transform.position = value; }
 		public Quaternion rotation { get => transform.rotation; set => transform.rotation = value; }
 
-		public void AddForce(Vector3 force) => AddForce(force, ForceMode.Force);
-		public void AddForce(Vector3 force, ForceMode mode) { }
 		public void Sleep() { }
 	}
 
@@ -462,25 +456,5 @@ namespace UnityEngine
 
 		public static bool CheckCapsule(Vector3 start, Vector3 end, float radius, int layermask = DefaultRaycastLayers, QueryTriggerInteraction queryTriggerInteraction = QueryTriggerInteraction.UseGlobal) =>
 			OverlapCapsule(start, end, radius, layermask, queryTriggerInteraction).Length > 0;
-
-		public static bool SphereCast(Ray ray, float radius, out RaycastHit hitInfo, float maxDistance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers, QueryTriggerInteraction queryTriggerInteraction = QueryTriggerInteraction.UseGlobal)
-		{
-			// the ray against the colliders' bounds grown by the radius
-			var hits = new List<RaycastHit>();
-			foreach (var c in Candidates(layerMask, queryTriggerInteraction))
-			{
-				var b = c.WorldBounds;
-				b.Expand(radius * 2f);
-				var hit = default(RaycastHit);
-				if (Collider.RayBox(ray, b, Matrix4x4.identity, maxDistance, c, ref hit))
-					hits.Add(hit);
-			}
-			hits.Sort((a, b) => a.distance.CompareTo(b.distance));
-			hitInfo = hits.Count > 0 ? hits[0] : default;
-			return hits.Count > 0;
-		}
-
-		public static bool SphereCast(Vector3 origin, float radius, Vector3 direction, out RaycastHit hitInfo, float maxDistance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers, QueryTriggerInteraction queryTriggerInteraction = QueryTriggerInteraction.UseGlobal) =>
-			SphereCast(new Ray(origin, direction), radius, out hitInfo, maxDistance, layerMask, queryTriggerInteraction);
 	}
 }

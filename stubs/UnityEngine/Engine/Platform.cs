@@ -14,8 +14,6 @@ using System.Text.Json;
 
 namespace UnityEngine
 {
-	public enum FullScreenMode { ExclusiveFullScreen = 0, FullScreenWindow = 1, MaximizedWindow = 2, Windowed = 3 }
-
 	public enum ScreenOrientation { Portrait = 1, PortraitUpsideDown = 2, LandscapeLeft = 3, LandscapeRight = 4, AutoRotation = 5, Landscape = 3 }
 
 	public static class Screen
@@ -24,21 +22,7 @@ namespace UnityEngine
 
 		public static int width => screenWidth;
 		public static int height => screenHeight;
-		public static bool fullScreen { get; set; } = true;
-		public static FullScreenMode fullScreenMode { get; set; } = FullScreenMode.FullScreenWindow;
 		public static ScreenOrientation orientation { get; set; } = ScreenOrientation.LandscapeLeft;
-
-		public static void SetResolution(int width, int height, bool fullscreen) => SetResolution(width, height, fullscreen ? FullScreenMode.FullScreenWindow : FullScreenMode.Windowed);
-
-		public static void SetResolution(int width, int height, FullScreenMode fullscreenMode)
-		{
-			screenWidth = Math.Max(1, width);
-			screenHeight = Math.Max(1, height);
-			fullScreenMode = fullscreenMode;
-			fullScreen = fullscreenMode != FullScreenMode.Windowed;
-		}
-
-		public static void SetResolution(int width, int height, bool fullscreen, int preferredRefreshRate) => SetResolution(width, height, fullscreen);
 	}
 
 	public enum CursorMode { Auto = 0, ForceSoftware = 1 }
@@ -140,8 +124,6 @@ namespace UnityEngine
 
 		public static string[] names { get; } = { "Very Low", "Low", "Medium", "High", "Very High", "Ultra" };
 		public static int GetQualityLevel() => level;
-		public static void SetQualityLevel(int index) => SetQualityLevel(index, true);
-		public static void SetQualityLevel(int index, bool applyExpensiveChanges) => level = Math.Max(0, Math.Min(names.Length - 1, index));
 
 		public static ShadowQuality shadows { get; set; } = ShadowQuality.All;
 		public static int antiAliasing { get; set; } = 2;
@@ -225,11 +207,6 @@ namespace UnityEngine
 		}
 	}
 
-	public class ResourceRequest : AsyncOperation
-	{
-		public Object asset { get; internal set; }
-	}
-
 	// Resources.Load finds assets that the player or a test registered under a path (as in a Resources folder:
 	// no extension, '/' between folders); unknown paths give null.
 	public static class Resources
@@ -274,18 +251,6 @@ namespace UnityEngine
 				.Where(a => a != null && systemTypeInstance.IsInstanceOfType(a))
 				.ToArray();
 		}
-
-		public static ResourceRequest LoadAsync(string path) => LoadAsync(path, typeof(Object));
-		public static ResourceRequest LoadAsync<T>(string path) where T : Object => LoadAsync(path, typeof(T));
-
-		public static ResourceRequest LoadAsync(string path, Type type)
-		{
-			var request = new ResourceRequest { asset = Load(path, type) };
-			request.Complete();
-			return request;
-		}
-
-		public static T[] FindObjectsOfTypeAll<T>() where T : Object => Object.FindObjectsOfType<T>(true);
 
 		public static AsyncOperation UnloadUnusedAssets()
 		{
@@ -357,18 +322,6 @@ namespace UnityEngine
 		}
 
 		public static Quaternion rotation => Quaternion.Euler(Range(0f, 360f), Range(0f, 360f), Range(0f, 360f));
-
-		public static Color ColorHSV() => ColorHSV(0f, 1f, 0f, 1f, 0f, 1f, 1f, 1f);
-		public static Color ColorHSV(float hueMin, float hueMax) => ColorHSV(hueMin, hueMax, 0f, 1f, 0f, 1f, 1f, 1f);
-		public static Color ColorHSV(float hueMin, float hueMax, float saturationMin, float saturationMax, float valueMin, float valueMax) =>
-			ColorHSV(hueMin, hueMax, saturationMin, saturationMax, valueMin, valueMax, 1f, 1f);
-
-		public static Color ColorHSV(float hueMin, float hueMax, float saturationMin, float saturationMax, float valueMin, float valueMax, float alphaMin, float alphaMax)
-		{
-			var c = Color.HSVToRGB(Range(hueMin, hueMax), Range(saturationMin, saturationMax), Range(valueMin, valueMax), true);
-			c.a = Range(alphaMin, alphaMax);
-			return c;
-		}
 	}
 
 	public static class ColorUtility

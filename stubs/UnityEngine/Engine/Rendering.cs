@@ -10,8 +10,6 @@ namespace UnityEngine
 {
 	public enum LineAlignment { View = 0, TransformZ = 1 }
 
-	public enum MeshTopology { Triangles = 0, Quads = 2, Lines = 3, LineStrip = 4, Points = 5 }
-
 	public enum GraphicsTier { Tier1 = 0, Tier2 = 1, Tier3 = 2 }
 
 	internal static class BoundsMath
@@ -51,7 +49,6 @@ namespace UnityEngine
 
 		public static void EnableKeyword(string keyword) => globalKeywords.Add(keyword);
 		public static void DisableKeyword(string keyword) => globalKeywords.Remove(keyword);
-		public static bool IsKeywordEnabled(string keyword) => globalKeywords.Contains(keyword);
 	}
 
 	public class Material : Object
@@ -143,7 +140,6 @@ namespace UnityEngine
 
 		public void EnableKeyword(string keyword) => keywords.Add(keyword);
 		public void DisableKeyword(string keyword) => keywords.Remove(keyword);
-		public bool IsKeywordEnabled(string keyword) => keywords.Contains(keyword);
 
 		public void CopyPropertiesFromMaterial(Material mat)
 		{
@@ -186,9 +182,7 @@ namespace UnityEngine
 	{
 		Vector3[] verts = new Vector3[0];
 		Vector3[] norms = new Vector3[0];
-		Vector4[] tans = new Vector4[0];
 		Vector2[] uv0 = new Vector2[0];
-		Vector2[] uv1 = new Vector2[0];
 		Color[] cols = new Color[0];
 		List<int[]> subMeshes = new List<int[]> { new int[0] };
 		Bounds meshBounds;
@@ -203,9 +197,7 @@ namespace UnityEngine
 			var m = new Mesh { name = name + " Instance" };
 			m.verts = (Vector3[])verts.Clone();
 			m.norms = (Vector3[])norms.Clone();
-			m.tans = (Vector4[])tans.Clone();
 			m.uv0 = (Vector2[])uv0.Clone();
-			m.uv1 = (Vector2[])uv1.Clone();
 			m.cols = (Color[])cols.Clone();
 			m.subMeshes = subMeshes.Select(s => (int[])s.Clone()).ToList();
 			m.meshBounds = meshBounds;
@@ -215,7 +207,6 @@ namespace UnityEngine
 		public Vector3[] vertices { get => (Vector3[])verts.Clone(); set { verts = value == null ? new Vector3[0] : (Vector3[])value.Clone(); RecalculateBounds(); } }
 		public Vector3[] normals { get => (Vector3[])norms.Clone(); set => norms = value == null ? new Vector3[0] : (Vector3[])value.Clone(); }
 		public Vector2[] uv { get => (Vector2[])uv0.Clone(); set => uv0 = value == null ? new Vector2[0] : (Vector2[])value.Clone(); }
-		public Vector2[] uv2 { get => (Vector2[])uv1.Clone(); set => uv1 = value == null ? new Vector2[0] : (Vector2[])value.Clone(); }
 		public Color[] colors { get => (Color[])cols.Clone(); set => cols = value == null ? new Color[0] : (Color[])value.Clone(); }
 
 		public int[] triangles
@@ -229,17 +220,6 @@ namespace UnityEngine
 		}
 
 		public int vertexCount => verts.Length;
-		public int subMeshCount
-		{
-			get => subMeshes.Count;
-			set
-			{
-				while (subMeshes.Count < value)
-					subMeshes.Add(new int[0]);
-				if (value >= 1 && subMeshes.Count > value)
-					subMeshes.RemoveRange(value, subMeshes.Count - value);
-			}
-		}
 
 		public Bounds bounds { get => meshBounds; set => meshBounds = value; }
 		public bool isReadable => true;
@@ -250,35 +230,11 @@ namespace UnityEngine
 		{
 			verts = new Vector3[0];
 			norms = new Vector3[0];
-			tans = new Vector4[0];
 			uv0 = new Vector2[0];
-			uv1 = new Vector2[0];
 			cols = new Color[0];
 			subMeshes = new List<int[]> { new int[0] };
 			meshBounds = default;
 		}
-
-		public void SetVertices(List<Vector3> inVertices) => vertices = inVertices?.ToArray();
-		public void SetVertices(Vector3[] inVertices) => vertices = inVertices;
-		public void SetNormals(List<Vector3> inNormals) => normals = inNormals?.ToArray();
-		public void SetNormals(Vector3[] inNormals) => normals = inNormals;
-		public void SetUVs(int channel, List<Vector2> uvs) { if (channel == 0) uv = uvs?.ToArray(); else if (channel == 1) uv2 = uvs?.ToArray(); }
-		public void SetUVs(int channel, Vector2[] uvs) { if (channel == 0) uv = uvs; else if (channel == 1) uv2 = uvs; }
-
-		public void SetTriangles(int[] inTriangles, int submesh) => SetTriangles(inTriangles, submesh, true);
-
-		public void SetTriangles(int[] inTriangles, int submesh, bool calculateBounds)
-		{
-			subMeshCount = Math.Max(subMeshCount, submesh + 1);
-			subMeshes[submesh] = inTriangles == null ? new int[0] : (int[])inTriangles.Clone();
-			if (calculateBounds)
-				RecalculateBounds();
-		}
-
-		public void SetTriangles(List<int> inTriangles, int submesh) => SetTriangles(inTriangles?.ToArray(), submesh, true);
-		public void SetTriangles(List<int> inTriangles, int submesh, bool calculateBounds) => SetTriangles(inTriangles?.ToArray(), submesh, calculateBounds);
-		public int[] GetTriangles(int submesh) => (int[])subMeshes[submesh].Clone();
-		public void GetTriangles(List<int> result, int submesh) { result.Clear(); result.AddRange(subMeshes[submesh]); }
 
 		public void RecalculateBounds()
 		{
@@ -481,12 +437,6 @@ namespace UnityEngine
 	{
 	}
 
-	public class SkinnedMeshRenderer : Renderer
-	{
-		public Mesh sharedMesh { get; set; }
-		internal override Bounds LocalBounds => sharedMesh != null ? sharedMesh.bounds : base.LocalBounds;
-	}
-
 	public sealed class SpriteRenderer : Renderer
 	{
 		public Sprite sprite { get; set; }
@@ -624,14 +574,6 @@ namespace UnityEngine
 		}
 	}
 
-	public sealed class TrailRenderer : Renderer
-	{
-		public float time { get; set; } = 5f;
-		public float startWidth { get; set; } = 1f;
-		public float endWidth { get; set; } = 1f;
-		public void Clear() { }
-	}
-
 	public static class Graphics
 	{
 		public static GraphicsTier activeTier { get; set; } = GraphicsTier.Tier3;
@@ -644,8 +586,6 @@ namespace UnityEngine
 
 		public static void Blit(Texture source, RenderTexture dest, Material mat) => Blit(source, dest);
 		public static void Blit(Texture source, RenderTexture dest, Vector2 scale, Vector2 offset) => Blit(source, dest);
-		public static void DrawMesh(Mesh mesh, Vector3 position, Quaternion rotation, Material material, int layer) { }
-		public static void DrawMesh(Mesh mesh, Matrix4x4 matrix, Material material, int layer) { }
 		public static void DrawTexture(Rect screenRect, Texture texture) { }
 	}
 }

@@ -245,11 +245,6 @@ namespace UnityEngine
 		public bool Create() => true;
 		public void Release() { }
 
-		public static RenderTexture GetTemporary(int width, int height) => new RenderTexture(width, height, 0);
-		public static RenderTexture GetTemporary(int width, int height, int depthBuffer) => new RenderTexture(width, height, depthBuffer);
-		public static RenderTexture GetTemporary(int width, int height, int depthBuffer, RenderTextureFormat format) => new RenderTexture(width, height, depthBuffer, format);
-		public static RenderTexture GetTemporary(int width, int height, int depthBuffer, RenderTextureFormat format, RenderTextureReadWrite readWrite) => new RenderTexture(width, height, depthBuffer, format, readWrite);
-
 		internal Color32 Read(int x, int y) => x < 0 || y < 0 || x >= width || y >= height ? default : pixels[y * width + x];
 
 		// Fills the buffer from a texture, scaled to this size (nearest pixel), as a Blit would draw it.

@@ -65,17 +65,5 @@ namespace UnityEngine.EventSystems
 					return t.gameObject;
 			return null;
 		}
-
-		public static bool CanHandleEvent<T>(GameObject go) where T : IEventSystemHandler => Handlers<T>(go).Count > 0;
-
-		public static GameObject GetEventHandler<T>(GameObject root) where T : IEventSystemHandler
-		{
-			if (root == null)
-				return null;
-			for (var t = root.transform; t != null; t = t.parent)
-				if (CanHandleEvent<T>(t.gameObject))
-					return t.gameObject;
-			return null;
-		}
 	}
 }

@@ -11,8 +11,6 @@ namespace UnityEngine.Events
 	public delegate void UnityAction<T0, T1, T2>(T0 arg0, T1 arg1, T2 arg2);
 	public delegate void UnityAction<T0, T1, T2, T3>(T0 arg0, T1 arg1, T2 arg2, T3 arg3);
 
-	public enum PersistentListenerMode { EventDefined, Void, Object, Int, Float, String, Bool }
-
 	// Listeners are called in the order they were added; a listener added or removed during Invoke
 	// takes effect from the next Invoke. An exception thrown by a listener goes to the caller, as in Unity.
 	[Serializable]

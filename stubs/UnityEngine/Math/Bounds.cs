@@ -60,51 +60,6 @@ namespace UnityEngine
 			return lo.x <= bhi.x && hi.x >= blo.x && lo.y <= bhi.y && hi.y >= blo.y && lo.z <= bhi.z && hi.z >= blo.z;
 		}
 
-		public bool IntersectRay(Ray ray)
-		{
-			float distance;
-			return IntersectRay(ray, out distance);
-		}
-
-		// Slab test. The distance is where the ray enters the box; it is negative when the ray starts inside.
-		public bool IntersectRay(Ray ray, out float distance)
-		{
-			Vector3 o = ray.origin, d = ray.direction, lo = min, hi = max;
-			float tMin = float.NegativeInfinity, tMax = float.PositiveInfinity;
-			for (int i = 0; i < 3; i++)
-			{
-				if (Math.Abs(d[i]) < 1E-12f)
-				{
-					if (o[i] < lo[i] || o[i] > hi[i])
-					{
-						distance = 0f;
-						return false;
-					}
-				}
-				else
-				{
-					float inv = 1f / d[i];
-					float t1 = (lo[i] - o[i]) * inv;
-					float t2 = (hi[i] - o[i]) * inv;
-					if (t1 > t2) { float t = t1; t1 = t2; t2 = t; }
-					if (t1 > tMin) tMin = t1;
-					if (t2 < tMax) tMax = t2;
-					if (tMin > tMax)
-					{
-						distance = 0f;
-						return false;
-					}
-				}
-			}
-			if (tMax < 0f)
-			{
-				distance = 0f;
-				return false;
-			}
-			distance = tMin;
-			return true;
-		}
-
 		public Vector3 ClosestPoint(Vector3 point)
 		{
 			return Vector3.Min(Vector3.Max(point, min), max);

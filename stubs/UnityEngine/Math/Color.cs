@@ -68,37 +68,6 @@ namespace UnityEngine
 			return new Color(a.r + (b.r - a.r) * t, a.g + (b.g - a.g) * t, a.b + (b.b - a.b) * t, a.a + (b.a - a.a) * t);
 		}
 
-		public static Color HSVToRGB(float H, float S, float V) { return HSVToRGB(H, S, V, true); }
-		public static Color HSVToRGB(float H, float S, float V, bool hdr)
-		{
-			Color c = new Color(V, V, V, 1f);
-			if (S != 0f)
-			{
-				float h = (H - (float)Math.Floor(H)) * 6f;
-				int sector = (int)Math.Floor(h);
-				float f = h - sector;
-				float p = V * (1f - S);
-				float q = V * (1f - S * f);
-				float t = V * (1f - S * (1f - f));
-				switch (sector)
-				{
-					case 0: c = new Color(V, t, p, 1f); break;
-					case 1: c = new Color(q, V, p, 1f); break;
-					case 2: c = new Color(p, V, t, 1f); break;
-					case 3: c = new Color(p, q, V, 1f); break;
-					case 4: c = new Color(t, p, V, 1f); break;
-					default: c = new Color(V, p, q, 1f); break;
-				}
-			}
-			if (!hdr)
-			{
-				c.r = Mathf.Clamp01(c.r);
-				c.g = Mathf.Clamp01(c.g);
-				c.b = Mathf.Clamp01(c.b);
-			}
-			return c;
-		}
-
 		public static Color operator +(Color a, Color b) { return new Color(a.r + b.r, a.g + b.g, a.b + b.b, a.a + b.a); }
 		public static Color operator -(Color a, Color b) { return new Color(a.r - b.r, a.g - b.g, a.b - b.b, a.a - b.a); }
 		public static Color operator *(Color a, Color b) { return new Color(a.r * b.r, a.g * b.g, a.b * b.b, a.a * b.a); }

@@ -70,7 +70,6 @@ namespace UnityEngine
 		public static bool operator !=(Vector2Int a, Vector2Int b) { return !(a == b); }
 
 		public static implicit operator Vector2(Vector2Int v) { return new Vector2(v.x, v.y); }
-		public static explicit operator Vector3Int(Vector2Int v) { return new Vector3Int(v.x, v.y, 0); }
 
 		public bool Equals(Vector2Int other) { return x == other.x && y == other.y; }
 		public override bool Equals(object other) { return other is Vector2Int v && Equals(v); }
@@ -158,7 +157,6 @@ namespace UnityEngine
 		public static bool operator !=(Vector3Int a, Vector3Int b) { return !(a == b); }
 
 		public static implicit operator Vector3(Vector3Int v) { return new Vector3(v.x, v.y, v.z); }
-		public static explicit operator Vector2Int(Vector3Int v) { return new Vector2Int(v.x, v.y); }
 
 		public bool Equals(Vector3Int other) { return x == other.x && y == other.y && z == other.z; }
 		public override bool Equals(object other) { return other is Vector3Int v && Equals(v); }

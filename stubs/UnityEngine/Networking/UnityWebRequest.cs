@@ -57,7 +57,6 @@ namespace UnityEngine.Networking
 		public const string kHttpVerbGET = "GET";
 		public const string kHttpVerbHEAD = "HEAD";
 		public const string kHttpVerbPOST = "POST";
-		public const string kHttpVerbPUT = "PUT";
 		public const string kHttpVerbDELETE = "DELETE";
 
 		public enum Result { InProgress = 0, Success = 1, ConnectionError = 2, ProtocolError = 3, DataProcessingError = 4 }
@@ -82,7 +81,6 @@ namespace UnityEngine.Networking
 		}
 
 		public string url { get; set; }
-		public Uri uri { get => url == null ? null : new Uri(url); set => url = value?.ToString(); }
 		public string method { get; set; } = kHttpVerbGET;
 		public DownloadHandler downloadHandler { get; set; }
 		public UploadHandler uploadHandler { get; set; }
@@ -104,11 +102,6 @@ namespace UnityEngine.Networking
 		public static UnityWebRequest Delete(string uri) => new UnityWebRequest(uri, kHttpVerbDELETE);
 		public static UnityWebRequest Head(string uri) => new UnityWebRequest(uri, kHttpVerbHEAD);
 
-		public static UnityWebRequest Put(string uri, byte[] bodyData) =>
-			new UnityWebRequest(uri, kHttpVerbPUT, new DownloadHandlerBuffer(), new UploadHandlerRaw(bodyData) { contentType = "application/octet-stream" });
-
-		public static UnityWebRequest Put(string uri, string bodyData) => Put(uri, Encoding.UTF8.GetBytes(bodyData ?? ""));
-
 		// A form post of the string (application/x-www-form-urlencoded), as Unity's Post(url, string) sends it.
 		public static UnityWebRequest Post(string uri, string postData) =>
 			new UnityWebRequest(uri, kHttpVerbPOST, new DownloadHandlerBuffer(), new UploadHandlerRaw(Encoding.UTF8.GetBytes(postData ?? "")) { contentType = "application/x-www-form-urlencoded" });
@@ -120,7 +113,6 @@ namespace UnityEngine.Networking
 			new UnityWebRequest(uri, kHttpVerbPOST, new DownloadHandlerBuffer(), new UploadHandlerRaw(formData.data) { contentType = "application/x-www-form-urlencoded" });
 
 		public static string EscapeURL(string s) => Uri.EscapeDataString(s ?? "");
-		public static string UnEscapeURL(string s) => Uri.UnescapeDataString(s ?? "");
 
 		public void SetRequestHeader(string name, string value)
 		{
@@ -128,8 +120,6 @@ namespace UnityEngine.Networking
 				throw new ArgumentException("Cannot set a Request Header with a null or empty name");
 			requestHeaders[name] = value;
 		}
-
-		public Dictionary<string, string> GetResponseHeaders() => responseHeaders == null ? null : new Dictionary<string, string>(responseHeaders);
 
 		public UnityWebRequestAsyncOperation SendWebRequest()
 		{
@@ -233,9 +223,6 @@ namespace UnityEngine
 	{
 		readonly List<KeyValuePair<string, string>> fields = new List<KeyValuePair<string, string>>();
 
-		public void AddField(string fieldName, string value) => fields.Add(new KeyValuePair<string, string>(fieldName, value ?? ""));
-		public void AddField(string fieldName, int i) => AddField(fieldName, i.ToString(System.Globalization.CultureInfo.InvariantCulture));
-
 		public byte[] data => Encoding.UTF8.GetBytes(string.Join("&", fields.Select(f => Uri.EscapeDataString(f.Key) + "=" + Uri.EscapeDataString(f.Value))));
 
 		public Dictionary<string, string> headers => new Dictionary<string, string> { ["Content-Type"] = "application/x-www-form-urlencoded" };
@@ -268,7 +255,6 @@ namespace UnityEngine
 		public string error => request.isDone ? request.error : null;
 		public byte[] bytes => request.downloadHandler?.data ?? new byte[0];
 		public string text => request.downloadHandler?.text ?? "";
-		public Dictionary<string, string> responseHeaders => request.GetResponseHeaders() ?? new Dictionary<string, string>();
 		public override bool keepWaiting => !request.isDone;
 
 		public Texture2D texture
@@ -282,7 +268,6 @@ namespace UnityEngine
 		}
 
 		public static string EscapeURL(string s) => Uri.EscapeDataString(s ?? "");
-		public static string UnEscapeURL(string s) => Uri.UnescapeDataString(s ?? "");
 
 		public void Dispose() => request.Dispose();
 	}

@@ -35,8 +35,6 @@ namespace UnityEngine.ProBuilder
 
 		MeshFilter filter => GetComponent<MeshFilter>() ?? gameObject.AddComponent<MeshFilter>();
 
-		public void ToMesh() { }
-		public void ToMesh(MeshTopology preferredTopology) { }
 		public void Refresh() { }
 		public void Clear()
 		{
