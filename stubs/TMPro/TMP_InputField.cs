@@ -1,6 +1,6 @@
 // Stand-in for TextMeshPro's TMP_InputField: text (setting it applies the content type's character rule and
-// the limit, then fires onValueChanged when it changed), focus (Select, a click or ActivateInputField focus it
-// and fire onSelect; DeactivateInputField or losing the selection ends the edit: onEndEdit, then onDeselect),
+// the limit, then fires onValueChanged when it changed), focus (Select, a click or ActivateInputField focus it;
+// DeactivateInputField or losing the selection ends the edit and fires onEndEdit),
 // submit while focused (ISubmitHandler, or Enter typed through Input) fires onSubmit and ends the edit.
 // A focused field takes the characters of Input.inputString each frame. The text shows in textComponent
 // (a child "Text" made on first use).
@@ -23,7 +23,6 @@ namespace TMPro
 
 		[Serializable] public class SubmitEvent : UnityEvent<string> { }
 		[Serializable] public class OnChangeEvent : UnityEvent<string> { }
-		[Serializable] public class SelectionEvent : UnityEvent<string> { }
 
 		[SerializeField] TMP_Text m_TextComponent;
 		[SerializeField] Graphic m_Placeholder;
@@ -40,8 +39,6 @@ namespace TMPro
 
 		[NonSerialized] SubmitEvent m_OnEndEdit = new SubmitEvent();
 		[NonSerialized] SubmitEvent m_OnSubmit = new SubmitEvent();
-		[NonSerialized] SelectionEvent m_OnSelect = new SelectionEvent();
-		[NonSerialized] SelectionEvent m_OnDeselect = new SelectionEvent();
 		[NonSerialized] OnChangeEvent m_OnValueChanged = new OnChangeEvent();
 		[NonSerialized] bool m_AllowInput;
 		[NonSerialized] string m_OriginalText = "";
@@ -68,8 +65,6 @@ namespace TMPro
 
 		public SubmitEvent onEndEdit { get => m_OnEndEdit; set => m_OnEndEdit = value; }
 		public SubmitEvent onSubmit { get => m_OnSubmit; set => m_OnSubmit = value; }
-		public SelectionEvent onSelect { get => m_OnSelect; set => m_OnSelect = value; }
-		public SelectionEvent onDeselect { get => m_OnDeselect; set => m_OnDeselect = value; }
 		public OnChangeEvent onValueChanged { get => m_OnValueChanged; set => m_OnValueChanged = value; }
 
 		public TMP_Text textComponent
@@ -185,7 +180,6 @@ namespace TMPro
 		public override void OnSelect(BaseEventData eventData)
 		{
 			base.OnSelect(eventData);
-			m_OnSelect.Invoke(m_Text);
 			if (m_ShouldActivateOnSelect)
 				ActivateInputField();
 		}
@@ -193,7 +187,6 @@ namespace TMPro
 		public override void OnDeselect(BaseEventData eventData)
 		{
 			DeactivateInputField();
-			m_OnDeselect.Invoke(m_Text);
 			base.OnDeselect(eventData);
 		}
 

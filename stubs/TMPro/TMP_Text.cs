@@ -32,9 +32,6 @@ namespace TMPro
 		public void SetText(string sourceText, bool syncTextInputBox) => text = sourceText;
 		public void SetText(StringBuilder sourceText) => text = sourceText?.ToString();
 
-		public void ForceMeshUpdate() { }
-		public void ForceMeshUpdate(bool ignoreActiveState, bool forceTextReparsing) { }
-
 		public override string ToString() => base.ToString() + " \"" + m_text + "\"";
 	}
 

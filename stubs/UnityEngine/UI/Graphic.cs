@@ -21,13 +21,6 @@ namespace UnityEngine.UI
 		public virtual void SetVerticesDirty() { }
 		public virtual void SetMaterialDirty() { }
 		public virtual void Rebuild(CanvasUpdate update) { }
-
-		// Cross fades finish at once: nothing is drawn in between.
-		public virtual void CrossFadeColor(Color targetColor, float duration, bool ignoreTimeScale, bool useAlpha) =>
-			color = useAlpha ? targetColor : new Color(targetColor.r, targetColor.g, targetColor.b, color.a);
-
-		public virtual void CrossFadeColor(Color targetColor, float duration, bool ignoreTimeScale, bool useAlpha, bool useRGB) =>
-			color = new Color(useRGB ? targetColor.r : color.r, useRGB ? targetColor.g : color.g, useRGB ? targetColor.b : color.b, useAlpha ? targetColor.a : color.a);
 	}
 
 	public enum CanvasUpdate { Prelayout = 0, Layout = 1, PostLayout = 2, PreRender = 3, LatePreRender = 4, MaxUpdateValue = 5 }

@@ -1,6 +1,5 @@
-// Stand-in for UnityEngine.UI.Slider and Scrollbar: the value is clamped to its range (and rounded with
-// wholeNumbers) and onValueChanged fires when it changes; a drag sets the value from the pointer's place
-// across the widget's rect.
+// Stand-in for UnityEngine.UI.Slider and Scrollbar: the value is clamped to its range and onValueChanged
+// fires when it changes; a drag sets the value from the pointer's place across the widget's rect.
 using System;
 using UnityEngine.Events;
 using UnityEngine.EventSystems;
@@ -14,24 +13,20 @@ namespace UnityEngine.UI
 		[Serializable]
 		public class SliderEvent : UnityEvent<float> { }
 
-		[SerializeField] RectTransform m_HandleRect;
 		[SerializeField] Direction m_Direction = Direction.LeftToRight;
 		[SerializeField] float m_MaxValue = 1f;
-		[SerializeField] bool m_WholeNumbers;
 		[SerializeField] protected float m_Value;
 		[NonSerialized] SliderEvent m_OnValueChanged = new SliderEvent();
 
 		protected Slider() { }
 
-		public RectTransform handleRect { get => m_HandleRect; set => m_HandleRect = value; }
 		public Direction direction { get => m_Direction; set => m_Direction = value; }
 		public float maxValue { get => m_MaxValue; set { if (m_MaxValue != value) { m_MaxValue = value; Set(m_Value); } } }
-		public bool wholeNumbers { get => m_WholeNumbers; set { if (m_WholeNumbers != value) { m_WholeNumbers = value; Set(m_Value); } } }
 		public SliderEvent onValueChanged { get => m_OnValueChanged; set => m_OnValueChanged = value; }
 
 		public virtual float value
 		{
-			get => m_WholeNumbers ? Mathf.Round(m_Value) : m_Value;
+			get => m_Value;
 			set => Set(value);
 		}
 
@@ -45,8 +40,7 @@ namespace UnityEngine.UI
 
 		float ClampValue(float input)
 		{
-			float v = Mathf.Clamp(input, Math.Min(0f, m_MaxValue), Math.Max(0f, m_MaxValue));
-			return m_WholeNumbers ? Mathf.Round(v) : v;
+			return Mathf.Clamp(input, Math.Min(0f, m_MaxValue), Math.Max(0f, m_MaxValue));
 		}
 
 		// Internal (Unity keeps it protected); the project calls it through UISetExtensions.
@@ -93,7 +87,6 @@ namespace UnityEngine.UI
 		[Serializable]
 		public class ScrollEvent : UnityEvent<float> { }
 
-		[SerializeField] RectTransform m_HandleRect;
 		[SerializeField] Direction m_Direction = Direction.LeftToRight;
 		[SerializeField] float m_Value;
 		[SerializeField] float m_Size = 0.2f;
@@ -101,7 +94,6 @@ namespace UnityEngine.UI
 
 		protected Scrollbar() { }
 
-		public RectTransform handleRect { get => m_HandleRect; set => m_HandleRect = value; }
 		public Direction direction { get => m_Direction; set => m_Direction = value; }
 		public float size { get => m_Size; set => m_Size = Mathf.Clamp01(value); }
 		public ScrollEvent onValueChanged { get => m_OnValueChanged; set => m_OnValueChanged = value; }
