@@ -1,17 +1,17 @@
 // Stands in for the BanquetProfi server (its HTTP API for AlvaVo): listens on 127.0.0.1 only, on a free port, checks
 // the user's basic-authentication credentials and answers from what it holds in memory: events, their processes
-// (with booked article counts), stock and the registered articles. Posted articles and processes are kept and answered
-// from. Dates are written dd.MM.yyyy; queries use yyyy-MM-dd. Routes (JSON in the BanquetProfi shapes, keys as below):
+// (with booked article counts) and the registered articles; it keeps no stock. Posted articles and processes are
+// kept and answered from. Dates are written dd.MM.yyyy; queries use yyyy-MM-dd. Routes (JSON in the BanquetProfi
+// shapes, keys as below):
 //   GET  /connect                         200 when the credentials are accepted, else 401
 //   GET  /events?from=&to=                {"children":[{"@ID","@Datum","@Anlass","@Veranstalter","@AlvaVo-VA","children":[article]}]}
 //   GET  /processes?event=                {"children":[{"@Event_ID","@VG_Datum","@VG_Name","@VG_Typ","@VG_Variante","children":[article+"@UUID"]}]}
-//   GET  /stock?from=&to=&id=             {"children":[{"@ID","@Name","@Bestand","@Rest","@VKnetto"}]}
+//   GET  /stock?from=&to=&id=             {"children":[]} (nothing is in stock)
 //   GET  /articles                        {"children":[{"@ID","@Name","@Bestand","@VKnetto"}]}
 //   POST /articles                        {"articles":[{"ID","Kategorie","Name","UUID"}]}: registers them
 //   POST or PUT /processes                {"Vorgang":[{"Event_ID","VG_Datum","VG_Name","VG_Typ","Artikel":[{"Anzahl","ID","Name","UUID"}]}]}:
 //                                         replaces the articles of the event's process of that name, or adds the process
-// An article of an event or process reads {"@ID","@Name","@Anzahl","@Bestand","@Rest"}: Rest is the stock less what all
-// processes book on that day (or in the asked date range).
+// An article of an event or process reads {"@ID","@Name","@Anzahl","@Bestand","@Rest"}, Bestand and Rest empty (no stock).
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -30,13 +30,11 @@ namespace BanquetProfiServer
 		public sealed class Article { public string ID, UUID, Name; public int Count; }
 		public sealed class Process { public int EventID, Variant; public DateTime Date; public string Name, Type; public List<Article> Articles = new List<Article>(); }
 		sealed class Event { public int ID; public DateTime Date; public string Reason, Host; public bool AlvaVo; }
-		sealed class Stock { public string Name; public int Count; public decimal Price; }
 
 		readonly TcpListener listener = new TcpListener(IPAddress.Loopback, 0);
 		readonly string authorization;
 		readonly List<Event> events = new List<Event>();
 		readonly List<Process> processes = new List<Process>();
-		readonly Dictionary<string, Stock> stock = new Dictionary<string, Stock>();
 		readonly Dictionary<string, JsonObject> registered = new Dictionary<string, JsonObject>();
 		readonly object gate = new object();
 
@@ -126,7 +124,7 @@ namespace BanquetProfiServer
 				case "GET /connect": return (200, "{\"connected\":\"true\"}");
 				case "GET /events": return (200, Children(EventsJson(Day(query["from"]), Day(query["to"]))));
 				case "GET /processes": return (200, Children(processes.Where(p => p.EventID == int.Parse(query["event"])).Select(ProcessJson)));
-				case "GET /stock": return (200, Children(StockJson(query["id"], Day(query["from"]), Day(query["to"]))));
+				case "GET /stock": return (200, Children(new JsonNode[0]));
 				case "GET /articles": return (200, Children(registered.Values.Select(a => (JsonNode)a.DeepClone())));
 				case "POST /articles": Register(JsonNode.Parse(body)); return (200, "{\"registered\":\"true\"}");
 				case "POST /processes":
@@ -139,14 +137,10 @@ namespace BanquetProfiServer
 		static string Date(DateTime date) => date.ToString("dd.MM.yyyy", CultureInfo.InvariantCulture);
 		static string Children(IEnumerable<JsonNode> children) => new JsonObject { ["children"] = new JsonArray(children.ToArray()) }.ToJsonString();
 
-		int Booked(string id, DateTime from, DateTime to) =>
-			processes.Where(p => p.Date >= from && p.Date <= to).SelectMany(p => p.Articles).Where(a => a.ID == id).Sum(a => a.Count);
-
-		JsonObject ArticleJson(string id, string name, int count, DateTime day) => new JsonObject
+		JsonObject ArticleJson(string id, string name, int count) => new JsonObject
 		{
 			["@ID"] = id, ["@Name"] = name, ["@Anzahl"] = count.ToString(),
-			["@Bestand"] = stock.TryGetValue(id, out var s) ? s.Count.ToString() : "",
-			["@Rest"] = s != null ? (s.Count - Booked(id, day, day)).ToString() : "",
+			["@Bestand"] = "", ["@Rest"] = "",
 		};
 
 		IEnumerable<JsonNode> EventsJson(DateTime from, DateTime to) =>
@@ -155,7 +149,7 @@ namespace BanquetProfiServer
 				["@ID"] = e.ID.ToString(), ["@Datum"] = Date(e.Date), ["@Anlass"] = e.Reason, ["@Veranstalter"] = e.Host,
 				["@AlvaVo-VA"] = e.AlvaVo ? "true" : "false",
 				["children"] = new JsonArray(processes.Where(p => p.EventID == e.ID).SelectMany(p => p.Articles).GroupBy(a => a.ID)
-					.Select(g => (JsonNode)ArticleJson(g.Key, g.First().Name, g.Sum(a => a.Count), e.Date)).ToArray()),
+					.Select(g => (JsonNode)ArticleJson(g.Key, g.First().Name, g.Sum(a => a.Count))).ToArray()),
 			});
 
 		JsonNode ProcessJson(Process p) => new JsonObject
@@ -164,21 +158,11 @@ namespace BanquetProfiServer
 			["@VG_Variante"] = p.Variant.ToString(),
 			["children"] = new JsonArray(p.Articles.Select(a =>
 			{
-				var json = ArticleJson(a.ID, a.Name, a.Count, p.Date);
+				var json = ArticleJson(a.ID, a.Name, a.Count);
 				json["@UUID"] = a.UUID;
 				return (JsonNode)json;
 			}).ToArray()),
 		};
-
-		IEnumerable<JsonNode> StockJson(string id, DateTime from, DateTime to)
-		{
-			if (!stock.TryGetValue(id, out var s)) yield break;
-			yield return new JsonObject
-			{
-				["@ID"] = id, ["@Name"] = s.Name, ["@Bestand"] = s.Count.ToString(), ["@Rest"] = (s.Count - Booked(id, from, to)).ToString(),
-				["@VKnetto"] = s.Price.ToString(CultureInfo.InvariantCulture),
-			};
-		}
 
 		void Register(JsonNode body)
 		{
@@ -187,8 +171,7 @@ namespace BanquetProfiServer
 				var id = (string)a["ID"];
 				registered[id] = new JsonObject
 				{
-					["@ID"] = id, ["@Name"] = (string)a["Name"], ["@Bestand"] = stock.TryGetValue(id, out var s) ? s.Count.ToString() : "0",
-					["@VKnetto"] = s?.Price.ToString(CultureInfo.InvariantCulture) ?? "0",
+					["@ID"] = id, ["@Name"] = (string)a["Name"], ["@Bestand"] = "0", ["@VKnetto"] = "0",
 				};
 			}
 		}

@@ -1,5 +1,5 @@
 // Stand-in for UniTask's UniTaskCompletionSource<T>, written from the project's calls (new(), Task,
-// TrySetResult); TrySetException and TrySetCanceled complete the set. Hands on to TaskCompletionSource<T>.
+// TrySetResult). Hands on to TaskCompletionSource<T>.
 using System;
 using System.Threading.Tasks;
 
@@ -12,9 +12,5 @@ namespace Cysharp.Threading.Tasks
 		public UniTask<T> Task => new UniTask<T>(source.Task);
 
 		public bool TrySetResult(T result) => source.TrySetResult(result);
-
-		public bool TrySetException(Exception exception) => source.TrySetException(exception);
-
-		public bool TrySetCanceled() => source.TrySetCanceled();
 	}
 }

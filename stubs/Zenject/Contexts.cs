@@ -31,16 +31,6 @@ namespace Zenject
 		public bool HasInitialized { get; private set; }
 		public bool IsDisposed { get; private set; }
 
-		public void AddNormalInstaller(InstallerBase installer)
-		{
-			NormalInstallers.Add(installer);
-		}
-
-		public void AddNormalInstaller<TInstaller>() where TInstaller : InstallerBase
-		{
-			NormalInstallerTypes.Add(typeof(TInstaller));
-		}
-
 		protected abstract DiContainer CreateContainer();
 
 		protected abstract IEnumerable<MonoBehaviour> GetInjectableMonoBehaviours();

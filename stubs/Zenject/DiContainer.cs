@@ -339,57 +339,6 @@ namespace Zenject
 			return value;
 		}
 
-		public TContract TryResolve<TContract>() where TContract : class
-		{
-			return (TContract)TryResolveId(typeof(TContract), null);
-		}
-
-		public object TryResolve(Type contractType)
-		{
-			return TryResolveId(contractType, null);
-		}
-
-		public TContract TryResolveId<TContract>(object identifier) where TContract : class
-		{
-			return (TContract)TryResolveId(typeof(TContract), identifier);
-		}
-
-		public object TryResolveId(Type contractType, object identifier)
-		{
-			var info = new InjectableInfo { Type = contractType, Id = identifier, Optional = true };
-			ResolveDependency(info, null, null, null, out object value);
-			return value;
-		}
-
-		public List<TContract> ResolveAll<TContract>()
-		{
-			return ResolveAllInternal(typeof(TContract), null, InjectSources.Any, new InjectContext(this, typeof(TContract))).Cast<TContract>().ToList();
-		}
-
-		public IList ResolveAll(Type contractType)
-		{
-			return BuildCollection(typeof(List<>).MakeGenericType(contractType), contractType,
-				ResolveAllInternal(contractType, null, InjectSources.Any, new InjectContext(this, contractType)));
-		}
-
-		public bool HasBinding<TContract>()
-		{
-			return HasBinding(typeof(TContract), null);
-		}
-
-		public bool HasBinding(Type contractType, object identifier = null)
-		{
-			for (DiContainer c = this; c != null; c = c.parent)
-				if (c.FindLocal(contractType, identifier).Count > 0)
-					return true;
-			return false;
-		}
-
-		public bool HasBindingId<TContract>(object identifier)
-		{
-			return HasBinding(typeof(TContract), identifier);
-		}
-
 		internal bool HasLocalBinding(Type contractType)
 		{
 			return FindLocal(contractType, null).Count > 0;
@@ -603,15 +552,6 @@ namespace Zenject
 				InjectExplicit(behaviour, null);
 		}
 
-		public T InjectGameObjectForComponent<T>(GameObject gameObject) where T : Component
-		{
-			T target = gameObject.GetComponentInChildren<T>(true);
-			if (target == null)
-				throw new ZenjectException(gameObject.name + " has no " + TypeNames.Pretty(typeof(T)));
-			InjectGameObjectWithTarget(gameObject, target, null);
-			return target;
-		}
-
 		internal static List<MonoBehaviour> InjectableBehaviours(GameObject gameObject)
 		{
 			var list = new List<MonoBehaviour>();
@@ -750,15 +690,6 @@ namespace Zenject
 			Component component = gameObject.AddComponent(componentType);
 			Inject(component, extraArgs);
 			return component;
-		}
-
-		public T InstantiateComponentOnNewGameObject<T>(string gameObjectName = null) where T : Component
-		{
-			var info = new BindInfo { ConcreteType = typeof(T), GameObjectName = gameObjectName, From = FromKind.NewComponentOnNewGameObject };
-			var creator = new NewComponentOnNewGameObjectCreator { Container = this, Info = info };
-			object obj = creator.Create(new InjectContext(this, typeof(T)), null, out Action finish);
-			finish();
-			return (T)obj;
 		}
 
 		public GameObject InstantiatePrefab(UnityEngine.Object prefab)

@@ -60,21 +60,6 @@ namespace Zenject
 			FireInternal(signal.GetType(), signal);
 		}
 
-		public void TryFire<TSignal>()
-		{
-			Fire<TSignal>();
-		}
-
-		public void TryFire<TSignal>(TSignal signal)
-		{
-			Fire(signal);
-		}
-
-		public void TryFire(object signal)
-		{
-			Fire(signal);
-		}
-
 		void FireInternal(Type signalType, object signal)
 		{
 			if (subscriptions.TryGetValue(signalType, out var list))
@@ -113,31 +98,6 @@ namespace Zenject
 			Add(signalType, callback, callback);
 		}
 
-		public void Unsubscribe<TSignal>(Action<TSignal> callback)
-		{
-			Remove(typeof(TSignal), callback, true);
-		}
-
-		public void Unsubscribe<TSignal>(Action callback)
-		{
-			Remove(typeof(TSignal), callback, true);
-		}
-
-		public void Unsubscribe(Type signalType, Action<object> callback)
-		{
-			Remove(signalType, callback, true);
-		}
-
-		public void TryUnsubscribe<TSignal>(Action<TSignal> callback)
-		{
-			Remove(typeof(TSignal), callback, false);
-		}
-
-		public void TryUnsubscribe<TSignal>(Action callback)
-		{
-			Remove(typeof(TSignal), callback, false);
-		}
-
 		void Add(Type signalType, object key, Action<object> handler)
 		{
 			if (!subscriptions.TryGetValue(signalType, out var list))
@@ -145,13 +105,6 @@ namespace Zenject
 			if (list.Any(s => Equals(s.Key, key)))
 				throw new ZenjectException("The same callback subscribed twice to " + TypeNames.Pretty(signalType));
 			list.Add(new Subscription { Key = key, Handler = handler });
-		}
-
-		void Remove(Type signalType, object key, bool mustExist)
-		{
-			int removed = subscriptions.TryGetValue(signalType, out var list) ? list.RemoveAll(s => Equals(s.Key, key)) : 0;
-			if (removed == 0 && mustExist)
-				throw new ZenjectException("Unsubscribe: the callback was not subscribed to " + TypeNames.Pretty(signalType));
 		}
 
 		public void LateDispose()
