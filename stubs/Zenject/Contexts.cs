@@ -31,23 +31,6 @@ namespace Zenject
 		public bool HasInitialized { get; private set; }
 		public bool IsDisposed { get; private set; }
 
-		public void AddNormalInstaller(InstallerBase installer)
-		{
-			NormalInstallers.Add(installer);
-		}
-
-		public void AddNormalInstallerType(Type installerType)
-		{
-			if (!typeof(InstallerBase).IsAssignableFrom(installerType))
-				throw new ZenjectException(TypeNames.Pretty(installerType) + " is not an Installer");
-			NormalInstallerTypes.Add(installerType);
-		}
-
-		public void AddNormalInstaller<TInstaller>() where TInstaller : InstallerBase
-		{
-			NormalInstallerTypes.Add(typeof(TInstaller));
-		}
-
 		protected abstract DiContainer CreateContainer();
 
 		protected abstract IEnumerable<MonoBehaviour> GetInjectableMonoBehaviours();

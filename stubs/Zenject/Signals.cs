@@ -30,8 +30,6 @@ namespace Zenject
 		{
 		}
 
-		public int NumSubscribers => subscriptions.Values.Sum(l => l.Count);
-
 		public bool IsSignalDeclared<TSignal>()
 		{
 			return IsSignalDeclared(typeof(TSignal));
@@ -60,21 +58,6 @@ namespace Zenject
 		public void Fire(object signal)
 		{
 			FireInternal(signal.GetType(), signal);
-		}
-
-		public void TryFire<TSignal>()
-		{
-			Fire<TSignal>();
-		}
-
-		public void TryFire<TSignal>(TSignal signal)
-		{
-			Fire(signal);
-		}
-
-		public void TryFire(object signal)
-		{
-			Fire(signal);
 		}
 
 		void FireInternal(Type signalType, object signal)
@@ -115,31 +98,6 @@ namespace Zenject
 			Add(signalType, callback, callback);
 		}
 
-		public void Unsubscribe<TSignal>(Action<TSignal> callback)
-		{
-			Remove(typeof(TSignal), callback, true);
-		}
-
-		public void Unsubscribe<TSignal>(Action callback)
-		{
-			Remove(typeof(TSignal), callback, true);
-		}
-
-		public void Unsubscribe(Type signalType, Action<object> callback)
-		{
-			Remove(signalType, callback, true);
-		}
-
-		public void TryUnsubscribe<TSignal>(Action<TSignal> callback)
-		{
-			Remove(typeof(TSignal), callback, false);
-		}
-
-		public void TryUnsubscribe<TSignal>(Action callback)
-		{
-			Remove(typeof(TSignal), callback, false);
-		}
-
 		void Add(Type signalType, object key, Action<object> handler)
 		{
 			if (!subscriptions.TryGetValue(signalType, out var list))
@@ -147,13 +105,6 @@ namespace Zenject
 			if (list.Any(s => Equals(s.Key, key)))
 				throw new ZenjectException("The same callback subscribed twice to " + TypeNames.Pretty(signalType));
 			list.Add(new Subscription { Key = key, Handler = handler });
-		}
-
-		void Remove(Type signalType, object key, bool mustExist)
-		{
-			int removed = subscriptions.TryGetValue(signalType, out var list) ? list.RemoveAll(s => Equals(s.Key, key)) : 0;
-			if (removed == 0 && mustExist)
-				throw new ZenjectException("Unsubscribe: the callback was not subscribed to " + TypeNames.Pretty(signalType));
 		}
 
 		public void LateDispose()
@@ -168,12 +119,6 @@ namespace Zenject
 	// What DeclareSignal returns; the options change nothing here (signals always run at once).
 	public class DeclareSignalBinder
 	{
-		public DeclareSignalBinder OptionalSubscriber() => this;
-		public DeclareSignalBinder OptionalSubscriberWithWarning() => this;
-		public DeclareSignalBinder RequireSubscriber() => this;
-		public DeclareSignalBinder RunSync() => this;
-		public DeclareSignalBinder RunAsync() => this;
-		public DeclareSignalBinder WithTickPriority(int priority) => this;
 		public DeclareSignalBinder WithId(object identifier) => this;
 		public DeclareSignalBinder CopyIntoAllSubContainers() => this;
 	}

@@ -53,9 +53,6 @@ namespace UnityEngine
 		public static Color grey { get { return new Color(0.5f, 0.5f, 0.5f, 1f); } }
 		public static Color clear { get { return new Color(0f, 0f, 0f, 0f); } }
 
-		public float grayscale { get { return 0.299f * r + 0.587f * g + 0.114f * b; } }
-		public float maxColorComponent { get { return Math.Max(Math.Max(r, g), b); } }
-
 		public Color linear
 		{
 			get { return new Color(Mathf.GammaToLinearSpace(r), Mathf.GammaToLinearSpace(g), Mathf.GammaToLinearSpace(b), a); }
@@ -69,64 +66,6 @@ namespace UnityEngine
 		public static Color LerpUnclamped(Color a, Color b, float t)
 		{
 			return new Color(a.r + (b.r - a.r) * t, a.g + (b.g - a.g) * t, a.b + (b.b - a.b) * t, a.a + (b.a - a.a) * t);
-		}
-
-		public static void RGBToHSV(Color rgbColor, out float H, out float S, out float V)
-		{
-			float max = Math.Max(rgbColor.r, Math.Max(rgbColor.g, rgbColor.b));
-			float min = Math.Min(rgbColor.r, Math.Min(rgbColor.g, rgbColor.b));
-			float delta = max - min;
-			V = max;
-			if (max <= 0f)
-			{
-				H = 0f;
-				S = 0f;
-				return;
-			}
-			S = delta / max;
-			if (delta <= 0f)
-			{
-				H = 0f;
-				return;
-			}
-			float h;
-			if (max == rgbColor.r) h = (rgbColor.g - rgbColor.b) / delta;
-			else if (max == rgbColor.g) h = 2f + (rgbColor.b - rgbColor.r) / delta;
-			else h = 4f + (rgbColor.r - rgbColor.g) / delta;
-			h /= 6f;
-			if (h < 0f) h += 1f;
-			H = h;
-		}
-
-		public static Color HSVToRGB(float H, float S, float V) { return HSVToRGB(H, S, V, true); }
-		public static Color HSVToRGB(float H, float S, float V, bool hdr)
-		{
-			Color c = new Color(V, V, V, 1f);
-			if (S != 0f)
-			{
-				float h = (H - (float)Math.Floor(H)) * 6f;
-				int sector = (int)Math.Floor(h);
-				float f = h - sector;
-				float p = V * (1f - S);
-				float q = V * (1f - S * f);
-				float t = V * (1f - S * (1f - f));
-				switch (sector)
-				{
-					case 0: c = new Color(V, t, p, 1f); break;
-					case 1: c = new Color(q, V, p, 1f); break;
-					case 2: c = new Color(p, V, t, 1f); break;
-					case 3: c = new Color(p, q, V, 1f); break;
-					case 4: c = new Color(t, p, V, 1f); break;
-					default: c = new Color(V, p, q, 1f); break;
-				}
-			}
-			if (!hdr)
-			{
-				c.r = Mathf.Clamp01(c.r);
-				c.g = Mathf.Clamp01(c.g);
-				c.b = Mathf.Clamp01(c.b);
-			}
-			return c;
 		}
 
 		public static Color operator +(Color a, Color b) { return new Color(a.r + b.r, a.g + b.g, a.b + b.b, a.a + b.a); }

@@ -26,7 +26,6 @@ namespace UnityEngine.Networking
 
 	public sealed class DownloadHandlerBuffer : DownloadHandler
 	{
-		public static string GetContent(UnityWebRequest www) => www.downloadHandler?.text;
 	}
 
 	public class UploadHandler : IDisposable
@@ -58,7 +57,6 @@ namespace UnityEngine.Networking
 		public const string kHttpVerbGET = "GET";
 		public const string kHttpVerbHEAD = "HEAD";
 		public const string kHttpVerbPOST = "POST";
-		public const string kHttpVerbPUT = "PUT";
 		public const string kHttpVerbDELETE = "DELETE";
 
 		public enum Result { InProgress = 0, Success = 1, ConnectionError = 2, ProtocolError = 3, DataProcessingError = 4 }
@@ -83,15 +81,11 @@ namespace UnityEngine.Networking
 		}
 
 		public string url { get; set; }
-		public Uri uri { get => url == null ? null : new Uri(url); set => url = value?.ToString(); }
 		public string method { get; set; } = kHttpVerbGET;
 		public DownloadHandler downloadHandler { get; set; }
 		public UploadHandler uploadHandler { get; set; }
 		public CertificateHandler certificateHandler { get; set; }
 		public int timeout { get; set; }
-		public int redirectLimit { get; set; } = 32;
-		public bool useHttpContinue { get; set; } = true;
-		public bool chunkedTransfer { get; set; }
 		public bool disposeDownloadHandlerOnDispose { get; set; } = true;
 		public bool disposeUploadHandlerOnDispose { get; set; } = true;
 		public bool disposeCertificateHandlerOnDispose { get; set; } = true;
@@ -102,21 +96,11 @@ namespace UnityEngine.Networking
 		public Result result { get; private set; } = Result.InProgress;
 		public bool isNetworkError => result == Result.ConnectionError;
 		public bool isHttpError => result == Result.ProtocolError;
-		public bool isModifiable => operation == null;
-		public float downloadProgress => isDone ? 1f : 0f;
-		public float uploadProgress => isDone ? 1f : 0f;
-		public ulong downloadedBytes => (ulong)(downloadHandler?.data?.Length ?? 0);
-		public ulong uploadedBytes => (ulong)(uploadHandler?.data?.Length ?? 0);
 
 		public static UnityWebRequest Get(string uri) => new UnityWebRequest(uri, kHttpVerbGET, new DownloadHandlerBuffer(), null);
 		public static UnityWebRequest Get(Uri uri) => Get(uri.ToString());
 		public static UnityWebRequest Delete(string uri) => new UnityWebRequest(uri, kHttpVerbDELETE);
 		public static UnityWebRequest Head(string uri) => new UnityWebRequest(uri, kHttpVerbHEAD);
-
-		public static UnityWebRequest Put(string uri, byte[] bodyData) =>
-			new UnityWebRequest(uri, kHttpVerbPUT, new DownloadHandlerBuffer(), new UploadHandlerRaw(bodyData) { contentType = "application/octet-stream" });
-
-		public static UnityWebRequest Put(string uri, string bodyData) => Put(uri, Encoding.UTF8.GetBytes(bodyData ?? ""));
 
 		// A form post of the string (application/x-www-form-urlencoded), as Unity's Post(url, string) sends it.
 		public static UnityWebRequest Post(string uri, string postData) =>
@@ -129,7 +113,6 @@ namespace UnityEngine.Networking
 			new UnityWebRequest(uri, kHttpVerbPOST, new DownloadHandlerBuffer(), new UploadHandlerRaw(formData.data) { contentType = "application/x-www-form-urlencoded" });
 
 		public static string EscapeURL(string s) => Uri.EscapeDataString(s ?? "");
-		public static string UnEscapeURL(string s) => Uri.UnescapeDataString(s ?? "");
 
 		public void SetRequestHeader(string name, string value)
 		{
@@ -137,10 +120,6 @@ namespace UnityEngine.Networking
 				throw new ArgumentException("Cannot set a Request Header with a null or empty name");
 			requestHeaders[name] = value;
 		}
-
-		public string GetRequestHeader(string name) => requestHeaders.TryGetValue(name, out var v) ? v : null;
-		public string GetResponseHeader(string name) => responseHeaders != null && responseHeaders.TryGetValue(name, out var v) ? v : null;
-		public Dictionary<string, string> GetResponseHeaders() => responseHeaders == null ? null : new Dictionary<string, string>(responseHeaders);
 
 		public UnityWebRequestAsyncOperation SendWebRequest()
 		{
@@ -173,7 +152,7 @@ namespace UnityEngine.Networking
 				}
 				catch (OperationCanceledException)
 				{
-					failure = timeout > 0 && !aborted ? "Request timeout" : "Request aborted";
+					failure = timeout > 0 ? "Request timeout" : "Request aborted";
 				}
 				catch (Exception e)
 				{
@@ -187,8 +166,6 @@ namespace UnityEngine.Networking
 			});
 			return operation;
 		}
-
-		bool aborted;
 
 		HttpRequestMessage BuildMessage()
 		{
@@ -228,12 +205,6 @@ namespace UnityEngine.Networking
 			operation.Complete();
 		}
 
-		public void Abort()
-		{
-			aborted = true;
-			cancel?.Cancel();
-		}
-
 		public void Dispose()
 		{
 			if (disposeDownloadHandlerOnDispose)
@@ -251,9 +222,6 @@ namespace UnityEngine
 	public sealed class WWWForm
 	{
 		readonly List<KeyValuePair<string, string>> fields = new List<KeyValuePair<string, string>>();
-
-		public void AddField(string fieldName, string value) => fields.Add(new KeyValuePair<string, string>(fieldName, value ?? ""));
-		public void AddField(string fieldName, int i) => AddField(fieldName, i.ToString(System.Globalization.CultureInfo.InvariantCulture));
 
 		public byte[] data => Encoding.UTF8.GetBytes(string.Join("&", fields.Select(f => Uri.EscapeDataString(f.Key) + "=" + Uri.EscapeDataString(f.Value))));
 
@@ -287,8 +255,6 @@ namespace UnityEngine
 		public string error => request.isDone ? request.error : null;
 		public byte[] bytes => request.downloadHandler?.data ?? new byte[0];
 		public string text => request.downloadHandler?.text ?? "";
-		public int bytesDownloaded => bytes.Length;
-		public Dictionary<string, string> responseHeaders => request.GetResponseHeaders() ?? new Dictionary<string, string>();
 		public override bool keepWaiting => !request.isDone;
 
 		public Texture2D texture
@@ -302,7 +268,6 @@ namespace UnityEngine
 		}
 
 		public static string EscapeURL(string s) => Uri.EscapeDataString(s ?? "");
-		public static string UnEscapeURL(string s) => Uri.UnescapeDataString(s ?? "");
 
 		public void Dispose() => request.Dispose();
 	}
