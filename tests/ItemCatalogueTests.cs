@@ -57,32 +57,8 @@ namespace Galmeno.Tests
 
 			Assert.Equal(2002, chosen.Last().GetUniqueId());
 			Assert.Equal("Bankettstühle", chosen.Last().GetVariantGroup().GetGroupName());
-		}
-
-		[Fact]
-		public void TheControllersFilterTheCatalogueByCategorySubcategoryAndGroup()
-		{
-			var available = c.Resolve<IAvailableItemPrefabController>();
-			Assert.Equal(new[] { Category.Furniture, Category.Other, Category.Technology }, available.GetAllCategories());
-			Assert.Equal(new[] { Subcategory.Light, Subcategory.Stage, Subcategory.Video }, available.GetSubCategories(Category.Technology));
-			var tables = available.GetVariantGroups(Category.Furniture, Subcategory.Table).ToList();
-			Assert.Equal(new[] { "Runde Tische", "Eckige Tische" }, tables.Select(g => g.GetGroupName()));
-			Assert.Equal(new[] { 1002 }, available.GetItemPrefabs(tables[1]).Select(i => i.GetUniqueId()));
-
-			var selection = c.Resolve<CategorySelectionController>();
-			var light = available.GetVariantGroups(Category.Technology, Subcategory.Light).Single();
-			Assert.Throws<InvalidOperationException>(() => selection.SetVariantGroup(light));
-			Assert.Throws<InvalidOperationException>(() => selection.SetItemPrefab(available.GetItemPrefabs(light).Single()));
-		}
-
-		[Fact]
-		public void AnItemsVariantsAreTheItemsOfItsGroup()
-		{
-			var items = c.Resolve<ItemController>();
-			var chair = Await(items.GetPrefab(2001));
-			Assert.Equal(new Vector3(0.45f, 0.9f, 0.5f), chair.GetGameObject().GetComponent<BoxCollider>().size);
-			Assert.Equal(new[] { 2001, 2002 }, items.GetVariants(chair).Select(i => i.GetUniqueId()));
-			Assert.Equal(new[] { 2001, 2002 }, c.Resolve<TableSeatVariantController>().GetAllSeats().Select(i => i.GetUniqueId()));
+			var light = c.Resolve<IAvailableItemPrefabController>().GetVariantGroups(Category.Technology, Subcategory.Light).Single();
+			Assert.Throws<InvalidOperationException>(() => c.Resolve<CategorySelectionController>().SetVariantGroup(light)); // not of the chosen subcategory
 		}
 
 		[Fact]

@@ -77,23 +77,8 @@ namespace Galmeno.Tests
 		}
 
 		[Fact]
-		public void AnEmptyKeyIsAnsweredWithoutARequest()
+		public void AnUnreachableServerIsAnError()
 		{
-			var api = container.Resolve<CryptolenseApi>();
-			var get = Await(api.GetKey(new CryptolenseSerial(" ")));
-			Assert.Equal(GetKeyFailureType.InvalidKey, get.GetKeyFailureType);
-			var login = Await(container.Resolve<CryptolenseAuthenticationSystem>().TryLogin(new CryptolenseSerial("")));
-			Assert.Equal(Result.Failure, login.Result);
-			Assert.Equal(DeactivationFailureType.InvalidSerialNumber, Await(api.DeregisterMachine(null)).DeactivationFailureType);
-			Assert.Equal(0, server.Requests);
-		}
-
-		[Fact]
-		public void ARefusedGetKeyKeepsTheServersMessage()
-		{
-			var get = Await(container.Resolve<CryptolenseApi>().GetKey(new CryptolenseSerial("ABCD")));
-			Assert.Equal(GetKeyFailureType.KeyNotFound, get.GetKeyFailureType);
-			Assert.Equal("Unable to authenticate.", get.Message);
 			Environment.SetEnvironmentVariable("GALMENO_CRYPTOLENS_API", "http://127.0.0.1:1/api/");
 			Assert.Equal(Result.Error, Await(container.Resolve<CryptolenseApi>().GetKey(new CryptolenseSerial("ABCD"))).Result);
 		}

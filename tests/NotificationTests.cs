@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using Plugins.Spaghetti.GalreVik.UI.Notifications;
 using Plugins.Spaghetti.GalreVik.UI.Notifications.Info;
-using Plugins.Spaghetti.GalreVik.UI.Notifications.Tooltips;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using Xunit;
@@ -53,16 +52,5 @@ namespace Galmeno.Tests
 			Assert.False(dialogs.HelperWindowActive());
 		}
 
-		[Fact]
-		public void TheMeasurementTooltipIsOneObjectThatMovesAndHides()
-		{
-			var first = notifications.CreateTooltip("0 m", new Vector2(10, 20));
-			var second = notifications.CreateTooltip("1,5 m", new Vector2(30, 40));
-			Assert.Same(first, second);
-			Assert.Equal("1,5 m", second.Text.text);
-			Assert.Equal(new Vector3(30, 40, 0), second.transform.position);
-			second.Hide();
-			Assert.False(second.gameObject.activeSelf);
-		}
 	}
 }

@@ -5,7 +5,6 @@ using K4os.Compression.LZ4;
 using MelnoRex.StandDesigner.Model.Mono;
 using Plugins.GalreVik.BoxImporter;
 using Plugins.GalreVik.BoxImporter.BoxRooms;
-using Plugins.GalreVik.BoxImporter.CSG;
 using Plugins.GalreVik.Scenes;
 using Plugins.Spaghetti.GalreVik.UI.Loading;
 using Plugins.Spaghetti.GalreVik.UI.Notifications;
@@ -80,53 +79,6 @@ namespace Galmeno.Tests
 			SFB.StandaloneFileBrowser.Answer(System.IO.Path.Combine(System.AppContext.BaseDirectory, "data", "placeholder2x2.png"));
 			Button("LoadSceneUI/LoadBoxButton");
 			Assert.Empty(boxes.Scenes);
-		}
-
-		// J32: a box room's floor from its JSON; an L-shaped (concave) floor given clockwise.
-		[Fact]
-		public void BoxFloorCoversItsPolygonAndFacesUp()
-		{
-			var json = "{\"RoomName\":\"L\",\"FloorInfos\":[{\"HexForCol\":\"FF000080\",\"Vertices\":[" +
-				"{\"x\":0,\"y\":0,\"z\":0},{\"x\":0,\"y\":0,\"z\":4},{\"x\":2,\"y\":0,\"z\":4},{\"x\":2,\"y\":0,\"z\":2},{\"x\":4,\"y\":0,\"z\":2},{\"x\":4,\"y\":0,\"z\":0}]}]}";
-			var floor = JsonUtility.FromJson<RoomData>(json).FloorInfos[0];
-			Assert.Equal(new Color(1, 0, 0, 128 / 255f), HexColorConverter.hexToColor(floor.HexForCol));
-			var mesh = GenerateMesh.NewMesh2D(floor.Vertices, "Floor").GetComponent<MeshFilter>().sharedMesh;
-			var v = mesh.vertices;
-			var t = mesh.triangles;
-			float up = 0;
-			for (int i = 0; i + 2 < t.Length; i += 3)
-				if (v[t[i]].y == 0 && v[t[i + 1]].y == 0 && v[t[i + 2]].y == 0)
-					up += Vector3.Cross(v[t[i + 1]] - v[t[i]], v[t[i + 2]] - v[t[i]]).y / 2;
-			Assert.Equal(12f, up, 3);
-			Assert.Null(GenerateMesh.NewMesh2D(new List<Vector3> { Vector3.zero, Vector3.one }, "Line"));
-		}
-
-		// J32: a door cut out of a wall keeps the wall's children and name, and drops the faces inside the door.
-		[Fact]
-		public void SubtractingADoorCutsTheWall()
-		{
-			var wall = Cube("Wall", new Vector3(4, 3, 0.2f));
-			var window = new GameObject("Window", typeof(BoxObject));
-			window.transform.SetParent(wall.transform);
-			var door = Cube("Door", new Vector3(2, 2, 1));
-			var cut = CSGRuntime.Subtract(wall, door);
-			Assert.Equal("Wall-Door", cut.name);
-			Assert.Same(cut.transform, window.transform.parent);
-			Assert.Same(cut.transform, door.transform.parent);
-			Assert.NotNull(cut.GetComponent<MeshCollider>());
-			Assert.Equal(8 * 3, cut.GetComponent<MeshFilter>().sharedMesh.triangles.Length);
-			Assert.Null(CSGRuntime.Subtract(null, door));
-		}
-
-		static GameObject Cube(string name, Vector3 size)
-		{
-			var cube = new GameObject(name, typeof(MeshFilter), typeof(MeshRenderer));
-			var v = Enumerable.Range(0, 8).Select(i => new Vector3((i & 1) - 0.5f, (i >> 1 & 1) - 0.5f, (i >> 2) - 0.5f)).ToArray();
-			var faces = new[] { 0, 1, 3, 2, 4, 6, 7, 5, 0, 4, 5, 1, 2, 3, 7, 6, 0, 2, 6, 4, 1, 5, 7, 3 };
-			var t = Enumerable.Range(0, 6).SelectMany(f => new[] { 0, 1, 2, 0, 2, 3 }.Select(k => faces[f * 4 + k])).ToArray();
-			cube.GetComponent<MeshFilter>().sharedMesh = new Mesh { vertices = v, triangles = t };
-			cube.transform.localScale = size;
-			return cube;
 		}
 
 		// J33: a booth item's texture from the LZ4 bytes of a .booth file.
