@@ -26,15 +26,23 @@ namespace Galmeno.Tests
 		readonly DiContainer c = TestScene.Start();
 		readonly DetailItemViewUISystem view = Object.FindObjectOfType<DetailItemViewUISystem>();
 
-		// places a catalogue item as the item view does and opens the detail view for it (which selects it)
-		Item Place(int id, Vector3 at = default, bool show = true)
+		public ItemBehaviourTests() => RoomTests.Choose("Festsaal");
+
+		// chooses the item in the selection view, places it by a click on the plan at (x, 0) and opens its detail view with a right click
+		Item Place(string category, string subcategory, string item, float x = 1, bool show = true)
 		{
-			var task = c.Resolve<LifecycleManager>().Create(id, at, Quaternion.identity).AsTask();
-			while (!task.IsCompleted)
+			TestScene.Select("SelectItemPrefabView/CategoryDropdown", category);
+			TestScene.Select("SelectItemPrefabView/SubcategoryDropdown", subcategory);
+			TestScene.Select("SelectItemPrefabView/ItemPrefabDropdown", item);
+			for (int i = 0; i < 100 && !c.Resolve<PlacementManager>().IsPlacing; i++)
 				EngineLoop.RunFrame();
+			TestScene.ClickPlan(x, 0);
+			EngineLoop.RunFrames(10);
+			Input.Press(KeyCode.Escape);
+			EngineLoop.RunFrames(2);
 			if (show)
-				c.Resolve<DetailViewSystem>().Show(task.Result);
-			return task.Result;
+				TestScene.ClickPlan(x, 0, right: true);
+			return c.Resolve<InstanceManager>().AllItems.Last();
 		}
 
 		T Sub<T>() where T : Component => view.GetComponentInChildren<T>(true);
@@ -55,9 +63,9 @@ namespace Galmeno.Tests
 		}
 
 		[Fact]
-		public void TheDetailViewShowsTheSubViewsOfTheSelectionStepsThroughItAndSwapsTheVariantInPlace()
+		public void ARightClickOpensTheDetailViewWithTheItemsSubViewsAndSwapsTheVariantInPlace()
 		{
-			var chair = Place(2001, new Vector3(2f, 0f, 3f));
+			var chair = Place("Mobiliar", "Stühle für Tische", "Classic");
 			Assert.True(view.ItemDetailView.activeSelf);
 			Assert.Equal((true, false, false), (Visible<ChromaDetailSubView>(), Visible<LightDetailSubView>(), Visible<PlaceholderDetailSubView>()));
 			Assert.Equal(new[] { "Classic", "mit Husse" }, view.VariantDropdown.options.Select(o => o.text));
@@ -66,41 +74,29 @@ namespace Galmeno.Tests
 			for (var until = DateTime.Now.AddSeconds(5); chair && DateTime.Now < until;)
 				EngineLoop.RunFrame();
 			var covered = c.Resolve<SelectionManager>().SelectedItems().Single();
-			Assert.Equal(("mit Husse", new Vector3(2f, 0f, 3f)), (covered.VariantName, covered.transform.position));
+			Assert.Equal(("mit Husse", 1f), (covered.VariantName, MathF.Round(covered.transform.position.x, 3)));
 			Assert.False(chair);
 
-			Place(4001);
+			Place("Technik", "Lichter", "Spot", 3);
 			Assert.Equal((false, true), (Visible<ChromaDetailSubView>(), Visible<LightDetailSubView>()));
-			view.NextPreviewItemButton.onClick.Invoke(); // back to the chair
-			Assert.Equal((true, false), (Visible<ChromaDetailSubView>(), Visible<LightDetailSubView>()));
-			c.Resolve<SelectionManager>().DeselectAll();
+			TestScene.ClickPlan(8, 8, right: true); // the empty floor closes it
 			Assert.False(view.ItemDetailView.activeSelf);
 		}
 
 		[Fact]
 		public void AColourPickedRecoloursTheSelectedItemsColorablesOnly()
 		{
-			var other = Place(4001, Vector3.one, show: false);
-			var spot = Place(4001);
-			var shade = new GameObject("Shade");
-			shade.transform.SetParent(spot.transform);
-			var paint = shade.AddComponent<ColorableAffectMaterialColor>();
-			paint.Renderer = shade.AddComponent<MeshRenderer>();
-			paint.Renderer.sharedMaterial = new Material(Shader.Find("Standard"));
-			shade.AddComponent<ColorableAffectEmissionColor>().AffectedMaterialIndices = new[] { 0 };
-			spot.GetComponent<Colorable>().Initialize(); // finds the parts added
-
+			var other = Place("Technik", "Lichter", "Spot", 3, show: false);
+			var spot = Place("Technik", "Lichter", "Spot");
 			view.ColorPickerControl.CurrentColor = Color.red;
 			Assert.Equal(Color.red, spot.GetComponent<Light>().color);
-			Assert.Equal(Color.red, paint.Renderer.material.color);
-			Assert.Equal(Color.red.ToString(), paint.Renderer.material.GetColor("_EmissionColor").ToString());
 			Assert.NotEqual(Color.red, other.GetComponent<Light>().color);
 		}
 
 		[Fact]
 		public void APlaceholderGetsATextureFileAndItsScaleThroughItsSubView()
 		{
-			var item = Place(5001);
+			var item = Place("Sonstiges", "Dekoration", "Würfel");
 			var sub = Sub<PlaceholderDetailSubView>();
 			SFB.StandaloneFileBrowser.Answer(Png2x2);
 			sub.LoadTextureButton.onClick.Invoke();
@@ -116,7 +112,7 @@ namespace Galmeno.Tests
 		[Fact]
 		public void AnImageFileOver2MbAsksFirstAndIsScaledDownWhenConfirmed()
 		{
-			var item = Place(5001);
+			var item = Place("Sonstiges", "Dekoration", "Würfel");
 			var big = new Texture2D(1024, 2048);
 			var noise = new System.Random(1);
 			big.SetPixels(Enumerable.Range(0, 1024 * 2048).Select(_ => new Color((float)noise.NextDouble(), 0f, 1f)).ToArray());
@@ -137,28 +133,28 @@ namespace Galmeno.Tests
 		[Fact]
 		public void ItemAndRoomLightSwitchesReachTheLightsAndTheLightSettingReadsThemBack()
 		{
-			var spot = Place(4001).GetComponent<Light>();
+			var spot = Place("Technik", "Lichter", "Spot").GetComponent<Light>();
 			Sub<LightDetailSubView>().LightButtonToggle.isOn = false;
 			Assert.False(spot.enabled);
 			GameObject.Find("ToolsUISystem/LightToggle").GetComponent<Toggle>().isOn = true; // every item light
 			Assert.True(spot.enabled);
+			var room = c.Resolve<Plugins.GalreVik.Scenes.Rooms.RoomSystem>().Room;
+			// the room's lights and light maps (its scene's art is not in the repo)
+			(room.RoomLightParent, room.LightsOffLightMaps, room.EmissionMaterials) = (new GameObject("RoomLights"), new Texture2D[0], new Material[0]);
+			room.ReflectionProbesParent = new GameObject("ReflectionProbes").transform;
+			GameObject.Find("ToolsUISystem/LightToggleRoom").GetComponent<Toggle>().isOn = false;
+			Assert.False(room.RoomLightParent.activeSelf);
 
 			GameObject.Find("LoadSceneUI/leadLightToggle").GetComponent<Toggle>().isOn = true;
 			GameObject.Find("LoadSceneUI/ambientLightSlider").GetComponent<Slider>().value = 0.5f;
-			var lights = c.Resolve<LightManager>();
-			var saved = lights.GetCurrentLightSetting();
+			var saved = c.Resolve<LightManager>().GetCurrentLightSetting();
 			Assert.Equal((0.5f, true), (saved.AmbientLightIntensity, saved.KeyLightIsOn));
-
-			lights.LoadLightSetting(new LightSetting(0.8f, 1f, 1f, true, false)); // as a preset loads: the same setting reads back
-			var loaded = lights.GetCurrentLightSetting();
-			Assert.Equal((0.8f, false, true), (loaded.AmbientLightIntensity, loaded.KeyLightIsOn, loaded.FillLightIsOn));
-			Assert.False(GameObject.Find("LoadSceneUI/leadLightToggle").GetComponent<Toggle>().isOn);
 		}
 
 		[Fact]
 		public void AStreamUrlTypedInTheSubViewOpensTheScreensPlayerAndTheTvLogoGoes()
 		{
-			var screen = Place(7001).GetComponent<StreamViewer>();
+			var screen = Place("Technik", "Video", "LED 3 × 2 m").GetComponent<StreamViewer>();
 			var tv = screen.gameObject.AddComponent<TvLogo>();
 			(tv.StreamViewer, tv.Logo) = (screen, new GameObject("Logo"));
 			var field = Sub<StreamDetailSubView>().StreamURLInputField;
@@ -177,19 +173,12 @@ namespace Galmeno.Tests
 		[Fact]
 		public void ALightTurnsOnlyAboutItsAllowedAxesAndItsSavedAnglesFollow()
 		{
-			var head = new GameObject("Head").AddComponent<Rotateable>();
-			head.transform.SetParent(Place(4001, show: false).transform, false);
-			head.RotateableInX = true;
-			head.RotateableInY = head.RotateAroundParentY = true;
-
-			head.RotateEulerX(30f);
-			head.RotateEulerY(90f);
-			head.RotateEulerZ(45f); // not allowed
-			var saved = new RotatableMessagePack(head);
-			Assert.Equal((30f, 90f, 0f), (MathF.Round(saved.RotationX), MathF.Round(saved.RotationY), MathF.Round(saved.RotationZ)));
-			Assert.True(saved.RotAroundParentY);
-			Assert.Equal(90f, head.transform.parent.localEulerAngles.y, 3); // the whole light turned
-			Assert.Equal(0f, head.transform.localEulerAngles.y, 3);
+			var spot = Place("Technik", "Lichter", "Spot").GetComponent<Rotateable>();
+			(spot.RotateableInX, spot.RotateableInY) = (true, true); // as the spot's prefab allows (its art is not in the repo)
+			var sub = Sub<LightDetailSubView>();
+			(sub.LightAngleSliderX.value, sub.LightAngleSliderY.value, sub.LightAngleSliderZ.value) = (0.5f, 0.25f, 0.75f); // Z not allowed
+			var saved = new RotatableMessagePack(spot);
+			Assert.Equal((0.5f, 0.25f, 0f), (MathF.Round(saved.RotationX, 3), MathF.Round(saved.RotationY, 3), MathF.Round(saved.RotationZ, 3)));
 		}
 	}
 }

@@ -20,13 +20,21 @@ namespace Galmeno.Tests
 		// The screen point of the floor's (x, z) on the plan: the top view looks down, 20 m high on the screen, 54 px per metre.
 		public static Vector2 Plan(float x, float z) => new Vector2(960 + 54 * x, 540 + 54 * z);
 
-		// A left press and release on the plan's drag panel at the floor's (x, z): places, selects or deselects.
-		public static void ClickPlan(float x, float z)
+		// A press and release on the plan's drag panel at the floor's (x, z): the left button places, selects or deselects,
+		// the right one opens the detail view of the item there.
+		public static void ClickPlan(float x, float z, bool right = false)
 		{
 			var panel = GameObject.Find("DragSelectionHandler");
-			var e = new PointerEventData(EventSystem.current) { position = Plan(x, z) };
+			var e = new PointerEventData(EventSystem.current) { position = Plan(x, z), button = right ? PointerEventData.InputButton.Right : PointerEventData.InputButton.Left };
 			ExecuteEvents.Execute(panel, e, ExecuteEvents.pointerDownHandler);
 			ExecuteEvents.Execute(panel, e, ExecuteEvents.pointerUpHandler);
+		}
+
+		// Chooses an option of a dropdown by its text, as the user's pick does.
+		public static void Select(string dropdown, string option)
+		{
+			var d = GameObject.Find(dropdown).GetComponent<TMPro.TMP_Dropdown>();
+			d.value = d.options.FindIndex(o => o.text == option);
 		}
 
 		// Unloads the rooms and interface scenes and removes the program's objects (not the blank assets), so that tests
