@@ -31,15 +31,7 @@ namespace Galmeno.Tests
 		// chooses the item in the selection view, places it by a click on the plan at (x, 0) and opens its detail view with a right click
 		Item Place(string category, string subcategory, string item, float x = 1, bool show = true)
 		{
-			TestScene.Select("SelectItemPrefabView/CategoryDropdown", category);
-			TestScene.Select("SelectItemPrefabView/SubcategoryDropdown", subcategory);
-			TestScene.Select("SelectItemPrefabView/ItemPrefabDropdown", item);
-			for (int i = 0; i < 100 && !c.Resolve<PlacementManager>().IsPlacing; i++)
-				EngineLoop.RunFrame();
-			TestScene.ClickPlan(x, 0);
-			EngineLoop.RunFrames(10);
-			Input.Press(KeyCode.Escape);
-			EngineLoop.RunFrames(2);
+			TestScene.Place(category, subcategory, item, x, 0);
 			if (show)
 				TestScene.ClickPlan(x, 0, right: true);
 			return c.Resolve<InstanceManager>().AllItems.Last();

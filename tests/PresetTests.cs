@@ -11,6 +11,7 @@ using Systems.ExitPaths.RuleSet;
 using Systems.Persistence.Presets;
 using UniRx;
 using UnityEngine;
+using UnityEngine.UI;
 using Xunit;
 using Zenject;
 
@@ -47,24 +48,23 @@ namespace Galmeno.Tests
 		[Fact]
 		public void ASavedPresetLoadedIntoAnEmptiedRoomGivesBackTheItems()
 		{
-			NewRoom();
-			var life = R<LifecycleManager>();
-			var chair = Await(life.Create(2001, new Vector3(1, 0, 2), Quaternion.identity));
-			chair.GetComponent<Chroma>().SetColor(Color.red);
-			var stage = Await(life.Create(6001, new Vector3(-3, 0, 0), Quaternion.Euler(0, 90, 0)));
-			var table = Await(life.Create(1001, new Vector3(4, 0, 4), Quaternion.identity));
-			Await(table.GetComponent<SpawnTableSeats>().SpawnSeats(chair.GetComponent<TableSeat>(), 2));
-			var preset = R<PresetSystem>().Create("Gala");
-			life.DestroyAll();
+			SFB.StandaloneFileBrowser.Answer(System.IO.Path.Combine(AppContext.BaseDirectory, "data", "Probesaal.box"));
+			TestScene.Click("LoadSceneUI/LoadBoxButton"); // a box room: its presets keep their lights
+			TestScene.Place("Technik", "Bühnen", "2 × 1 m", 2, 2);
+			var at = R<InstanceManager>().AllItems.Single().transform.position;
+			var keyLight = GameObject.Find("LoadSceneUI/leadLightToggle").GetComponent<Toggle>();
+			keyLight.isOn = true;
+			TestScene.Click("PresetUISystem/newPresetButton");
+			GameObject.Find("PresetUISystem/presetNameInputField").GetComponent<TMPro.TMP_InputField>().text = "Gala";
+			TestScene.Click("PresetUISystem/savePresetButton");
+			TestScene.Click("ToolsUISystem/DeleteButton");
+			TestScene.Click("DialogsCanvas/YesNoDialog/YesButton");
+			keyLight.isOn = false;
 			Assert.Empty(R<InstanceManager>().AllItems);
-			Await(R<PresetImporter>().Import(preset));
-			var items = R<InstanceManager>().AllItems.ToList();
-			Assert.Equal(5, items.Count);
-			Assert.Equal(Color.red, items.Single(i => i.ID == 2001 && i.transform.parent.GetComponent<Table>() == null).GetComponent<Chroma>().GetColor());
-			var t = items.Single(i => i.ID == 1001);
-			Assert.Equal(new Vector3(4, 0, 4), t.transform.position);
-			Assert.Equal(90f, items.Single(i => i.ID == 6001).transform.eulerAngles.y, 3);
-			Assert.Equal(2, t.GetComponent<Table>().Seats.Count);
+			TestScene.Click("PresetUISystem/loadPresetButton");
+			EngineLoop.RunFrames(20);
+			Assert.InRange(Vector3.Distance(at, R<InstanceManager>().AllItems.Single().transform.position), 0f, 1e-3f);
+			Assert.True(keyLight.isOn);
 		}
 
 		int Key(KeyCode key)

@@ -37,6 +37,31 @@ namespace Galmeno.Tests
 			d.value = d.options.FindIndex(o => o.text == option);
 		}
 
+		// Chooses a catalogue item in the selection view and places it by clicks on the plan at the points; Escape stops placing.
+		public static void Place(string category, string subcategory, string item, params float[] xz)
+		{
+			Select("SelectItemPrefabView/CategoryDropdown", category);
+			Select("SelectItemPrefabView/SubcategoryDropdown", subcategory);
+			Select("SelectItemPrefabView/ItemPrefabDropdown", item);
+			for (int i = 0; i < 100 && !GameObject.Find("PlacementGizmo"); i++)
+				EngineLoop.RunFrame(); // until the item is loaded
+
+			for (int i = 0; i < xz.Length; i += 2)
+			{
+				ClickPlan(xz[i], xz[i + 1]);
+				EngineLoop.RunFrames(10); // each await of the loading chain takes a frame
+			}
+			Input.Press(KeyCode.Escape);
+			EngineLoop.RunFrames(2);
+		}
+
+		// A click on a button (its path in the scene).
+		public static void Click(string button)
+		{
+			ExecuteEvents.Execute(GameObject.Find(button), new PointerEventData(EventSystem.current), ExecuteEvents.pointerClickHandler);
+			EngineLoop.RunFrames(3);
+		}
+
 		// Unloads the rooms and interface scenes and removes the program's objects (not the blank assets), so that tests
 		// building their own scene find none of them.
 		public static void Clear()
