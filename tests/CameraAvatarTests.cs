@@ -162,6 +162,8 @@ namespace Galmeno.Tests
 			c.Resolve<SettingsViewSystem>().Show(false);
 			Part<Toggle>(Object.FindObjectOfType<ToolbarUISystem>(true), "toggleSettings").isOn = true;
 			Assert.True(view.Content.activeSelf);
+			Click(GameObject.Find("VRSettingsUISystem/ChangeControlsButton").GetComponent<Button>());
+			Assert.Equal("Einfach", GameObject.Find("VRSettingsUISystem/ControlLayoutText").GetComponent<Text>().text);
 			var folder = Directory.CreateTempSubdirectory().FullName;
 			SettingsInitializer.Instance.Provider.Settings.SetValue("defaultLocation", folder);
 			SettingsInitializer.Instance.Provider.Save();

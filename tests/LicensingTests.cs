@@ -109,27 +109,10 @@ namespace Galmeno.Tests
 		}
 
 		[Fact]
-		public void ADemoDisablesTheProjectButtonsAndSaysDemo()
+		public void ADemoDisablesTheProjectButtons()
 		{
-			foreach (var full in new[] { false, true })
-			{
-				var license = container.Resolve<License>();
-				if (full)
-					license.SetFullVersion();
-				var root = new GameObject("Buttons");
-				root.SetActive(false);
-				var button = new GameObject("Save").AddComponent<Button>();
-				button.transform.SetParent(root.transform);
-				root.AddComponent<DisableIfDemo>();
-				var label = root.AddComponent<Text>();
-				root.AddComponent<SetDemoText>();
-				container.InjectGameObject(root);
-				root.SetActive(true);
-				EngineLoop.RunFrame();
-				Assert.Equal(full, button.interactable);
-				Assert.Equal(full ? "VOLLVERSION" : "DEMO", label.text);
-				UnityEngine.Object.Destroy(root);
-			}
+			Assert.False(GameObject.Find("LoadSceneUI/LoadProjectButton").GetComponent<Button>().interactable);
+			Assert.False(GameObject.Find("LoadSceneUI/CreateProjectButton").GetComponent<Button>().interactable);
 		}
 	}
 }

@@ -190,7 +190,10 @@ namespace Galmeno.Tests
 			Assert.Equal(0, selection.Count);
 			Click(2, 0);
 			Assert.Equal(new[] { chairs[0], chairs[1] }.OrderBy(i => i.InstanceID), selection.SelectedItems().OrderBy(i => i.InstanceID));
-			Key(KeyCode.G, KeyCode.LeftShift, KeyCode.LeftControl);
+			Key(KeyCode.G, KeyCode.LeftShift, KeyCode.LeftControl); // ungroups
+			Click(10, 5);
+			Click(2, 0);
+			Assert.Equal(new[] { chairs[1] }, selection.SelectedItems());
 		}
 
 		[Fact]
