@@ -111,6 +111,8 @@ namespace Galmeno.Tests
 		[Fact]
 		public void ADemoDisablesTheProjectButtons()
 		{
+			container.Resolve<License>().BlockLicense(); // as a refused login leaves it (an earlier test's full licence lives on in the project context)
+			TestScene.Start();
 			Assert.False(GameObject.Find("LoadSceneUI/LoadProjectButton").GetComponent<Button>().interactable);
 			Assert.False(GameObject.Find("LoadSceneUI/CreateProjectButton").GetComponent<Button>().interactable);
 		}
