@@ -21,7 +21,8 @@ using Zenject;
 
 namespace Galmeno.Tests
 {
-	// J24/J25: emergency exit paths in the Festsaal (30 m x 20 m round the origin): two walls make a zigzag, two exits at x = -14.5.
+	// J24/J25: emergency exit paths in the Festsaal (30 m x 20 m round the origin): two walls make a zigzag, two exits at x = -14.5
+	// in place of the room's own.
 	public class ExitPathTests : IDisposable
 	{
 		readonly GameObject room;
@@ -39,6 +40,8 @@ namespace Galmeno.Tests
 			dropdown.value = dropdown.options.FindIndex(o => o.text == "Festsaal");
 			EngineLoop.RunFrames(3);
 			room = UnityEngine.Object.FindObjectOfType<Plugins.GalreVik.Scenes.Rooms.Room>().gameObject;
+			foreach (var own in room.GetComponentsInChildren<Sink>()) // the room's own exits make way for the test's
+				UnityEngine.Object.DestroyImmediate(own.gameObject);
 			Wall(-5, -1.5f, 17); Wall(5, 1.5f, 17);
 			exitA = Place<Sink>("ExitA", -14.5f, -8.5f);
 			exitB = Place<Sink>("ExitB", -14.5f, 8.5f);

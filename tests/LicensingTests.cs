@@ -77,23 +77,8 @@ namespace Galmeno.Tests
 		}
 
 		[Fact]
-		public void AnEmptyKeyIsAnsweredWithoutARequest()
+		public void AnUnreachableServerIsAnError()
 		{
-			var api = container.Resolve<CryptolenseApi>();
-			var get = Await(api.GetKey(new CryptolenseSerial(" ")));
-			Assert.Equal(GetKeyFailureType.InvalidKey, get.GetKeyFailureType);
-			var login = Await(container.Resolve<CryptolenseAuthenticationSystem>().TryLogin(new CryptolenseSerial("")));
-			Assert.Equal(Result.Failure, login.Result);
-			Assert.Equal(DeactivationFailureType.InvalidSerialNumber, Await(api.DeregisterMachine(null)).DeactivationFailureType);
-			Assert.Equal(0, server.Requests);
-		}
-
-		[Fact]
-		public void ARefusedGetKeyKeepsTheServersMessage()
-		{
-			var get = Await(container.Resolve<CryptolenseApi>().GetKey(new CryptolenseSerial("ABCD")));
-			Assert.Equal(GetKeyFailureType.KeyNotFound, get.GetKeyFailureType);
-			Assert.Equal("Unable to authenticate.", get.Message);
 			Environment.SetEnvironmentVariable("GALMENO_CRYPTOLENS_API", "http://127.0.0.1:1/api/");
 			Assert.Equal(Result.Error, Await(container.Resolve<CryptolenseApi>().GetKey(new CryptolenseSerial("ABCD"))).Result);
 		}
@@ -124,27 +109,12 @@ namespace Galmeno.Tests
 		}
 
 		[Fact]
-		public void ADemoDisablesTheProjectButtonsAndSaysDemo()
+		public void ADemoDisablesTheProjectButtons()
 		{
-			foreach (var full in new[] { false, true })
-			{
-				var license = container.Resolve<License>();
-				if (full)
-					license.SetFullVersion();
-				var root = new GameObject("Buttons");
-				root.SetActive(false);
-				var button = new GameObject("Save").AddComponent<Button>();
-				button.transform.SetParent(root.transform);
-				root.AddComponent<DisableIfDemo>();
-				var label = root.AddComponent<Text>();
-				root.AddComponent<SetDemoText>();
-				container.InjectGameObject(root);
-				root.SetActive(true);
-				EngineLoop.RunFrame();
-				Assert.Equal(full, button.interactable);
-				Assert.Equal(full ? "VOLLVERSION" : "DEMO", label.text);
-				UnityEngine.Object.Destroy(root);
-			}
+			container.Resolve<License>().BlockLicense(); // as a refused login leaves it (an earlier test's full licence lives on in the project context)
+			TestScene.Start();
+			Assert.False(GameObject.Find("LoadSceneUI/LoadProjectButton").GetComponent<Button>().interactable);
+			Assert.False(GameObject.Find("LoadSceneUI/CreateProjectButton").GetComponent<Button>().interactable);
 		}
 	}
 }

@@ -377,6 +377,12 @@ namespace UnityEngine
 			return true;
 		}
 
+		public static string ToHtmlStringRGB(Color color)
+		{
+			Color32 c = color;
+			return $"{c.r:X2}{c.g:X2}{c.b:X2}";
+		}
+
 		public static string ToHtmlStringRGBA(Color color)
 		{
 			Color32 c = color;

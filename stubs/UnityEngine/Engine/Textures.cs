@@ -234,6 +234,9 @@ namespace UnityEngine
 		public RenderTextureFormat format { get; set; }
 		public int antiAliasing { get; set; } = 1;
 
+		public static RenderTexture GetTemporary(int width, int height, int depthBuffer, RenderTextureFormat format, RenderTextureReadWrite readWrite) => new RenderTexture(width, height, depthBuffer, format, readWrite);
+		public static void ReleaseTemporary(RenderTexture temp) { }
+
 		public bool Create() => true;
 		public void Release() { }
 

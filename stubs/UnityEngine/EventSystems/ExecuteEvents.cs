@@ -65,5 +65,13 @@ namespace UnityEngine.EventSystems
 					return t.gameObject;
 			return null;
 		}
+
+		public static GameObject GetEventHandler<T>(GameObject root) where T : IEventSystemHandler
+		{
+			for (var t = root != null ? root.transform : null; t != null; t = t.parent)
+				if (Handlers<T>(t.gameObject).Count > 0)
+					return t.gameObject;
+			return null;
+		}
 	}
 }

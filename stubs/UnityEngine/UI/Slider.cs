@@ -14,6 +14,7 @@ namespace UnityEngine.UI
 		public class SliderEvent : UnityEvent<float> { }
 
 		[SerializeField] Direction m_Direction = Direction.LeftToRight;
+		[SerializeField] float m_MinValue;
 		[SerializeField] float m_MaxValue = 1f;
 		[SerializeField] protected float m_Value;
 		[NonSerialized] SliderEvent m_OnValueChanged = new SliderEvent();
@@ -21,6 +22,7 @@ namespace UnityEngine.UI
 		protected Slider() { }
 
 		public Direction direction { get => m_Direction; set => m_Direction = value; }
+		public float minValue { get => m_MinValue; set { if (m_MinValue != value) { m_MinValue = value; Set(m_Value); } } }
 		public float maxValue { get => m_MaxValue; set { if (m_MaxValue != value) { m_MaxValue = value; Set(m_Value); } } }
 		public SliderEvent onValueChanged { get => m_OnValueChanged; set => m_OnValueChanged = value; }
 
@@ -32,15 +34,15 @@ namespace UnityEngine.UI
 
 		public float normalizedValue
 		{
-			get => Mathf.Approximately(0f, m_MaxValue) ? 0f : Mathf.InverseLerp(0f, m_MaxValue, value);
-			set => this.value = Mathf.Lerp(0f, m_MaxValue, value);
+			get => Mathf.Approximately(m_MinValue, m_MaxValue) ? 0f : Mathf.InverseLerp(m_MinValue, m_MaxValue, value);
+			set => this.value = Mathf.Lerp(m_MinValue, m_MaxValue, value);
 		}
 
 		public virtual void SetValueWithoutNotify(float input) => Set(input, false);
 
 		float ClampValue(float input)
 		{
-			return Mathf.Clamp(input, Math.Min(0f, m_MaxValue), Math.Max(0f, m_MaxValue));
+			return Mathf.Clamp(input, Math.Min(m_MinValue, m_MaxValue), Math.Max(m_MinValue, m_MaxValue));
 		}
 
 		// Internal (Unity keeps it protected); the project calls it through UISetExtensions.
