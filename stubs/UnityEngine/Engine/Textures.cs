@@ -10,8 +10,6 @@ namespace UnityEngine
 
 	public enum TextureWrapMode { Repeat = 0, Clamp = 1, Mirror = 2, MirrorOnce = 3 }
 
-	public enum FilterMode { Point = 0, Bilinear = 1, Trilinear = 2 }
-
 	public enum RenderTextureFormat { ARGB32 = 0, Depth = 1, ARGBHalf = 2, Shadowmap = 3, RGB565 = 4, ARGB4444 = 5, ARGB1555 = 6, Default = 7, ARGBFloat = 11, RGFloat = 12, RGHalf = 13, RFloat = 14, RHalf = 15, R8 = 16, DefaultHDR = 9 }
 
 	public enum RenderTextureReadWrite { Default = 0, Linear = 1, sRGB = 2 }
@@ -25,7 +23,6 @@ namespace UnityEngine
 		public virtual int width { get => texWidth; set => texWidth = value; }
 		public virtual int height { get => texHeight; set => texHeight = value; }
 		public TextureWrapMode wrapMode { get; set; }
-		public FilterMode filterMode { get; set; } = FilterMode.Bilinear;
 		public virtual int mipmapCount => 1;
 		public virtual bool isReadable => true;
 	}

@@ -55,7 +55,6 @@ namespace UnityEngine.Networking
 	public class UnityWebRequest : IDisposable
 	{
 		public const string kHttpVerbGET = "GET";
-		public const string kHttpVerbHEAD = "HEAD";
 		public const string kHttpVerbPOST = "POST";
 		public const string kHttpVerbDELETE = "DELETE";
 
@@ -100,7 +99,6 @@ namespace UnityEngine.Networking
 		public static UnityWebRequest Get(string uri) => new UnityWebRequest(uri, kHttpVerbGET, new DownloadHandlerBuffer(), null);
 		public static UnityWebRequest Get(Uri uri) => Get(uri.ToString());
 		public static UnityWebRequest Delete(string uri) => new UnityWebRequest(uri, kHttpVerbDELETE);
-		public static UnityWebRequest Head(string uri) => new UnityWebRequest(uri, kHttpVerbHEAD);
 
 		// A form post of the string (application/x-www-form-urlencoded), as Unity's Post(url, string) sends it.
 		public static UnityWebRequest Post(string uri, string postData) =>
