@@ -138,6 +138,14 @@ public static class Catalog
 		var box = prefab.AddComponent<BoxCollider>();
 		box.size = new Vector3(data.Size[0], data.Size[1], data.Size[2]);
 		box.center = new Vector3(0f, data.Size[1] / 2f, 0f);
+		box.isTrigger = data.Trigger;
+
+		// the parts the art would hold: blank ones for the empty fields of the components named, then the parts
+		// ("Child/Component") that the code looks for in them
+		foreach (var name in data.Blank ?? new string[0])
+			Placeholders.Fill(prefab.GetComponent(ComponentTypes[name]), 1);
+		foreach (var path in (data.Parts ?? new string[0]).Select(p => p.Split('/')))
+			(prefab.transform.Find(path[0]) ?? prefab.transform).gameObject.AddComponent(ComponentTypes[path[1]]);
 
 		// an unset serialized array is an empty one, as Unity deserializes it
 		foreach (var component in prefab.GetComponents<MonoBehaviour>())
@@ -211,6 +219,9 @@ public static class Catalog
 		public string[] Components;
 		public float[] Size;
 		public string Layer;
+		public bool Trigger;
+		public string[] Blank;
+		public string[] Parts;
 		public Dictionary<string, Dictionary<string, JToken>> Values;
 	}
 }

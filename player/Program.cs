@@ -233,7 +233,7 @@ public static class Program
 		Placeholders.Fill(go);
 		foreach (var path in SceneFieldParts.GetValueOrDefault(type.Name, new string[0]).Select(p => p.Split('/')))
 		{
-			var panel = NewChild(go.transform, path[0]); // a Transform field's own panel (the placeholder is the behaviour's transform)
+			var panel = go.transform.Find(path[0]) ?? NewChild(go.transform, path[0]); // a Transform field's panel: its placeholder
 			type.GetField(path[0]).SetValue(go.GetComponent(type), panel);
 			Placeholders.Fill(NewChild(panel, path[1]).gameObject.AddComponent(AnyType(path[2])), 1);
 		}

@@ -133,29 +133,29 @@ namespace Galmeno.Tests
 			Assert.Equal(("AUS-042", 0), (booth.ExhibitorID, booth.GetComponent<Rollup>().Id));
 		}
 
-		// J35: the avatar walking into a portal that names another room loads that room; the exit button brings it back.
+		// J35: the catalogue's portal, opened with a right click, names the Seminarraum in its sub-view; the avatar walking
+		// into it loads that room, and the exit button brings it back.
 		[Fact]
 		public void WalkingIntoAPortalLoadsItsRoomAndTheExitButtonLeadsBack()
 		{
 			var c = TestScene.Start();
 			Choose("Festsaal");
-			var portal = new GameObject("Portal", typeof(BoxCollider)).AddComponent<Model.Behaviour.Portal>();
-			(portal.GetComponent<BoxCollider>().isTrigger, portal.GetComponent<BoxCollider>().size) = (true, new Vector3(2, 2, 0.2f));
-			portal.transform.position = new Vector3(0, 1, 3);
-			portal.selectedScene = "Seminarraum";
-			portal.respawn = new GameObject("Respawn").transform;
-			portal.respawn.position = new Vector3(0, 1, 1);
-			c.InjectGameObject(portal.gameObject);
-			var avatar = c.Resolve<Systems.AvatarSystem>().Avatar.GetComponent<CharacterController>();
-			avatar.transform.position = new Vector3(0, 1, 0);
-			avatar.Move(new Vector3(0, 0, 1));
+			TestScene.Select("SelectItemPrefabView/CategoryDropdown", "Sonstiges");
+			TestScene.Select("SelectItemPrefabView/SubcategoryDropdown", "Sonstiges");
+			TestScene.Select("SelectItemPrefabView/VariantGroupDropdown", "Portale");
+			TestScene.Place("Sonstiges", "Sonstiges", "Tor", 0, 3);
+			TestScene.ClickPlan(0, 3, true);
+			TestScene.Select("DetailItemViewUISystem/PortalDetailSubView/SceneDropdown", "Seminarraum");
+			Input.Hold(KeyCode.W);
+			EngineLoop.RunFrames(20); // 1.7 m: not there yet
 			Assert.Equal("Festsaal", c.Resolve<RoomSystem>().Room.Identifier);
-			avatar.Move(new Vector3(0, 0, 2));
+			EngineLoop.RunFrames(20);
+			Input.Release(KeyCode.W);
 			EngineLoop.RunFrames(5);
 			Assert.Equal("Seminarraum", c.Resolve<RoomSystem>().Room.Identifier);
 			var origin = Object.FindObjectOfType<Systems.PortalController>().Origin;
-			Assert.Equal(("Festsaal", portal.respawn.position), (origin.sceneName, origin.respawnPoint));
-			GameObject.Find("DialogsCanvas").GetComponent<DialogUISystem>().ExitPortalButton.onClick.Invoke();
+			Assert.Equal(("Festsaal", 0f), (origin.sceneName, Mathf.Round(Vector3.Distance(new Vector3(0, 0, 3), origin.respawnPoint))));
+			TestScene.Click("DialogsCanvas/ExitPortalButton");
 			EngineLoop.RunFrames(5);
 			Assert.Equal("Festsaal", c.Resolve<RoomSystem>().Room.Identifier);
 		}

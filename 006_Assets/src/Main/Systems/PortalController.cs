@@ -291,7 +291,7 @@ namespace Systems
             string sceneName = GetRoomName(scene);
             foreach(Preset p in presetSystem.PresetsAsDictionary().Values)
             {
-                if(p.RoomName.ToLower() == sceneName)
+                if(p.RoomName.ToLower() == sceneName.ToLower())
                 {
                     presetsOfScene.Add(p);
                 }

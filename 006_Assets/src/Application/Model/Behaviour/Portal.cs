@@ -1,6 +1,5 @@
 using Systems;
 using UnityEngine;
-using Zenject;
 
 namespace Model.Behaviour
 {
@@ -18,19 +17,11 @@ namespace Model.Behaviour
         public Transform source;
         public GameObject visual;
 
-        private PortalController portalController;
-
-        [Inject]
-        private void Inject([InjectOptional] PortalController controller)
-        {
-            portalController = controller;
-        }
-
         private void OnTriggerEnter(Collider other)
         {
-            if (other.CompareTag("Player") && portalController != null)
+            if (other.CompareTag("Player") && PortalController.Instance != null)
             {
-                portalController.PortalEntered(URLToLoad, this);
+                PortalController.Instance.PortalEntered(URLToLoad, this);
             }
         }
     }
