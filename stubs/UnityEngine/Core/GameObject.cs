@@ -71,6 +71,14 @@ namespace UnityEngine
 					return SwapToRectTransform();
 				return transform;
 			}
+			// a [DisallowMultipleComponent] type (or one derived from it) is not added twice, as in Unity
+			for (var t = type; t != null; t = t.BaseType)
+				if (t.IsDefined(typeof(DisallowMultipleComponent), false) && GetComponent(t) is Component held)
+				{
+					Debug.LogWarning($"Can't add component '{type.Name}' to {name} because " + (held.GetType() == type
+						? "such a component is already added to the game object!" : $"it conflicts with the existing '{held.GetType().Name}' derived component!"));
+					return null;
+				}
 			foreach (RequireComponent req in type.GetCustomAttributes(typeof(RequireComponent), true))
 				foreach (var needed in new[] { req.m_Type0, req.m_Type1, req.m_Type2 })
 					if (needed != null && GetComponent(needed) == null && !needed.IsAbstract)
