@@ -164,6 +164,15 @@ namespace Galmeno.Tests
 			Assert.Equal("AUS-042", booth.ExhibitorID);
 			Assert.Equal(7, booth.GetComponent<Rollup>().Id);
 			Assert.Equal(new Color(1, 128 / 255f, 0, 1), booth.GetComponent<Model.Behaviour.Colorables.Colorable>().Color);
+			var texture = (Texture2D) booth.GetComponent<Renderer>().material.mainTexture; // the file's 4 × 2 blue image
+			Assert.Equal((4, 2, Color.blue), (texture.width, texture.height, texture.GetPixel(0, 0)));
+			Input.Press(KeyCode.Escape);
+			EngineLoop.RunFrames(2);
+			TestScene.ClickPlan(5, 0);
+			Input.Press(KeyCode.Delete);
+			EngineLoop.RunFrames(5);
+			Assert.False(booth);
+			Assert.Empty(c.Resolve<InstanceManager>().AllItems);
 		}
 
 		// J33: a .booth file with another number of parts than the booth has leaves the parts as they are (the exhibitor is still set).
