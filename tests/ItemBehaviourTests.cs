@@ -59,7 +59,7 @@ namespace Galmeno.Tests
 		{
 			var chair = Place(2001, new Vector3(2f, 0f, 3f));
 			Assert.True(view.ItemDetailView.activeSelf);
-			Assert.Equal((true, false, false), (Visible<ChromaDetailSubView>(), Visible<LightDetailSubView>(), Visible<PlaceholderDetailSubView>()));
+			Assert.Equal((true, false, false), (Visible<SeatDetailSubView>(), Visible<LightDetailSubView>(), Visible<PlaceholderDetailSubView>()));
 			Assert.Equal(new[] { "Classic", "mit Husse" }, view.VariantDropdown.options.Select(o => o.text));
 
 			view.VariantDropdown.value = 1;
@@ -70,9 +70,9 @@ namespace Galmeno.Tests
 			Assert.False(chair);
 
 			Place(4001);
-			Assert.Equal((false, true), (Visible<ChromaDetailSubView>(), Visible<LightDetailSubView>()));
+			Assert.Equal((false, true), (Visible<SeatDetailSubView>(), Visible<LightDetailSubView>()));
 			view.NextPreviewItemButton.onClick.Invoke(); // back to the chair
-			Assert.Equal((true, false), (Visible<ChromaDetailSubView>(), Visible<LightDetailSubView>()));
+			Assert.Equal((true, false), (Visible<SeatDetailSubView>(), Visible<LightDetailSubView>()));
 			c.Resolve<SelectionManager>().DeselectAll();
 			Assert.False(view.ItemDetailView.activeSelf);
 		}

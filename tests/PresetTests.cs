@@ -50,7 +50,7 @@ namespace Galmeno.Tests
 			NewRoom();
 			var life = R<LifecycleManager>();
 			var chair = Await(life.Create(2001, new Vector3(1, 0, 2), Quaternion.identity));
-			chair.GetComponent<Chroma>().SetColor(Color.red);
+			Await(life.Create(7001, new Vector3(-1, 0, 2), Quaternion.identity)).GetComponent<Chroma>().SetColor(Color.red); // a screen's chroma key
 			var stage = Await(life.Create(6001, new Vector3(-3, 0, 0), Quaternion.Euler(0, 90, 0)));
 			var table = Await(life.Create(1001, new Vector3(4, 0, 4), Quaternion.identity));
 			Await(table.GetComponent<SpawnTableSeats>().SpawnSeats(chair.GetComponent<TableSeat>(), 2));
@@ -59,8 +59,8 @@ namespace Galmeno.Tests
 			Assert.Empty(R<InstanceManager>().AllItems);
 			Await(R<PresetImporter>().Import(preset));
 			var items = R<InstanceManager>().AllItems.ToList();
-			Assert.Equal(5, items.Count);
-			Assert.Equal(Color.red, items.Single(i => i.ID == 2001 && i.transform.parent.GetComponent<Table>() == null).GetComponent<Chroma>().GetColor());
+			Assert.Equal(6, items.Count);
+			Assert.Equal(Color.red, items.Single(i => i.ID == 7001).GetComponent<Chroma>().GetColor());
 			var t = items.Single(i => i.ID == 1001);
 			Assert.Equal(new Vector3(4, 0, 4), t.transform.position);
 			Assert.Equal(90f, items.Single(i => i.ID == 6001).transform.eulerAngles.y, 3);

@@ -71,6 +71,8 @@ namespace Galmeno.Tests
 			EngineLoop.RunFrames(100);
 			Assert.Equal(6, table.Seats.Count);
 			Assert.Equal(6, UnityEngine.Object.FindObjectsOfType<TableSeat>().Length);
+			c.Resolve<DetailViewSystem>().Show(table.GetComponent<Item>()); // the detail view opens again on the seated table
+			Assert.True(SubView().gameObject.activeSelf);
 		}
 
 		[Fact]
