@@ -124,6 +124,9 @@ namespace Galmeno.Tests
 			EngineLoop.RunFrames(100);
 			Assert.Equal(4, table.Cutlery.Count);
 			Assert.Equal(table.Seats.Select(s => s.transform.forward.ToString()), table.Cutlery.Select(x => x.transform.forward.ToString()));
+			SetSeats(2); // seats changed with cutlery on: still one cutlery per seat
+			EngineLoop.RunFrames(100);
+			Assert.Equal(2, UnityEngine.Object.FindObjectsOfType<Cutlery>().Length);
 
 			toggle.isOn = false;
 			EngineLoop.RunFrames(100);

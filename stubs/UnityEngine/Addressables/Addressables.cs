@@ -1,7 +1,8 @@
 // Stand-in for the Addressables package (UnityEngine.AddressableAssets, UnityEngine.ResourceManagement): assets and
-// scenes come from a registry that the player or a test fills (Addressables.Register / RegisterScene). A load
-// completes on the next frame of the engine loop (EngineLoop.Post); an unknown key (or one with no asset of the
-// asked type) fails the handle with an InvalidKeyException, as the package does.
+// scenes come from a registry that the player or a test fills (Addressables.Register / RegisterScene). A first load
+// completes on the next frame of the engine loop (EngineLoop.Post); a load or instantiate of content that a load has
+// brought in already completes at once, in the same frame, as the package does. An unknown key (or one with no asset
+// of the asked type) fails the handle with an InvalidKeyException, as the package does.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -247,6 +248,7 @@ namespace UnityEngine.AddressableAssets
 		static readonly Dictionary<string, List<Object>> assets = new Dictionary<string, List<Object>>();
 		static readonly Dictionary<string, string> scenes = new Dictionary<string, string>();
 		static readonly HashSet<GameObject> instances = new HashSet<GameObject>();
+		static readonly HashSet<Object> loaded = new HashSet<Object>();
 
 		// Registers an asset under an address or label; one key may hold several assets.
 		public static void Register(string key, Object asset)
@@ -284,6 +286,7 @@ namespace UnityEngine.AddressableAssets
 		{
 			assets.Clear();
 			scenes.Clear();
+			loaded.Clear();
 		}
 
 		static string KeyOf(object key) => key as string ?? key?.ToString() ?? "";
@@ -294,22 +297,31 @@ namespace UnityEngine.AddressableAssets
 		}
 
 		// Finishes the operation on the next frame of the engine loop.
-		static void Later(OperationState state, Func<object> result)
+		static void Later(OperationState state, Func<object> result) => EngineLoop.Post(() => Run(state, result));
+
+		// Finishes the operation now when the key's content of the type is loaded already, else on the next frame.
+		static void Load(OperationState state, object key, Type type, Func<object> result)
 		{
-			EngineLoop.Post(() =>
+			var found = Find(key, type);
+			if (found.Count > 0 && found.All(loaded.Contains))
+				Run(state, result);
+			else
+				Later(state, () => { loaded.UnionWith(Find(key, type)); return result(); });
+		}
+
+		static void Run(OperationState state, Func<object> result)
+		{
+			object value;
+			try
 			{
-				object value;
-				try
-				{
-					value = result();
-				}
-				catch (Exception e)
-				{
-					state.Fail(e);
-					return;
-				}
-				state.Succeed(value);
-			});
+				value = result();
+			}
+			catch (Exception e)
+			{
+				state.Fail(e);
+				return;
+			}
+			state.Succeed(value);
 		}
 
 		static List<Object> Find(object key, Type type)
@@ -332,7 +344,7 @@ namespace UnityEngine.AddressableAssets
 		public static AsyncOperationHandle<TObject> LoadAssetAsync<TObject>(object key)
 		{
 			var state = Pending<TObject>(key);
-			Later(state, () =>
+			Load(state, key, typeof(TObject), () =>
 			{
 				var found = Find(key, typeof(TObject));
 				if (found.Count == 0)
@@ -359,11 +371,12 @@ namespace UnityEngine.AddressableAssets
 		static AsyncOperationHandle<IList<TObject>> LoadAll<TObject>(object key, Action<TObject> callback, bool unused)
 		{
 			var state = Pending<IList<TObject>>(key);
-			Later(state, () =>
+			var t = typeof(TObject);
+			var handles = t.IsGenericType && t.GetGenericTypeDefinition() == typeof(AsyncOperationHandle<>);
+			Load(state, key, handles ? t.GetGenericArguments()[0] : t, () =>
 			{
-				var t = typeof(TObject);
 				List<TObject> results;
-				if (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(AsyncOperationHandle<>))
+				if (handles)
 				{
 					var inner = t.GetGenericArguments()[0];
 					var make = typeof(Addressables).GetMethod(nameof(Finished), BindingFlags.NonPublic | BindingFlags.Static).MakeGenericMethod(inner);
@@ -389,7 +402,7 @@ namespace UnityEngine.AddressableAssets
 		static AsyncOperationHandle<GameObject> Instantiate(object key, Func<GameObject, GameObject> make)
 		{
 			var state = Pending<GameObject>(key);
-			Later(state, () =>
+			Load(state, key, typeof(GameObject), () =>
 			{
 				var found = Find(key, typeof(GameObject));
 				if (found.Count == 0)
