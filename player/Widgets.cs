@@ -13,6 +13,7 @@ static class Widgets
 		if (go.GetComponent<TMP_InputField>() is TMP_InputField tmp && tmp)
 		{
 			tmp.Select();
+			tmp.ActivateInputField(); // a click into the field, also when it is selected already
 			tmp.text = text;
 			Submit(go);
 			return;
@@ -21,6 +22,7 @@ static class Widgets
 		if (!field)
 			throw new ArgumentException(go.name + " takes no text");
 		field.Select();
+		field.ActivateInputField();
 		field.text = text;
 		Submit(go);
 	}
