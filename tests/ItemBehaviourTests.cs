@@ -59,7 +59,7 @@ namespace Galmeno.Tests
 		{
 			var chair = Place("Mobiliar", "Stühle für Tische", "Classic");
 			Assert.True(view.ItemDetailView.activeSelf);
-			Assert.Equal((true, false, false), (Visible<ChromaDetailSubView>(), Visible<LightDetailSubView>(), Visible<PlaceholderDetailSubView>()));
+			Assert.Equal((true, false, false), (Visible<SeatDetailSubView>(), Visible<LightDetailSubView>(), Visible<PlaceholderDetailSubView>()));
 			Assert.Equal(new[] { "Classic", "mit Husse" }, view.VariantDropdown.options.Select(o => o.text));
 
 			view.VariantDropdown.value = 1;
@@ -70,7 +70,7 @@ namespace Galmeno.Tests
 			Assert.False(chair);
 
 			Place("Technik", "Lichter", "Spot", 3);
-			Assert.Equal((false, true), (Visible<ChromaDetailSubView>(), Visible<LightDetailSubView>()));
+			Assert.Equal((false, true), (Visible<SeatDetailSubView>(), Visible<LightDetailSubView>()));
 			TestScene.ClickPlan(8, 8, right: true); // the empty floor closes it
 			Assert.False(view.ItemDetailView.activeSelf);
 		}
