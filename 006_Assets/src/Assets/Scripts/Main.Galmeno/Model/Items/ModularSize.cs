@@ -25,6 +25,7 @@ namespace Model.Items {
             if (otherIwir.Length == 0) return;
 
             foreach (var child in otherIwir) {
+                if (child.transform == transform) continue; // the item itself is found too; it keeps its parent
                 children.Add(child.transform);
                 child.transform.parent = null;
             }
