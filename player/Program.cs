@@ -70,7 +70,7 @@ public static class Program
 	{
 		["Login"] = new[] { "ErrorPanel" },
 		["MaterialUISystem"] = new[] { "MaterialsPanel" },
-		["DetailItemViewUISystem"] = new[] { "ModularSize/ModularSizeX", "BoothImport/ImportBoothFileButton", "TableDetailSubView=TableDetailSubView",
+		["DetailItemViewUISystem"] = new[] { "ModularSize/ModularSizeX", "ModularSize/ModularSizeY", "BoothImport/ImportBoothFileButton", "TableDetailSubView=TableDetailSubView",
 			"TableDetailSubView/SeatCountInput=RangedIntegerInputFieldTMP,SeatCountInputField", "SeatDetailSubView=SeatDetailSubView", "StreamDetailSubView=StreamDetailSubView",
 			"PortalDetailSubView=PortalDetailSubView", "ChromaDetailSubView=ChromaDetailSubView", "LightDetailSubView=LightDetailSubView", "PlaceholderDetailSubView=PlaceholderDetailSubView" },
 	};

@@ -95,7 +95,8 @@ static class Widgets
 			case Camera cam:
 				return $"Camera {(cam.enabled ? "on" : "off")} rect {cam.rect} size {cam.orthographicSize}";
 			case Main.Galmeno.Application.Model.Behaviour.Item i when c.GetType() == typeof(Main.Galmeno.Application.Model.Behaviour.Item):
-				return $"Item at {i.transform.position} turned {i.transform.eulerAngles.y:0}°";
+				return $"Item at {i.transform.position} turned {i.transform.eulerAngles.y:0}°"
+					+ (i.transform.lossyScale != Vector3.one ? $" scaled {i.transform.lossyScale}" : ""); // its size, once resized
 			case Model.Behaviour.Colorables.Colorable col when col.Color.a > 0: // its colour, once one is set
 				return "Colorable #" + ColorUtility.ToHtmlStringRGB(col.Color);
 			case Light l:
