@@ -214,6 +214,43 @@ namespace Galmeno.Tests
 			Assert.Equal(15f, chair.transform.eulerAngles.y, 3);
 		}
 
+		[Fact] // the catalogue's modular stage element, a chair placed on it, sizes typed into its detail view
+		public void TheModularSizeFieldsResizeTheItemAndLeaveTheItemsOnItInPlace()
+		{
+			void Choose(string dropdown, string option)
+			{
+				var d = GameObject.Find(dropdown).GetComponent<TMP_Dropdown>();
+				d.value = d.options.FindIndex(o => o.text == option);
+			}
+			void Type(string field, string text)
+			{
+				var go = GameObject.Find("DetailItemViewUISystem/ModularSize/" + field);
+				go.GetComponent<InputField>().Select();
+				go.GetComponent<InputField>().text = text;
+				ExecuteEvents.Execute(go, new BaseEventData(EventSystem.current), ExecuteEvents.submitHandler);
+			}
+			Choose("CategoryDropdown", "Technik");
+			Choose("SubcategoryDropdown", "Bühnen");
+			Choose("ItemPrefabDropdown", "modular 1 × 1 m");
+			for (int i = 0; i < 100 && !placement.IsPlacing; i++)
+				EngineLoop.RunFrame();
+			Click(1, 0);
+			Key(KeyCode.Escape);
+			Choose("CategoryDropdown", "Mobiliar");
+			var (stage, chair) = (instances.AllItems.Single(), Chairs(1.3f, 0)[1]);
+			var right = new PointerEventData(EventSystem.current) { position = TestScene.Plan(0.8f, 0), button = PointerEventData.InputButton.Right };
+			ExecuteEvents.Execute(panel, right, ExecuteEvents.pointerDownHandler);
+			ExecuteEvents.Execute(panel, right, ExecuteEvents.pointerUpHandler);
+			Assert.NotNull(GameObject.Find("DetailItemViewUISystem/ItemDetailView")); // open (a found object is an active one)
+
+			Type("ModularSizeX", "3");
+			Type("ModularSizeY", "2");
+			Type("ModularSizeX", "breit"); // no number: the last size comes back
+			Assert.Equal((new Vector3(3, 1, 2), "3"), (stage.transform.localScale, GameObject.Find("ModularSizeX").GetComponent<InputField>().text));
+			Assert.Equal((stage.transform, Vector3.one), (chair.transform.parent, chair.transform.lossyScale));
+			Near(new Vector3(1.3f, 0.4f, 0), chair);
+		}
+
 		[Fact] // J10
 		public void CopyThenPasteOfTwoItemsAddsTwoCopiesAtThePastePoint()
 		{
