@@ -28,7 +28,7 @@ namespace Systems.DetailItemSubViews
 
 		public override bool CheckVisibility<T>(Item _item)
 		{
-			return _item.GetComponent<Chroma>() != null; // the view reads the item's own Chroma, not one of an item stacked on it
+			return base.CheckVisibility<Chroma>(_item);
 		}
 
 		public override bool NeedsColorPicker(Item item, ColorPickerControl cpc)
