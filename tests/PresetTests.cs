@@ -52,10 +52,13 @@ namespace Galmeno.Tests
 			TestScene.Click("LoadSceneUI/LoadBoxButton"); // a box room: its presets keep their lights
 			TestScene.Place("Technik", "Bühnen", "2 × 1 m", 2, 2);
 			var at = R<InstanceManager>().AllItems.Single().transform.position;
-			var keyLight = GameObject.Find("LoadSceneUI/leadLightToggle").GetComponent<Toggle>();
-			keyLight.isOn = true;
 			TestScene.Click("PresetUISystem/newPresetButton");
 			GameObject.Find("PresetUISystem/presetNameInputField").GetComponent<TMPro.TMP_InputField>().text = "Gala";
+			TestScene.Click("PresetUISystem/savePresetButton");
+			TestScene.Click("PresetUISystem/savePresetButton"); // the same name again asks before overwriting, then Save saves the preset
+			TestScene.Click("DialogsCanvas/YesNoDialog/YesButton");
+			var keyLight = GameObject.Find("LoadSceneUI/leadLightToggle").GetComponent<Toggle>();
+			keyLight.isOn = true;
 			TestScene.Click("PresetUISystem/savePresetButton");
 			TestScene.Click("ToolsUISystem/DeleteButton");
 			TestScene.Click("DialogsCanvas/YesNoDialog/YesButton");
