@@ -94,7 +94,7 @@ public static class Program
 		["SettingsView"] = new[] { "DefaultLocationInputField/InputTextUGUIResolver" },
 	};
 	// Values the scene gives its objects' members ("Object/Child/Component.member", in this order): the settings' speed and body
-	// height sliders (range, start), the default folder field's binding to its setting.
+	// height sliders (range, start), the default folder field's binding to its setting, the table sub-view's seat sides.
 	static readonly (string Path, object Value)[] SceneValues =
 	{
 		("VRSettingsUISystem/PlayerSpeedSlider/Slider.minValue", 1f), ("VRSettingsUISystem/PlayerSpeedSlider/Slider.maxValue", 10f),
@@ -102,6 +102,8 @@ public static class Program
 		("VRSettingsUISystem/PlayerHeightSlider/Slider.minValue", 1.5f), ("VRSettingsUISystem/PlayerHeightSlider/Slider.maxValue", 2.2f),
 		("VRSettingsUISystem/PlayerHeightSlider/Slider.value", 1.84f),
 		("SettingsView/DefaultLocationInputField/InputTextUGUIResolver.ID", "defaultLocation"),
+		("DetailItemViewUISystem/TableDetailSubView/RectangularSeatSideDD/TMP_Dropdown.options",
+			Enum.GetNames(typeof(Model.Behaviour.TableUtilities.SpawnSeatsRectangular.Side)).Select(n => new TMPro.TMP_Dropdown.OptionData(n)).ToList()),
 	};
 	// Fields that the scene points at objects of their own (not the behaviour's own transform): a child named after the field,
 	// or a root object for "/name" (the 2D fullscreen toggle stays outside the toolbar, which it shows again).

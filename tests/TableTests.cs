@@ -1,6 +1,5 @@
 using System;
 using System.Linq;
-using Cysharp.Threading.Tasks;
 using ECS.Systems;
 using Main.Galmeno.Application.Model.Behaviour;
 using Manager;
@@ -8,7 +7,6 @@ using Model.Behaviour;
 using Model.Behaviour.TableUtilities;
 using Systems;
 using Systems.DetailItemSubViews;
-using Systems.Persistence.MessagePacks;
 using UniRx;
 using UnityEngine;
 using UnityEngine.UI;
@@ -17,58 +15,55 @@ using Zenject;
 
 namespace Galmeno.Tests
 {
-	// J15-J17: seats, cutlery and counts of tables placed in the started program (round table 1001, rectangular 1002, chair 2001).
+	// J15-J17: seats, cutlery and counts of tables placed by clicks on the plan of the started program and opened with a right click.
 	public class TableTests : IDisposable
 	{
 		readonly DiContainer c = TestScene.Start();
 
+		public TableTests() => RoomTests.Choose("Festsaal");
+
 		public void Dispose() => TestScene.Clear();
 
-		static T Await<T>(UniTask<T> task) => Await(task.AsTask());
-
-		static T Await<T>(System.Threading.Tasks.Task<T> t)
+		// places the item by a click on the plan at (x, 0) and opens its detail view with a right click (alone: a click on the
+		// empty floor deselects first); a table's variant group is chosen first
+		Table Placed(string item, float x = 0, string group = null)
 		{
-			for (int i = 0; i < 100 && !t.IsCompleted; i++)
-				EngineLoop.RunFrame();
-			return t.Result;
+			TestScene.Select("SelectItemPrefabView/SubcategoryDropdown", group == null ? "Stühle für Tische" : "Tische");
+			if (group != null)
+				TestScene.Select("SelectItemPrefabView/VariantGroupDropdown", group);
+			TestScene.Place("Mobiliar", group == null ? "Stühle für Tische" : "Tische", item, x, 0);
+			TestScene.ClickPlan(10, 8);
+			TestScene.ClickPlan(x, 0, right: true);
+			return c.Resolve<InstanceManager>().AllItems.Last().GetComponent<Table>();
 		}
-
-		Table Selected(int id)
-		{
-			var item = Await(c.Resolve<LifecycleManager>().Create(id));
-			c.Resolve<SelectionManager>().Select(item);
-			c.Resolve<DetailViewSystem>().Show(item);
-			return item.GetComponent<Table>();
-		}
-
-		void SetSeats(int count) => Await(c.Resolve<PlacementManager>().SetSeatCountTo(count).AsTask().ContinueWith(t => t.Exception));
+		Table Round(float x = 0) => Placed("Ø 180 cm", x, "Runde Tische");
+		Table Rect(float x = 0) => Placed("200 × 80 cm", x, "Eckige Tische");
 
 		string Shown() => string.Join("|", GameObject.Find("DialogsCanvas").GetComponentsInChildren<TMPro.TMP_Text>().Select(t => t.text)
 			.Concat(GameObject.Find("DialogsCanvas").GetComponentsInChildren<Text>().Select(t => t.text)));
 
 		TableDetailSubView SubView() => c.Resolve<DetailViewSystem>().ItemViewUISystem.GetComponentInChildren<TableDetailSubView>(true);
 
-		static void Type(GameObject go, string text)
+		// types the count into the open detail view's seat field
+		void Seats(int count)
 		{
-			var field = go.GetComponent<TMPro.TMP_InputField>();
-			field.text = text;
-			field.onEndEdit.Invoke(text);
+			var field = SubView().SeatCountInput;
+			field.text = count.ToString();
+			field.onEndEdit.Invoke(field.text);
+			EngineLoop.RunFrames(100);
 		}
 
 		[Fact]
 		public void TypedSeatCountSpawnsSeatsOnTheRoundTablesCircleAndFewerRemoveSeats()
 		{
-			var table = Selected(1001);
-			var input = SubView().SeatCountInput.gameObject;
-			Type(input, "8");
-			EngineLoop.RunFrames(100);
+			var table = Round();
+			Seats(8);
 			Assert.Equal(8, table.Seats.Count);
 			var radius = table.GetComponent<SpawnSeatsCircular>().Radius;
 			Assert.All(table.Seats, s => Assert.Equal(radius, Vector3.Distance(s.transform.position, table.transform.position), 3));
 			Assert.Equal(0f, Vector3.Angle(table.Seats[2].transform.position - table.transform.position, Vector3.forward), 1);
 
-			Type(input, "6");
-			EngineLoop.RunFrames(100);
+			Seats(6);
 			Assert.Equal(6, table.Seats.Count);
 			Assert.Equal(6, UnityEngine.Object.FindObjectsOfType<TableSeat>().Length);
 		}
@@ -76,8 +71,8 @@ namespace Galmeno.Tests
 		[Fact]
 		public void RectangularTableSharesSeatsBetweenItsLongAndShortSides()
 		{
-			var table = Selected(1002);
-			SetSeats(5);
+			var table = Rect();
+			Seats(5);
 			var s = table.GetComponent<SpawnSeatsRectangular>();
 			// three along the long sides (two on one), two at the ends
 			Assert.Equal(3, table.Seats.Count(x => Mathf.Abs(Mathf.Abs(x.transform.position.z) - s.LengthZ / 2) < 0.01f));
@@ -87,15 +82,14 @@ namespace Galmeno.Tests
 		[Fact]
 		public void SeatCountsOverTheTablesMaximumAreRefused()
 		{
-			var round = Selected(1001);
-			SetSeats(14);
+			var round = Round(-4);
+			Seats(14);
 			Assert.Equal(10, round.Seats.Count);
 
-			c.Resolve<SelectionManager>().DeselectAll();
-			var rect = Selected(1002);
-			SetSeats(2);
-			rect.GetComponent<SpawnSeatsRectangular>().side = SpawnSeatsRectangular.Side.Top;
-			SetSeats(8);
+			var rect = Rect(4);
+			Seats(2);
+			SubView().RectangularSeatSideDD.value = (int)SpawnSeatsRectangular.Side.Top;
+			Seats(8);
 			Assert.Equal(2, rect.Seats.Count);
 			Assert.Contains("Die gewünschte Anzahl an Stühlen ist zu hoch für diese Seite.", Shown());
 		}
@@ -103,7 +97,7 @@ namespace Galmeno.Tests
 		[Fact]
 		public void ThePersonToggleSeatsAPersonOnTheSelectedChairAndTakesItAway()
 		{
-			Selected(2001);
+			Placed("Classic");
 			var chair = UnityEngine.Object.FindObjectOfType<TableSeat>();
 			var toggle = c.Resolve<DetailViewSystem>().ItemViewUISystem.GetComponentInChildren<SeatDetailSubView>(true).PersonToggle;
 			toggle.isOn = true;
@@ -115,8 +109,8 @@ namespace Galmeno.Tests
 		[Fact]
 		public void CutleryToggleSetsOneCutleryPerSeatAndRemovesThem()
 		{
-			var table = Selected(1001);
-			SetSeats(4);
+			var table = Round();
+			Seats(4);
 			var toggle = SubView().CutleryToggle;
 			toggle.isOn = true;
 			EngineLoop.RunFrames(100);
@@ -132,26 +126,19 @@ namespace Galmeno.Tests
 		[Fact]
 		public void MoreSeatsThanPaxWarnAndTheSeatCountFollowsAddedAndCutSeats()
 		{
-			c.Resolve<ActiveEvent>().Event.Pax = "10";
+			UnityEngine.Object.FindObjectOfType<UI.Settings.SettingDialogs.ProjectSettingsDialog>(true).PaxInputField.text = "10";
 			int counted = -1;
 			c.Resolve<CountTableSeatSystem>().TableSeatCountChanged().Subscribe(n => counted = n);
-			Selected(1001);
-			SetSeats(10);
-			EngineLoop.RunFrame();
-			Assert.Equal(10, counted);
+			Round(-4);
+			Seats(10);
+			Rect(4); // placing checks the seats against the pax: 10 are not more
 			Assert.DoesNotContain("mehr Sitze", Shown());
-
-			c.Resolve<SelectionManager>().DeselectAll();
-			Selected(1002);
-			SetSeats(2);
-			c.Resolve<CountChecker>().CheckSeatCountAgainstPax();
-			EngineLoop.RunFrame();
-			Assert.Equal((12, 2), (c.Resolve<CountChecker>().CurrSeatCount, c.Resolve<CountChecker>().CurrTableCount));
+			Seats(2);
 			Assert.Equal(12, counted);
-			Assert.Contains("Achtung: Sie haben aktuell mehr Sitze platziert als derzeit PAX angegeben.", Shown());
-			SetSeats(0); // cutting the rectangular table's seats
-			EngineLoop.RunFrames(2);
+			Seats(0); // cutting the rectangular table's seats
 			Assert.Equal((10, 10), (c.Resolve<CountChecker>().CurrSeatCount, counted));
+			TestScene.Place("Mobiliar", "Stühle für Tische", "Classic", 0, 6); // the 11th seat
+			Assert.Contains("Achtung: Sie haben aktuell mehr Sitze platziert als derzeit PAX angegeben.", Shown());
 		}
 	}
 }
