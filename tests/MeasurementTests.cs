@@ -60,18 +60,28 @@ namespace Galmeno.Tests
 		}
 
 		[Fact]
-		public void ALabelPlacedAndDeletedIsGone()
+		public void ALabelAndALineClickedAndDeletedAreGone()
 		{
 			var labels = c.Resolve<LabelManager>();
 			Button("LabelButton");
 			Click(2, 2);
-			var label = Assert.Single(labels.Labels);
-			labels.selectedLabel = label;
-			label.GetComponentInChildren<TMP_InputField>().DeactivateInputField();
+			var field = Assert.Single(labels.Labels).GetComponentInChildren<TMP_InputField>().gameObject;
+			EventSystem.SetPointerOver(field); // a click on the label selects it (and focuses its text), Enter ends the edit
+			ExecuteEvents.Execute(field, new PointerEventData(EventSystem.current), ExecuteEvents.pointerClickHandler);
+			Input.Press(KeyCode.Mouse0);
+			EngineLoop.RunFrames(2);
+			ExecuteEvents.Execute(field, new BaseEventData(EventSystem.current), ExecuteEvents.submitHandler);
 			Input.Press(KeyCode.Delete);
 			EngineLoop.RunFrames(2);
 			Assert.Empty(labels.Labels);
-			Assert.False(label);
+
+			Button("LineButton");
+			Click(1, 5);
+			Click(4, 5);
+			Click(3, 5); // on the line, beside its label
+			Input.Press(KeyCode.Delete);
+			EngineLoop.RunFrames(2);
+			Assert.Empty(c.Resolve<MeasurementManager>().SerializedLines);
 		}
 
 		[Fact]
