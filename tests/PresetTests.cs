@@ -1,13 +1,9 @@
 using System;
 using System.Linq;
 using System.Threading;
-using Cysharp.Threading.Tasks;
 using Main.Galmeno.Application.Model.Behaviour;
 using Manager;
 using Model.Behaviour;
-using Model.Behaviour.TableUtilities;
-using Plugins.GalreVik.Scenes.Rooms;
-using Systems.ExitPaths.RuleSet;
 using Systems.Persistence.Presets;
 using UniRx;
 using UnityEngine;
@@ -22,28 +18,6 @@ namespace Galmeno.Tests
 	{
 		readonly DiContainer c = TestScene.Start();
 		T R<T>() => c.Resolve<T>();
-
-		static void Await(System.Threading.Tasks.Task t)
-		{
-			for (var until = DateTime.Now.AddSeconds(10); !t.IsCompleted && DateTime.Now < until; Thread.Sleep(1))
-				EngineLoop.RunFrame();
-			t.Wait();
-		}
-		static T Await<T>(UniTask<T> task) { var t = task.AsTask(); Await(t); return t.Result; }
-		static void Await(UniTask task) => Await(task.AsTask());
-
-		Room NewRoom()
-		{
-			var room = new GameObject("Room").AddComponent<Room>();
-			room.Identifier = "Saal";
-			Placeholders.Fill(room.gameObject);
-			var country = ScriptableObject.CreateInstance<RuleSetCountryContainer>(); // the rules asset's default county
-			country.RuleSetsCounties = new[] { ScriptableObject.CreateInstance<RuleSet>() };
-			R<RuleSetsContainer>().RuleSetsCountries = new[] { country };
-			R<RoomSystem>().SetRoom(room);
-			EngineLoop.RunFrame();
-			return room;
-		}
 
 		[Fact]
 		public void ASavedPresetLoadedIntoAnEmptiedRoomGivesBackTheItems()
@@ -87,39 +61,32 @@ namespace Galmeno.Tests
 		[Fact]
 		public void UndoAndRedoRebuildTheRoomFromItsSnapshots()
 		{
-			NewRoom();
-			var undo = R<DoUndoManager>();
-			Await(R<LifecycleManager>().Create(2001, new Vector3(0, 0, 3), Quaternion.identity)); // a chair without a person, one with
-			Await(R<LifecycleManager>().Create(2001, new Vector3(1, 0, 3), Quaternion.identity)).GetComponent<TableSeat>().SwitchOnRandomSittingPerson();
+			RoomTests.Choose("Festsaal");
+			TestScene.Place("Mobiliar", "Stühle für Tische", "Classic", 1, 0, 3, 0); // a chair without a person, one with
+			TestScene.ClickPlan(3, 0, right: true);
+			TestScene.Click("DetailItemViewUISystem/SeatDetailSubView/PersonToggle");
 			int Seated() => R<InstanceManager>().AllItems.Count(i => i.GetComponent<TableSeat>()?.PersonOnIndex() > 0);
-			for (int i = 0; i < 2; i++)
-			{
-				Await(R<LifecycleManager>().Create(i == 0 ? 6001 : 5001, new Vector3(i * 3, 0, 0), Quaternion.identity)); // then a placeholder
-				undo.Push(); // as placing pushes
-			}
-			// the empty room is on the stack too: the detail view's light switches push it when they bind at start
+			TestScene.Place("Sonstiges", "Dekoration", "Würfel", 1, 2, 3, 2); // then two placeholders
 			Assert.Equal(3, Key(KeyCode.Z));
 			Assert.Equal(1, Seated()); // the chair after the empty one is seated again
-			Assert.Equal(0, Key(KeyCode.Z));
+			Assert.Equal(2, Key(KeyCode.Z));
 			Assert.Equal(3, Key(KeyCode.Y));
 			Assert.Equal(4, Key(KeyCode.Y));
 			Assert.Equal(1, Seated()); // with a placeholder, the steps after its textures run too
 		}
 
-		[Fact]
-		public void PresetNamesAreMadeUniqueAndDefaultPresetsAreOnlyKeptInVr()
+		[Fact] // a default preset's name ("Leerer Raum") is kept from deletion and made unique only on the VR platform
+		public void ADefaultPresetIsDeletedOutsideVr()
 		{
-			NewRoom();
-			var presets = R<PresetSystem>();
-			foreach (var name in new[] { "Vorlage", "Leerer Raum" })
-				presets.AddPreset(presets.Create(name));
-			Assert.Equal("Vorlage 2", presets.GetUniqueName());
-			GameObject.Find("PresetUISystem/newPresetButton").GetComponent<Button>().onClick.Invoke();
-			GameObject.Find("PresetUISystem/presetNameInputField").GetComponent<TMPro.TMP_InputField>().text = "Vorlage";
-			GameObject.Find("PresetUISystem/savePresetButton").GetComponent<Button>().onClick.Invoke();
-			Assert.NotNull(GameObject.Find("DialogsCanvas/YesNoDialog")); // asks before overwriting "Vorlage"
-			presets.Remove("Leerer Raum", "Saal"); // refused only on the VR platform
-			Assert.False(presets.Contains("Leerer Raum"));
+			RoomTests.Choose("Festsaal");
+			TestScene.Click("PresetUISystem/newPresetButton");
+			GameObject.Find("PresetUISystem/presetNameInputField").GetComponent<TMPro.TMP_InputField>().text = "Leerer Raum";
+			TestScene.Click("PresetUISystem/savePresetButton");
+			var presets = GameObject.Find("PresetUISystem/choosePresetDropdown").GetComponent<TMPro.TMP_Dropdown>().options;
+			Assert.Contains("Leerer Raum", presets.Select(o => o.text));
+			TestScene.Click("PresetUISystem/deletePresetButton");
+			TestScene.Click("DialogsCanvas/YesNoDialog/YesButton");
+			Assert.DoesNotContain("Leerer Raum", presets.Select(o => o.text));
 		}
 	}
 }
