@@ -4,7 +4,6 @@ using DragSelection.Rx;
 using Infrastructure.Layers;
 using Main.Galmeno.Manager.Region;
 using Manager;
-using Plugins.GalreVik.Scenes.Rooms;
 using Systems.ExitPaths.RuleSet;
 using TMPro;
 using UnityEngine;
@@ -35,18 +34,9 @@ namespace Galmeno.Tests
 			placement = c.Resolve<PlacementManager>();
 			instances = c.Resolve<InstanceManager>();
 			selection = c.Resolve<SelectionManager>();
-			var rules = c.Resolve<RuleSetsContainer>();
-			rules.RuleSetsCountries = new[] { RuleSets(ExposedRegionID.AUT_W, new RulesX()), RuleSets(ExposedRegionID.D_NRW, Rows) };
-			// a room in NRW whose floor lies on the placeable layer
-			var room = new GameObject("Room").AddComponent<Room>();
-			Placeholders.Fill(room.gameObject);
-			var floor = new GameObject("Floor") { layer = (int)Layer.Placeable }.AddComponent<BoxCollider>();
-			floor.transform.SetParent(room.transform);
-			floor.size = new Vector3(30, 0.1f, 20);
-			floor.center = new Vector3(0, -0.05f, 0);
-			room.RegionInfo = c.Resolve<RegionManager>().CreateRegionInfo("D / NRW");
-			c.Resolve<RoomSystem>().SetRoom(room);
-			EngineLoop.RunFrame();
+			// the Festsaal has no region of its own: it gets the first rule set
+			c.Resolve<RuleSetsContainer>().RuleSetsCountries = new[] { RuleSets(ExposedRegionID.AUT_W, Rows), RuleSets(ExposedRegionID.D_NRW, new RulesX()) };
+			RoomTests.Choose("Festsaal");
 		}
 
 		public void Dispose() => TestScene.Clear();
@@ -163,13 +153,16 @@ namespace Galmeno.Tests
 		public void DeleteRemovesTheSelectionAndCanBeUndoneAndTheToolbarClearsTheRoom()
 		{
 			var chairs = Chairs(0, 0, 2, 0);
-			var undo = c.Resolve<DoUndoManager>();
 			Click(0, 0);
 			Key(KeyCode.Delete);
 			Assert.Equal(new[] { chairs[1] }, instances.AllItems);
-			Assert.Equal(2, undo.Undo().ItemInformation.Count); // the state before the deletion
-			Assert.Single(undo.Redo().ItemInformation);
-			Assert.Null(undo.Redo());
+			Key(KeyCode.Z, KeyCode.LeftControl);
+			EngineLoop.RunFrames(30);
+			Assert.Equal(2, instances.Count()); // the state before the deletion
+			Key(KeyCode.Y, KeyCode.LeftControl);
+			Key(KeyCode.Y, KeyCode.LeftControl); // nothing more to redo
+			EngineLoop.RunFrames(30);
+			Assert.Single(instances.AllItems);
 
 			GameObject.Find("ToolsUISystem/DeleteButton").GetComponent<Button>().onClick.Invoke();
 			EngineLoop.RunFrame();
