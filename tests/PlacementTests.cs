@@ -89,6 +89,16 @@ namespace Galmeno.Tests
 			Array.ForEach(modifiers, Input.Release);
 		}
 
+		// Ctrl and the key (undo, redo), then frames until the room is rebuilt with the count of items (or 2 s went by)
+		void Ctrl(KeyCode key, int count)
+		{
+			Key(key, KeyCode.LeftControl);
+			for (var until = DateTime.Now.AddSeconds(2); instances.Count() != count && DateTime.Now < until;)
+				EngineLoop.RunFrame();
+			EngineLoop.RunFrames(5);
+			Assert.Equal(count, instances.Count());
+		}
+
 		// places chairs at the points, then stops placing
 		Item[] Chairs(params float[] xz)
 		{
@@ -156,13 +166,9 @@ namespace Galmeno.Tests
 			Click(0, 0);
 			Key(KeyCode.Delete);
 			Assert.Equal(new[] { chairs[1] }, instances.AllItems);
-			Key(KeyCode.Z, KeyCode.LeftControl);
-			EngineLoop.RunFrames(30);
-			Assert.Equal(2, instances.Count()); // the state before the deletion
-			Key(KeyCode.Y, KeyCode.LeftControl);
-			Key(KeyCode.Y, KeyCode.LeftControl); // nothing more to redo
-			EngineLoop.RunFrames(30);
-			Assert.Single(instances.AllItems);
+			Ctrl(KeyCode.Z, 2); // the state before the deletion
+			Ctrl(KeyCode.Y, 1);
+			Ctrl(KeyCode.Y, 1); // nothing more to redo
 
 			GameObject.Find("ToolsUISystem/DeleteButton").GetComponent<Button>().onClick.Invoke();
 			EngineLoop.RunFrame();
