@@ -60,6 +60,7 @@ public static class Program
 		"ProjectSettingsDialog",
 		"MaterialUISystem",
 		"EmergencyExitUISystem",
+		"FirstPersonRayCaster", // a right click in first person opens a surface's materials
 	};
 	// The Settings scene's behaviours: LoadMainInterfaceUISystem loads that scene after the Toolbar scene, so they are built
 	// once the others have started (the toolbar's settings toggle has shown the view before the view hides itself).

@@ -141,14 +141,15 @@ namespace Galmeno.Tests
 			variant.material = new Material(Shader.Find("Standard")) { name = "Parkett" };
 			var go = new GameObject("Collider");
 			go.SetActive(false);
+			go.AddComponent<BoxCollider>().size = new Vector3(20, 20, 0.2f);
+			go.transform.position = c.Resolve<AvatarSystem>().Avatar.Camera.transform.TransformPoint(0, 0, 3); // in the avatar's view
 			var collider = go.AddComponent<MaterialCollider>();
 			collider.Changers = new[] { new MaterialChanger { GameObject = surface.gameObject, MaterialSlots = new[] { 0 } } };
 			collider.materialVariants = new[] { variant.transform };
 			go.SetActive(true);
 			EngineLoop.RunFrame();
-			collider.SelectMaterial();
-			MaterialUISystem.Instance.Enable(collider, collider.materialVariants);
-			EngineLoop.RunFrame();
+			Input.Press(KeyCode.Mouse1); // the right click in first person
+			EngineLoop.RunFrames(2);
 			Click(MaterialUISystem.Instance.uiMaterialsParent.GetComponentInChildren<Button>());
 			Assert.StartsWith("Parkett", surface.materials[0].name);
 			Click(MaterialUISystem.Instance.ExitButton);
