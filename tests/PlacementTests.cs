@@ -4,7 +4,6 @@ using DragSelection.Rx;
 using Infrastructure.Layers;
 using Main.Galmeno.Manager.Region;
 using Manager;
-using Plugins.GalreVik.Scenes.Rooms;
 using Systems.ExitPaths.RuleSet;
 using TMPro;
 using UnityEngine;
@@ -35,18 +34,9 @@ namespace Galmeno.Tests
 			placement = c.Resolve<PlacementManager>();
 			instances = c.Resolve<InstanceManager>();
 			selection = c.Resolve<SelectionManager>();
-			var rules = c.Resolve<RuleSetsContainer>();
-			rules.RuleSetsCountries = new[] { RuleSets(ExposedRegionID.AUT_W, new RulesX()), RuleSets(ExposedRegionID.D_NRW, Rows) };
-			// a room in NRW whose floor lies on the placeable layer
-			var room = new GameObject("Room").AddComponent<Room>();
-			Placeholders.Fill(room.gameObject);
-			var floor = new GameObject("Floor") { layer = (int)Layer.Placeable }.AddComponent<BoxCollider>();
-			floor.transform.SetParent(room.transform);
-			floor.size = new Vector3(30, 0.1f, 20);
-			floor.center = new Vector3(0, -0.05f, 0);
-			room.RegionInfo = c.Resolve<RegionManager>().CreateRegionInfo("D / NRW");
-			c.Resolve<RoomSystem>().SetRoom(room);
-			EngineLoop.RunFrame();
+			// the Festsaal has no region of its own: it gets the first rule set
+			c.Resolve<RuleSetsContainer>().RuleSetsCountries = new[] { RuleSets(ExposedRegionID.AUT_W, Rows), RuleSets(ExposedRegionID.D_NRW, new RulesX()) };
+			RoomTests.Choose("Festsaal");
 		}
 
 		public void Dispose() => TestScene.Clear();
@@ -97,6 +87,16 @@ namespace Galmeno.Tests
 			Input.Press(key);
 			EngineLoop.RunFrames(2);
 			Array.ForEach(modifiers, Input.Release);
+		}
+
+		// Ctrl and the key (undo, redo), then frames until the room is rebuilt with the count of items (or 2 s went by)
+		void Ctrl(KeyCode key, int count)
+		{
+			Key(key, KeyCode.LeftControl);
+			for (var until = DateTime.Now.AddSeconds(2); instances.Count() != count && DateTime.Now < until;)
+				EngineLoop.RunFrame();
+			EngineLoop.RunFrames(5);
+			Assert.Equal(count, instances.Count());
 		}
 
 		// places chairs at the points, then stops placing
@@ -163,13 +163,12 @@ namespace Galmeno.Tests
 		public void DeleteRemovesTheSelectionAndCanBeUndoneAndTheToolbarClearsTheRoom()
 		{
 			var chairs = Chairs(0, 0, 2, 0);
-			var undo = c.Resolve<DoUndoManager>();
 			Click(0, 0);
 			Key(KeyCode.Delete);
 			Assert.Equal(new[] { chairs[1] }, instances.AllItems);
-			Assert.Equal(2, undo.Undo().ItemInformation.Count); // the state before the deletion
-			Assert.Single(undo.Redo().ItemInformation);
-			Assert.Null(undo.Redo());
+			Ctrl(KeyCode.Z, 2); // the state before the deletion
+			Ctrl(KeyCode.Y, 1);
+			Ctrl(KeyCode.Y, 1); // nothing more to redo
 
 			GameObject.Find("ToolsUISystem/DeleteButton").GetComponent<Button>().onClick.Invoke();
 			EngineLoop.RunFrame();
