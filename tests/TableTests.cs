@@ -66,8 +66,9 @@ namespace Galmeno.Tests
 			Seats(6);
 			Assert.Equal(6, table.Seats.Count);
 			Assert.Equal(6, UnityEngine.Object.FindObjectsOfType<TableSeat>().Length);
-			c.Resolve<DetailViewSystem>().Show(table.GetComponent<Item>()); // the detail view opens again on the seated table
-			Assert.True(SubView().gameObject.activeSelf);
+			TestScene.ClickPlan(10, 8, right: true); // closed on the empty floor, the detail view opens again on the seated table
+			TestScene.ClickPlan(0, 0, right: true);
+			Assert.True(c.Resolve<DetailViewSystem>().ItemViewUISystem.ItemDetailView.activeSelf);
 		}
 
 		[Fact]
@@ -118,8 +119,7 @@ namespace Galmeno.Tests
 			EngineLoop.RunFrames(100);
 			Assert.Equal(4, table.Cutlery.Count);
 			Assert.Equal(table.Seats.Select(s => s.transform.forward.ToString()), table.Cutlery.Select(x => x.transform.forward.ToString()));
-			SetSeats(2); // seats changed with cutlery on: still one cutlery per seat
-			EngineLoop.RunFrames(100);
+			Seats(2); // seats changed with cutlery on: still one cutlery per seat
 			Assert.Equal(2, UnityEngine.Object.FindObjectsOfType<Cutlery>().Length);
 
 			toggle.isOn = false;
