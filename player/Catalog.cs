@@ -34,14 +34,13 @@ public static class Catalog
 	// Fills the loader's two references, as the scene holds them.
 	public static void Fill(AddressablesMetaLoader loader)
 	{
-		loader.RoomList = LoadRoomList();
-		loader.AddressableAssetCatalog = LoadCatalog();
+		var data = ReadData();
+		loader.RoomList = LoadRoomList(data);
+		loader.AddressableAssetCatalog = LoadCatalog(data);
 	}
 
-	static SerializedAdressableAssetCatalog LoadCatalog()
+	static SerializedAdressableAssetCatalog LoadCatalog(CatalogData data)
 	{
-		var data = ReadData();
-
 		var groups = data.VariantGroups.ToDictionary(g => g.Name, g =>
 		{
 			var group = ScriptableObject.CreateInstance<VariantGroup>();
@@ -77,10 +76,10 @@ public static class Catalog
 		}
 	}
 
-	static AddressableSceneList LoadRoomList()
+	static AddressableSceneList LoadRoomList(CatalogData data)
 	{
 		var list = ScriptableObject.CreateInstance<AddressableSceneList>();
-		list.ScenesReference = ReadData().Rooms.Select(r =>
+		list.ScenesReference = data.Rooms.Select(r =>
 		{
 			var reference = ScriptableObject.CreateInstance<SceneReference>();
 			reference.Key = r.Key;
@@ -146,11 +145,6 @@ public static class Catalog
 			Placeholders.Fill(prefab.GetComponent(ComponentTypes[name]), 1);
 		foreach (var path in (data.Parts ?? new string[0]).Select(p => p.Split('/')))
 			(prefab.transform.Find(path[0]) ?? prefab.transform).gameObject.AddComponent(ComponentTypes[path[1]]);
-
-		// an unset serialized array is an empty one, as Unity deserializes it
-		foreach (var component in prefab.GetComponents<MonoBehaviour>())
-			foreach (var field in component.GetType().GetFields().Where(f => f.FieldType.IsArray && f.GetValue(component) == null))
-				field.SetValue(component, Array.CreateInstance(field.FieldType.GetElementType(), 0));
 
 		var item = prefab.GetComponent<Item>();
 		if (item != null)
