@@ -7,8 +7,8 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
-using System.Reflection;
 using System.Threading.Tasks;
+using UnityEngine.ResourceManagement;
 using UnityEngine.ResourceManagement.AsyncOperations;
 using UnityEngine.ResourceManagement.ResourceProviders;
 using UnityEngine.SceneManagement;
@@ -199,6 +199,22 @@ namespace UnityEngine.ResourceManagement.AsyncOperations
 	}
 }
 
+namespace UnityEngine.ResourceManagement
+{
+	public class ResourceManager
+	{
+		// A handle that has finished already: failed with the message when one is given, else with the result.
+		public AsyncOperationHandle<TObject> CreateCompletedOperation<TObject>(TObject result, string errorMsg)
+		{
+			if (string.IsNullOrEmpty(errorMsg))
+				return AddressableAssets.Addressables.Finished<TObject>(result);
+			var state = new OperationState(typeof(TObject));
+			state.Fail(new Exception(errorMsg));
+			return new AsyncOperationHandle<TObject>(state);
+		}
+	}
+}
+
 namespace UnityEngine.ResourceManagement.ResourceProviders
 {
 	public struct SceneInstance
@@ -325,6 +341,8 @@ namespace UnityEngine.AddressableAssets
 			return new AsyncOperationHandle<T>(state);
 		}
 
+		public static ResourceManager ResourceManager { get; } = new ResourceManager();
+
 		public static AsyncOperationHandle<TObject> LoadAssetAsync<TObject>(object key)
 		{
 			var state = Pending<TObject>(key);
@@ -350,24 +368,14 @@ namespace UnityEngine.AddressableAssets
 		public static AsyncOperationHandle<IList<TObject>> LoadAssetsAsync<TObject>(IEnumerable keys, Action<TObject> callback, MergeMode mode, bool releaseDependenciesOnFailure) =>
 			LoadAll(keys, callback, false);
 
-		// Every asset of the type under the key(s); a handle type (AsyncOperationHandle<X>) gives one finished handle
-		// per asset of type X.
+		// Every asset of the type under the key(s).
 		static AsyncOperationHandle<IList<TObject>> LoadAll<TObject>(object key, Action<TObject> callback, bool unused)
 		{
 			var state = Pending<IList<TObject>>(key);
 			var t = typeof(TObject);
-			var handles = t.IsGenericType && t.GetGenericTypeDefinition() == typeof(AsyncOperationHandle<>);
-			Load(state, key, handles ? t.GetGenericArguments()[0] : t, () =>
+			Load(state, key, t, () =>
 			{
-				List<TObject> results;
-				if (handles)
-				{
-					var inner = t.GetGenericArguments()[0];
-					var make = typeof(Addressables).GetMethod(nameof(Finished), BindingFlags.NonPublic | BindingFlags.Static).MakeGenericMethod(inner);
-					results = Find(key, inner).Select(a => (TObject)make.Invoke(null, new object[] { a })).ToList();
-				}
-				else
-					results = Find(key, t).Cast<object>().Cast<TObject>().ToList();
+				var results = Find(key, t).Cast<object>().Cast<TObject>().ToList();
 				if (results.Count == 0)
 					throw new InvalidKeyException(key, t);
 				foreach (var r in results)

@@ -99,9 +99,9 @@ namespace Frameworks.Prefabs
         {
             try
             {
-                var asyncPrefabLoader = Addressables.LoadAssetsAsync<AsyncOperationHandle<GameObject>>(key, callback);
+                var asyncPrefabLoader = Addressables.LoadAssetsAsync<GameObject>(key, go => callback?.Invoke(Addressables.ResourceManager.CreateCompletedOperation(go, string.Empty)));
                 loadingProgressSystem.Enqueue(asyncPrefabLoader);
-                return (await asyncPrefabLoader.Task).Where(a => a.Result != null).Select(a => a.Result).ToList();
+                return (await asyncPrefabLoader.Task).Where(a => a != null).ToList();
             }
             catch (InvalidKeyException ex)
             {
