@@ -175,7 +175,7 @@ namespace Model.Behaviour
 
         private Table RaycastDownForTable(Vector3 origin)
         {
-            if (!Physics.Raycast(origin, Vector3.down, out var hit, (int) Layers.Mask.Selectable))
+            if (!Physics.Raycast(origin, Vector3.down, out var hit, Mathf.Infinity, (int) Layers.Mask.Selectable))
                 return null;
 
             var t = hit.transform.gameObject.GetComponentInParent<Table>();
@@ -188,7 +188,7 @@ namespace Model.Behaviour
 
         private Table RaycastUpForTable(Vector3 origin)
         {
-            if (!Physics.Raycast(origin, Vector3.up, out var hit, (int) Layers.Mask.Selectable))
+            if (!Physics.Raycast(origin, Vector3.up, out var hit, Mathf.Infinity, (int) Layers.Mask.Selectable))
                 return null;
 
             var t = hit.transform.gameObject.GetComponentInParent<Table>();
