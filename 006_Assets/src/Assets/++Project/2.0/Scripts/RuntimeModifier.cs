@@ -62,7 +62,10 @@ public class RuntimeModifier : MonoBehaviour
 	{
 		foreach (var item in items)
 		{
-			item.SetActive(!item.activeSelf);
+			if (item != null)
+			{
+				item.SetActive(!item.activeSelf);
+			}
 		}
 
 	}
