@@ -91,11 +91,11 @@ namespace Legacy
         {
             while (isEditing)
             {
-                if (Event.current.isKey && Event.current.type == EventType.KeyDown)
+                foreach (char c in Input.inputString)
                 {
-                    if (int.TryParse(Event.current.keyCode.ToString(), out int number))
+                    if (c >= '0' && c <= '9')
                     {
-                        field.text += number.ToString();
+                        field.text += c.ToString();
                     }
                 }
                 yield return null;
