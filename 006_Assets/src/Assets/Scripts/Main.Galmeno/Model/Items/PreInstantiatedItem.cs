@@ -62,6 +62,9 @@ namespace Model.Items {
                 case InstantiationStatus.BPLimitReached:
                     Debug.Log("BP is active and the item count limit was reached => Limiter was set.");
                     return false;
+                case InstantiationStatus.BlueprintInvalid:
+                    Debug.Log("Blueprint was invalid.");
+                    return false;
                 case InstantiationStatus.LifemanErrorBlueprintNotFound:
                     Debug.Log("Could not create the Item. Tried to fetch blueprint in LifecycleManager but returned null.");
                     return false;
