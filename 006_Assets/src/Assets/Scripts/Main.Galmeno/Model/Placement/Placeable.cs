@@ -252,8 +252,9 @@ namespace Model.Placement {
                 for (var i = 0; i < count; i++) {
                     var c = SphereColliders[i];
 
-                    var center = position + Vector3.up * c.radius;
-                    var r = c.radius;
+                    var center = c.transform.TransformPoint(c.center);
+                    var scale = c.transform.lossyScale;
+                    var r = c.radius * Mathf.Max(Mathf.Abs(scale.x), Mathf.Abs(scale.y), Mathf.Abs(scale.z));
                 
                     if (Physics.CheckSphere(center, r, (int) layer)) {
                         return true;
@@ -310,10 +311,10 @@ namespace Model.Placement {
             }
 
             public void RollbackTransform() {
+                transform.parent = lastState.Parent;
                 transform.position = lastState.Position;
                 transform.rotation = lastState.Rotation;
                 transform.localScale = lastState.Scale;
-                transform.parent = lastState.Parent;
 
                 parentSubject.OnNext(transform.parent == null ? null : transform.parent.gameObject);
                 TurnOnOffCollider(transform.GetComponentsInChildren<Collider>());
@@ -359,6 +360,7 @@ namespace Model.Placement {
 
             public void MoveTo(Vector3 position) {
                 Placeable oldParentPlaceable = null;
+                var oldParent = transform.parent;
                 if (transform.parent != null) {
                     oldParentPlaceable = transform.parent.GetComponent<Placeable>();
                 }
@@ -418,7 +420,7 @@ namespace Model.Placement {
                     }
 
                     // Old parent can never be the parent from the hit. We can only hit the stackable and MovedTo (this)
-                    if (oldParentPlaceable != null && transform.parent != oldParentPlaceable.transform) {
+                    if (transform.parent != oldParent) {
                         parentSubject.OnNext(transform.parent == null ? null : transform.parent.gameObject);
                     }
                 }
