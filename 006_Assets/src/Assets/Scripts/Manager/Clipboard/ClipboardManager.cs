@@ -602,7 +602,7 @@ namespace Manager.Clipboard
 
                         tempClipboardLine.SetPosition(0, mousePos);
                         
-                        Vector3 lineEnd = diff + tempLinePointsDist;
+                        Vector3 lineEnd = mousePos + tempLinePointsDist;
 
                         tempClipboardLine.SetPosition(1, new Vector3(lineEnd.x, tempClipboardLine.GetPosition(1).y, lineEnd.z));
                         
