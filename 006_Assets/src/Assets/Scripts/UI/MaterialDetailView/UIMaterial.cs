@@ -30,6 +30,7 @@ namespace UI.MaterialDetailView
             if (ColorExchangable)
             {
                 MaterialUISystem.Instance.colorPicker.gameObject.SetActive(true);
+                MaterialUISystem.Instance.lastUIMaterialClicked = this;
                 MaterialUISystem.Instance.colorPicker.CurrentColor = material.color;
             }
             else
