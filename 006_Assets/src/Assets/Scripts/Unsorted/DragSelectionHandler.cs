@@ -89,7 +89,7 @@ namespace DragSelection
 		private void HandleLeftPointerEndDrag(PointerEndDragEvent e)
 		{
 			marqueeTool.Hide();
-			if (Modifier.DragCamera)
+			if (Modifier.DragCamera && pickedUpPlaceables.Count == 0 && pickedUpWalls.Count == 0)
 				return;
 
 			if (placementManager.IsPlacing)
