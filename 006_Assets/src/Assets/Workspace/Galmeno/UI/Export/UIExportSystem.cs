@@ -139,8 +139,8 @@ namespace UI.Export
             {
                 UpdateInputFields();
 
-                bpInterface.LoadEvents(new DateTime(dateFromYear, dateFromMonth, dateFromDay),
-                    new DateTime(dateToYear, dateToMonth, dateToDay));
+                bpInterface.LoadEvents(new DateTime(dateFromYear, dateFromMonth, Math.Min(dateFromDay, DateTime.DaysInMonth(dateFromYear, dateFromMonth))),
+                    new DateTime(dateToYear, dateToMonth, Math.Min(dateToDay, DateTime.DaysInMonth(dateToYear, dateToMonth))));
             }).AddTo(this);
 
             ExportEventDataButton.OnClickAsObservable().Subscribe(_ =>
