@@ -245,15 +245,16 @@ namespace Manager
                     {
                         if (item.ID == transform.GetComponent<Item>().ID)
                         {
-                            streamViewer.SetStreamURL(
-                                preset
-                                    .StreamViewerInformation.Where(i => i.isFixed)
-                                    .FirstOrDefault()
-                                    .StreamViewerMessagePacks.FirstOrDefault()
-                                    .SavedStreamURL
-                            );
+                            var fixedStreamURL = preset
+                                .StreamViewerInformation?.Where(i => i.isFixed)
+                                .Select(i => i.StreamViewerMessagePacks)
+                                .FirstOrDefault()
+                                ?.Select(p => p.SavedStreamURL)
+                                .FirstOrDefault();
+                            if (fixedStreamURL != null)
+                                streamViewer.SetStreamURL(fixedStreamURL);
                             UnityEngine.Object.Destroy(item.gameObject);
-                            return;
+                            break;
                         }
                     }
                 }
@@ -310,8 +311,7 @@ namespace Manager
             {
                 foreach (var tableInfo in preset.TableList)
                 {
-                    Item item = itemByFileID[tableInfo.FileID];
-                    if (item == null)
+                    if (!itemByFileID.TryGetValue(tableInfo.FileID, out Item item) || item == null)
                         continue;
 
                     Table[] tables = item.GetComponentsInChildren<Table>();
@@ -345,8 +345,7 @@ namespace Manager
             {
                 foreach (var tableSeatInfo in preset.TableSeatList)
                 {
-                    Item item = itemByFileID[tableSeatInfo.FileID];
-                    if (item == null)
+                    if (!itemByFileID.TryGetValue(tableSeatInfo.FileID, out Item item) || item == null)
                         continue;
 
                     TableSeat[] tableSeats = item.GetComponentsInChildren<TableSeat>();
@@ -493,8 +492,7 @@ namespace Manager
             {
                 foreach (var colorableInfo in preset.ColorableInformation)
                 {
-                    Item item = itemByFileID[colorableInfo.FileID];
-                    if (item == null)
+                    if (!itemByFileID.TryGetValue(colorableInfo.FileID, out Item item) || item == null)
                         continue;
 
                     Colorable[] colorables = item.GetComponentsInChildren<Colorable>();
@@ -514,8 +512,7 @@ namespace Manager
             {
                 foreach (var rotateableInformation in preset.RotateableInformation)
                 {
-                    var item = itemsByFileID[rotateableInformation.FileID];
-                    if (item == null)
+                    if (!itemsByFileID.TryGetValue(rotateableInformation.FileID, out var item) || item == null)
                         continue;
 
                     var rotateables = item.GetComponentsInChildren<Rotateable>();
@@ -705,7 +702,7 @@ namespace Manager
 
                     if (streamInfo.isFixed)
                     {
-                        UnityEngine.Object.Destroy(item);
+                        UnityEngine.Object.Destroy(item.gameObject);
                         continue;
                     }
 
@@ -765,8 +762,7 @@ namespace Manager
             {
                 foreach (var lightInfo in preset.ToggleableLightInformation)
                 {
-                    Item item = itemByFileID[lightInfo.FileID];
-                    if (item == null)
+                    if (!itemByFileID.TryGetValue(lightInfo.FileID, out Item item) || item == null)
                         continue;
 
                     ToggleableLight[] toggleableLights =
@@ -786,8 +782,7 @@ namespace Manager
         {
             foreach (var portalInfo in preset.PortalList)
             {
-                var item = itemsByFileID[portalInfo.FileID];
-                if (item == null)
+                if (!itemsByFileID.TryGetValue(portalInfo.FileID, out var item) || item == null)
                     continue;
 
                 var portals = item.GetComponentsInChildren<Portal>();
@@ -810,8 +805,7 @@ namespace Manager
 
             foreach (var chromaGroup in preset.ChromaList)
             {
-                var item = itemsByFileID[chromaGroup.FileID];
-                if (item == null)
+                if (!itemsByFileID.TryGetValue(chromaGroup.FileID, out var item) || item == null)
                     continue;
 
                 var chromas = item.GetComponentsInChildren<Chroma>();
@@ -837,8 +831,7 @@ namespace Manager
         {
             foreach (var placeholderGroup in preset.PlaceHolderList)
             {
-                var item = itemsByFileID[placeholderGroup.FileID];
-                if (item == null)
+                if (!itemsByFileID.TryGetValue(placeholderGroup.FileID, out var item) || item == null)
                     continue;
 
                 var placeholders = item.GetComponentsInChildren<Placeholder>();
