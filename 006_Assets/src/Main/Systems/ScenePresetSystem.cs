@@ -36,7 +36,7 @@ namespace Systems
 
             var presetName = presetSystem.GetUniqueName(DateTimeOffset.Now.ToUnixTimeMilliseconds().ToString());
             var preset = createPresetSystem.Create(presetName, null);
-            preset.AvatarMessagePack.Position = room.SpawnPointPlayer.position;
+            preset.AvatarMessagePack.Position = room.SpawnPointPlayer != null ? room.SpawnPointPlayer.position : room.CenterOfRoom.position;
 
             presetOfRoom[room] = preset;
         }

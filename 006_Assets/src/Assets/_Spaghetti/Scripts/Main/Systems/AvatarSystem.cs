@@ -61,7 +61,7 @@ namespace Systems
 
                 if (roomSystem != null && roomSystem.Room != null)
                 {
-                    TeleportAvatar(roomSystem.Room.SpawnPointPlayer.position);
+                    TeleportAvatar(roomSystem.Room.SpawnPointPlayer != null ? roomSystem.Room.SpawnPointPlayer.position : roomSystem.Room.CenterOfRoom.position);
                 }
                 else
                 {
