@@ -192,7 +192,7 @@ namespace Systems.ScreenCapturing
 
 		private void EnableInclusions()
 		{
-			foreach (AlwaysIncludeInScreenshot obj in AlwaysIncludeInScreenshot.Keys)
+			foreach (AlwaysIncludeInScreenshot obj in AlwaysIncludeInScreenshot.Keys.ToArray())
 			{
 				AlwaysIncludeInScreenshot[obj] = obj.gameObject.activeSelf;
 				obj.gameObject.SetActive(true);
