@@ -152,9 +152,9 @@ namespace Plugins.GalreVik.Scenes {
         public IObservable<Scene> LoadScene(IRoomScene s, bool checkSceneAlreadyLoaded = true)
         {
             // start load progress dialog here
-            LightmapSettings.lightmaps = null;
-            notificationSystem.ShowLoadingPage();
             if (!HasScene) {
+                LightmapSettings.lightmaps = null;
+                notificationSystem.ShowLoadingPage();
                 return LoadWithoutUnload(s);
             }
             else if (s == null) {
@@ -166,6 +166,8 @@ namespace Plugins.GalreVik.Scenes {
                 Log("Requested " + s.GetDisplayName() + ". Already loaded.");
                 return Observable.Empty<Scene>();
             }
+            LightmapSettings.lightmaps = null;
+            notificationSystem.ShowLoadingPage();
             Log("Reloading MainInterface UI with scene " + (s != null ? s.GetDisplayName() : ""));
             OnReloadMainInterfaceScene.SetValueAndForceNotify(true);
             Log("Unload, then load:" + (s != null ? s.GetDisplayName() + "," + s.GetIdentifier() : "") );
