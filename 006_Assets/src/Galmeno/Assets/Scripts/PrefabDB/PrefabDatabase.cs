@@ -60,8 +60,8 @@ namespace PrefabDB
         [Inject]
         public PrefabDatabase([Inject(Id = "ItemPrefabsID")] IEnumerable<Item> prefabs)
         {
-            IEnumerable<Item> toExclude = prefabs.Where(i => i.GetComponent<NonCountable>() == null);
-            IEnumerable<Item> dynamicPrefabs = prefabs.Where(i => i.GetComponent<NonCountable>() != null); // los que tienen el componente nonCountable
+            IEnumerable<Item> toExclude = prefabs.Where(i => i == null || i.GetComponent<NonCountable>() == null);
+            IEnumerable<Item> dynamicPrefabs = prefabs.Where(i => i != null && i.GetComponent<NonCountable>() != null); // los que tienen el componente nonCountable
             
             foreach (Item item in dynamicPrefabs)
             {
@@ -122,7 +122,7 @@ namespace PrefabDB
                 subcategoryDataset.Add(variantGroup.Value);
             }
 
-            foreach (Item item in group)
+            foreach (Item item in group.Where(i => i != null))
             {
                 prefabByUniqueID.Add(item.ID, item);
             }
