@@ -75,6 +75,7 @@ namespace Manager {
                 await UniRx.Observable.NextFrame();
             }
 
+            CurrSeatCount = CurrTableCount = 0;
             foreach (Item item in instanceManager.AllItems) {
                 AddCountByItem(item);
             }
