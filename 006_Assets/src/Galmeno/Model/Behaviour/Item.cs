@@ -117,6 +117,10 @@ namespace Main.Galmeno.Application.Model.Behaviour {
             meshRenderers = GetComponentsInChildren<MeshRenderer>();
             originalMaterials.AddRange(
                     meshRenderers.
+                            Where(rend =>
+                                    rend.GetComponent<Impostor>() == null &&
+                                    !TransformsToNotChangeSelectMaterial.
+                                            Contains(rend.transform)).
                             Zip(materials,
                                     (rend, mats) =>
                                             new MaterialState(rend, mats)));
