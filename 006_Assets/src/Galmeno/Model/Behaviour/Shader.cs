@@ -73,7 +73,7 @@ namespace Main.Galmeno.Application.Model.Behaviour {
             // copy texture and color properties
             mat.SetColor("_BaseColor", orig.GetColor("_BaseColor"));
             mat.SetTexture("_BaseColorMap", orig.GetTexture("_BaseColorMap"));
-            mat.SetVector("_BaseColorMap_TO", orig.GetVector("_BaseColorMap_ST"));
+            mat.SetVector("_BaseColorMap_ST", orig.GetVector("_BaseColorMap_ST"));
             //copy metallic remap properties and apply to matallic value
             float metallicValue = mat.GetFloat("_Metallic");
             metallicValue = this.Remap(metallicValue, 0, 1, orig.GetFloat("_MetallicRemapMin"), orig.GetFloat("_MetallicRemapMax"));
