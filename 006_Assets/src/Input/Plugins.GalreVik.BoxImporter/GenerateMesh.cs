@@ -132,7 +132,7 @@ namespace Plugins.GalreVik.BoxImporter
                 triangleList.Add(idx4);
             }
 
-            var mesh = newFloor.GetComponent<Mesh>();
+            var mesh = new Mesh();
             if (mesh == null)
             {
                 mesh = new Mesh();
