@@ -105,7 +105,8 @@ namespace Plugins.GalreVik.Util.Rendering
         {
             if (mat == CustomMaterial.Glass)
             {
-                target = glassMaterial;
+                target.shader = glassMaterial.shader;
+                target.CopyPropertiesFromMaterial(glassMaterial);
             }
         }
 
