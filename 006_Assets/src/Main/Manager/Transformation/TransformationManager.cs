@@ -174,6 +174,13 @@ namespace Manager
             var selected = selectionManager.SelectedItems()
                 .Select(i => i.GetComponent<Placeable>())
                 .Where(p => p != null && p.GetComponent<MoveSliderWall>() == null)
+                // Skip child items whose parent item is selected as well
+                .Where(p =>
+                {
+                    var parent = p.transform.parent;
+                    var parentItem = parent != null ? parent.gameObject.GetComponentInParent<Main.Galmeno.Application.Model.Behaviour.Item>() : null;
+                    return parentItem == null || !selectionManager.IsSelected(parentItem);
+                })
                 .ToList();
 
             if (UnityEngine.Input.GetKey(KeyCode.LeftShift) || UnityEngine.Input.GetKey(KeyCode.RightShift))
