@@ -335,13 +335,13 @@ namespace Systems.DetailItemSubViews
                 rectangular = seatArranger is SpawnSeatsRectangular;
                 if (rectangular)
                 {
-                    RectangularSeatSideDD.value = (int)(seatArranger as SpawnSeatsRectangular).side;
+                    RectangularSeatSideDD.SetValueWithoutNotify((int)(seatArranger as SpawnSeatsRectangular).side);
                 }
                 else
                 {
                     SeatOffsetSlider.maxValue = 2f * Mathf.PI;
-                    SeatDistributionSlider.value = seatArranger.Distribution;
-                    SeatOffsetSlider.value = seatArranger.Offset;
+                    SeatDistributionSlider.SetValueWithoutNotify(seatArranger.Distribution);
+                    SeatOffsetSlider.SetValueWithoutNotify(seatArranger.Offset);
                 }
 
                 var hasSeats = table != null;
