@@ -261,7 +261,7 @@ namespace Systems
             }
             else
             {
-                LoadSceneAndSetPreset(sceneSystem.AvailableScenes.FirstOrDefault(s => GetRoomName(s) == portal.selectedScene), selectedPreset);
+                LoadSceneAndSetPreset(sceneSystem.AvailableScenes.FirstOrDefault(s => GetRoomName(s) == portal?.selectedScene), selectedPreset);
             }
         }
 
