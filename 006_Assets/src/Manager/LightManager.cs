@@ -146,7 +146,7 @@ namespace Manager
                     continue;
                 }
 
-                realtimeLight.enabled = false;
+                realtimeLight.enabled = shouldLightsBeActive;
             }
         }
 
