@@ -37,7 +37,7 @@ namespace Plugins.GalreVik.Scenes
 
             bool isLoaded = scene.isLoaded;
             bool isValid = scene.IsValid();
-            bool rootGameObjectExists = scene.GetRootGameObjects().Any();
+            bool rootGameObjectExists = isLoaded && isValid && scene.GetRootGameObjects().Any();
 
             return isLoaded && isValid && rootGameObjectExists;
         }
