@@ -628,7 +628,7 @@ namespace Manager
             {
                 if (spawner is SpawnSeatsRectangular rectSpawner)
                 {
-                    if (!rectSpawner.CheckSide(rectSpawner.side, count))
+                    if (!rectSpawner.CheckSide(rectSpawner.side, count, seatPrefab))
                     {
                         if (seatCountTooHighDialogIsOpen)
                         {

@@ -40,13 +40,16 @@ namespace Model.Behaviour.TableUtilities {
             return CheckSide(side, Table.Seats.Count);
         }
 
-        public bool CheckSide(Side side, int seatCount) {
+        public bool CheckSide(Side side, int seatCount, TableSeat seatPrefab = null) {
             //validation bypass for mixed
             if (side == Side.All) return true;
             
             BoxCollider border = Table.GetComponent<BoxCollider>();
             float borderLength = (side == Side.Top || side == Side.Bottom ? border.size.x : border.size.z) * 2;
-            float seatLength = Table.Seats.FirstOrDefault().GetComponent<BoxCollider>().size.x * 2 * seatCount;
+            TableSeat firstSeat = Table.Seats.FirstOrDefault();
+            if (firstSeat == null) firstSeat = seatPrefab;
+            if (firstSeat == null) return true;
+            float seatLength = firstSeat.GetComponent<BoxCollider>().size.x * 2 * seatCount;
 
             if (seatLength > borderLength)
                 return false;
@@ -245,14 +248,14 @@ namespace Model.Behaviour.TableUtilities {
             x = Mathf.Min(Mathf.CeilToInt((LengthZ + LengthZ) / (LengthX + LengthZ + LengthX + LengthZ) * seats), availableX);
             y = seats - x;
 
-            if (x > MaxSeatsX) {
-                y += x - MaxSeatsX;
-                x = MaxSeatsX;
+            if (x > availableX) {
+                y += x - availableX;
+                x = availableX;
             }
 
-            if (y > MaxSeatsZ) {
-                x += y - MaxSeatsZ;
-                y = MaxSeatsZ;
+            if (y > availableZ) {
+                x += y - availableZ;
+                y = availableZ;
             }
 
             return Tuple.Create(x, y);
