@@ -64,6 +64,10 @@ namespace Plugins.GalreVik.BoxImporter.CSG
 
             if (finalObjOrig == null)
             {
+                foreach (GameObject child in children)
+                {
+                    child.transform.parent = target.transform;
+                }
                 UnityEngine.Object.Destroy(brush2);
                 return target;
             }
@@ -147,6 +151,10 @@ namespace Plugins.GalreVik.BoxImporter.CSG
             GameObject finalObjOrig = csg.PerformCSG();
             if (finalObjOrig == null)
             {
+                foreach (GameObject child in children)
+                {
+                    child.transform.parent = target.transform;
+                }
                 return target;
             }
             foreach (GameObject child in children)
