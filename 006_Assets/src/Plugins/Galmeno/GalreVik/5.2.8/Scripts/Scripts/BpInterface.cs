@@ -213,8 +213,8 @@ namespace Welnotia
 
             for (var i = 0; i < articles.Length; i++)
             {
-                if (articles[i].UUID != null)
-                    articles[i].ID = dictionary[articles[i].UUID];
+                if (articles[i].UUID != null && dictionary.TryGetValue(articles[i].UUID, out var mappedId))
+                    articles[i].ID = mappedId;
             }
         }
 
@@ -665,9 +665,10 @@ namespace Welnotia
         {
             Debug.Log("Success:" + response.Message + "\r\n" + response.WWW.text);
 
-            if (Event == null || !Event.HasValue)
+            if (Event == null || !Event.HasValue || Event.Value == null)
             {
                 notificationSystem.CreateDialog(Notifications.BpConnect.ErrorNoEventSelected);
+                RunningNetworkOperations.SetValueAndForceNotify(RunningNetworkOperations.Value - 1);
                 return;
             }
             
