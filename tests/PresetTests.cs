@@ -29,8 +29,8 @@ namespace Galmeno.Tests
 			TestScene.Click("PresetUISystem/newPresetButton");
 			GameObject.Find("PresetUISystem/presetNameInputField").GetComponent<TMPro.TMP_InputField>().text = "Gala";
 			TestScene.Click("PresetUISystem/savePresetButton");
-			TestScene.Click("PresetUISystem/savePresetButton"); // the same name again asks before overwriting, then Save saves the preset
-			TestScene.Click("DialogsCanvas/YesNoDialog/YesButton");
+			TestScene.Click("PresetUISystem/savePresetButton"); // Save saves the new preset, without asking to overwrite it
+			Assert.Null(GameObject.Find("DialogsCanvas/YesNoDialog"));
 			var keyLight = GameObject.Find("LoadSceneUI/leadLightToggle").GetComponent<Toggle>();
 			keyLight.isOn = true;
 			TestScene.Click("PresetUISystem/savePresetButton");

@@ -304,7 +304,7 @@ namespace UI.Toolbar
             {
                 presetSystem.AddPreset(presetNew);
                 presetSystem.SetActive(presetNew);
-                BeginSave(false);
+                BeginSave();
                 persistenceManager.SaveProject();
             }
         }
@@ -351,8 +351,17 @@ namespace UI.Toolbar
                 string dest = !string.IsNullOrEmpty(presetOld.BoxFileName) ? presetOld.BoxFileName : presetOld.SceneFileName;
 
                 string existing = presetOld.Name + " (" + dest + ")";
+                string activeName = presetSystem.ActivePresetName;
                 notificationSystem.CreateDialog(YesNoDialogs.Preset.ConfirmOverwrite(existing,
-                    () => OnConfirmOverwritePreset(presetNew, presetOld), null));
+                    () =>
+                    {
+                        if (!activeName.Equals(presetOld.Name))
+                        {
+                            presetSystem.Remove(activeName, roomSystem.Room.Identifier);
+                        }
+                        OnConfirmOverwritePreset(presetNew, presetOld);
+                        presetSystem.SetActive(presetNew);
+                    }, null));
                 return;
             }
             
