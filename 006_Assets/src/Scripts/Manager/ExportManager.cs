@@ -56,6 +56,7 @@ namespace Manager
             if (activePresetSystem != null && activePresetSystem.Preset != null)
             {
                 svgExporter.SetFilename(file);
+                file += ".svg";
             }
             else
             {
