@@ -79,6 +79,11 @@ namespace Manager
             }
             else if (SmartKeys.GetDown.Group)
             {
+                if (selectionManager.Count <= 1)
+                {
+                    return;
+                }
+
                 if (selectionManager.Count > 1)
                 {
                     foreach (var selected in selectionManager.selected)
