@@ -98,6 +98,7 @@ namespace Manager
                 if (!foundLabel && selectedLabel)
                 {
                     selectedLabel.Deselect();
+                    selectedLabel = null;
                 }
             }
         }
