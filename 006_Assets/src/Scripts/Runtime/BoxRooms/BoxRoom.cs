@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.Linq;
+using System.Text.RegularExpressions;
 using GalreVik.Main.Spaghetti.Regioninfo;
 using Plugins.GalreVik.BoxImporter;
 using UnityEngine;
@@ -37,7 +38,7 @@ namespace Plugins.GalreVik.BoxImporter.BoxRooms
                 foreach (Transform wallTransf in WallParent.GetComponentsInChildren<Transform>())
                 {
                     //The order of the generated children are not guaranteed to be the same. Find the wall script attached to it
-                    if (!wallTransf.name.Contains(wallData.WallID.ToString()))
+                    if (!Regex.IsMatch(wallTransf.name, @"(?<!\d)" + Regex.Escape(wallData.WallID.ToString()) + @"(?!\d)"))
                     {
                         continue;
                     }
