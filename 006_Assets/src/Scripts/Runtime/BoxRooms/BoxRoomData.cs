@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Reflection;
 using UnityEngine;
 using UnityEngine.Serialization;
 
@@ -86,8 +87,8 @@ namespace Plugins.GalreVik.BoxImporter.BoxRooms
             NumberOfItemsOverall = copyData.NumberOfItemsOverall;
             NumberOfObjects = copyData.NumberOfObjects;
 
-            FloorInfos = copyData.FloorInfos;
-            WallInfos = copyData.WallInfos;
+            FloorInfos = copyData.FloorInfos.ConvertAll(f => ShallowCopy(f));
+            WallInfos = copyData.WallInfos.ConvertAll(w => ShallowCopy(w));
             ObjectInfos = copyData.ObjectInfos;
             GlobalScaleFactor = copyData.GlobalScaleFactor;
             Is2020Shader = copyData.Is2020Shader;
@@ -101,6 +102,11 @@ namespace Plugins.GalreVik.BoxImporter.BoxRooms
             {
                 t.TextureOffset = new Vector2(0f, 0f);
             }
+        }
+
+        private static T ShallowCopy<T>(T source) where T : class
+        {
+            return (T)typeof(object).GetMethod("MemberwiseClone", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(source, null);
         }
     }
 
