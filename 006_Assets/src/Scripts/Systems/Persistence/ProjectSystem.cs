@@ -424,7 +424,11 @@ namespace Systems.Persistence
 		{
 			byte[] data = Convert.FromBase64String(base64);
 			Project proj = LoadProjectFromBytes(data);
-			ImportPresetsFromProject(proj, presetSystem.PresetsAsDictionary(), false);
+			if (proj == null)
+			{
+				return;
+			}
+			ImportPresetsFromProject(proj, proj.Presets, false);
 		}
 
 		private Project LoadProjectFromBytes(byte[] bytes)
@@ -470,11 +474,16 @@ namespace Systems.Persistence
 				layoutsDict[preset] = true;
 				textGo.GetComponentInChildren<Toggle>().onValueChanged.AddListener((b) => layoutsDict[preset] = b);
 			}
-			dialogSystem.LayoutsImportOKButton.OnClickAsObservable().Subscribe(_ => Import(layoutsDict, p, dialogSystem));
+			layoutsImportSubscription?.Dispose();
+			layoutsImportSubscription = dialogSystem.LayoutsImportOKButton.OnClickAsObservable().Subscribe(_ => Import(layoutsDict, p, dialogSystem));
 		}
+
+		private IDisposable layoutsImportSubscription;
 
 		private void Import(Dictionary<KeyValuePair<string, Preset>, bool> layoutsDict, Project p, DialogUISystem dialogSystem)
 		{
+			layoutsImportSubscription?.Dispose();
+			layoutsImportSubscription = null;
 			Dictionary<string, Preset> activePresets = new Dictionary<string, Preset>();
 			foreach (var item in layoutsDict)
 			{
@@ -523,7 +532,10 @@ namespace Systems.Persistence
 
 			presetSystem.SetPresets(Project.Presets.Values);
 
-			WriteProjectToFileAndOverwriteIfExists(Project);
+			if (!string.IsNullOrEmpty(Project.ProjectFilePath))
+			{
+				WriteProjectToFileAndOverwriteIfExists(Project);
+			}
 		}
 
 		public Project ReadProjectFile(string path)
