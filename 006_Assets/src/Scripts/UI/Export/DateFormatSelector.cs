@@ -21,9 +21,10 @@ namespace UI.Export
         {
             if (bpInt != null)
             {
+                Current.SetValueAndForceNotify(bpInt.DatePattern);
                 Current.Subscribe(format => { bpInt.DatePattern = format; })
                     .AddTo(this);
-                Current.SetValueAndForceNotify(bpInt.DatePattern);
+                TextField.text = Current.Value == DateUtil.Pattern.MDY ? "MM.DD" : "DD.MM";
             }
             else
                 Debug.Log("Do not subscribe because bpInterface is not available");
