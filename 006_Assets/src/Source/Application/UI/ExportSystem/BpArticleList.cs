@@ -224,7 +224,7 @@ namespace UI.Export
         {
             // Use latest updated state
             Dictionary<int,AlvaVoEventProcessArticle> latestArticles
-                = processArticles.Where(a => a.ID.HasValue).ToDictionary(a => a.ID.Value);
+                = processArticles.Where(a => a.ID.HasValue).GroupBy(a => a.ID.Value).ToDictionary(g => g.Key, g => g.Last());
             
             foreach (AlvaVoEventProcessArticle article in latestArticles.Values)
             {
@@ -385,7 +385,7 @@ namespace UI.Export
         public void UpdateFrom(IEnumerable<Item> multipleItems)
         {
             // Use dict to ignore doubled event triggers
-            Dictionary<int, Item> uniqueItems = multipleItems.ToDictionary(i => i.ID);
+            Dictionary<int, Item> uniqueItems = multipleItems.GroupBy(i => i.ID).ToDictionary(g => g.Key, g => g.First());
             
             foreach (Item item in uniqueItems.Values)
             {
@@ -462,7 +462,7 @@ namespace UI.Export
             {
                 Count = listItem.Placed.ToString(),
                 ID = listItem.ItemID.ToString(),
-                Name = listItem.name,
+                Name = listItem.ItemName,
                 Stock = listItem.Stock.ToString(),
                 Remaining = listItem.Remaining.ToString(),
                 UUID = listItem.ItemID.ToString(),
