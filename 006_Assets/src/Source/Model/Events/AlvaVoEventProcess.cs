@@ -72,7 +72,7 @@ namespace Welnotia.Data.Events
 
         public override string ToString()
         {
-            StringBuilder sb = new StringBuilder("[").Append(ProcessType?.First().ToString() ?? "<Vorgang>").Append(" ").Append(VariantIndex?.ToString() ?? "<Variante>").Append("]").Append(" ")
+            StringBuilder sb = new StringBuilder("[").Append(string.IsNullOrEmpty(ProcessType) ? "<Vorgang>" : ProcessType.First().ToString()).Append(" ").Append(VariantIndex?.ToString() ?? "<Variante>").Append("]").Append(" ")
                 .Append(ProcessName ?? "<Vorgang>");
 
             if (ProcessDate != null)
@@ -91,7 +91,7 @@ namespace Welnotia.Data.Events
 
         public string ToString(DateUtil.Pattern pattern)
         {
-            StringBuilder sb = new StringBuilder("[").Append(ProcessType?.First().ToString() ?? "<Vorgang>").Append(" ").Append(VariantIndex?.ToString() ?? "<Variante>").Append("]").Append(" ")
+            StringBuilder sb = new StringBuilder("[").Append(string.IsNullOrEmpty(ProcessType) ? "<Vorgang>" : ProcessType.First().ToString()).Append(" ").Append(VariantIndex?.ToString() ?? "<Variante>").Append("]").Append(" ")
                 .Append(ProcessName ?? "<Vorgang>");
             sb.Append(" ").Append(ProcessDate != null ? DateUtil.ShortDate(pattern, ProcessDate.Value) : "<Datum>");
 
