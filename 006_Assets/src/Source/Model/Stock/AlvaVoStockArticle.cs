@@ -1,5 +1,6 @@
 using Plugins.Spaghetti.GalreVik.BpConnect.Config;
 using System;
+using System.Globalization;
 using UnityEngine;
 
 namespace Welnotia.Data.Stock
@@ -52,7 +53,7 @@ namespace Welnotia.Data.Stock
                 Remaining = vRemaining;
             }
 
-            if (!float.TryParse(bpStockArticle.PriceNet, out float vPriceNet))
+            if (!float.TryParse(bpStockArticle.PriceNet?.Replace(',', '.'), NumberStyles.Float, CultureInfo.InvariantCulture, out float vPriceNet))
             {
                 Debug.LogError("Failed to int.Parse bpStockArticle.PriceNet:" + bpStockArticle.PriceNet);
                 PriceNet = null;
