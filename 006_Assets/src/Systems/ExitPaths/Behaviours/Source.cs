@@ -18,7 +18,7 @@ namespace Systems.ExitPaths.Behaviours
     [UsedImplicitly]
     private void Inject(Sources sourceSys)
     {
-      SetSourceCapacity(1);
+      SetSourceCapacity(Mathf.Max(1, capacity));
       sources = sourceSys;
       sources.Add(this);
     }
