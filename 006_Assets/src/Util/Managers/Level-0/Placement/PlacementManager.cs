@@ -126,6 +126,7 @@ namespace Manager
 
         private bool seatDeletionDialogIsOpen;
         private bool seatCountTooHighDialogIsOpen;
+        private int gizmoSpawnVersion;
 
         [Inject]
         private PlacementManager(
@@ -303,6 +304,7 @@ namespace Manager
 
             marqueeVisible.OnNext(true);
             CurrUsedIntervalX = FirstIntervalX;
+            CurrUsedIntervalY = FirstIntervalY;
             if (UseOverride)
             {
                 if (FirstIntervalXOverride != 0 && CurrentSeatRuleType == SeatRuleType.RowsX)
@@ -347,7 +349,7 @@ namespace Manager
                 return b;
             }
 
-            currFirstInterval = new IntervalInfo(CurrUsedIntervalX, FirstIntervalY, SpaceXAfterFirstInterval,
+            currFirstInterval = new IntervalInfo(CurrUsedIntervalX, CurrUsedIntervalY, SpaceXAfterFirstInterval,
                 SpaceYAfterFirstInterval);
             currSecondInterval = new IntervalInfo(SecondIntervalX, SecondIntervalY, SpaceXAfterSecondInterval,
                 SpaceYAfterSecondInterval);
@@ -476,10 +478,11 @@ namespace Manager
             }
 
             // Wait for all instantiation tasks to complete
-            await UniTask.WhenAll(instantiationTasks.Select(t => t.Item2));
-            foreach (var (surface, postInstantiate) in instantiationTasks)
+            var items = await UniTask.WhenAll(instantiationTasks.Select(t => t.Item2));
+            for (var i = 0; i < instantiationTasks.Count; i++)
             {
-                var item = await postInstantiate;
+                var surface = instantiationTasks[i].Item1;
+                var item = items[i];
                 if (surface.IsStackable && item != null)
                 {
                     ParentTo(surface, item);
@@ -711,7 +714,7 @@ namespace Manager
             }
         }
 
-        public void ReplaceSelectedSeatsWithVariant(TableSeat variant)
+        public async void ReplaceSelectedSeatsWithVariant(TableSeat variant)
         {
             foreach (var item in selectionManager.SelectedItems().ToArray())
             {
@@ -729,7 +732,7 @@ namespace Manager
                         continue;
                     }
 
-                    Replace(seat, prefab);
+                    await Replace(seat, prefab);
                 }
             }
 
@@ -949,6 +952,7 @@ namespace Manager
 
         public void DespawnGizmo()
         {
+            gizmoSpawnVersion++;
             if (ObjectGizmo != null)
             {
                 UnityEngine.Object.Destroy(ObjectGizmo);
@@ -972,11 +976,18 @@ namespace Manager
 
             selectionManager.DeselectAll();
             DespawnGizmo();
+            var spawnVersion = gizmoSpawnVersion;
 
             var iItem = await itemController.Instantiate(selectedItemPrefab.GetUniqueId());
             if (iItem == null)
             {
                 Debug.LogError("Failed to instantiate item");
+                return;
+            }
+
+            if (spawnVersion != gizmoSpawnVersion)
+            {
+                UnityEngine.Object.Destroy(iItem.GetGameObject());
                 return;
             }
 
