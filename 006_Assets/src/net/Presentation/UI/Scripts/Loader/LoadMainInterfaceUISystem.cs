@@ -126,11 +126,13 @@ namespace UI.Loader
                     {
                         notificationSystem.HideLoadingPage();
                         Debug.LogError($"HTTP Error during WebRequest: {uwr.error} for: {URL}");
+                        return false;
                     }
                     else if (uwr.isNetworkError)
                     {
                         notificationSystem.HideLoadingPage();
                         Debug.LogError($"Network Error during WebRequest: {uwr.error}");
+                        return false;
                     }
                     else
                     {
