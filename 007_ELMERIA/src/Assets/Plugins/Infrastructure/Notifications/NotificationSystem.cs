@@ -79,10 +79,10 @@ namespace Plugins.Spaghetti.GalreVik.UI.Notifications
             if (!dialogUISystem.LoadingPage.activeInHierarchy)
             {
                 // activate parent hierarchy
-                var parent = dialogUISystem.LoadingPage.GetComponentInParent<Transform>();
+                var parent = dialogUISystem.LoadingPage.transform;
                 while (!dialogUISystem.LoadingPage.activeInHierarchy && parent != null)
                 {
-                    parent = parent.GetComponentInParent<Transform>();
+                    parent = parent.parent;
 
                     if (parent != null)
                     {
@@ -153,8 +153,9 @@ namespace Plugins.Spaghetti.GalreVik.UI.Notifications
 
             notification.Show(info, () =>
             {
+                var top = openNotifications.First().RectTransform.position.y;
                 openNotifications.Remove(notification);
-                RepositionNotifications();
+                RepositionNotifications(top);
                 notificationPool.Despawn(notification);
             });
             openNotifications.Add(notification);
@@ -262,18 +263,18 @@ namespace Plugins.Spaghetti.GalreVik.UI.Notifications
             }
         }
 
-        private void RepositionNotifications()
+        private void RepositionNotifications(float top)
         {
             if (openNotifications.Count == 0)
             {
                 return;
             }
 
-            var accHeight = openNotifications.First().RectTransform.rect.height;
+            var accHeight = top;
             foreach (var n in openNotifications)
             {
                 n.RectTransform.position = new Vector3(n.transform.position.x, accHeight, 0.0f);
-                accHeight += n.RectTransform.rect.height;
+                accHeight -= n.RectTransform.rect.height;
             }
         }
 
