@@ -22,6 +22,8 @@ namespace Plugins.Spaghetti.GalreVik.UI.Notifications.Types
         public Action? YesAction;
         public Action? NoAction;
         private Action? onCloseCallback;
+        private string? defaultYesButtonText;
+        private string? defaultNoButtonText;
         public YesNoDialogInfo Info;
 
         [Tooltip("Drag the RectTransform of this Notification here, it is used to anchor the dialog")]
@@ -46,15 +48,27 @@ namespace Plugins.Spaghetti.GalreVik.UI.Notifications.Types
             this.Info = info;
             Text.text = info.Message;
             this.YesAction = info.YesAction;
+            var yesText = YesButton.GetComponentInChildren<Text>();
+            defaultYesButtonText ??= yesText?.text;
             if (!String.IsNullOrEmpty(info.YesButtonText))
             {
-                YesButton.GetComponentInChildren<Text>().text = info.YesButtonText;
+                yesText.text = info.YesButtonText;
+            }
+            else if (yesText != null)
+            {
+                yesText.text = defaultYesButtonText;
             }
 
             this.NoAction = info.NoAction;
+            var noText = NoButton.GetComponentInChildren<Text>();
+            defaultNoButtonText ??= noText?.text;
             if (!String.IsNullOrEmpty(info.NoButtonText))
             {
-                NoButton.GetComponentInChildren<Text>().text = info.NoButtonText;
+                noText.text = info.NoButtonText;
+            }
+            else if (noText != null)
+            {
+                noText.text = defaultNoButtonText;
             }
 
             onCloseCallback = closeCallback;
