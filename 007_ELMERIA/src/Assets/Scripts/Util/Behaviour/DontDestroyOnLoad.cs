@@ -5,6 +5,11 @@ namespace Plugins.Spaghetti.GalreVik.Util.Behaviour
 {
 	public class DontDestroyOnLoad : MonoBehaviour
 	{
+		private void Awake()
+		{
+			Inject();
+		}
+
 		[UsedImplicitly]
 		private void Inject()
 		{
