@@ -77,7 +77,7 @@ namespace Plugins.Spaghetti.GalreVik.Util.ProductSpecific
 			}
 			else
 			{
-				return build.Equals(currentBuild);
+				return build == BuildType.WebGL ? IsWebGL() : build.Equals(currentBuild);
 			}
 		}
 
