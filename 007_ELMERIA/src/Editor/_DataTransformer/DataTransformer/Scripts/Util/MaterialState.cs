@@ -49,7 +49,12 @@ namespace Plugins.Spaghetti.GalreVik.Util.MaterialState
             {
                 newMat.mainTexture = mat.mainTexture;
             }
-            rend.materials = rend.materials.Select((mat => newMat)).ToArray();
+            rend.materials = rend.materials.Select(mat =>
+            {
+                var slotMat = new Material(newMat);
+                slotMat.mainTexture = mat.mainTexture;
+                return slotMat;
+            }).ToArray();
         }
         
         [Conditional("DEBUG_MATERIALSTATE")]
