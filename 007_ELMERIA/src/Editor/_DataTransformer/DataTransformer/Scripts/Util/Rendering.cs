@@ -33,8 +33,8 @@ namespace Plugins.Spaghetti.GalreVik.Util.Rendering
             // Add UVs
             mesh.uv = new[]
             {
-                new Vector2(0, 0), new Vector2(0, 1),
-                new Vector2(1, 1), new Vector2(1, 0)
+                new Vector2(0, 0), new Vector2(1, 0),
+                new Vector2(1, 1), new Vector2(0, 1)
             };
 
             // Add triangles
