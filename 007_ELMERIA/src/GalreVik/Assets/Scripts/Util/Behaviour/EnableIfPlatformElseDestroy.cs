@@ -45,16 +45,33 @@ namespace Plugins.Spaghetti.GalreVik.Util.Behaviour
 
 		private void CheckWebGl()
 		{
+			if (Application.platform == RuntimePlatform.WebGLPlayer)
+			{
+				if (!gameObject.activeSelf)
+					gameObject.SetActive(true);
+				return;
+			}
 			Destroy();
 		}
 
 		private void CheckOSX()
 		{
+			if (Application.platform == RuntimePlatform.OSXPlayer || Application.platform == RuntimePlatform.OSXEditor)
+			{
+				if (!gameObject.activeSelf)
+					gameObject.SetActive(true);
+				return;
+			}
 			Destroy();
 		}
 
 		private void CheckWindows()
 		{
+			if (Application.platform != RuntimePlatform.WindowsPlayer && Application.platform != RuntimePlatform.WindowsEditor)
+			{
+				Destroy();
+				return;
+			}
 			if (!gameObject.activeSelf)
 				gameObject.SetActive(true);
 		}
