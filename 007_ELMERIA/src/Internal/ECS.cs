@@ -89,6 +89,7 @@ namespace Plugins.Spaghetti.GalreVik.TinyECS.Internal
 
             count = 0;
             deletedCount = 0;
+            EntityToIndex.Clear();
         }
         
         internal static void AddComponent<T>(Entity entity) where T : new()
