@@ -116,20 +116,35 @@ namespace Plugins.Spaghetti.GalreVik.TinyECS.Entities
 
         void IUpdateListenerT11<T1>.OnUpdateT11(Entity entity, T1 component1)
         {
-            Components1[EntityToIndex[entity]] = component1;
+            if (!EntityToIndex.TryGetValue(entity, out var index))
+            {
+                return;
+            }
+
+            Components1[index] = component1;
             NotifyUpdateT1(entity, component1);
         }
 
         void IUpdateListenerT12<T2>.OnUpdateT12(Entity entity, T2 component2)
         {
-            Components2[EntityToIndex[entity]] = component2;
+            if (!EntityToIndex.TryGetValue(entity, out var index))
+            {
+                return;
+            }
+
+            Components2[index] = component2;
             NotifyUpdateT2(entity, component2);
         }
 
 
         void IUpdateListenerT13<T3>.OnUpdateT13(Entity entity, T3 component3)
         {
-            Components3[EntityToIndex[entity]] = component3;
+            if (!EntityToIndex.TryGetValue(entity, out var index))
+            {
+                return;
+            }
+
+            Components3[index] = component3;
             NotifyUpdateT3(entity, component3);
         }
 
