@@ -43,9 +43,9 @@ namespace Plugins.Spaghetti.GalreVik.Util.Globalization
 			switch (pattern)
 			{
 				case Pattern.DMY:
-					return "DD.MM.YYY";
+					return "dd.MM.yyyy";
 				case Pattern.MDY:
-					return "DD.MM.YYY";
+					return "MM.dd.yyyy";
 				default:
 					throw new ArgumentOutOfRangeException(nameof(pattern), pattern, null);
 			}
