@@ -16,9 +16,6 @@ namespace Plugins.Spaghetti.GalreVik.UI.Systems.ScreenSystems
         {
             screenSystem = screenSys;
             wasActive = gameObject.activeSelf;
-        }
-        private void Awake()
-        {
             screenSystem.OnFullscreenChanged.Subscribe((fullscreen) =>
             {
                 if (fullscreen)
