@@ -10,6 +10,7 @@ namespace Plugins.Spaghetti.GalreVik.UI.Systems.ScreenSystems
     {
         private ScreenSystem screenSystem;
         private bool wasActive;
+        private bool shownByFullscreen;
         [UsedImplicitly]
         [Inject]
         private void Inject(ScreenSystem screenSys)
@@ -20,11 +21,14 @@ namespace Plugins.Spaghetti.GalreVik.UI.Systems.ScreenSystems
             {
                 if (fullscreen)
                 {
-                    wasActive = gameObject.activeSelf;
+                    if (!shownByFullscreen)
+                        wasActive = gameObject.activeSelf;
+                    shownByFullscreen = true;
                     gameObject.SetActive(true);
                 }
                 else
                 {
+                    shownByFullscreen = false;
                     gameObject.SetActive(wasActive);
                 }
             }).AddTo(this);

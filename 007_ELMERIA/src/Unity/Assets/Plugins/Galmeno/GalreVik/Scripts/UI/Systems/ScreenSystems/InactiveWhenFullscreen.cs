@@ -10,6 +10,7 @@ namespace Plugins.Spaghetti.GalreVik.UI.Systems.ScreenSystems
     {
         private ScreenSystem screenSystem;
         private bool wasActive;
+        private bool hiddenByFullscreen;
         [UsedImplicitly]
         [Inject]
         private void Inject(ScreenSystem screenSys)
@@ -23,11 +24,14 @@ namespace Plugins.Spaghetti.GalreVik.UI.Systems.ScreenSystems
             {
                 if (fullscreen)
                 {
-                    wasActive = gameObject.activeSelf;
+                    if (!hiddenByFullscreen)
+                        wasActive = gameObject.activeSelf;
+                    hiddenByFullscreen = true;
                     gameObject.SetActive(false);
                 }
                 else
                 {
+                    hiddenByFullscreen = false;
                     gameObject.SetActive(wasActive);
                 }
             }).AddTo(this);
