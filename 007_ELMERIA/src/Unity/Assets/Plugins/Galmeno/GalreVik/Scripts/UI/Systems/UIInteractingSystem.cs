@@ -87,7 +87,7 @@ namespace Plugins.Spaghetti.GalreVik.UI.Systems
 
 			if(tmpInputFields.Any(i => i.isFocused)) return true;
 
-			if(tmpDropdowns.Any(d => d.transform.childCount != 3)) return true;
+			if(tmpDropdowns.Any(d => d != null && d.transform.childCount != 3)) return true;
 
 			return false;
 		}
