@@ -67,7 +67,7 @@ public class MouseOrbit : MonoBehaviour
         {
             if (Physics.Linecast(target.position, transform.position, out hit))
             {
-                distance -= hit.distance;
+                distance = hit.distance;
             }
         }
 
