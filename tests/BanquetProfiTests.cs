@@ -66,6 +66,21 @@ namespace Galmeno.Tests
 			Assert.Contains("1 Veranstaltung geladen", Dialogs());
 		}
 
+		[Fact]
+		public void LoadingEventsFromTheThirtyFirstOfFebruaryListsTheEventsUpToTheMonthsLastDay()
+		{
+			Connect(server.Port);
+			Wait(() => Dialogs().Any(t => t.Contains("Artikel")) && panel.LoadEventsButton.IsInteractable());
+			var year = DateTime.Today.Year;
+			foreach (var (field, text) in new[] { (panel.DateFromAInputField, "31"), (panel.DateFromBInputField, "2"), (panel.DateFromCInputField, $"{year - 1}"),
+				(panel.DateToAInputField, "31"), (panel.DateToBInputField, "2"), (panel.DateToCInputField, $"{year + 1}") })
+				field.GetComponent<InputField>().text = text;
+			Click(panel.LoadEventsButton);
+			Wait(() => panel.ChooseEventDropdown.options.Count > 1);
+			Assert.Collection(panel.ChooseEventDropdown.options, o => Assert.Contains("Hochzeit", o.text), o => Assert.Contains("Gala", o.text));
+			Assert.Contains("2 Veranstaltungen geladen", Dialogs());
+		}
+
 		// places items of the catalogue at the points, as PlacementTests does
 		void Place(int subcategory, int prefab, params float[] xz)
 		{

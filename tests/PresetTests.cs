@@ -75,6 +75,25 @@ namespace Galmeno.Tests
 			Assert.Equal(1, Seated()); // with a placeholder, the steps after its textures run too
 		}
 
+		[Fact]
+		public void AnItemOfAnUnknownPrefabInAPresetLeavesTheOtherItemsLoading()
+		{
+			RoomTests.Choose("Festsaal");
+			TestScene.Place("Sonstiges", "Dekoration", "Würfel", 1, 2);
+			TestScene.Place("Mobiliar", "Stühle für Tische", "Classic", 3, 0);
+			TestScene.ClickPlan(3, 0, right: true);
+			TestScene.Click("DetailItemViewUISystem/SeatDetailSubView/PersonToggle");
+			TestScene.Click("PresetUISystem/newPresetButton");
+			GameObject.Find("PresetUISystem/presetNameInputField").GetComponent<TMPro.TMP_InputField>().text = "Gala";
+			TestScene.Click("PresetUISystem/savePresetButton");
+			var preset = R<PresetSystem>().ActivePreset;
+			preset.ItemInformation.Single(i => preset.PlaceHolderList.Any(p => p.FileID == i.FileID)).PrefabID = -1;
+			TestScene.Click("PresetUISystem/loadPresetButton");
+			EngineLoop.RunFrames(20);
+			Assert.Single(R<InstanceManager>().AllItems);
+			Assert.True(R<InstanceManager>().AllItems.Single().GetComponent<TableSeat>().PersonOnIndex() > 0);
+		}
+
 		[Fact] // a default preset's name ("Leerer Raum") is kept from deletion and made unique only on the VR platform
 		public void ADefaultPresetIsDeletedOutsideVr()
 		{
