@@ -168,5 +168,28 @@ namespace Galmeno.Tests
 			EngineLoop.RunFrames(5);
 			Assert.Equal("Festsaal", c.Resolve<RoomSystem>().Room.Identifier);
 		}
+
+		// J35: a portal naming the room the avatar is in loads nothing, and the loading page does not stay over the program.
+		[Fact]
+		public void WalkingIntoAPortalToTheCurrentRoomLeavesTheLoadingPageHidden()
+		{
+			var c = TestScene.Start();
+			Choose("Seminarraum");
+			TestScene.Select("SelectItemPrefabView/CategoryDropdown", "Sonstiges");
+			TestScene.Select("SelectItemPrefabView/SubcategoryDropdown", "Sonstiges");
+			TestScene.Select("SelectItemPrefabView/VariantGroupDropdown", "Portale");
+			TestScene.Place("Sonstiges", "Sonstiges", "Tor", 0, 3);
+			TestScene.ClickPlan(0, 3, true);
+			TestScene.Select("DetailItemViewUISystem/PortalDetailSubView/SceneDropdown", "Seminarraum");
+			Input.Hold(KeyCode.W);
+			EngineLoop.RunFrames(40);
+			Input.Release(KeyCode.W);
+			EngineLoop.RunFrames(5);
+			var dialogs = c.Resolve<NotificationSystem>().RegisteredDialogUISystem;
+			Assert.Equal("Seminarraum", Object.FindObjectOfType<Systems.PortalController>().Origin.sceneName);
+			Assert.Equal("Seminarraum", c.Resolve<RoomSystem>().Room.Identifier);
+			Assert.False(dialogs.LoadingPage.activeSelf);
+			Assert.False(dialogs.BlockingMask.activeSelf);
+		}
 	}
 }

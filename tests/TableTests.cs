@@ -145,5 +145,49 @@ namespace Galmeno.Tests
 			TestScene.Place("Mobiliar", "Stühle für Tische", "Classic", 0, 6); // the 11th seat
 			Assert.Contains("Achtung: Sie haben aktuell mehr Sitze platziert als derzeit PAX angegeben.", Shown());
 		}
+
+		[Fact]
+		public void ARoomChangeRecountsTheSeatsWithoutDoublingThem()
+		{
+			Round();
+			Seats(4);
+			var rooms = c.Resolve<Plugins.GalreVik.Scenes.Rooms.RoomSystem>();
+			rooms.SetRoom(rooms.Room); // the room set again, with the table standing
+			EngineLoop.RunFrames(3);
+			Assert.Equal((4, 1), (c.Resolve<CountChecker>().CurrSeatCount, c.Resolve<CountChecker>().CurrTableCount));
+		}
+
+		[Fact]
+		public void OpeningTwoSelectedTablesKeepsTheSecondTablesDistributionAndOffset()
+		{
+			Round(-4);
+			Seats(4);
+			var second = Round(4);
+			Seats(4);
+			SubView().SeatDistributionSlider.value = 0.5f;
+			SubView().SeatOffsetSlider.value = 1f;
+			TestScene.ClickPlan(10, 8);
+			TestScene.ClickPlan(-4, 0);
+			Input.Hold(KeyCode.LeftShift);
+			TestScene.ClickPlan(4, 0);
+			Input.Release(KeyCode.LeftShift);
+			TestScene.ClickPlan(-4, 0, right: true); // both in the detail view, the first shown
+			EngineLoop.RunFrames(5);
+			Assert.Equal(2, c.Resolve<SelectionManager>().Count);
+			var spawner = second.GetComponent<SpawnSeatsCircular>();
+			Assert.Equal((0.5f, 1f), (spawner.Distribution, spawner.Offset));
+		}
+
+		[Fact]
+		public void TooManySeatsForTheChosenSideOfAnEmptyRectangularTableAreRefused()
+		{
+			var rect = Rect();
+			Assert.Empty(rect.Seats);
+			SubView().RectangularSeatSideDD.value = (int)SpawnSeatsRectangular.Side.Top;
+			EngineLoop.RunFrames(3);
+			Seats(8);
+			Assert.Empty(rect.Seats);
+			Assert.Contains("Die gewünschte Anzahl an Stühlen ist zu hoch für diese Seite.", Shown());
+		}
 	}
 }
