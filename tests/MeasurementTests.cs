@@ -85,6 +85,24 @@ namespace Galmeno.Tests
 		}
 
 		[Fact]
+		public void ALabelDeselectedByAClickOnThePlanIsKeptByDelete()
+		{
+			var labels = c.Resolve<LabelManager>();
+			Button("LabelButton");
+			Click(2, 2);
+			var field = Assert.Single(labels.Labels).GetComponentInChildren<TMP_InputField>().gameObject;
+			EventSystem.SetPointerOver(field);
+			ExecuteEvents.Execute(field, new PointerEventData(EventSystem.current), ExecuteEvents.pointerClickHandler);
+			Input.Press(KeyCode.Mouse0);
+			EngineLoop.RunFrames(2);
+			ExecuteEvents.Execute(field, new BaseEventData(EventSystem.current), ExecuteEvents.submitHandler);
+			Click(8, -4); // the empty floor
+			Input.Press(KeyCode.Delete);
+			EngineLoop.RunFrames(2);
+			Assert.Single(labels.Labels);
+		}
+
+		[Fact]
 		public void TheWallHelperShowsTheDistanceToTheWallWhilePlacing()
 		{
 			GameObject.Find("ToolsUISystem/wallMeasurementsToggle").GetComponent<Toggle>().isOn = true;

@@ -67,7 +67,8 @@ namespace Galmeno.Tests
 			EngineLoop.RunFrames(10); // each await of the loading chain takes a frame
 		}
 
-		void Drag(float x0, float z0, float x1, float z1)
+		// a drag on the plan; the key (if any) is held from before the release to after it
+		void Drag(float x0, float z0, float x1, float z1, KeyCode holdToRelease = KeyCode.None)
 		{
 			var e = new PointerEventData(EventSystem.current) { position = TestScene.Plan(x0, z0), pressPosition = TestScene.Plan(x0, z0) };
 			ExecuteEvents.Execute(panel, e, ExecuteEvents.pointerDownHandler);
@@ -76,8 +77,11 @@ namespace Galmeno.Tests
 			e.dragging = true;
 			Input.MoveMouse(e.position);
 			ExecuteEvents.Execute(panel, e, ExecuteEvents.dragHandler);
+			if (holdToRelease != KeyCode.None)
+				Input.Hold(holdToRelease);
 			ExecuteEvents.Execute(panel, e, ExecuteEvents.pointerUpHandler);
 			ExecuteEvents.Execute(panel, e, ExecuteEvents.endDragHandler);
+			Input.Release(holdToRelease);
 			EngineLoop.RunFrames(30);
 		}
 
@@ -203,6 +207,35 @@ namespace Galmeno.Tests
 			Near(new Vector3(1, 0, -2), chairs[0]);
 			Drag(1, -2, 3.1f, 0.1f); // onto the other chair
 			Near(new Vector3(1, 0, -2), chairs[0]);
+		}
+
+		[Fact]
+		public void GroupingOneItemDoesNothingAndDoesNotBlockAGroupWithIt()
+		{
+			string[] Texts() => GameObject.Find("DialogsCanvas").GetComponentsInChildren<Text>().Select(t => t.text).ToArray();
+			Chairs(0, 0, 2, 0);
+			Click(0, 0);
+			Key(KeyCode.G, KeyCode.LeftControl);
+			Assert.DoesNotContain("Gruppe wurde erstellt.", Texts());
+			Click(2, 0, shift: true);
+			Key(KeyCode.G, KeyCode.LeftControl);
+			Assert.Contains("Gruppe wurde erstellt.", Texts());
+			Assert.DoesNotContain(Texts(), t => t.Contains("bereits in einer Gruppe"));
+			Click(10, 5); // the empty floor
+			Click(0, 0);
+			Assert.Equal(2, selection.Count);
+		}
+
+		[Fact]
+		public void ReleasingADragWhileHoldingTheCameraKeyStillPutsTheItemDown()
+		{
+			var chair = Chairs(0, 0).Single();
+			var layers = chair.GetComponentsInChildren<Collider>().Select(k => k.gameObject.layer).ToArray();
+			Drag(0, 0, 1, -2, holdToRelease: KeyCode.Space);
+			Near(new Vector3(1, 0, -2), chair);
+			Assert.Equal(layers, chair.GetComponentsInChildren<Collider>().Select(k => k.gameObject.layer));
+			Ctrl(KeyCode.Z, 1);
+			Near(Vector3.zero, instances.AllItems.Single());
 		}
 
 		[Fact]
