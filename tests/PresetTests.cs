@@ -29,8 +29,8 @@ namespace Galmeno.Tests
 			TestScene.Click("PresetUISystem/newPresetButton");
 			GameObject.Find("PresetUISystem/presetNameInputField").GetComponent<TMPro.TMP_InputField>().text = "Gala";
 			TestScene.Click("PresetUISystem/savePresetButton");
-			TestScene.Click("PresetUISystem/savePresetButton"); // the same name again asks before overwriting, then Save saves the preset
-			TestScene.Click("DialogsCanvas/YesNoDialog/YesButton");
+			TestScene.Click("PresetUISystem/savePresetButton"); // Save saves the new preset, without asking to overwrite it
+			Assert.Null(GameObject.Find("DialogsCanvas/YesNoDialog"));
 			var keyLight = GameObject.Find("LoadSceneUI/leadLightToggle").GetComponent<Toggle>();
 			keyLight.isOn = true;
 			TestScene.Click("PresetUISystem/savePresetButton");
@@ -73,6 +73,25 @@ namespace Galmeno.Tests
 			Assert.Equal(3, Key(KeyCode.Y));
 			Assert.Equal(4, Key(KeyCode.Y));
 			Assert.Equal(1, Seated()); // with a placeholder, the steps after its textures run too
+		}
+
+		[Fact]
+		public void AnItemOfAnUnknownPrefabInAPresetLeavesTheOtherItemsLoading()
+		{
+			RoomTests.Choose("Festsaal");
+			TestScene.Place("Sonstiges", "Dekoration", "Würfel", 1, 2);
+			TestScene.Place("Mobiliar", "Stühle für Tische", "Classic", 3, 0);
+			TestScene.ClickPlan(3, 0, right: true);
+			TestScene.Click("DetailItemViewUISystem/SeatDetailSubView/PersonToggle");
+			TestScene.Click("PresetUISystem/newPresetButton");
+			GameObject.Find("PresetUISystem/presetNameInputField").GetComponent<TMPro.TMP_InputField>().text = "Gala";
+			TestScene.Click("PresetUISystem/savePresetButton");
+			var preset = R<PresetSystem>().ActivePreset;
+			preset.ItemInformation.Single(i => preset.PlaceHolderList.Any(p => p.FileID == i.FileID)).PrefabID = -1;
+			TestScene.Click("PresetUISystem/loadPresetButton");
+			EngineLoop.RunFrames(20);
+			Assert.Single(R<InstanceManager>().AllItems);
+			Assert.True(R<InstanceManager>().AllItems.Single().GetComponent<TableSeat>().PersonOnIndex() > 0);
 		}
 
 		[Fact] // a default preset's name ("Leerer Raum") is kept from deletion and made unique only on the VR platform

@@ -10,24 +10,25 @@ namespace Plugins.Spaghetti.GalreVik.UI.Systems.ScreenSystems
     {
         private ScreenSystem screenSystem;
         private bool wasActive;
+        private bool shownByFullscreen;
         [UsedImplicitly]
         [Inject]
         private void Inject(ScreenSystem screenSys)
         {
             screenSystem = screenSys;
             wasActive = gameObject.activeSelf;
-        }
-        private void Awake()
-        {
             screenSystem.OnFullscreenChanged.Subscribe((fullscreen) =>
             {
                 if (fullscreen)
                 {
-                    wasActive = gameObject.activeSelf;
+                    if (!shownByFullscreen)
+                        wasActive = gameObject.activeSelf;
+                    shownByFullscreen = true;
                     gameObject.SetActive(true);
                 }
                 else
                 {
+                    shownByFullscreen = false;
                     gameObject.SetActive(wasActive);
                 }
             }).AddTo(this);
