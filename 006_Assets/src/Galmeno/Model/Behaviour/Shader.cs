@@ -17,55 +17,55 @@ namespace Main.Galmeno.Application.Model.Behaviour {
         public void Start() {
             for (int i = 0; i < Changers.Length; i++) {
                 var change = Changers[i];
-                var parentApple =
+                var meshRenderer =
                         change.GameObject.GetComponentInChildren<MeshRenderer>();
               
                 for (int q = 0; q < change.MaterialSlots.Length; q++) {
-                    change.originMaterials.Add(parentApple.materials[change.MaterialSlots[q]]);
+                    change.originMaterials.Add(meshRenderer.materials[change.MaterialSlots[q]]);
                 }
             }
         }
 
         public void SelectMaterial() {
             foreach (MaterialChanger change in Changers) {
-                var parentApple =
+                var meshRenderer =
                         change.GameObject.GetComponentInChildren<MeshRenderer>();
 
-                var materials = parentApple.materials;
+                var materials = meshRenderer.materials;
                 for (int i = 0; i < change.MaterialSlots.Length; i++) {
                     materials[change.MaterialSlots[i]] = selectMaterial;
                 }
 
-                parentApple.materials = materials;
+                meshRenderer.materials = materials;
             }
         }
 
         public void DeselectMaterial() {
             foreach (MaterialChanger change in Changers) {
-                var parentApple =
+                var meshRenderer =
                         change.GameObject.GetComponentInChildren<MeshRenderer>();
 
-                var materials = parentApple.materials;
+                var materials = meshRenderer.materials;
                 for (int i = 0; i < change.MaterialSlots.Length; i++) {
                     materials[change.MaterialSlots[i]] =
                             change.originMaterials[i];
                 }
 
-                parentApple.materials = materials;
+                meshRenderer.materials = materials;
             }
         }
 
         public void ExchangeMaterial(Material material) {
             foreach (MaterialChanger change in Changers) {
-                var parentApple =
+                var meshRenderer =
                         change.GameObject.GetComponentInChildren<MeshRenderer>();
-                var materials = parentApple.materials;
+                var materials = meshRenderer.materials;
                 for (int i = 0; i < change.MaterialSlots.Length; i++) {
                     materials[change.MaterialSlots[i]] = material;
                     change.originMaterials[i] = material;
                 }
 
-                parentApple.materials = materials;
+                meshRenderer.materials = materials;
             }
         }
 
