@@ -1,5 +1,5 @@
 // The asset build's and the room scenes' part (the assets and scenes are not written): builds the item catalogue and
-// the room list from the data file AddressableAssetCatalog.json (004_Prefabs/src/Frameworks/AddressableAssetSystem)
+// the room list from the data file AddressableAssetCatalog.json (src/Frameworks/AddressableAssetSystem)
 // and hands them to the scene's AddressablesMetaLoader, as the scene's references would. Each item is a blank prefab
 // with the components it names (those in the build) and a box collider of its size, registered under its addressable
 // key, with the component field values it gives; each room a scene of a blank floor, four walls and a Room.
