@@ -148,13 +148,7 @@ namespace Galmeno.Tests
 		public void WalkingIntoAPortalLoadsItsRoomAndTheExitButtonLeadsBack()
 		{
 			var c = TestScene.Start();
-			Choose("Festsaal");
-			TestScene.Select("SelectItemPrefabView/CategoryDropdown", "Sonstiges");
-			TestScene.Select("SelectItemPrefabView/SubcategoryDropdown", "Sonstiges");
-			TestScene.Select("SelectItemPrefabView/VariantGroupDropdown", "Portale");
-			TestScene.Place("Sonstiges", "Sonstiges", "Tor", 0, 3);
-			TestScene.ClickPlan(0, 3, true);
-			TestScene.Select("DetailItemViewUISystem/PortalDetailSubView/SceneDropdown", "Seminarraum");
+			PlaceAPortal("Festsaal", "Seminarraum");
 			Input.Hold(KeyCode.W);
 			EngineLoop.RunFrames(20); // 1.7 m: not there yet
 			Assert.Equal("Festsaal", c.Resolve<RoomSystem>().Room.Identifier);
@@ -174,13 +168,7 @@ namespace Galmeno.Tests
 		public void WalkingIntoAPortalToTheCurrentRoomLeavesTheLoadingPageHidden()
 		{
 			var c = TestScene.Start();
-			Choose("Seminarraum");
-			TestScene.Select("SelectItemPrefabView/CategoryDropdown", "Sonstiges");
-			TestScene.Select("SelectItemPrefabView/SubcategoryDropdown", "Sonstiges");
-			TestScene.Select("SelectItemPrefabView/VariantGroupDropdown", "Portale");
-			TestScene.Place("Sonstiges", "Sonstiges", "Tor", 0, 3);
-			TestScene.ClickPlan(0, 3, true);
-			TestScene.Select("DetailItemViewUISystem/PortalDetailSubView/SceneDropdown", "Seminarraum");
+			PlaceAPortal("Seminarraum", "Seminarraum");
 			Input.Hold(KeyCode.W);
 			EngineLoop.RunFrames(40);
 			Input.Release(KeyCode.W);
@@ -190,6 +178,18 @@ namespace Galmeno.Tests
 			Assert.Equal("Seminarraum", c.Resolve<RoomSystem>().Room.Identifier);
 			Assert.False(dialogs.LoadingPage.activeSelf);
 			Assert.False(dialogs.BlockingMask.activeSelf);
+		}
+
+		// places the catalogue's portal at (0, 3) in the room and names the target room in its sub-view, opened with a right click
+		static void PlaceAPortal(string room, string target)
+		{
+			Choose(room);
+			TestScene.Select("SelectItemPrefabView/CategoryDropdown", "Sonstiges");
+			TestScene.Select("SelectItemPrefabView/SubcategoryDropdown", "Sonstiges");
+			TestScene.Select("SelectItemPrefabView/VariantGroupDropdown", "Portale");
+			TestScene.Place("Sonstiges", "Sonstiges", "Tor", 0, 3);
+			TestScene.ClickPlan(0, 3, true);
+			TestScene.Select("DetailItemViewUISystem/PortalDetailSubView/SceneDropdown", target);
 		}
 	}
 }
