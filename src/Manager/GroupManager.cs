@@ -79,11 +79,6 @@ namespace Manager
             }
             else if (SmartKeys.GetDown.Group)
             {
-                if (selectionManager.Count <= 1)
-                {
-                    return;
-                }
-
                 if (selectionManager.Count > 1)
                 {
                     foreach (var selected in selectionManager.selected)
@@ -101,6 +96,10 @@ namespace Manager
                             }
                         }
                     }
+                }
+                else
+                {
+                    return;
                 }
 
                 groups.Add(new HashSet<int>(selectionManager.selected));
