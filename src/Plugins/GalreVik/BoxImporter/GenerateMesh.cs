@@ -133,10 +133,6 @@ namespace Plugins.GalreVik.BoxImporter
             }
 
             var mesh = new Mesh();
-            if (mesh == null)
-            {
-                mesh = new Mesh();
-            }
             mesh.vertices = vertices3d.ToArray();
             mesh.triangles = triangleList.ToArray();
             mesh.RecalculateNormals();
