@@ -45,10 +45,6 @@ namespace Plugins.Spaghetti.GalreVik.Util.MaterialState
             }
             var newMat = new Material(m.shader);
             newMat.CopyPropertiesFromMaterial(m);
-            foreach (var mat in rend.materials)
-            {
-                newMat.mainTexture = mat.mainTexture;
-            }
             rend.materials = rend.materials.Select(mat =>
             {
                 var slotMat = new Material(newMat);
