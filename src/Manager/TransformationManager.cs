@@ -108,19 +108,7 @@ namespace Manager
                 .Where(p => p != null && p.GetComponent<MoveSliderWall>() == null);
 
             // Skip child items whose parent item is selected as well
-            selectedObjects = selectedObjects.Where(p =>
-            {
-                var parent = p.transform.parent;
-                if (parent != null)
-                {
-                    var parentItem = parent.gameObject.GetComponentInParent<Main.Galmeno.Application.Model.Behaviour.Item>();
-                    if (parentItem != null && selectionManager.IsSelected(parentItem))
-                    {
-                        return false;
-                    }
-                }
-                return true;
-            });
+            selectedObjects = selectedObjects.Where(p => !IsParentItemSelected(p));
 
             var selected = selectedObjects as Placeable[] ?? selectedObjects.ToArray();
 
@@ -162,6 +150,20 @@ namespace Manager
             
         }
 
+        private bool IsParentItemSelected(Placeable p)
+        {
+            var parent = p.transform.parent;
+            if (parent != null)
+            {
+                var parentItem = parent.gameObject.GetComponentInParent<Main.Galmeno.Application.Model.Behaviour.Item>();
+                if (parentItem != null && selectionManager.IsSelected(parentItem))
+                {
+                    return true;
+                }
+            }
+            return false;
+        }
+
         public void RotateMousewheel(float t)
         {
             // Same as rotateselection but we get the input from the mouse wheel
@@ -175,12 +177,7 @@ namespace Manager
                 .Select(i => i.GetComponent<Placeable>())
                 .Where(p => p != null && p.GetComponent<MoveSliderWall>() == null)
                 // Skip child items whose parent item is selected as well
-                .Where(p =>
-                {
-                    var parent = p.transform.parent;
-                    var parentItem = parent != null ? parent.gameObject.GetComponentInParent<Main.Galmeno.Application.Model.Behaviour.Item>() : null;
-                    return parentItem == null || !selectionManager.IsSelected(parentItem);
-                })
+                .Where(p => !IsParentItemSelected(p))
                 .ToList();
 
             if (UnityEngine.Input.GetKey(KeyCode.LeftShift) || UnityEngine.Input.GetKey(KeyCode.RightShift))
