@@ -48,30 +48,27 @@ namespace Plugins.Spaghetti.GalreVik.UI.Notifications.Types
             this.Info = info;
             Text.text = info.Message;
             this.YesAction = info.YesAction;
-            var yesText = YesButton.GetComponentInChildren<Text>();
-            defaultYesButtonText ??= yesText?.text;
-            if (!String.IsNullOrEmpty(info.YesButtonText))
-            {
-                yesText.text = info.YesButtonText;
-            }
-            else if (yesText != null)
-            {
-                yesText.text = defaultYesButtonText;
-            }
+            SetButtonText(YesButton, info.YesButtonText, ref defaultYesButtonText);
 
             this.NoAction = info.NoAction;
-            var noText = NoButton.GetComponentInChildren<Text>();
-            defaultNoButtonText ??= noText?.text;
-            if (!String.IsNullOrEmpty(info.NoButtonText))
-            {
-                noText.text = info.NoButtonText;
-            }
-            else if (noText != null)
-            {
-                noText.text = defaultNoButtonText;
-            }
+            SetButtonText(NoButton, info.NoButtonText, ref defaultNoButtonText);
 
             onCloseCallback = closeCallback;
+        }
+
+        // The given text on the button's label, else the label's first text (a pooled dialog's earlier text is not kept)
+        private static void SetButtonText(Button button, string? text, ref string? defaultText)
+        {
+            var label = button.GetComponentInChildren<Text>();
+            defaultText ??= label?.text;
+            if (!String.IsNullOrEmpty(text))
+            {
+                label.text = text;
+            }
+            else if (label != null)
+            {
+                label.text = defaultText;
+            }
         }
         
         
