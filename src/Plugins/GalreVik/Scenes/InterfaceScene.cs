@@ -39,7 +39,7 @@ namespace Plugins.GalreVik.Scenes
             bool isValid = scene.IsValid();
             bool rootGameObjectExists = isLoaded && isValid && scene.GetRootGameObjects().Any();
 
-            return isLoaded && isValid && rootGameObjectExists;
+            return rootGameObjectExists;
         }
 
         public IObservable<Scene> LoadScene()
