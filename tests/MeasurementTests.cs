@@ -63,14 +63,7 @@ namespace Galmeno.Tests
 		public void ALabelAndALineClickedAndDeletedAreGone()
 		{
 			var labels = c.Resolve<LabelManager>();
-			Button("LabelButton");
-			Click(2, 2);
-			var field = Assert.Single(labels.Labels).GetComponentInChildren<TMP_InputField>().gameObject;
-			EventSystem.SetPointerOver(field); // a click on the label selects it (and focuses its text), Enter ends the edit
-			ExecuteEvents.Execute(field, new PointerEventData(EventSystem.current), ExecuteEvents.pointerClickHandler);
-			Input.Press(KeyCode.Mouse0);
-			EngineLoop.RunFrames(2);
-			ExecuteEvents.Execute(field, new BaseEventData(EventSystem.current), ExecuteEvents.submitHandler);
+			PlaceAndSelectALabel(labels);
 			Input.Press(KeyCode.Delete);
 			EngineLoop.RunFrames(2);
 			Assert.Empty(labels.Labels);
@@ -88,6 +81,16 @@ namespace Galmeno.Tests
 		public void ALabelDeselectedByAClickOnThePlanIsKeptByDelete()
 		{
 			var labels = c.Resolve<LabelManager>();
+			PlaceAndSelectALabel(labels);
+			Click(8, -4); // the empty floor
+			Input.Press(KeyCode.Delete);
+			EngineLoop.RunFrames(2);
+			Assert.Single(labels.Labels);
+		}
+
+		// places a label at (2, 2) with the label button; a click on the label selects it (and focuses its text), Enter ends the edit
+		void PlaceAndSelectALabel(LabelManager labels)
+		{
 			Button("LabelButton");
 			Click(2, 2);
 			var field = Assert.Single(labels.Labels).GetComponentInChildren<TMP_InputField>().gameObject;
@@ -96,10 +99,6 @@ namespace Galmeno.Tests
 			Input.Press(KeyCode.Mouse0);
 			EngineLoop.RunFrames(2);
 			ExecuteEvents.Execute(field, new BaseEventData(EventSystem.current), ExecuteEvents.submitHandler);
-			Click(8, -4); // the empty floor
-			Input.Press(KeyCode.Delete);
-			EngineLoop.RunFrames(2);
-			Assert.Single(labels.Labels);
 		}
 
 		[Fact]
