@@ -10,7 +10,10 @@ namespace Plugins.Spaghetti.GalreVik.Util.Info
 {
     public static class Info
     {
-        public static Platform CurrentPlatform { get; }
+        public static Platform CurrentPlatform { get; } =
+            Application.platform == RuntimePlatform.WebGLPlayer ? Platform.WebGL
+            : Application.platform == RuntimePlatform.OSXPlayer || Application.platform == RuntimePlatform.OSXEditor ? Platform.Osx
+            : Platform.Windows;
 
         static Info()
         {
