@@ -52,18 +52,20 @@ namespace Plugins.GalreVik.BoxImporter.BoxRooms
             List<Transform> floorChildren = FloorParent.GetComponentsInChildren<Transform>().Where(x => x.GetComponent<Renderer>() != null).ToList();
             floorChildren.AddRange(CeilingParent.GetComponentsInChildren<Transform>().Where(x => (x.GetComponent<Renderer>() != null)).ToArray());
             
-            for (var i = 0; i < roomData.FloorInfos.Count; i++)
+            //Floors come before ceilings in floorChildren, so the infos are taken in the same order
+            List<FloorInfo> floorInfos = roomData.FloorInfos.OrderBy(x => x.IsCeiling).ToList();
+            for (var i = 0; i < floorInfos.Count && i < floorChildren.Count; i++)
             {
                 //The order of the generated children are not guaranteed to be the same. Find the matching floor script attached to it
                 if (floorChildren[i].gameObject.layer == 0xB)
                 {
-                    roomData.FloorInfos[i].TextureOffset = floorChildren[i].GetComponent<Renderer>().material.mainTextureOffset;
+                    floorInfos[i].TextureOffset = floorChildren[i].GetComponent<Renderer>().material.mainTextureOffset;
                     continue;
                 }
                 
                 if (floorChildren[i].gameObject.layer == 8)
                 {
-                    roomData.FloorInfos[i].TextureOffset = floorChildren[i].GetComponent<Renderer>().material.mainTextureOffset;
+                    floorInfos[i].TextureOffset = floorChildren[i].GetComponent<Renderer>().material.mainTextureOffset;
                 }
             }
 
