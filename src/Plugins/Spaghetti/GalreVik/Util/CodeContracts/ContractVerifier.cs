@@ -195,9 +195,8 @@ namespace Plugins.Spaghetti.GalreVik.Util.CodeContracts
 		}
 
 		[AssertionMethod, ContractAnnotation("param:null=>halt")]
-		public static void HasValueNotNull<TException, T>(string msg, T param)
+		public static void HasValueNotNull<TException, T>(string msg, ReactiveProperty<T> param)
 			where TException : Exception, new()
-			where T : ReactiveProperty<T>
 		{
 			string exceptionMessage = $"{msg}:{param} expected to have a value other than null";
 			var exception = (TException) Activator.CreateInstance(typeof(TException), exceptionMessage);

@@ -70,7 +70,7 @@ namespace Plugins.Spaghetti.GalreVik.Util.CodeContracts
 				"Contract ensures Nullable to have a value != null", param);
 		}
 
-		public static void HasValueNotNull<T>(T param) where T : ReactiveProperty<T>
+		public static void HasValueNotNull<T>(ReactiveProperty<T> param)
 		{
 			ContractVerifier.HasValueNotNull<ArgumentException, T>(
 				"Contract ensures ReactiveProperty to have a value != null", param);
@@ -157,7 +157,7 @@ namespace Plugins.Spaghetti.GalreVik.Util.CodeContracts
 			}
 
 			[Conditional("DEBUG"), Conditional("UNITY_EDITOR")]
-			public static void HasValueNotNull<T>(T param) where T : ReactiveProperty<T>
+			public static void HasValueNotNull<T>(ReactiveProperty<T> param)
 			{
 				Ensures.HasValueNotNull(param);
 			}

@@ -72,7 +72,7 @@ namespace Plugins.Spaghetti.GalreVik.Util.CodeContracts
 				"Contract requires Nullable to have a value != null" + ContractFormatter.OnNewLineIfNotEmpty(msg), param);
 		}
 
-		public static void HasValueNotNull<T>(T param, string msg = null) where T : ReactiveProperty<T>
+		public static void HasValueNotNull<T>(ReactiveProperty<T> param, string msg = null)
 		{
 			ContractVerifier.HasValueNotNull<ArgumentException, T>(
 				"Contract requires ReactiveProperty to have a value != null" +
@@ -160,7 +160,7 @@ namespace Plugins.Spaghetti.GalreVik.Util.CodeContracts
 			}
 
 			[Conditional("DEBUG"), Conditional("UNITY_EDITOR")]
-			public static void HasValueNotNull<T>(T param, string msg = null) where T : ReactiveProperty<T>
+			public static void HasValueNotNull<T>(ReactiveProperty<T> param, string msg = null)
 			{
 				Requires.HasValueNotNull(param, msg);
 			}
